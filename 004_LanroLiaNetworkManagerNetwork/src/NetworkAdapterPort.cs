@@ -1,0 +1,15 @@
+namespace LanroLia.NetworkManager.Network
+{
+    /// <summary>
+    /// Physical port type of an adapter. Unknown is the default value.
+    /// </summary>
+    public enum NetworkAdapterPort
+    {
+        Unknown,
+        TwistedPair,
+        AUI,
+        BNC,
+        MII,
+        Fibre
+    }
+}

@@ -1,0 +1,12 @@
+namespace LanroLia.NetworkManager.Network
+{
+    /// <summary>
+    /// Operational status of an adapter. Unknown is the default value.
+    /// </summary>
+    public enum NetworkAdapterStatus
+    {
+        Unknown,
+        Up,
+        Down
+    }
+}

@@ -1,0 +1,40 @@
+using System.IO;
+using NLog;
+using LanroLia.Common.Logger;
+using LanroLia.Utils.Linux.Pam.Interop;
+
+namespace LanroLia.Utils.Linux.Pam.PythonImplementation
+{
+    internal class PythonPamProvider : IPamProvider
+    {
+        private const string _executeScriptName = "pam_auth.py";
+        private const int _successfullyCode = 0;
+        private const string _successfullyAuthKey = "True";
+        private string _scriptsPath;
+
+        public PythonPamProvider()
+        {
+            _scriptsPath = Path.GetDirectoryName(System.Reflection.Assembly.GetExecutingAssembly().Location);
+        }
+
+
+        public bool Authenticate(string user, string password, out string errorMessage)
+        {
+            string scriptPath = string.IsNullOrEmpty(_scriptsPath) ? string.Empty : $"{_scriptsPath}{Path.DirectorySeparatorChar}";
+
+            var result = BashToShellAdapter.ExecuteCommandErrorCheck(
+                $"{Path.Combine(scriptPath, "PAM", "PythonImplementation", "Scripts", _executeScriptName)}",
+                out var exitCode,
+                out errorMessage,
+                Base64Helpers.Base64Encode(user),
+                Base64Helpers.Base64Encode(password)
+            );
+
+            if (exitCode == _successfullyCode)
+            {
+                return result == _successfullyAuthKey;
+            }
+            return false;
+        }
+    }
+}

@@ -1,0 +1,24 @@
+using Microsoft.Extensions.Configuration;
+using MiveRel.NVMFTarget.Client.CommandExecutor;
+using MiveRel.NVMFTarget.Client.Interfaces;
+
+namespace MiveRel.NVMFTarget.Client;
+
+public class ClientSettings
+{
+    /// <summary>
+    /// This is set once, either built from configuration or injected directly, for example for
+    /// tests.
+    /// </summary>
+    public readonly ICommandExecutor CommandExecutor;
+
+    public ClientSettings(IConfigurationRoot configuration)
+    {
+        CommandExecutor = new CommandExecutorFactory(configuration).Create();
+    }
+
+    public ClientSettings(ICommandExecutor commandExecutor)
+    {
+        CommandExecutor = commandExecutor;
+    }
+}

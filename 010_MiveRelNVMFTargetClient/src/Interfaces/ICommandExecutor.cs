@@ -1,0 +1,15 @@
+using MiveRel.NVMFTarget.Client.CommandExecutor;
+
+namespace MiveRel.NVMFTarget.Client.Interfaces
+{
+    /// <summary>
+    /// Provides a method for executing bash commands.
+    /// </summary>
+    public interface ICommandExecutor
+    {
+        /// <summary>
+        /// Execute a bash command.
+        /// </summary>
+        CommandResult Execute(CommandDescriptor commandDescriptor);
+    }
+}

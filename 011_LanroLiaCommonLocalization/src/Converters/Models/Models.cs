@@ -1,0 +1,3 @@
+namespace LanroLia.Common.Localization.Converters.Models
+{
+}

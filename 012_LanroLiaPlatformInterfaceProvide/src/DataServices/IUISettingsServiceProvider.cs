@@ -1,0 +1,30 @@
+using LanroLia.Platform.InterfaceProvider.VSAManagement.WebService.Models.Params;
+using LanroLia.Platform.InterfaceProvider.VSAManagement.WebService.Models.UISettings;
+using LanroLia.Platform.InterfaceProvider.VSAManagement.WebService.Models.UISettings.DataConfigurators;
+
+namespace LanroLia.Platform.InterfaceProvider.VSAManagement.DataServices
+{
+    /// <summary>
+    /// Console-wide UI settings. IUserUiSettingsProvider below has the same members, so a change to
+    /// one contract usually belongs in both.
+    /// </summary>
+    public interface IUISettingsServiceProvider
+    {
+        UIMainSettingsModel UiMainSettings { get; }
+        UiDetailedSettingsModel DetailedUiSettings { get; }
+        AllResourcesLocalizationModel UiResourceLocalization { get; }
+        bool ChangeSettings(UISettingsParams uiSettingsParams);
+        void ClearSettings();
+    }
+    /// <summary>
+    /// Per-user counterpart with members identical to IUISettingsServiceProvider.
+    /// </summary>
+    public interface IUserUiSettingsProvider
+    {
+        UIMainSettingsModel UiMainSettings { get; }
+        UiDetailedSettingsModel DetailedUiSettings { get; }
+        AllResourcesLocalizationModel UiResourceLocalization { get; }
+        bool ChangeSettings(UISettingsParams uiSettingsParams);
+        void ClearSettings();
+    }
+}

@@ -1,0 +1,17 @@
+using System;
+using System.Runtime.CompilerServices;
+using System.Runtime.Serialization;
+using Newtonsoft.Json;
+using LanroLia.Utils.JsonConverters;
+
+namespace LanroLia.Platform.InterfaceProvider.VSAManagement.Models
+{
+    /// <summary>
+    /// Adds elapsed time, which unlike the estimate is not nullable and is always written.
+    /// </summary>
+    public class EstimatedTaskProgress : TaskProgress
+    {
+        [DataMember(Name = "timeElapsed"), JsonConverter(typeof(JsonTimeSpanConverter))]
+        public TimeSpan TimeElapsed { get; set; }
+    }
+}

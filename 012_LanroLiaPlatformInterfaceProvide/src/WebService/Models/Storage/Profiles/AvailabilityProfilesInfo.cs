@@ -1,0 +1,21 @@
+using System.Collections.Generic;
+using System.Runtime.Serialization;
+using LanroLia.Common.DTO;
+using LanroLia.Common.Exceptions;
+using LanroLia.DTO;
+using LanroLia.Platform.Plugin.VSAManagement.DTO.Storage;
+using LanroLia.Platform.Plugin.VSAManagement.DTO.Storage.Profiles;
+
+namespace LanroLia.Platform.InterfaceProvider.VSAManagement.WebService.Models.Storage.Profiles
+{
+    /// <summary>
+    /// Response wrapper holding every profile, with its Disabled and Suggested flags.
+    /// </summary>
+    [DataContract]
+    public class AvailabilityProfilesInfo
+    {
+        [DataMember(Name = "availableProfiles")]
+        public IEnumerable<PoolProfileAvailability> AvailableProfiles { get; set; }
+        
+    }
+}

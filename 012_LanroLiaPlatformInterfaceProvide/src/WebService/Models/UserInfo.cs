@@ -1,0 +1,26 @@
+using LanroLia.Common.Data.Model;
+using LanroLia.Platform.InterfaceProvider.VSAManagement.WebService.Models.Enums;
+using System.Runtime.Serialization;
+using RENVITEC.InterfaceProvider.Rest.Api.Models.UserManagement;
+
+namespace LanroLia.Platform.InterfaceProvider.VSAManagement.WebService.Models
+{
+    [DataContract]
+    public class UserInfo : ModelObject
+    {
+        [DataMember (Name="user_name")]
+        public string name { get; set; }
+
+        [DataMember (Name="role")]
+        public UserRoleType role { get; set; }
+
+        /// <summary>
+        /// Copies only name and role, so no other access data leaves the service through whoami.
+        /// </summary>
+        public UserInfo(UserAccessData perms)
+        {
+            this.name = perms.Name;
+            this.role = perms.Role;
+        }
+    }
+}

@@ -1,0 +1,16 @@
+using LanroLia.DTO;
+using LanroLia.Platform.Plugin.UserManagement.Models;
+using LanroLia.Platform.Plugin.VSAManagement.Models.Storage;
+using LanroLia.Platform.Plugin.VSAManagement.Models.Storage.Lvm;
+
+namespace LanroLia.Platform.Plugin.VSAManagement.DTO.Storage
+{
+    /// <summary>
+    /// Request body naming a single disk whose state is to be checked; carries nothing beyond what
+    /// DtoBase adds.
+    /// </summary>
+    public class DtoCheckDiskStateParams : DtoBase
+    {
+        public string DiskName { get; set; }
+    }
+}

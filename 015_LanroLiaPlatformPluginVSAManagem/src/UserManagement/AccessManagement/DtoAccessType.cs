@@ -1,0 +1,11 @@
+namespace LanroLia.Platform.Plugin.VSAManagement.DTO.UserManagement.AccessManagement;
+
+/// <summary>
+/// None is 0, so an unset access type grants nothing.
+/// </summary>
+public enum DtoAccessType
+{
+    None = 0,
+    Read = 1,
+    Write = 2,
+}

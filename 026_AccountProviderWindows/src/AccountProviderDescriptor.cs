@@ -1,0 +1,7 @@
+namespace AccountProvider.Windows
+{
+    public class AccountProviderDescriptor
+    {
+        public const string OriginSystem = "windows";
+    }
+}

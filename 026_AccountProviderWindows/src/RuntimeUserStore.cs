@@ -1,0 +1,176 @@
+using Microsoft.AspNetCore.Identity;
+
+namespace AccountProvider.Windows
+{
+    using System;
+    using System.Collections.Concurrent;
+    using System.Collections.Generic;
+    using System.Linq;
+    using System.Threading;
+    using System.Threading.Tasks;
+
+    internal class RuntimeUserStore : IUserStore<User>, IUserPasswordStore<User>, IQueryableUserStore<User>, IUserRoleStore<User>
+    {
+        private UserManager _userManager;
+        private ConcurrentDictionary<User, string> _userRoles = new ConcurrentDictionary<User, string>();
+
+        public RuntimeUserStore()
+        {
+            _userManager = new UserManager();
+        }
+
+        public void Dispose()
+        {
+        }
+
+        public async Task<IdentityResult> CreateAsync(User user, CancellationToken cancellationToken = default(CancellationToken))
+        {
+            cancellationToken.ThrowIfCancellationRequested();
+            if (user == null)
+            {
+                throw new ArgumentNullException(nameof (user));
+            }
+            
+            _userManager.AddUserData(user);
+
+            return IdentityResult.Success;
+        }
+
+        public async Task<IdentityResult> DeleteAsync(User user, CancellationToken cancellationToken = default(CancellationToken))
+        {
+            cancellationToken.ThrowIfCancellationRequested();
+            if (user == null)
+            {
+                throw new ArgumentNullException(nameof (user));
+            }
+            _userManager.RemoveUserData(user.Id);
+            return IdentityResult.Success;
+        }
+
+        public async Task<User> FindByIdAsync(string userId, CancellationToken cancellationToken = default(CancellationToken))
+        {
+            cancellationToken.ThrowIfCancellationRequested();
+            if (userId == null)
+                throw new ArgumentNullException(nameof(userId));
+            if (string.IsNullOrEmpty(userId))
+                throw new ArgumentException("Not a valid GUID id", nameof(userId));
+
+            return _userManager.GetUserDataByUserId(userId);
+        }
+
+        public async Task<User> FindByNameAsync(
+            string userName,
+            CancellationToken cancellationToken = default(CancellationToken))
+        {
+            cancellationToken.ThrowIfCancellationRequested();
+
+            if (userName == null)
+                throw new ArgumentNullException(nameof(userName));
+
+
+            return _userManager?.GetUsersData()?.FirstOrDefault(
+                p => p.UserName?.Equals(userName, StringComparison.InvariantCultureIgnoreCase) ?? false);
+        }
+
+        public Task<string> GetNormalizedUserNameAsync(User user, CancellationToken cancellationToken)
+        {
+            throw new NotSupportedException("Reading the normalized user name is not supported.");
+        }
+
+        public Task<string> GetPasswordHashAsync(User user, CancellationToken cancellationToken)
+        {
+            cancellationToken.ThrowIfCancellationRequested();
+            if (user == null)
+                throw new ArgumentNullException(nameof(user));
+
+            return Task.FromResult(user.PasswordHash);
+        }
+
+        public Task<string> GetUserIdAsync(User user, CancellationToken cancellationToken)
+        {
+            cancellationToken.ThrowIfCancellationRequested();
+            if (user == null)
+                throw new ArgumentNullException(nameof(user));
+
+            return Task.FromResult(user.Id.ToString());
+        }
+
+        public Task<string> GetUserNameAsync(User user, CancellationToken cancellationToken)
+        {
+            cancellationToken.ThrowIfCancellationRequested();
+            if (user == null)
+                throw new ArgumentNullException(nameof(user));
+
+            return Task.FromResult(user.UserName);
+        }
+
+        public Task<bool> HasPasswordAsync(User user, CancellationToken cancellationToken)
+        {
+            throw new NotSupportedException("Checking for a password is not supported.");
+        }
+
+        public Task SetNormalizedUserNameAsync(User user, string normalizedName, CancellationToken cancellationToken)
+        {
+            cancellationToken.ThrowIfCancellationRequested();
+            if (user == null)
+                throw new ArgumentNullException(nameof(user));
+            user.NormalizedUserName = normalizedName ?? throw new ArgumentNullException(nameof(normalizedName));
+            return Task.FromResult<object>(null);
+        }
+
+        public Task SetPasswordHashAsync(User user, string passwordHash, CancellationToken cancellationToken)
+        {
+            cancellationToken.ThrowIfCancellationRequested();
+            if (user == null)
+                throw new ArgumentNullException(nameof(user));
+            user.PasswordHash = passwordHash ?? throw new ArgumentNullException(nameof(passwordHash));
+            return Task.FromResult<object>(null);
+        }
+
+        public Task SetUserNameAsync(User user, string userName, CancellationToken cancellationToken)
+        {
+            throw new NotSupportedException("Changing the user name is not supported.");
+        }
+
+        public async Task<IdentityResult> UpdateAsync(User user, CancellationToken cancellationToken)
+        {
+            cancellationToken.ThrowIfCancellationRequested();
+            if (user == null)
+                throw new ArgumentNullException(nameof(user));
+            _userManager.UpdateUserData(user);
+
+            return IdentityResult.Success;
+        }
+
+        public async Task AddToRoleAsync(User user, string roleName, CancellationToken cancellationToken)
+        {
+            _userRoles.AddOrUpdate(user, roleName, (o, currentRole) => roleName);
+        }
+
+        public async Task RemoveFromRoleAsync(User user, string roleName, CancellationToken cancellationToken)
+        {
+            _userRoles.Remove(user, out var value);
+        }
+
+        public async Task<IList<string>> GetRolesAsync(User user, CancellationToken cancellationToken)
+        {
+            if (_userRoles.TryGetValue(user, out var role))
+                return new List<string>() {role};
+
+            return new List<string>();
+        }
+
+        public async Task<bool> IsInRoleAsync(User user, string roleName, CancellationToken cancellationToken)
+        {
+            return _userRoles.TryGetValue(user, out var role) && role.Equals(roleName, StringComparison.CurrentCultureIgnoreCase);
+        }
+
+        public async Task<IList<User>> GetUsersInRoleAsync(string roleName, CancellationToken cancellationToken)
+        {
+            return _userRoles.Where(p => p.Value.Equals(roleName, StringComparison.InvariantCultureIgnoreCase))
+                .Select(p => p.Key).ToList();
+        }
+
+        public IQueryable<User> Users => _userManager.GetUsersData().AsQueryable();
+    }
+}

@@ -1,0 +1,7 @@
+namespace LanroLia.Storage.Management.Storage
+{
+    internal interface ILocalNodeGuidProvider
+    {
+        string GetUid();
+    }
+}

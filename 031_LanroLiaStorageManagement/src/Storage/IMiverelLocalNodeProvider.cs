@@ -1,0 +1,8 @@
+namespace LanroLia.Storage.Management.Storage
+{
+    internal interface IMiverelLocalNodeProvider
+    {
+        SwStorageNode LocalMiverelStorageNode { get; }
+        string HostName { get; }
+    }
+}

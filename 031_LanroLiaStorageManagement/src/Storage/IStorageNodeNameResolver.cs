@@ -1,0 +1,7 @@
+namespace LanroLia.Storage.Management.Storage
+{
+    public interface IStorageNodeNameResolver
+    {
+        string GetName();
+    }
+}

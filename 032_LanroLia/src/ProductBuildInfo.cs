@@ -1,0 +1,20 @@
+#nullable disable
+
+namespace LanroLia
+{
+    /// <summary>
+    /// Holds the assembly metadata strings as constants; the version fields all carry the same
+    /// value and should be kept in step.
+    /// </summary>
+    internal class ProductBuildInfo
+    {
+        public const string AssemblyVersion = "1.0.1.2";
+        public const string AssemblyCopyright = "Copyright 2020 XXX";
+        public const string AssemblyFileVersion = "1.0.1.2";
+        public const string AssemblyInformationalVersion = "1.0.1.2";
+        public const string AssemblyTitle = "MiveRel.VSALicenseManager";
+        public const string AssemblyProduct = "MiveRel VSA";
+        public const string AssemblyCompany = "MiveRel Software Inc.";
+        public const string AssemblyDescription = "MiveRel Software Inc.";
+    }
+}

@@ -1,0 +1,11 @@
+namespace LanroLia.Core.ApplianceSettings
+{
+    /// <summary>
+    /// Restarts the hosting service process.
+    /// </summary>
+    internal interface IStateServiceManager
+    {
+        void RestartService();        
+    }
+
+}

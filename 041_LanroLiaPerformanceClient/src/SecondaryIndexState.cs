@@ -1,0 +1,10 @@
+namespace LanroLia.Performance.Client;
+
+/// <summary>
+/// WriteOnly matches server state "WR", ReadWrite matches "RW".
+/// </summary>
+public enum SecondaryIndexState
+{
+    WriteOnly,
+    ReadWrite,
+}

@@ -1,0 +1,65 @@
+using LanroLia.Common.DTO.Appliance.Network;
+using LanroLia.NetworkManager.Network;
+using LanroLia.Platform.Plugin.VSAManagement.VSA.NetworkManagement;
+using System.Collections.Generic;
+using System.Runtime.InteropServices;
+
+namespace LanroLia.Platform.Plugin.VSAManagement
+{
+    internal class NetworkAdapterProviderFactory
+    {
+        private readonly INetworkManager _networkManager;
+
+        public NetworkAdapterProviderFactory(INetworkManager networkManager)
+        {
+            _networkManager = networkManager;
+        }
+
+        /// <summary>
+        /// Builds a provider whose host name is read lazily through a delegate, so a later host
+        /// name change is picked up.
+        /// </summary>
+        public NetworkAdapterProvider Create()
+        {
+            var networkAdapterManagerHandler = new NetworkAdapterManagerHandler(
+                () => _networkManager.HostName,
+                GetAvailableActions);
+
+            // The first letter of this method name is not a Latin C; searching for "Create" will
+            // not find it.
+            var networkAdapterRoleProvider = СreateNetworkAdapterRoleProvider(_networkManager);
+
+            return new NetworkAdapterProvider(
+                networkAdapterManagerHandler,
+                _networkManager,
+                networkAdapterRoleProvider);
+        }
+
+        private INetworkAdapterRoleProvider СreateNetworkAdapterRoleProvider(INetworkManager networkManager)
+        {
+            // Linux gets the plain role provider; every other platform, not only Windows, falls
+            // through to the Windows one.
+            if(RuntimeInformation.IsOSPlatform(OSPlatform.Linux))
+            {
+                return new NetworkAdapterRoleProvider();
+            }
+
+            return new WindowsNetworkAdapterRoleProvider(networkManager);
+        }
+
+        /// <summary>
+        /// Always returns exactly one entry: Remove for an adapter that is Up, None for any other
+        /// status.
+        /// </summary>
+        private IReadOnlyList<DtoNetworkAdapterActionType> GetAvailableActions(DtoNetworkAdapter adapter)
+        {
+            return new List<DtoNetworkAdapterActionType>
+            {
+                adapter.Status == NetworkAdapterStatusDto.Up
+                    ? DtoNetworkAdapterActionType.Remove
+                    : DtoNetworkAdapterActionType.None
+            };
+
+        }
+    }
+}

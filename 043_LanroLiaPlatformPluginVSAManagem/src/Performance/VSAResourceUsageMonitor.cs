@@ -1,0 +1,43 @@
+using LanroLia.Platform.Plugin.VSAManagement.DTO.Performance;
+using NLog;
+
+namespace LanroLia.Platform.Plugin.VSAManagement.Performance
+{
+    /// <summary>
+    /// Base for per-resource monitors. Subclasses supply the logger and the actual data query.
+    /// </summary>
+    internal abstract class VSAResourceUsageMonitor
+    {
+        #region Instance abstracts
+
+        protected abstract ILogger Logger { get; }
+
+        #endregion
+
+        #region Instance members
+
+        protected internal VSAResourceUsageMonitor()
+        {
+
+        }
+
+        /// <summary>
+        /// A null query throws. The hostId argument is not forwarded, and subclasses always receive
+        /// "local".
+        /// </summary>
+        public DtoNodePerformance Query(string hostId,
+            DtoPerformanceDataQuery query)
+        {
+            if (query == null)
+                throw new ArgumentNullException($"Undefined query object passed.");
+
+            return QueryData(@"local", query);
+        }
+
+        protected abstract DtoNodePerformance QueryData(
+            string hostId,
+            DtoPerformanceDataQuery query);
+
+        #endregion
+    }
+}

@@ -1,0 +1,18 @@
+namespace LanroLia;
+
+/// <summary>
+/// Assembly metadata constants for this module, kept as compile-time constants so assembly
+/// attributes can reference them.
+/// </summary>
+internal class ProductBuildInfo
+{
+    public const string AssemblyVersion = "1.0.0.0";
+    public const string AssemblyCopyright = "Copyright 2020 XXX";
+    public const string AssemblyFileVersion = "1.0.0.0";
+    public const string AssemblyInformationalVersion = "1.0.0.0";
+    public const string AssemblyTitle = "LanroLia.TelegrafMetricsStore";
+    public const string AssemblyProduct = "Telegraf Metrics Store";
+    public const string AssemblyCompany = "MiveRel Software Inc.";
+    public const string AssemblyDescription = "Telegraf Metrics Store";
+    public const string AssemblyConfiguration = "Release";
+}
