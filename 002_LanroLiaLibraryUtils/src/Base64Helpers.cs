@@ -1,7 +1,7 @@
 using System;
 using System.Text;
 
-namespace LanroLia.Library.Utils
+namespace LanroLia.Utils
 {
     public static class Base64Helpers
     {

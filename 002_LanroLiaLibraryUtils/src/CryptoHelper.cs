@@ -5,7 +5,7 @@ using System.Linq;
 using System.Security.Cryptography;
 using System.Text;
 
-namespace LanroLia.Library.Utils
+namespace LanroLia.Utils
 {
 
     /// <summary>

@@ -1,6 +1,6 @@
 using System;
 
-namespace LanroLia.Library.Utils
+namespace LanroLia.Utils
 {
     /// <summary>
     /// Attribute for CryptoHelper. Add this to any properties or fields of type string.

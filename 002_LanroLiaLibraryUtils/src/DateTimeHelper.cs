@@ -1,7 +1,7 @@
 using System;
 using System.Text.RegularExpressions;
 
-namespace LanroLia.Library.Utils
+namespace LanroLia.Utils
 {
     public static class DateTimeHelper
     {
@@ -114,6 +114,18 @@ namespace LanroLia.Library.Utils
             // Z is copied as a literal and no conversion is done, so the value must already be
             // UTC.
             return utcTime.ToString("yyyy-MM-dd'T'HH:mm:ssZ");
+        }
+
+        /// <summary>
+        /// Parses a UTC offset "+hh:mm", "+hhmm" or "+hh" (the sign is required), e.g. "+02:00" or "-0530".
+        /// </summary>
+        public static TimeSpan ParseUtcOffset(string utcOffset)
+        {
+            var m = Regex.Match(utcOffset?.Trim() ?? "", @"^([+-])(\d{2}):?(\d{2})?$");
+            if (!m.Success)
+                throw new FormatException($"Invalid UTC offset '{utcOffset}'.");
+            var offset = new TimeSpan(int.Parse(m.Groups[2].Value), m.Groups[3].Success ? int.Parse(m.Groups[3].Value) : 0, 0);
+            return m.Groups[1].Value == "-" ? offset.Negate() : offset;
         }
     }
 }

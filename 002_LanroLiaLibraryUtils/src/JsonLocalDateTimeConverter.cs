@@ -1,4 +1,5 @@
 using Newtonsoft.Json;
+using LanroLia.Utils;
 using System;
 using System.Globalization;
 

@@ -5,7 +5,7 @@ using System.Net.NetworkInformation;
 using System.Collections.Generic;
 using System.Linq;
 
-namespace LanroLia.Library.Utils
+namespace LanroLia.Utils
 {
     public static class NetHelper
     {
@@ -182,6 +182,29 @@ namespace LanroLia.Library.Utils
             // TryParse also accepts forms such as "1" or "10.1", so this checks syntax only, not
             // that the text is dotted-quad.
             return IPAddress.TryParse(ipAddressStr, out ipAddressInt);
+        }
+
+        /// <summary>
+        /// The IPv4 unicast addresses of the network interface with the given name; empty when there is none.
+        /// </summary>
+        public static IPAddress[] GetIpAddresses(string interfaceName)
+        {
+            return NetworkInterface.GetAllNetworkInterfaces()
+                .Where(n => n.Name == interfaceName)
+                .SelectMany(n => n.GetIPProperties().UnicastAddresses)
+                .Select(a => a.Address)
+                .Where(a => a.AddressFamily == AddressFamily.InterNetwork)
+                .ToArray();
+        }
+
+        /// <summary>
+        /// The hardware address of the network interface with the given name; null when there is none.
+        /// </summary>
+        public static PhysicalAddress GetMacAddress(string interfaceName)
+        {
+            return NetworkInterface.GetAllNetworkInterfaces()
+                .FirstOrDefault(n => n.Name == interfaceName)?
+                .GetPhysicalAddress();
         }
     }
 }

@@ -4,7 +4,7 @@ using System.IO;
 using LanroLia.Library.Utils;
 
 
-namespace LanroLia.Library.Utils
+namespace LanroLia.Utils
 {
     /// <summary>
     /// Holds the init vector and pass phrase, kept as JSON in a file next to the executable.

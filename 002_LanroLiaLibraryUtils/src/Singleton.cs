@@ -1,7 +1,7 @@
 using System;
 using System.Threading;
 
-namespace LanroLia.Library.Utils
+namespace LanroLia.Utils
 {
     /// <summary>
     /// T may have a non-public constructor; it is created once, on first use of Instance.

@@ -3,7 +3,7 @@ using System.Linq;
 using System.Reflection;
 using System.Collections.Generic;
 
-namespace LanroLia.Library.Utils
+namespace LanroLia.Utils
 {
     public static class TypesHelper
     {
@@ -29,7 +29,7 @@ namespace LanroLia.Library.Utils
         /// With an assembly given, every concrete class in it is searched; without one, only the
         /// LanroLia assemblies.
         /// </summary>
-        public static IEnumerable<Type> GetTypesWithBase<TBase>(Assembly searchInAssembly = null) where TBase : class
+        public static IEnumerable<Type> GetTypesWithBase<TBase>(this Assembly searchInAssembly) where TBase : class
         {
             IEnumerable<TypeInfo> query = null;
             if (searchInAssembly != null)

@@ -5,7 +5,7 @@ using System.IO.Compression;
 using System.Linq;
 using System.Runtime;
 
-namespace LanroLia.Library.Utils
+namespace LanroLia.Utils
 {
     public static class ZipHelper
     {
@@ -77,7 +77,7 @@ namespace LanroLia.Library.Utils
                       
                         currentBytes += i;
                         // Reports a 0 to 1 fraction of all bytes in all folders, not per file.
-                        progress.Report(currentBytes / totalBytes);
+                        progress?.Report(currentBytes / totalBytes);
                     }), null))
                         stream.CopyTo(outStream);
                 }
@@ -118,7 +118,7 @@ namespace LanroLia.Library.Utils
                         {
                             
                             currentBytes += i;
-                            progress.Report(currentBytes / totalBytes);
+                            progress?.Report(currentBytes / totalBytes);
                         }));
                         inStream.CopyTo(stream);
                     }

@@ -8,6 +8,7 @@ using NLog;
 using LanroLia.Common.Log;
 using LanroLia.Utils;
 using LanroLia.Utils.Communication;
+using RestClient = LanroLia.Utils.Communication.RestClient;
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -118,7 +119,7 @@ namespace AccountProvider.vCenter
 
                 AccountProvider.Models.User user = ReflectVCenterUser(validationResponse);
 
-                return new UserAuthenticationContext(authenticated: false, user, "SSO validation failed.");
+                return new UserAuthenticationContext(successfully: false, user, "SSO validation failed.");
             }
 
             AccountProvider.Models.User signInUser = ReflectVCenterUser(validationResponse);

@@ -26,6 +26,8 @@ namespace LanroLia.NetworkManager.Network
         private const string NETWORK_MANAGER_NMCLI_VALUE = "nmcli";
         private const string NETWORK_MANAGER_NETPLAN_VALUE = "netplan";
         private const string NETWORK_ADAPTER_HARDCODE_CONFIG = "NetworkAdapterHardCodeConfig:Adapters";
+        private const string HOST_NAME_FILE_VALUE = "GeneralOptions:HostNameFile";
+        private const string HOSTS_FILE_VALUE = "GeneralOptions:HostsFile";
 
         private readonly INetworkConfigurationManager _netConfigManager;
         private readonly ReadWriteLockSlim _lock;
@@ -68,7 +70,8 @@ namespace LanroLia.NetworkManager.Network
                     switch (linuxManager)
                     {
                         case NETWORK_MANAGER_NETPLAN_VALUE:
-                            return new ScriptNetworkConfigurationManager(new AdapterInfoHardCoder(pointConfigList));
+                            return new ScriptNetworkConfigurationManager(new AdapterInfoHardCoder(pointConfigList),
+                                configuration.GetValue<string>(HOST_NAME_FILE_VALUE), configuration.GetValue<string>(HOSTS_FILE_VALUE));
                         case NETWORK_MANAGER_NMCLI_VALUE:
                             return new NetworkConfigurationManagerLinux();
                         default:

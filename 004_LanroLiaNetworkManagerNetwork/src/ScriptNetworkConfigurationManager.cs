@@ -21,19 +21,26 @@ namespace LanroLia.NetworkManager.Network
     /// </summary>
     internal sealed class ScriptNetworkConfigurationManager : INetworkConfigurationManager
     {
-        private const string LinuxHostNameFileName = "/etc/hostname";
-        private const string LinuxHostsFileName = "/etc/hosts";
+        internal const string DefaultHostNameFileName = "/etc/hostname";
+        internal const string DefaultHostsFileName = "/etc/hosts";
         private const string GetNetworkSettingsCommand = "iface_params get";
         private const string UpdateNetworkSettingsCommand = "iface_params set -c";
 
         private IAdapterInfoHardCoder _adapterInfoHardCoder;
+        private readonly string LinuxHostNameFileName;
+        private readonly string LinuxHostsFileName;
         private readonly ILogger _logger = LogManager.GetCurrentClassLogger();
         private readonly ConcurrentDictionary<string, NetworkAdapterInfo> _cachedAdapters
             = new ConcurrentDictionary<string, NetworkAdapterInfo>();
 
-        public ScriptNetworkConfigurationManager(IAdapterInfoHardCoder adapterInfoHardCoder)
+        /// <param name="hostNameFileName">Host name file (setting; default /etc/hostname).</param>
+        /// <param name="hostsFileName">Hosts file (setting; default /etc/hosts).</param>
+        public ScriptNetworkConfigurationManager(IAdapterInfoHardCoder adapterInfoHardCoder,
+            string hostNameFileName = null, string hostsFileName = null)
         {
             _adapterInfoHardCoder = adapterInfoHardCoder;
+            LinuxHostNameFileName = string.IsNullOrEmpty(hostNameFileName) ? DefaultHostNameFileName : hostNameFileName;
+            LinuxHostsFileName = string.IsNullOrEmpty(hostsFileName) ? DefaultHostsFileName : hostsFileName;
         }
 
         #region Public methods

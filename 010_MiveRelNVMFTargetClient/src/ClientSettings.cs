@@ -1,8 +1,8 @@
 using Microsoft.Extensions.Configuration;
-using MiveRel.NVMFTarget.Client.CommandExecutor;
-using MiveRel.NVMFTarget.Client.Interfaces;
+using Spdk.Client.CommandExecutor;
+using Spdk.Client.Interfaces;
 
-namespace MiveRel.NVMFTarget.Client;
+namespace Spdk.Client;
 
 public class ClientSettings
 {

@@ -6,16 +6,16 @@ using System.Threading.Tasks;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using NLog;
-using MiveRel.NVMFTarget.Client.CommandExecutor;
-using MiveRel.NVMFTarget.Client.Exceptions;
-using MiveRel.NVMFTarget.Client.Interfaces;
-using MiveRel.NVMFTarget.Client.Models;
-using MiveRel.NVMFTarget.Client.Models.Enums;
-using MiveRel.NVMFTarget.Client.Utilities;
+using Spdk.Client.CommandExecutor;
+using Spdk.Client.Exceptions;
+using Spdk.Client.Interfaces;
+using Spdk.Client.Models;
+using Spdk.Client.Models.Enums;
+using Spdk.Client.Utilities;
 
-namespace MiveRel.NVMFTarget.Client;
+namespace Spdk.Client;
 
-public sealed class NVMFTargetClient : INVMFTargetClient
+public sealed class SpdkClient : INVMFTargetClient
 {
     private readonly ClientSettings _clientSettings;
     private readonly ILogger _logger = LogManager.GetCurrentClassLogger();
@@ -23,17 +23,17 @@ public sealed class NVMFTargetClient : INVMFTargetClient
     private bool _isInitialized;
     public bool IsInitialized => _isInitialized;
 
-    private NVMFTargetClient(ClientSettings clientSettings)
+    private SpdkClient(ClientSettings clientSettings)
     {
         _clientSettings = clientSettings;
         // The client cannot run anything without an executor, so construction fails early.
         if (_clientSettings.CommandExecutor == null)
-            throw new NVMFTargetClientException(ClientMessage.COMMANDEXECUTOR_IS_NULL);
+            throw new SpdkClientException(ClientMessage.COMMANDEXECUTOR_IS_NULL);
     }
 
-    public static NVMFTargetClient CreateInstance(ClientSettings clientSettings)
+    public static SpdkClient CreateInstance(ClientSettings clientSettings)
     {
-        return new NVMFTargetClient(clientSettings);
+        return new SpdkClient(clientSettings);
     }
 
     #region basic
@@ -72,7 +72,7 @@ public sealed class NVMFTargetClient : INVMFTargetClient
                     Result = new JArray(JToken.FromObject(new ScriptErrorResult
                         {Code = command?.ExitCode ?? 1, OtherMessage = "initialization error"}))
                 };
-                throw new NVMFTargetClientException(JsonConvert.SerializeObject(result));
+                throw new SpdkClientException(JsonConvert.SerializeObject(result));
             }
         }
 
@@ -222,6 +222,36 @@ public sealed class NVMFTargetClient : INVMFTargetClient
         _logger.Debug("bdev_delete.sh successfully delete device: " + bDevName);
     }
 
+    /// <summary>
+    /// Starts the service again with the parameters of the last InitializeService, so changed
+    /// settings of the service are taken up.
+    /// </summary>
+    public void ReinitializeService()
+    {
+        if (_serviceParams == null) ThrowExceptionByClient(ClientMessage.SERVICE_NOT_INITIALIZED);
+        _isInitialized = false;
+        InitializeService(_serviceParams);
+    }
+
+    /// <summary>
+    /// Returns the configuration the service was started with (subsystems and their RPC calls).
+    /// </summary>
+    public SpdkInitialConfig GetSpdkInitialConfig()
+    {
+        if (!_isInitialized)
+        {
+            _logger.Debug("Service not initialized");
+            ThrowExceptionByClient(ClientMessage.SERVICE_NOT_INITIALIZED);
+        }
+
+        var result = _clientSettings.CommandExecutor.Execute(new CommandDescriptor
+        {
+            Command = $"bash {Quote(Path.Combine(_serviceParams.ScriptsPath, ScriptNames.GetInitialConfigBashFile))} {Quote(_serviceParams.ServicePath)}"
+        });
+        ThrowExceptionIfCommandFailed(result);
+        return JsonConvert.DeserializeObject<SpdkInitialConfig>(result.StdOut);
+    }
+
     private void KillServiceIfRunning()
     {
         _logger.Debug("Clear nvmf service in vm");
@@ -271,7 +301,7 @@ public sealed class NVMFTargetClient : INVMFTargetClient
             Status = ExecutionStatus.Failed,
             Result = new JArray(JToken.FromObject(new ScriptErrorResult {Code = code, OtherMessage = message}))
         };
-        throw new NVMFTargetClientException(JsonConvert.SerializeObject(response));
+        throw new SpdkClientException(JsonConvert.SerializeObject(response));
     }
 
     #endregion

@@ -4,6 +4,7 @@ using System.Xml.Serialization;
 using NLog;
 using LanroLia.Common.Log;
 using LanroLia.Common.Log.Extenssions;
+using LanroLia.Common.Log.Extensions;
 using LanroLia.Common.Localization.Converters;
 
 namespace LanroLia.Common.Localization

@@ -10,5 +10,7 @@ namespace SshManagement
         Task<HashSet<string>> GetSshAccessAllowedUsersAsync();
 
         void ChangeSshSettings(SshConfig config);
+
+        Task ChangeSshSettingsAsync(SshConfig config);
     }
 }

@@ -12,10 +12,17 @@ namespace SshManagement
     {
         /// <summary>
         /// {0} is the user name, already checked by GetUserConfigPath, so one user maps to exactly
-        /// one file.
+        /// one file. The path is relative to the SSH config folder.
         /// </summary>
-        const string SshUserConfigPathTemplete = "/etc/ssh/sshd_config.d/sshd_config_for_{0}.conf";
+        const string SshUserConfigPathTemplete = "sshd_config.d/sshd_config_for_{0}.conf";
+        internal const string DefaultSshConfigFolder = "/etc/ssh";
         private ILogger _logger = PlatformLogManager.GetDefaultLogger();
+        private readonly string _sshConfigFolder;
+
+        internal LinuxSshConfigurator(string sshConfigFolder = DefaultSshConfigFolder)
+        {
+            _sshConfigFolder = string.IsNullOrEmpty(sshConfigFolder) ? DefaultSshConfigFolder : sshConfigFolder;
+        }
 
         public void DisableSSH() =>
             OsServices.DisableSSH();
@@ -53,7 +60,7 @@ namespace SshManagement
         public void ForbidConnectUserSHH(string username) =>
             BashToShellAdapter.ExecuteBashCommand($"rm {QuoteForShell(GetUserConfigPath(username))}");
 
-        private static string GetUserConfigPath(string username)
+        private string GetUserConfigPath(string username)
         {
             // A '/' could move the path out of the config directory, and whitespace or control
             // characters would split the AllowUsers line, so such names are rejected.
@@ -63,7 +70,7 @@ namespace SshManagement
                 throw new ArgumentException($"Invalid user name '{username}'.", nameof(username));
             }
 
-            return string.Format(SshUserConfigPathTemplete, username);
+            return Path.Combine(_sshConfigFolder, string.Format(SshUserConfigPathTemplete, username));
         }
 
         /// <summary>
@@ -79,9 +86,9 @@ namespace SshManagement
 
         private async Task<string[]> GetAllowedUsersAsync()
         {
-            // Every AllowUsers line under /etc/ssh counts, not just per-user files; names are
-            // joined with spaces so one Split recovers them all.
-            const string getAllowedUsersCommand = "grep -rh -G 'AllowUsers .*' /etc/ssh/* | cut -d' ' -f2- | tr '\\n' ' '";
+            // Every AllowUsers line under the SSH config folder counts, not just per-user files;
+            // names are joined with spaces so one Split recovers them all.
+            var getAllowedUsersCommand = $"grep -rh -G 'AllowUsers .*' {QuoteForShell(_sshConfigFolder)}/* | cut -d' ' -f2- | tr '\\n' ' '";
             try
             {
                 var result = await BashToShellAdapter.ExecuteBashCommandAsync(getAllowedUsersCommand);

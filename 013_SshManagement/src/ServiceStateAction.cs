@@ -1,8 +1,5 @@
 namespace SshManagement
 {
-    /// <summary>
-    /// Restart is not offered; it happens only after user file changes.
-    /// </summary>
     public enum ServiceStateAction
     {
         Enable,
@@ -11,6 +8,8 @@ namespace SshManagement
 
         Unmask,
 
-        Start
+        Start,
+
+        Restart
     }
 }

@@ -19,6 +19,9 @@ namespace SshManagement
         public Task<HashSet<string>> GetSshAccessAllowedUsersAsync() =>
             _sshConfigurator.GetSshAccessAllowedUsersAsync();
 
+        public Task ChangeSshSettingsAsync(SshConfig config) =>
+            Task.Run(() => ChangeSshSettings(config));
+
         /// <summary>
         /// Order: the state action runs first, then grants, then revocations, and finally a restart
         /// so sshd reloads the changed files.
@@ -42,6 +45,9 @@ namespace SshManagement
                         break;
                     case ServiceStateAction.Start:
                         StartSSH();
+                        break;
+                    case ServiceStateAction.Restart:
+                        RestartSSH();
                         break;
                     default:
                         // ServiceStateAction values without a case here fail before any user files

@@ -7,9 +7,10 @@ namespace SshManagement
     {
         private ISshConfigurator _sshConfigurator;
 
-        public SshManagerFactory()
+        /// <param name="sshConfigFolder">SSH config folder (setting; default /etc/ssh).</param>
+        public SshManagerFactory(string sshConfigFolder = LinuxSshConfigurator.DefaultSshConfigFolder)
         {
-            _sshConfigurator = new LinuxSshConfigurator();
+            _sshConfigurator = new LinuxSshConfigurator(sshConfigFolder);
         }
 
         public ISshManager Create() => new SshManager(_sshConfigurator);

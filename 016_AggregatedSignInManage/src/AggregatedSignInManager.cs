@@ -75,7 +75,7 @@ namespace AggregatedSignInManage
             }
 
             // This is reached only when every manager threw or the array is empty.
-            return new SignInContext(new Authentication.AuthenticationContext("Unknown error."));
+            return new SignInContext(new AuthenticationContext("Unknown error."));
         }
 
         /// <summary>
@@ -115,7 +115,7 @@ namespace AggregatedSignInManage
         /// <summary>
         /// Gets user by token.
         /// </summary>
-        public Common.SignInManagement.Dto.UserSessionContext GetUserByToken(string token)
+        public UserSessionContext GetUserByToken(string token)
         {
             return GetSignInManagerBasedOnToken(token).GetUserByToken(token);
         }

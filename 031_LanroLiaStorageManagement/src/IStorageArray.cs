@@ -66,6 +66,8 @@ namespace LanroLia.Storage.Management
 
         LicenseActivateResult ActivateLicense(LicenseUpload licenseUpload);
 
+        LicenseRemoveResult DeleteLicense();
+
         DtoOperationResult RescanPhysicalDisks(string nodeId);
 
         DtoOperationResult CreateStorageVolume(CreateStorageVolumeParams createStorageVolumeParams,

@@ -1,7 +1,6 @@
 using Microsoft.Extensions.Configuration;
 using Microsoft.IdentityModel.Tokens;
 using NLog;
-using LanroLia.Common.Logger;
 using LanroLia.Utils.Linux;
 
 using System;

@@ -83,7 +83,7 @@ namespace LanroLia.Common.InterfaceProvider.Rest
                 _platform = platform;
                 ModelsMapper = new ComponentsModelMapper();
 
-                InitilizeProviderEnv();
+                InitializeProviderEnv();
 
                 // The builder is configured in a fixed order: logging, then derived-class
                 // configuration, then logging filters, and Kestrel last.
@@ -127,6 +127,18 @@ namespace LanroLia.Common.InterfaceProvider.Rest
         }
 
         /// <summary>
+        /// Stops the web host when the platform shuts down.
+        /// </summary>
+        protected override void Dispose(bool disposing)
+        {
+            if (disposing)
+            {
+                _host?.StopAsync().GetAwaiter().GetResult();
+            }
+            base.Dispose(disposing);
+        }
+
+        /// <summary>
         /// Removes the summary file after the base reset, so that stale connection details are not
         /// left behind.
         /// </summary>
@@ -137,7 +149,7 @@ namespace LanroLia.Common.InterfaceProvider.Rest
         }
 
         /// <summary>
-        /// Load InterfaceProviderRest appsettings.json, to load more settings use InitilizeProviderEnv()
+        /// Load InterfaceProviderRest appsettings.json, to load more settings use InitializeProviderEnv()
         /// </summary>
         /// <param name="platform">Platform object.</param>
         /// <returns>InterfaceProviderRestSettings file content.</returns>
@@ -147,7 +159,7 @@ namespace LanroLia.Common.InterfaceProvider.Rest
         /// Initializes the provider environment.
         /// This method is called during initialization, before the web host is built.
         /// </summary>
-        protected virtual void InitilizeProviderEnv()
+        protected virtual void InitializeProviderEnv()
         { }
 
         /// <summary>

@@ -1,5 +1,4 @@
 using LanroLia.Common.Authentication;
-using LanroLia.Common.Authentication.DB;
 using LanroLia.Common.Authentication.DTO;
 using LanroLia.Common.Data.Model.Mapper;
 using LanroLia.Common.InterfaceProvider.Rest.Configuration;
@@ -144,7 +143,7 @@ namespace LanroLia.Common.InterfaceProvider.Rest
                 {
                     app.UseAuthentication();
                 }
-                loggerFactory.AddNLog();
+                loggerFactory.AddProvider(new NLogLoggerProvider());
                 if (_settings.ConfigureCors)
                 {
                     // Set Cors headers
@@ -274,6 +273,8 @@ namespace LanroLia.Common.InterfaceProvider.Rest
                     {
                         options.Filters.Add(new RequireHttpsAttribute());
                     }
+                    // UseMvc below needs the MVC router.
+                    options.EnableEndpointRouting = false;
                 });
         }
         /// <summary>

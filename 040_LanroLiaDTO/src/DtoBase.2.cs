@@ -9,8 +9,7 @@ namespace LanroLia.DTO
 	}
 
 	[Serializable]
-	[DataContract]
-	public abstract class DtoBase<TUid> : IDtoBase
+	public abstract partial class DtoBase<T> : IDtoBase
 	{
 		/// <summary>
 		/// Value-type identifiers come back boxed, so callers must cast or unbox.
@@ -18,13 +17,6 @@ namespace LanroLia.DTO
 		public object GetUid()
 		{
 			return Uid;
-		}
-
-		[DataMember]
-		public TUid Uid { get; set; }
-
-		protected DtoBase()
-		{
 		}
 	}
 }

@@ -10,7 +10,7 @@ namespace LanroLia.DTO;
 /// </summary>
 /// <typeparam name="T">The type of the key.</typeparam>
 [DataContract]
-public class DtoBase<T> : ICloneable
+public partial class DtoBase<T> : ICloneable
 {
     /// <summary>
     /// The unique identifier of the object.
@@ -39,4 +39,15 @@ public class DtoBase<T> : ICloneable
     /// </summary>
     /// <returns>A clone of the object.</returns>
     public virtual object Clone() => MemberwiseClone();
+}
+
+/// <summary>
+/// Base class for DTOs keyed by a string.
+/// </summary>
+[DataContract]
+public abstract class DtoBase : DtoBase<string>
+{
+    protected DtoBase() { }
+
+    protected DtoBase(string uid) : base(uid) { }
 }

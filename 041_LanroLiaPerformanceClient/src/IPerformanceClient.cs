@@ -22,6 +22,11 @@ namespace LanroLia.Performance.Client
         void SaveMetrics(SaveMetricsRequest request);
 
         /// <summary>
+        ///     Creates the secondary indexes of the table's set "{Set}.{TableName}"
+        /// </summary>
+        void CreateSecondaryIndexes(string tableName);
+
+        /// <summary>
         ///      Provides method for getting all metrics by query
         /// </summary>
         /// <param name="query">GetMetriques query</param>

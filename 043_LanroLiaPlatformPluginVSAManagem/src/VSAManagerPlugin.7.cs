@@ -589,11 +589,6 @@ namespace LanroLia.Platform.Plugin.VSAManagement
 
         #region Private Fields
 
-        /// <summary>
-        /// Static, so one mapper is shared by all plugin instances. It stays null until
-        /// InitializeMappers runs.
-        /// </summary>
-        internal static ComponentsModelMapper _componentsModelMapper = null;
 
         /// <summary>
         /// Maps each file-share outcome to an HTTP-style status code. Several outcomes share a

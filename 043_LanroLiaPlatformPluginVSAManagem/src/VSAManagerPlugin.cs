@@ -223,12 +223,15 @@ namespace LanroLia.Platform.Plugin.VSAManagement
         }
 
         /// <summary>
-        /// Command names come from the EPluginCommand enum, not from the annotated methods. A new
-        /// handler must also be added to that enum to be reported as supported.
+        /// Command names are those of the annotated handler methods, the same ones the access
+        /// rules are built from.
         /// </summary>
         public override IEnumerable<string> GetSupportedCommandNames()
         {
-            return typeof(EPluginCommand).GetEnumNames();
+            return typeof(VSAManagerPlugin)
+                .GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.InvokeMethod)
+                .Select(p => p.GetCustomAttribute<PluginCommandHandlerAttribute>()?.CommandName)
+                .Where(p => p != null);
         }
 
 

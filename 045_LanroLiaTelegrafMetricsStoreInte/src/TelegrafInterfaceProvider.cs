@@ -27,7 +27,7 @@ namespace LanroLia.Telegraf.MetricsStore.InterfaceProvider
         /// Used as the component identity, so changing it makes the provider a different component
         /// to the platform.
         /// </summary>
-        public const string ProviderUid = "C7CC2DBE-E5BA-46B4-B877-87928DB12149}";
+        public const string ProviderUid = "C7CC2DBE-E5BA-46B4-B877-87928DB12149";
         public const string ProviderType = "LanroLia.Telegraf.MetricsStore.InterfaceProvider";
         public const string ProviderName = "TelegrafMetricsStoreInterfaceProvider";
         public const string ProviderDescription = "REST provider for Telegraf Metrics Store";

@@ -101,10 +101,26 @@ namespace LanroLia.Telegraf.MetricsStore.InterfaceProvider
 
         /// <summary>
         /// Chooses the store: the MetricsStoreFileStub parameter switches to a local JSON file,
-        /// otherwise metrics go to the performance client with generated ids.
+        /// otherwise metrics go to the performance client with generated ids. The resampled samples
+        /// go to the performance client in both modes.
         /// </summary>
         private void ConfigureMetricsStore(IServiceCollection services)
         {
+            services.Configure<Performance.Client.DTO.DtoPerformanceClientSettings>(
+                Configuration.GetSection("TelegrafMetricsStoreInterfaceProvider:PerformanceStore"));
+
+            services.Configure<SmartMetricIdGeneratorOptions>(
+                Configuration.GetSection("TelegrafMetricsStoreInterfaceProvider:MetricIdGenerator"));
+            services.AddSingleton<IMetricIdGenerator, SmartMetricIdGenerator>();
+
+            // A factory is used because PerformanceClient takes the settings object itself,
+            // not IOptions.
+            services.AddSingleton<Performance.Client.IPerformanceClient, Performance.Client.PerformanceClient>(servs =>
+            {
+                var perfClientSettings = servs.GetService<Microsoft.Extensions.Options.IOptions<Performance.Client.DTO.DtoPerformanceClientSettings>>();
+                return new Performance.Client.PerformanceClient(perfClientSettings.Value);
+            });
+
             if (_platform.Parameters.TryGetParamValue("MetricsStoreFileStub", out string filePath))
             {
                 // Present but empty is treated as a configuration error rather than a silent
@@ -124,21 +140,6 @@ namespace LanroLia.Telegraf.MetricsStore.InterfaceProvider
             }
             else
             {
-                services.Configure<Performance.Client.DTO.DtoPerformanceClientSettings>(
-                    Configuration.GetSection("TelegrafMetricsStoreInterfaceProvider:PerformanceStore"));
-
-                services.Configure<SmartMetricIdGeneratorOptions>(
-                    Configuration.GetSection("TelegrafMetricsStoreInterfaceProvider:MetricIdGenerator"));
-                services.AddSingleton<IMetricIdGenerator, SmartMetricIdGenerator>();
-
-                // A factory is used because PerformanceClient takes the settings object itself,
-                // not IOptions.
-                services.AddSingleton<Performance.Client.IPerformanceClient, Performance.Client.PerformanceClient>(servs =>
-                {
-                    var perfClientSettings = servs.GetService<Microsoft.Extensions.Options.IOptions<Performance.Client.DTO.DtoPerformanceClientSettings>>();
-                    return new Performance.Client.PerformanceClient(perfClientSettings.Value);
-                });
-
                 services.AddSingleton<IMetricsStore, AerospikeMetricsStore>();
             }
         }

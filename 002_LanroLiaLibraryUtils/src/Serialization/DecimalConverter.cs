@@ -3,7 +3,7 @@ using System.Globalization;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 
-namespace LanroLia.Library.Utils.Serialization;
+namespace LanroLia.Utils.Serialization;
 
 /// <summary>
 /// Reads decimals from JSON numbers or strings, turning unparseable strings into zero. Writing is

@@ -3,7 +3,7 @@ using System.IO;
 using System.Runtime.Serialization.Json;
 using Newtonsoft.Json;
 
-namespace LanroLia.Library.Utils.Serialization;
+namespace LanroLia.Utils.Serialization;
 
 /// <summary>
 /// The New methods use Newtonsoft.Json. The others use DataContractJsonSerializer, which needs data

@@ -2,7 +2,7 @@ using System;
 using System.Linq;
 using System.Xml.Linq;
 
-namespace LanroLia.Library.Utils.Serialization;
+namespace LanroLia.Utils.Serialization;
 
 /// <summary>
 /// The serializer class wraps some basic serialization functionalities for different objects

@@ -6,7 +6,7 @@ using System.Xml;
 using System.Xml.Linq;
 using System.Xml.Serialization;
 
-namespace LanroLia.Library.Utils.Serialization;
+namespace LanroLia.Utils.Serialization;
 
 /// <summary>
 /// Provides methods to serialize and deserialize objects into or from XML.

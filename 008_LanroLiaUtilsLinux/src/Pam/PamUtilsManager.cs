@@ -1,5 +1,4 @@
 using NLog;
-using LanroLia.Common.Logger;
 using LanroLia.Utils.Linux.Pam.Interop;
 using LanroLia.Utils.Linux.Pam.PythonImplementation;
 using System;

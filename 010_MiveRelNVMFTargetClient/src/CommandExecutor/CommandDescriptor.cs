@@ -1,4 +1,4 @@
-namespace MiveRel.NVMFTarget.Client.CommandExecutor;
+namespace Spdk.Client.CommandExecutor;
 
 public class CommandDescriptor
 {

@@ -1,10 +1,10 @@
 using Microsoft.Extensions.Configuration;
-using MiveRel.NVMFTarget.Client.CommandExecutor.Bash;
-using MiveRel.NVMFTarget.Client.CommandExecutor.Ssh;
-using MiveRel.NVMFTarget.Client.Interfaces;
-using MiveRel.NVMFTarget.Client.Models;
+using Spdk.Client.CommandExecutor.Bash;
+using Spdk.Client.CommandExecutor.Ssh;
+using Spdk.Client.Interfaces;
+using Spdk.Client.Models;
 
-namespace MiveRel.NVMFTarget.Client.CommandExecutor;
+namespace Spdk.Client.CommandExecutor;
 
 public class CommandExecutorFactory
 {

@@ -1,21 +1,21 @@
 using System;
 
-namespace MiveRel.NVMFTarget.Client.Exceptions;
+namespace Spdk.Client.Exceptions;
 
-public class NVMFTargetClientException : Exception
+public class SpdkClientException : Exception
 {
     /// <summary>
     /// Keeps the message and inner exception of e, but not e itself.
     /// </summary>
-    public NVMFTargetClientException(Exception e) : base(e.Message, e.InnerException)
+    public SpdkClientException(Exception e) : base(e.Message, e.InnerException)
     {
     }
 
-    public NVMFTargetClientException(string message) : base(message)
+    public SpdkClientException(string message) : base(message)
     {
     }
 
-    public NVMFTargetClientException(string message, Exception innerExeption) : base(message, innerExeption)
+    public SpdkClientException(string message, Exception innerExeption) : base(message, innerExeption)
     {
     }
 }

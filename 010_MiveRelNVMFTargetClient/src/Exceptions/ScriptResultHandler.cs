@@ -2,11 +2,11 @@ using System;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using NLog;
-using MiveRel.NVMFTarget.Client.Utilities;
-using MiveRel.NVMFTarget.Client.CommandExecutor;
-using MiveRel.NVMFTarget.Client.Models;
+using Spdk.Client.Utilities;
+using Spdk.Client.CommandExecutor;
+using Spdk.Client.Models;
 
-namespace MiveRel.NVMFTarget.Client.Exceptions;
+namespace Spdk.Client.Exceptions;
 
 public class ScriptResultHandler
 {
@@ -30,7 +30,7 @@ public class ScriptResultHandler
     public static ScriptOutput ErrorHandler(CommandResult commandResult, bool castException = true)
     {
         if (commandResult == null)
-            throw new NVMFTargetClientException("command result is null");
+            throw new SpdkClientException("command result is null");
 
         if (commandResult.ExitCode == 0)
             return null;
@@ -118,7 +118,7 @@ public class ScriptResultHandler
 
         _logger.Debug(result.ToJson());
         if (castException)
-            throw new NVMFTargetClientException(result.ToJson());
+            throw new SpdkClientException(result.ToJson());
         else
             return result;
     }

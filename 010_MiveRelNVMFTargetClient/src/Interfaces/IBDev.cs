@@ -1,4 +1,4 @@
-namespace MiveRel.NVMFTarget.Client.Interfaces
+namespace Spdk.Client.Interfaces
 {
     /// <summary>
     /// Provides basic information about a block device.

@@ -1,6 +1,6 @@
-using MiveRel.NVMFTarget.Client.CommandExecutor;
+using Spdk.Client.CommandExecutor;
 
-namespace MiveRel.NVMFTarget.Client.Interfaces
+namespace Spdk.Client.Interfaces
 {
     /// <summary>
     /// Provides a method for executing bash commands.

@@ -1,9 +1,9 @@
 using System;
 using System.Collections.Generic;
-using MiveRel.NVMFTarget.Client.Models;
-using MiveRel.NVMFTarget.Client.Models.Enums;
+using Spdk.Client.Models;
+using Spdk.Client.Models.Enums;
 
-namespace MiveRel.NVMFTarget.Client.Interfaces
+namespace Spdk.Client.Interfaces
 {
     /// <summary>
     /// Provides capabilities for managing NVMe-oF service, by communicating with the linux machine.

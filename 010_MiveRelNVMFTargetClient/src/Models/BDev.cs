@@ -1,7 +1,7 @@
 using System.Runtime.Serialization;
-using MiveRel.NVMFTarget.Client.Interfaces;
+using Spdk.Client.Interfaces;
 
-namespace MiveRel.NVMFTarget.Client.Models;
+namespace Spdk.Client.Models;
 
 [DataContract]
 public class BDev : IBDev

@@ -1,6 +1,6 @@
 using System;
 
-namespace MiveRel.NVMFTarget.Client.Models;
+namespace Spdk.Client.Models;
 
 public static class ClientMessage
 {

@@ -1,6 +1,6 @@
 using System.Runtime.Serialization;
 
-namespace MiveRel.NVMFTarget.Client.Models
+namespace Spdk.Client.Models
 {
     /// <summary>
     /// The command executor type.

@@ -1,4 +1,4 @@
-namespace MiveRel.NVMFTarget.Client.Models;
+namespace Spdk.Client.Models;
 
 public class CreateBDevParams
 {

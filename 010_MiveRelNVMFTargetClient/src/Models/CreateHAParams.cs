@@ -1,6 +1,6 @@
-using MiveRel.NVMFTarget.Client.Models.Enums;
+using Spdk.Client.Models.Enums;
 
-namespace MiveRel.NVMFTarget.Client.Models;
+namespace Spdk.Client.Models;
 
 public class CreateHAParams : CreateBDevParams
 {

@@ -2,7 +2,7 @@ using System.Runtime.Serialization;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Converters;
 
-namespace MiveRel.NVMFTarget.Client.Models
+namespace Spdk.Client.Models
 {
     /// <summary>
     /// Serialized as strings, so the JSON carries "Completed" or "Failed", not numbers.
@@ -14,6 +14,9 @@ namespace MiveRel.NVMFTarget.Client.Models
         Completed,
 
         [EnumMember(Value = "Failed")]
-        Failed
+        Failed,
+
+        [EnumMember(Value = "ERROR")]
+        ERROR
     }
 }

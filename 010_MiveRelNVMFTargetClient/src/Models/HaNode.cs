@@ -1,8 +1,8 @@
 using System.Runtime.Serialization;
-using MiveRel.NVMFTarget.Client.Models.Enums;
+using Spdk.Client.Models.Enums;
 
 
-namespace MiveRel.NVMFTarget.Client.Models;
+namespace Spdk.Client.Models;
 
 [DataContract]
 public class NodeChannel

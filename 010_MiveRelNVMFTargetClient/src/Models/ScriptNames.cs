@@ -1,4 +1,4 @@
-namespace MiveRel.NVMFTarget.Client.Models
+namespace Spdk.Client.Models
 {
     /// <summary>
     /// File names of the scripts run for each operation; changing one means renaming the script on
@@ -15,5 +15,6 @@ namespace MiveRel.NVMFTarget.Client.Models
         public const string CreateHABashFile = "bdev_create_ha.sh";
         public const string GetHAInfoBashFile = "bdev_ha_info.sh";
         public const string ClearServiceBashFile = "clear_service.sh";
+        public const string GetInitialConfigBashFile = "get_initial_config.sh";
     }
 }

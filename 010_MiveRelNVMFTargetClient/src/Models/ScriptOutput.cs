@@ -1,9 +1,9 @@
 using Microsoft.Extensions.Configuration;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
-using MiveRel.NVMFTarget.Client.CommandExecutor;
+using Spdk.Client.CommandExecutor;
 
-namespace MiveRel.NVMFTarget.Client.Models;
+namespace Spdk.Client.Models;
 
 public class SshData
 {

@@ -1,6 +1,6 @@
 using System;
 
-namespace MiveRel.NVMFTarget.Client.Utilities;
+namespace Spdk.Client.Utilities;
 
 public static class Utils
 {

@@ -27,7 +27,7 @@ namespace LanroLia.Common.Localization.Converters
         {
             _config = Configuration.Default.WithDefaultLoader().WithCss();
             _context = BrowsingContext.New(_config);
-            _parser = new HtmlParser(context: _context);
+            _parser = new HtmlParser(default(HtmlParserOptions), context: _context);
         }
 
         public LocalizationResourceRaw Convert(string source)

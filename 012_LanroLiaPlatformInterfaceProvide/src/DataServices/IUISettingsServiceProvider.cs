@@ -1,6 +1,6 @@
 using LanroLia.Platform.InterfaceProvider.VSAManagement.WebService.Models.Params;
 using LanroLia.Platform.InterfaceProvider.VSAManagement.WebService.Models.UISettings;
-using LanroLia.Platform.InterfaceProvider.VSAManagement.WebService.Models.UISettings.DataConfigurators;
+using RENVITEC.InterfaceProvider.Rest.Api.Models;
 
 namespace LanroLia.Platform.InterfaceProvider.VSAManagement.DataServices
 {

@@ -1,6 +1,6 @@
 using LanroLia.Platform.InterfaceProvider.VSAManagement.Models;
 using LanroLia.Platform.InterfaceProvider.VSAManagement.WebService.Models.Params;
-using LanroLia.Platform.InterfaceProvider.VSAManagement.WebService.Models.Storage;
+using RENVITEC.InterfaceProvider.Rest.Api.Models.Storage;
 
 namespace LanroLia.Platform.InterfaceProvider.VSAManagement.DataServices
 {

@@ -14,7 +14,7 @@ using LanroLia.Platform.InterfaceProvider.VSAManagement.Models;
 using LanroLia.Platform.InterfaceProvider.VSAManagement.WebService.Models;
 using LanroLia.Platform.InterfaceProvider.VSAManagement.WebService.Models.Params;
 using LanroLia.Platform.InterfaceProvider.VSAManagement.WebService.Models.Performance;
-using LanroLia.Platform.InterfaceProvider.VSAManagement.WebService.Models.Storage;
+using RENVITEC.InterfaceProvider.Rest.Api.Models.Storage;
 using LanroLia.Platform.InterfaceProvider.VSAManagement.WebService.Models.Storage.Pool;
 using LanroLia.Platform.InterfaceProvider.Widgets.Models;
 using LanroLia.Platform.Plugin.VSA.DTO.Widgets;

@@ -28,7 +28,7 @@ using LanroLia.Platform.InterfaceProvider.VSAManagement.Models;
 using LanroLia.Platform.InterfaceProvider.VSAManagement.WebService.Models;
 using LanroLia.Platform.InterfaceProvider.VSAManagement.WebService.Models.Params;
 using LanroLia.Platform.InterfaceProvider.VSAManagement.WebService.Models.Performance;
-using LanroLia.Platform.InterfaceProvider.VSAManagement.WebService.Models.Storage;
+using RENVITEC.InterfaceProvider.Rest.Api.Models.Storage;
 using LanroLia.Platform.InterfaceProvider.VSAManagement.WebService.Models.Updater;
 using LanroLia.Platform.InterfaceProvider.VSAManagement.WebService.DataRepositories.DataProviders;
 using LanroLia.Platform.Plugin.VSAManagement.DTO;

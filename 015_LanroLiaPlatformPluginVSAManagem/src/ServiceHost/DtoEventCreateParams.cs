@@ -1,8 +1,5 @@
 using LanroLia.DTO;
 using LanroLia.Platform.Plugin.VSAManagement.DTO.FileShares;
-using LanroLia.Platform.Plugin.VSAManagement.DTO.Storage.Appliances;
-using LanroLia.Platform.Plugin.VSAManagement.DTO.Storage.Networking;
-using LanroLia.Platform.Plugin.VSAManagement.DTO.Storage.StoragePool;
 
 namespace LanroLia.Platform.Plugin.VSAManagement.DTO.ServiceHost
 {

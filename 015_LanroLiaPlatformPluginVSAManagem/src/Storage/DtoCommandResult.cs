@@ -1,7 +1,4 @@
 using LanroLia.DTO;
-using LanroLia.Platform.Plugin.UserManagement.Models;
-using LanroLia.Platform.Plugin.VSAManagement.Models.Storage;
-using LanroLia.Platform.Plugin.VSAManagement.Models.Storage.Lvm;
 
 namespace LanroLia.Platform.Plugin.VSAManagement.DTO.Storage
 {

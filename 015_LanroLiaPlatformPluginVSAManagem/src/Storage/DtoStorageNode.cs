@@ -60,6 +60,12 @@ namespace LanroLia.Platform.Plugin.VSAManagement.DTO.Storage
         /// </summary>
         public decimal FreeSpace { get; set; }
 
+        public decimal AvailableSizeForDiskCreation { get; set; }
+
+        public decimal AvailableCacheSizeMb { get; set; }
+
+        public DtoStorageNodeType NodeType { get; set; }
+
         /// <summary>
         /// Names of partner nodes; null or empty when the node has none.
         /// </summary>

@@ -40,7 +40,7 @@ public class LogCollector {
             string archivePath = Path.Combine(tempDownloadDstDirPath, archiveName);
 
             // Create archive from files
-            ZipHelper.CreateFromDirectories(new List<string> { tempDownloadDstDirPath }, archivePath, true, null);
+            ZipHelper.CreateFromDirectories(new List<string> { tempDownloadDstDirPath }, archivePath, null);
 
             // Generate URL to download archive
             return BuildRequestUrlToFile(endpointForDownload, tempDownloadTdDirName, archiveName);

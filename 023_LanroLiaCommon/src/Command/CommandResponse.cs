@@ -21,6 +21,15 @@ namespace LanroLia.Common.Command
 		{
 		}
 
+		protected CommandResponse(CommandResponse<T> response)
+		{
+			_result = response._result;
+			_failed = response._failed;
+			_asyncTaskId = response._asyncTaskId;
+			_errorMessage = response._errorMessage;
+			_reportFullPercents = response._reportFullPercents;
+		}
+
 		static private string GetExceptionMessage(Exception ex)
 		{
 			string msg = "";

@@ -19,6 +19,6 @@ public class CommandResultExecutionException : CommandExecutionException
 
     public CommandResultExecutionException(DtoOperationResult commandResult) : base(commandResult)
     {
-        ResultValue = commandResult.Value;
+        ResultValue = commandResult.Value as DtoBase;
     }
 }

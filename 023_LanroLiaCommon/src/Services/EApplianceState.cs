@@ -1,8 +1,5 @@
 using LanroLia.Common.Configuration;
-using LanroLia.Common.Entities;
-using LanroLia.Common.Extensions;
 using LanroLia.DTO;
-using LanroLia.DTO.Job;
 
 namespace LanroLia.Common.Services; 
 

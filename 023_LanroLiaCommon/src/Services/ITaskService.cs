@@ -1,8 +1,6 @@
 using LanroLia.Common.Command;
 using LanroLia.Common.Configuration;
-using LanroLia.Common.DTO.Task;
 using LanroLia.Common.Task;
-using LanroLia.DTO.Task;
 using TaskStatus = LanroLia.Common.Task.TaskStatus;
 
 namespace LanroLia.Common.Services;

@@ -35,24 +35,9 @@ namespace LanroLia.Storage.Management.DTO
     }
 
     /// <summary>
-    /// Pairs a result object with a status; the caller chooses both types.
-    /// </summary>
-    public class OperationResult<T1, T2>
-    {
-        public T1 ObjectModel { get; set; }
-
-        public T2 Status { get; set; }
-    }
-
-    /// <summary>
     /// The DataPool carries the whole pool definition; the same type is used for editing.
     /// </summary>
     public class CreationPoolParams
-    {
-        public DtoDataPool DataPool { get; set; }
-    }
-
-    public class EditingPoolParams
     {
         public DtoDataPool DataPool { get; set; }
     }
@@ -61,11 +46,6 @@ namespace LanroLia.Storage.Management.DTO
     /// Pools are addressed by a string id here, while volume requests use integer ids.
     /// </summary>
     public class DeletePoolParams
-    {
-        public string PoolId { get; set; }
-    }
-
-    public class RebuildPoolParams
     {
         public string PoolId { get; set; }
     }
@@ -90,16 +70,6 @@ namespace LanroLia.Storage.Management.DTO
         /// Chooses how the backing space is cleared; None (zero) is the default.
         /// </summary>
         public PoolClearMethod PoolClearMethod { get; set; }
-    }
-
-    /// <summary>
-    /// Only size and filesystem growth can change when editing a volume.
-    /// </summary>
-    public class EditStorageVolumeParams
-    {
-        public int VolumeId { get; set; }
-        public string Size { get; set; }
-        public bool EnableGrowFS { get; set; }
     }
 
     public class DeleteStorageVolumeParams

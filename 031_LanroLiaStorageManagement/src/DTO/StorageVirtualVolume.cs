@@ -66,9 +66,9 @@ namespace LanroLia.Storage.Management.DTO
         /// </summary>
         public bool HasSessions => Sessions > 0;
 
-        public VirtualVolume.TransportType? Transport { get; set; }
+        public Storage.VirtualVolume.TransportType? Transport { get; set; }
 
-        public IEnumerable<VirtualVolume.TargetAddress>? TargetAddresses { get; set; }
+        public IEnumerable<Storage.VirtualVolume.TargetAddress>? TargetAddresses { get; set; }
         public SyncJournalMode SyncJournalMode { get; set; }
 
         /// <summary>

@@ -1,6 +1,5 @@
 using Newtonsoft.Json;
 using RestSharp;
-using LanroLia.Storage.Management.Data.Rest;
 using LanroLia.Storage.Management.Types;
 using System;
 using System.Collections.Generic;

@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 
 using LanroLia.Storage.Management.DTO;
-using LanroLia.Storage.Management.Storage.Services.Physical;
 
 namespace LanroLia.Storage.Management.DataCache
 {

@@ -1,5 +1,3 @@
-using LanroLia.Common.Logger;
-using LanroLia.NetworkManager.SecCompHost;
 
 namespace LanroLia.Storage.Management.Firewall
 {

@@ -1,16 +1,14 @@
 using LanroLia.Common.DTO;
-using LanroLia.NetworkManager.Entities;
 using LanroLia.Storage.Management.DTO;
 using LanroLia.Storage.Management.HostComponent.Types;
-using LanroLia.Storage.Management.HostComponent.Types.Host;
 using LanroLia.Storage.Management.Types.Host;
 using System.Collections.Generic;
 using System.Threading.Tasks;
 using static System.Net.Mime.MediaTypeNames;
-using CreateVolumeParams = LanroLia.Storage.Management.HostComponent.Types.CreateVolumeParams;
-using CreateZFSPoolParams = LanroLia.Storage.Management.HostComponent.Types.CreateZFSPoolParams;
-using DeleteMDPoolParams = LanroLia.Storage.Management.HostComponent.Types.DeleteMDPoolParams;
-using DeleteZFSPoolParams = LanroLia.Storage.Management.HostComponent.Types.DeleteZFSPoolParams;
+using CreateVolumeParams = LanroLia.Storage.Management.DTO.CreateVolumeParams;
+using CreateZFSPoolParams = LanroLia.Storage.Management.DTO.CreateZFSPoolParams;
+using DeleteMDPoolParams = LanroLia.Storage.Management.DTO.DeleteMDPoolParams;
+using DeleteZFSPoolParams = LanroLia.Storage.Management.DTO.DeleteZFSPoolParams;
 
 namespace LanroLia.Storage.Management.HostComponent;
 

@@ -1,9 +1,9 @@
 using System.Collections.Generic;
 using LanroLia.Storage.Management.DTO;
 using LanroLia.Storage.Management.HostComponent.Types;
-using CreateZFSPoolParams = LanroLia.Storage.Management.HostComponent.Types.CreateZFSPoolParams;
-using DeleteMDPoolParams = LanroLia.Storage.Management.HostComponent.Types.DeleteMDPoolParams;
-using DeleteZFSPoolParams = LanroLia.Storage.Management.HostComponent.Types.DeleteZFSPoolParams;
+using CreateZFSPoolParams = LanroLia.Storage.Management.DTO.CreateZFSPoolParams;
+using DeleteMDPoolParams = LanroLia.Storage.Management.DTO.DeleteMDPoolParams;
+using DeleteZFSPoolParams = LanroLia.Storage.Management.DTO.DeleteZFSPoolParams;
 
 namespace LanroLia.Storage.Management.HostComponent;
 

@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using LanroLia.Storage.Management.SPDK.Client;
 using LanroLia.Storage.Management.Storage.Host;
 
 namespace LanroLia.Storage.Management.Interfaces

@@ -10,7 +10,7 @@ using LanroLia.Storage.Management.Types;
 
 namespace LanroLia.Storage.Management.Interfaces
 {
-    public interface IStorageManager
+    public interface IStorageArrayManager
     {
         string HostName { get; }
 
@@ -23,6 +23,8 @@ namespace LanroLia.Storage.Management.Interfaces
             IConfigurationRoot configurationRoot);
 
         LicenseActivateResult ActivateLicense(LicenseUpload licenseUpload);
+
+        LicenseRemoveResult DeleteLicense();
 
         /// <summary>
         /// The nodes are exposed as a read-only collection; new nodes are added through

@@ -1,5 +1,4 @@
 using LanroLia.Common.DTO.Appliance.Network;
-using LanroLia.Storage.Management.Helpers.CommandContext;
 using LanroLia.Storage.Management.Interfaces;
 using LanroLia.Storage.Management.NetworkManagement.RDMA;
 using LanroLia.Storage.Management.Storage.Remote;

@@ -1,4 +1,3 @@
-using LanroLia.Storage.Management.Helpers.CommandContext;
 using LanroLia.Storage.Management.NetworkManagement.HA;
 using LanroLia.Storage.Management.NetworkManagement.HA.DTO;
 using LanroLia.Storage.Management.Storage.Remote;

@@ -1,6 +1,4 @@
-using LanroLia.NetworkManager;
 using LanroLia.Storage.Management.NetworkManagement.HA;
-using LanroLia.StorageServices.Constants;
 using LanroLia.Storage.Management.Storage.VirtualVolume;
 using System.Collections.Generic;
 using System.Threading.Tasks;

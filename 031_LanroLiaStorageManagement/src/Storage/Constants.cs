@@ -1,9 +1,7 @@
 using PluginPersist.Entities;
-using LanroLia.Common.DTO.Storage.Model;
 using LanroLia.Storage.Management.Interfaces;
 using LanroLia.Storage.Management.Storage.Host;
 using System;
-using static LanroLia.Common.MiverelConstants;
 
 namespace LanroLia.Storage.Management.Storage
 {

@@ -30,6 +30,8 @@ namespace LanroLia.Storage.Management.Storage
         /// </summary>
         public string Name { get; set; }
 
+        public string VolumeId { get; set; }
+
         /// <summary>
         /// Размер выделяемой памяти хранилищу (в байтах)
         /// </summary>
@@ -97,11 +99,11 @@ namespace LanroLia.Storage.Management.Storage
             {
                 return _cacheSizeMb;
             }
-            // Depends on CacheMode being assigned first: with CacheMode.None any value is stored
+            // Depends on CacheMode being assigned first: with CacheMode.NONE any value is stored
             // as 0, so setting the size before the mode can drop or wrongly reject it.
             set
             {
-                if (CacheMode != CacheMode.None)
+                if (CacheMode != CacheMode.NONE)
                 {
                     // Example: with write-back, 64 throws and 128 is accepted, since the bound is
                     // minCacheSizeMb inclusive.

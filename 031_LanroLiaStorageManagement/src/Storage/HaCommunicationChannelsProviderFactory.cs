@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using LanroLia.Common.Command;
-using LanroLia.Storage.Management.Helpers.CommandContext;
 using LanroLia.Storage.Management.NetworkManagement.HA;
 
 namespace LanroLia.Storage.Management.Storage

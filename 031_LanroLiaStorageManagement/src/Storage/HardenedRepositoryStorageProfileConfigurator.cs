@@ -4,7 +4,6 @@ using LanroLia.Common.DTO;
 using LanroLia.Common.DTO.Extensions;
 using LanroLia.Storage.Management.Storage.HardenedRepositoryStorageProfileConfiguration;
 using LanroLia.Storage.Management.Storage.HardenedRepositoryStorageProfileConfiguration.HostComponent;
-using LanroLia.Storage.Management.Storage.HardenedRepositoryStorageProfileConfiguration.Utils;
 
 namespace LanroLia.Storage.Management.Storage
 {

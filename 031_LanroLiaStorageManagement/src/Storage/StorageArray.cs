@@ -5,13 +5,11 @@ using LanroLia.Common.DTO;
 using LanroLia.Common.Storage;
 using LanroLia.DTO;
 using LanroLia.Storage.Management.DTO;
-using LanroLia.Storage.Management.Exceptions;
-using LanroLia.Storage.Management.Get;
+using LanroLia.Library.Utils.Exceptions;
 using LanroLia.Storage.Management.Interfaces;
 using LanroLia.Storage.Management.LicenseManager;
 using LanroLia.Storage.Management.LocalizationResources;
 using LanroLia.Storage.Management.Maper;
-using LanroLia.Storage.Management.Utils;
 using LanroLia.Utils.Extensions;
 using System;
 using System.Collections.Generic;
@@ -35,7 +33,7 @@ namespace LanroLia.Storage.Management.Storage
         private bool isInitialized = false;
         private IHostSettingsProvider _hostSettingsProvider;
         private ProcessingStateManager _processingStateManager;
-        private IStorageManager _storageManager;
+        private IStorageArrayManager _storageManager;
         private WriteEvent _writeEventAction;
 
 
@@ -369,6 +367,11 @@ namespace LanroLia.Storage.Management.Storage
         public LicenseActivateResult ActivateLicense(LicenseUpload licenseUpload)
         {
             return _storageManager.ActivateLicense(licenseUpload);
+        }
+
+        public LicenseRemoveResult DeleteLicense()
+        {
+            return _storageManager.DeleteLicense();
         }
 
         public StorageUsage GetStorageUsage()

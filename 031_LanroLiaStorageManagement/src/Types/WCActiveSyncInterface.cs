@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using System.Linq;
 using LanroLia.Storage.Management.Converters;
 using Newtonsoft.Json;
-using LanroLia.Storage.Management.Utils;
 
 namespace LanroLia.Storage.Management.Types
 {

@@ -23,7 +23,7 @@ namespace LanroLia.Common.Authentication.AccountProviders
 
         public DtoUser GetUserInfo(string username)
         {
-            var accountInfo = PamUtils.GetUserInfo(username);
+            var accountInfo = PamUtilsManager.Instance.GetUserInfo(username);
             return ConvertToDtoUser(accountInfo);
         }
 
@@ -37,7 +37,7 @@ namespace LanroLia.Common.Authentication.AccountProviders
             {
                 // The Select is lazy, so the conversion runs only when the caller enumerates the
                 // result.
-                var _users = PamUtils.GetUsersInfo()?.Select(p => ConvertToDtoUser(p));
+                var _users = PamUtilsManager.Instance.GetUsersInfo()?.Select(p => ConvertToDtoUser(p));
                 return _users;
             }
             catch(Exception ex)
@@ -58,7 +58,7 @@ namespace LanroLia.Common.Authentication.AccountProviders
 
             try
             {
-                var authInfo = PamUtils.AuthenticateUser(username, password, out errorMessage);
+                var authInfo = PamUtilsManager.Instance.AuthenticateUser(username, password, out errorMessage);
 
                 if (authInfo == null)
                 {
@@ -96,7 +96,7 @@ namespace LanroLia.Common.Authentication.AccountProviders
 
             // The result of the add is confirmed by reading the user back, not by trusting this
             // call.
-            PamUtils.AddUser(username, password);
+            PamUtilsManager.Instance.AddUser(username, password, string.Empty, string.Empty);
 
             userInfo = GetUserInfo(username);
 
@@ -115,7 +115,7 @@ namespace LanroLia.Common.Authentication.AccountProviders
             _logger.Info("UpdateUserPassword started [Name:'" + username + "']");
 
             // Any failure here propagates to the caller, and the event is not raised.
-            PamUtils.UpdateUserPassword(username, oldPassword, newPassword);
+            PamUtilsManager.Instance.ChangeUserPassword(username, oldPassword, newPassword);
 
             var userInfo = GetUserInfo(username);
             if (userInfo == null)

@@ -19,6 +19,11 @@ public class DtoUserAccess : DtoUserIdentity
     /// UID of the session generated for the current user
     /// </summary>
     public string SessionUid { get; set; }
+
+    /// <summary>
+    /// Domain of the user in the application, given when the access is built
+    /// </summary>
+    public new string DomainName { get; set; }
     #endregion
 
     /// <summary>

@@ -15,6 +15,11 @@ public class DtoUserIdentity : DtoUser, IUserIdentity<string>, IUserIdentity
     public string OriginSystem => AuthenticationType;
 
     /// <summary>
+    /// Full (display) name of the user
+    /// </summary>
+    public string FullName { get; set; }
+
+    /// <summary>
     /// Default constructor
     /// </summary>
     public DtoUserIdentity()

@@ -1,4 +1,5 @@
 using AutoMapper;
+using AutoMapper.Internal;
 using LanroLia.Utils;
 using System;
 using System.Collections.Generic;
@@ -34,8 +35,15 @@ namespace LanroLia.Common.Data.Model.Mapper
             }
             return this;
         }
+        /// <summary>
+        /// Binds the model mappers of the calling assembly.
+        /// </summary>
+        [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         public ComponentsModelMapper BindAllModelMappers() {
-            foreach (var mapperType in TypesHelper.GetTypesWithBase<ModelDtoMapper>(Assembly.GetExecutingAssembly())
+            return BindAllModelMappers(TypesHelper.GetTypesWithBase<ModelDtoMapper>(Assembly.GetCallingAssembly()));
+        }
+        public ComponentsModelMapper BindAllModelMappers(IEnumerable<Type> mapperTypes) {
+            foreach (var mapperType in mapperTypes
                 .Where(mapperType => mapperType.GetConstructors(BindingFlags.Instance | BindingFlags.Public).FirstOrDefault() != null)) {
                 if (!RegisterModelMapper(mapperType))
                 {
@@ -166,7 +174,7 @@ namespace LanroLia.Common.Data.Model.Mapper
             }
             catch (Exception)
             {
-                TypeMap? map = _autoMapper.ConfigurationProvider.FindTypeMapFor(fromObject.GetType(), typeof(DestT));
+                TypeMap? map = _autoMapper.ConfigurationProvider.Internal().FindTypeMapFor(fromObject.GetType(), typeof(DestT));
                 if (map == null) 
                 {
                     throw new MapperNotFoundException(fromObject.GetType(), typeof(DestT));
@@ -177,7 +185,7 @@ namespace LanroLia.Common.Data.Model.Mapper
         private dynamic? MapWithAutomapperBySource(dynamic fromObject) {
             dynamic? result = null;
             Type fromType = fromObject.GetType();
-            List<TypeMap>? maps = _autoMapper.ConfigurationProvider.GetAllTypeMaps().Where(t => t.SourceType == fromType)?.ToList();
+            List<TypeMap>? maps = _autoMapper.ConfigurationProvider.Internal().GetAllTypeMaps().Where(t => t.SourceType == fromType)?.ToList();
             // Only a single map for the source type is used, because with several maps the
             // destination is ambiguous.
             if (maps.Count == 1) {

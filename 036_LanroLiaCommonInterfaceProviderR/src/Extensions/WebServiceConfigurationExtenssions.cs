@@ -8,7 +8,6 @@ using LanroLia.Common.Data.Model.Mapper;
 using LanroLia.Common.InterfaceProvider.Rest.Components;
 using LanroLia.Common.InterfaceProvider.Rest.DataServices;
 using LanroLia.Common.InterfaceProvider.Rest.DataServices.Stub;
-using LanroLia.Common.Logger;
 using LanroLia.Utils;
 
 namespace LanroLia.Common.InterfaceProvider.Rest.Extensions

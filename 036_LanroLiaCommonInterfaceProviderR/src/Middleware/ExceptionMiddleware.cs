@@ -10,6 +10,8 @@ using LanroLia.Utils.Serialization;
 
 namespace LanroLia.Common.InterfaceProvider.Rest.Middleware
 {
+    using Task = System.Threading.Tasks.Task;
+
     public class ExceptionMiddleware
     {
         private readonly RequestDelegate _next;

@@ -9,6 +9,8 @@ using System.Threading.Tasks;
 
 namespace LanroLia.Common.InterfaceProvider.Rest.Middleware
 {
+    using Task = System.Threading.Tasks.Task;
+
     public class RequestLoggingMiddleware
     {
         private readonly RequestDelegate _next;

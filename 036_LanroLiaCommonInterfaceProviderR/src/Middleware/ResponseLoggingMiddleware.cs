@@ -10,6 +10,8 @@ using System.Threading.Tasks;
 
 namespace LanroLia.Common.InterfaceProvider.Rest.Middleware
 {
+    using Task = System.Threading.Tasks.Task;
+
     public class ResponseLoggingMiddleware
     {
         private readonly RequestDelegate _next;

@@ -1,4 +1,3 @@
-using LanroLia.Common.InterfaceProvider.Rest.Attributes;
 using Microsoft.OpenApi.Models;
 using Swashbuckle.AspNetCore.SwaggerGen;
 using Microsoft.AspNetCore.Http;

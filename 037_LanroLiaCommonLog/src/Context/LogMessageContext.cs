@@ -9,7 +9,7 @@ namespace LanroLia.Common.Log.Context
     /// Key/value context attached to a log message, written after the message text as "
     /// [key:'value']" pairs.
     /// </summary>
-    public sealed class LogMessageContext
+    public sealed class LogMessageContext : ILogMessageContext
     {
         /// <summary>
         /// Key used when a value is bound without a name.
@@ -24,7 +24,32 @@ namespace LanroLia.Common.Log.Context
             Logger = logger;
         }
 
+        internal LogMessageContext(ILogger logger, LogLevel level, Exception exception, string message)
+            : this(logger)
+        {
+            _level = level;
+            _exception = exception;
+            _message = message;
+        }
+
         internal ILogger Logger = null;
+
+        private readonly LogLevel _level;
+        private readonly Exception _exception;
+        private readonly string _message;
+
+        public bool IsEnabled => Logger != null && _level != null && Logger.IsEnabled(_level);
+
+        /// <summary>
+        /// Writes the message given at creation with the bound context at the level given at creation.
+        /// </summary>
+        public void Log()
+        {
+            if (IsEnabled)
+            {
+                Logger.Log(_level, _exception, WriteTo(new StringBuilder(_message)).ToString());
+            }
+        }
 
         private Dictionary<string, Object> _context = new Dictionary<string, object>();
 

@@ -6,11 +6,11 @@ using System.Linq;
 
 using System.Collections.Concurrent;
 using LanroLia.DTO;
-using LanroLia.Utils.Extensions.EnumerableExtensions;
+using LanroLia.Utils.Extensions;
 
 namespace LanroLia.Core.Services
 {
-    internal class ObjectStoreService : IObjectStoreService, IPlatformService
+    internal class ObjectStoreService : IObjectStoreService, LanroLia.Common.Configuration.IPlatformService
     {
         /// <summary>
         /// CreateInstance does not lock, so two threads calling it at once can each create a

@@ -11,7 +11,7 @@ namespace LanroLia.Core.Services
 
     using UserManagement.DTO;
 
-    internal class PermissionAuthorizationService : IPermissionAuthorizationService, IPlatformService
+    internal class PermissionAuthorizationService : IPermissionAuthorizationService, LanroLia.Common.Configuration.IPlatformService
     {
         private IAuthorizationProvider _authorizationProvider;
 

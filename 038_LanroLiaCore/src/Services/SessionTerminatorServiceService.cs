@@ -4,7 +4,7 @@ using LanroLia.Common.SignInManagement;
 
 namespace LanroLia.Core.Services
 {
-    public class SessionTerminatorServiceService : ISessionTerminatorService, IPlatformService
+    public class SessionTerminatorServiceService : ISessionTerminatorService, LanroLia.Common.Configuration.IPlatformService
     {
         private readonly ISessionTerminator _sessionTerminator;
 

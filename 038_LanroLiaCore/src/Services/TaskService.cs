@@ -11,7 +11,7 @@ using LanroLia.Utils;
 
 namespace LanroLia.Core.Services
 {
-    internal class TaskService : ITaskService, IPlatformService
+    internal class TaskService : ITaskService, LanroLia.Common.Configuration.IPlatformService
     {
         private ITaskManager _taskManager;
         

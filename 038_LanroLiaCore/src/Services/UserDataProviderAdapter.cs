@@ -17,9 +17,9 @@ namespace LanroLia.Core.Services
 
     public class UserDataProviderAdapter : IUserDataProvider<DtoUserIdentity>
     {
-        private IUserDataProvider _identityDataProvider;
+        private IUserDataProvider<User> _identityDataProvider;
 
-        public UserDataProviderAdapter(IUserDataProvider identityDataProvider)
+        public UserDataProviderAdapter(IUserDataProvider<User> identityDataProvider)
         {
             this._identityDataProvider = identityDataProvider;
         }

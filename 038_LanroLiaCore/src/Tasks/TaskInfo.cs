@@ -3,6 +3,7 @@ using LanroLia.Common.DTO;
 using LanroLia.Common.Task;
 using System;
 using System.Threading.Tasks;
+using TaskStatus = LanroLia.Common.Task.TaskStatus;
 
 namespace LanroLia.Core.Tasks
 {

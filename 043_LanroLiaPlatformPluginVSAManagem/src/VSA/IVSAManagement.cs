@@ -69,5 +69,7 @@ namespace LanroLia.Platform.Plugin.VSAManagement.VSA
         /// Receives version data together with the metadata of the command that carried it.
         /// </summary>
         void NotificationVersion(DtoVersionData data, ICommandMetadata metadata);
+
+        Task<IEnumerable<DtoNodeNetwork>> GetStorageNetwork(string hostId);
     }
 }

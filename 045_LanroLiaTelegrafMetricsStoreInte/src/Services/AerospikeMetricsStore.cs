@@ -35,9 +35,9 @@ namespace LanroLia.Telegraf.MetricsStore.InterfaceProvider.Services
                 var id = _metricIdGenerator.GenerateId(metric);
                 switch (metric.Type)
                 {
-                    case TelegrafMetricType.Log:
+                    case TelegrafMetricType.Event:
                         break;
-                    case TelegrafMetricType.Measurements:
+                    case TelegrafMetricType.PerfMetric:
                         var measuresPerfMetric = _modelsMapper.Map<DtoMetricInternal>(metric);
                         measuresPerfMetric.Id = id;
                         perfMetrics.Add(measuresPerfMetric);

@@ -11,7 +11,7 @@ namespace LanroLia.Telegraf.MetricsStore.InterfaceProvider.Services
         public void ProcessMetric(TelegrafMetric metric)
         {
             metric.RemoveTag("UTC_offset");
-            if (metric.Plugin == TelegrafMetricPlugin.DataServiceS3)
+            if (metric.Plugin == PluginType.S3Service)
             {
                 metric.RemoveTag("operation");
                 metric.RemoveField("timestamp");

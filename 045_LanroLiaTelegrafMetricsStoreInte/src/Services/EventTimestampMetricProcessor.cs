@@ -13,7 +13,7 @@ namespace LanroLia.Telegraf.MetricsStore.InterfaceProvider.Services
         /// </summary>
         public void ProcessMetric(TelegrafMetric metric)
         {
-            if (metric.Type != TelegrafMetricType.Log || !metric.TryGetTag("UTC_offset", out string utcOffset))
+            if (metric.Type != TelegrafMetricType.Event || !metric.TryGetTag("UTC_offset", out string utcOffset))
             {
                 return;
             }

@@ -9,7 +9,7 @@ namespace LanroLia.Telegraf.MetricsStore.InterfaceProvider.Services
         {
             // Storage-service timestamps arrive in milliseconds; 1600000000123 ms becomes
             // 1600000000 s, truncating the milliseconds.
-            if (metric.Plugin != TelegrafMetricPlugin.DataServiceS3)
+            if (metric.Plugin != PluginType.S3Service)
             {
                 return;
             }

@@ -38,7 +38,7 @@ namespace LanroLia.Telegraf.MetricsStore.InterfaceProvider.Services
             // Id is timestamp-host-plugin plus extras, for example "1600000000-srv1-cpu-cpu0".
             // Records with equal parts get equal ids.
             var builder = new List<string>(5) { metric.Timestamp.ToString(), metric.GetTag("host"), metric.PluginName };
-            if (metric.Type == TelegrafMetricType.Log)
+            if (metric.Type == TelegrafMetricType.Event)
             {
                 // For logs, the id tag wins over level, so only one of them is ever added.
                 if (metric.TryGetTag("id", out var id))

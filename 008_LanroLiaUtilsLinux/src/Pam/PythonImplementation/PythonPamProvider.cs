@@ -1,6 +1,5 @@
 using System.IO;
 using NLog;
-using LanroLia.Common.Logger;
 using LanroLia.Utils.Linux.Pam.Interop;
 
 namespace LanroLia.Utils.Linux.Pam.PythonImplementation

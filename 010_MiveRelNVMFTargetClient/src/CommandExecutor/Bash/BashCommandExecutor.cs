@@ -3,11 +3,11 @@ using System.Diagnostics;
 using System.Text;
 using System.Threading.Tasks;
 using NLog;
-using MiveRel.NVMFTarget.Client.Exceptions;
-using MiveRel.NVMFTarget.Client.Interfaces;
-using MiveRel.NVMFTarget.Client.Models;
+using Spdk.Client.Exceptions;
+using Spdk.Client.Interfaces;
+using Spdk.Client.Models;
 
-namespace MiveRel.NVMFTarget.Client.CommandExecutor.Bash
+namespace Spdk.Client.CommandExecutor.Bash
 {
     /// <summary>
     /// Implementation ICommandExecutot interface.
@@ -36,12 +36,12 @@ namespace MiveRel.NVMFTarget.Client.CommandExecutor.Bash
         {
             if (commandDescriptor == null)
             {
-                throw new NVMFTargetClientException(ClientMessage.COMMAND_DESCRIPTOR_NULL);
+                throw new SpdkClientException(ClientMessage.COMMAND_DESCRIPTOR_NULL);
             }
 
             if (string.IsNullOrWhiteSpace(commandDescriptor.Command))
             {
-                throw new NVMFTargetClientException(ClientMessage.COMMAND_IS_EMPTY);
+                throw new SpdkClientException(ClientMessage.COMMAND_IS_EMPTY);
             }
 
             _logger.Debug("Executes bash command: " + Environment.NewLine + commandDescriptor.Command);

@@ -2,7 +2,7 @@ using System;
 using System.Runtime.Serialization;
 
 
-namespace MiveRel.NVMFTarget.Client.CommandExecutor.Bash
+namespace Spdk.Client.CommandExecutor.Bash
 {
     [Serializable]
     public abstract class BashHelperException : Exception

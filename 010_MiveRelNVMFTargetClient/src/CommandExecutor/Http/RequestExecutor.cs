@@ -3,12 +3,12 @@ using System.Net;
 using Newtonsoft.Json;
 using RestSharp;
 using RestSharp.Authenticators;
-using MiveRel.NVMFTarget.Client.Exceptions;
-using MiveRel.NVMFTarget.Client.Interfaces;
-using MiveRel.NVMFTarget.Client.Models;
+using Spdk.Client.Exceptions;
+using Spdk.Client.Interfaces;
+using Spdk.Client.Models;
 using Method = RestSharp.Method;
 
-namespace MiveRel.NVMFTarget.Client.CommandExecutor.Http
+namespace Spdk.Client.CommandExecutor.Http
 {
     /// <summary>
     /// Sends the descriptor as JSON to an HTTP endpoint and expects a CommandResult back.
@@ -33,16 +33,16 @@ namespace MiveRel.NVMFTarget.Client.CommandExecutor.Http
             {
                 if (commandDescriptor == null)
                 {
-                    throw new NVMFTargetClientException(ClientMessage.COMMAND_DESCRIPTOR_NULL);
+                    throw new SpdkClientException(ClientMessage.COMMAND_DESCRIPTOR_NULL);
                 }
 
                 if (string.IsNullOrWhiteSpace(commandDescriptor.Command))
                 {
-                    throw new NVMFTargetClientException(ClientMessage.COMMAND_IS_EMPTY);
+                    throw new SpdkClientException(ClientMessage.COMMAND_IS_EMPTY);
                 }
 
                 var client = new RestClient();
-                var request = new RestRequest(_clientUrl, Method.POST)
+                var request = new RestRequest(_clientUrl, Method.Post)
                               {
                                   RequestFormat = DataFormat.Json,
                                   Timeout = _requestTimeout
@@ -61,14 +61,14 @@ namespace MiveRel.NVMFTarget.Client.CommandExecutor.Http
                 {
                     // Any status other than 200, including a timeout or no response, becomes an
                     // exception.
-                    throw new NVMFTargetClientException($"Request error, status code: {(int)response.StatusCode}");
+                    throw new SpdkClientException($"Request error, status code: {(int)response.StatusCode}");
                 }
             }
             catch (Exception exception)
             {
                 // Validation errors thrown above are wrapped again here, so callers see them as
                 // the inner exception.
-                throw new NVMFTargetClientException(exception);
+                throw new SpdkClientException(exception);
             }
 
         }

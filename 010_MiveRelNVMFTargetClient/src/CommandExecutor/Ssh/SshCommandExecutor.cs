@@ -6,11 +6,11 @@ using System.Threading;
 using NLog;
 using Renci.SshNet;
 using Renci.SshNet.Common;
-using MiveRel.NVMFTarget.Client.Exceptions;
-using MiveRel.NVMFTarget.Client.Interfaces;
-using MiveRel.NVMFTarget.Client.Models;
+using Spdk.Client.Exceptions;
+using Spdk.Client.Interfaces;
+using Spdk.Client.Models;
 
-namespace MiveRel.NVMFTarget.Client.CommandExecutor.Ssh
+namespace Spdk.Client.CommandExecutor.Ssh
 {
     /// <summary>
     /// Implementation ICommandExecutot interface.
@@ -51,12 +51,12 @@ namespace MiveRel.NVMFTarget.Client.CommandExecutor.Ssh
             // Null and blank commands are rejected before any connection is opened.
             if (commandDescriptor == null)
             {
-                throw new NVMFTargetClientException(ClientMessage.COMMAND_DESCRIPTOR_NULL);
+                throw new SpdkClientException(ClientMessage.COMMAND_DESCRIPTOR_NULL);
             }
 
             if (string.IsNullOrWhiteSpace(commandDescriptor.Command))
             {
-                throw new NVMFTargetClientException(ClientMessage.COMMAND_IS_EMPTY);
+                throw new SpdkClientException(ClientMessage.COMMAND_IS_EMPTY);
             }
 
             _logger.Debug("Execute bash command: " + Environment.NewLine + commandDescriptor.Command);
@@ -209,8 +209,8 @@ namespace MiveRel.NVMFTarget.Client.CommandExecutor.Ssh
             {
                 _logger.Error($"Failed to execute ssh command. Exception message: '{ex.Message}'. Exception type: '{ex.GetType().FullName}'.");
                 // Every failure in the sudo path, including prompt timeouts, reaches the caller as
-                // NVMFTargetClientException.
-                throw new NVMFTargetClientException(ex);
+                // SpdkClientException.
+                throw new SpdkClientException(ex);
             }
         }
 
@@ -221,7 +221,7 @@ namespace MiveRel.NVMFTarget.Client.CommandExecutor.Ssh
         {
             if (sshClient == null)
             {
-                throw new NVMFTargetClientException(new ArgumentNullException(nameof(sshClient)));
+                throw new SpdkClientException(new ArgumentNullException(nameof(sshClient)));
             }
 
             try
@@ -254,7 +254,7 @@ namespace MiveRel.NVMFTarget.Client.CommandExecutor.Ssh
                 _logger.Error(string.Format(ClientMessage.SSH_CONNECTION_ERROR, ex.Message));
                 sshClient.Disconnect();
                 sshClient.Dispose();
-                throw new NVMFTargetClientException(string.Format(ClientMessage.SSH_CONNECTION_ERROR, ex.Message));
+                throw new SpdkClientException(string.Format(ClientMessage.SSH_CONNECTION_ERROR, ex.Message));
             }
         }
     }

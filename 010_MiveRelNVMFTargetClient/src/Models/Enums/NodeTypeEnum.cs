@@ -2,7 +2,7 @@ using System.Runtime.Serialization;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Converters;
 
-namespace MiveRel.NVMFTarget.Client.Models.Enums
+namespace Spdk.Client.Models.Enums
 {
     /// <summary>
     /// Written as a string in JSON; SYNC_REPLICA is the only accepted node type.

@@ -46,7 +46,7 @@ using RENVITEC.InterfaceProvider.Rest.Api.Models.Environment;
 using RENVITEC.InterfaceProvider.Rest.Api.Models.Performance;
 using LanroLia.Platform.InterfaceProvider.VSAManagement.DataServices.Interfaces.Network;
 using LanroLia.Platform.InterfaceProvider.VSAManagement.DataServices.Interfaces.Storage;
-using LanroLia.Platform.InterfaceProvider.VSAManagement.WebService.Models.Storage;
+using RENVITEC.InterfaceProvider.Rest.Api.Models.Storage;
 using Volumes = RENVITEC.InterfaceProvider.Rest.Api.Models.Volumes;
 
 namespace LanroLia.Platform.InterfaceProvider.VSAManagement.Adapters.VSAManagement

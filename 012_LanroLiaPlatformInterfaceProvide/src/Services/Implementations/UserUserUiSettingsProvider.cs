@@ -4,7 +4,7 @@ using LanroLia.Platform.InterfaceProvider.VSAManagement.WebService.Creators;
 using LanroLia.Platform.InterfaceProvider.VSAManagement.WebService.DataRepositories.DataProviders.DataProvidersStrategy;
 using LanroLia.Platform.InterfaceProvider.VSAManagement.DataServices;
 using LanroLia.Platform.InterfaceProvider.VSAManagement.WebService.Models.UISettings;
-using LanroLia.Platform.InterfaceProvider.VSAManagement.WebService.Models.UISettings.DataConfigurators;
+using RENVITEC.InterfaceProvider.Rest.Api.Models;
 using LanroLia.Platform.InterfaceProvider.VSAManagement.DTO;
 using LanroLia.Platform.InterfaceProvider.VSAManagement.WebService.Models.Params;
 using LanroLia.Platform.InterfaceProvider.VSAManagement.DataServices.Implementations.Storage;

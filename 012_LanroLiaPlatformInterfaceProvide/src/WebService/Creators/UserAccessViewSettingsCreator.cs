@@ -1,5 +1,5 @@
 using LanroLia.Platform.InterfaceProvider.VSAManagement.Services.Implementations;
-using LanroLia.Platform.InterfaceProvider.VSAManagement.WebService.Models.UISettings.DataConfigurators;
+using RENVITEC.InterfaceProvider.Rest.Api.Models;
 using System;
 
 namespace LanroLia.Platform.InterfaceProvider.VSAManagement.WebService.Creators

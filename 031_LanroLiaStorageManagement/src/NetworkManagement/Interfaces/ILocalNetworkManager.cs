@@ -1,8 +1,6 @@
 using LanroLia.Common.Command;
 using LanroLia.Common.DTO.Appliance.Network;
-using LanroLia.Platform.Plugin.VSAManagement.VSA.NetworkManagement;
 using LanroLia.Storage.Management.NetworkManagement.RDMA;
-using LanroLia.Storage.Management.Storage.Helpers;
 using System.Collections.Generic;
 using System.Threading.Tasks;
 

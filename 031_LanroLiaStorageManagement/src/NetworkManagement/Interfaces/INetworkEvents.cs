@@ -1,4 +1,3 @@
-using LanroLia.Platform.Plugin.VSAManagement.VSA.NetworkManagement;
 using System;
 
 namespace LanroLia.Storage.Management.NetworkManagement.Interfaces

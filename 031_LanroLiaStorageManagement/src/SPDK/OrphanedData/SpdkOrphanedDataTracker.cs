@@ -1,12 +1,7 @@
 using Spdk.Client.Models;
 using LanroLia.Storage.Management.EventsBus;
-using LanroLia.Storage.Management.EventsBus.EventAdapters.ApplianceEvents;
 using LanroLia.Storage.Management.EventsBus.EventAdapters.StorageEvents;
-using LanroLia.Storage.Management.EventsBus.EventAdapters.StorageEvents.Ha;
-using LanroLia.Storage.Management.EventsBus.EventAdapters.StorageEvents.ImportStaging;
 using LanroLia.Storage.Management.Interfaces;
-using LanroLia.Storage.Management.SPDK.Exceptions;
-using LanroLia.Utils.Logger;
 using System;
 using System.Collections.Concurrent;
 using System.Collections.Generic;

@@ -1,8 +1,5 @@
 using JetBrains.Annotations;
 using LanroLia.Storage.Management.DTO;
-using LanroLia.Storage.Management.HighLevelDataInterpretation.DataHandlers;
-using LanroLia.Storage.Management.Storage.Cache;
-using LanroLia.Utils.Logger;
 using System.Collections.Generic;
 using System.Threading.Tasks;
 

@@ -2,7 +2,6 @@ using System.Threading.Tasks;
 using LanroLia.Common.Command;
 using LanroLia.Utils;
 using LanroLia.Common.DTO;
-using LanroLia.Utils.Text;
 
 namespace LanroLia.Storage.Management.Storage.VirtualVolume
 {

@@ -9,6 +9,8 @@ using System.Threading.Tasks;
 
 namespace LanroLia.Common.Authentication.Identity.Stores
 {
+    using Task = System.Threading.Tasks.Task;
+
     /// <summary>
     /// In-memory user store keyed by DtoUser.Id; nothing is persisted, so every account is lost
     /// when the process ends.

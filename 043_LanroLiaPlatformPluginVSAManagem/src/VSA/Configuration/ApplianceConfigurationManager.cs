@@ -6,6 +6,7 @@ using LanroLia.Platform.Plugin.VSAManagement.VSA.Clusters;
 using LanroLia.Platform.Plugin.VSAManagement.VSA.Common;
 using LanroLia.Platform.Plugin.VSAManagement.VSA.Configuration;
 using LanroLia.Platform.Plugin.VSAManagement.VSA.DataProviders;
+using LanroLia.Platform.Plugin.VSAManagement.VSA.Database;
 using LanroLia.Platform.Plugin.VSAManagement.VSA.Interfaces.ApplianceManagement;
 using LanroLia.Platform.Plugin.VSAManagement.VSA.Interfaces.HardwarePlatformManagement;
 using LanroLia.Platform.Plugin.VSAManagement.VSA.NetworkManagement;
@@ -60,13 +61,13 @@ namespace LanroLia.Platform.Plugin.VSAManagement.VSA.Configuration
         private IFileSharesManager _fileSharesManager;
 
         private ComponentsModelMapper _mapper;
-        private PluginStorageEF _pluginStorage;
+        private VsaPersistStorageEF _pluginStorage;
         private IPersistStorage _persistStorage;
         private IZeroDayWizardSettingsProvider _zeroDayWizardSettingsProvider;
         private CommonUserControllerFactory _userControllerFactory;
         private IPartnerServiceContextProvider _partnerServiceContextProvider;
 
-        public ApplianceConfigurationManager(IStorageManager storageManager, IFileSharesManager fileSharesManager, ComponentsModelMapper mapper, PluginStorageEF pluginStorage, IPersistStorage persistStorage, CommonUserControllerFactory commonUserControllerFactory, IPartnerServiceContextProvider partnerServiceContextProvider)
+        public ApplianceConfigurationManager(IStorageManager storageManager, IFileSharesManager fileSharesManager, ComponentsModelMapper mapper, VsaPersistStorageEF pluginStorage, IPersistStorage persistStorage, CommonUserControllerFactory commonUserControllerFactory, IPartnerServiceContextProvider partnerServiceContextProvider)
         {
             _storageManager = storageManager;
             _fileSharesManager = fileSharesManager;

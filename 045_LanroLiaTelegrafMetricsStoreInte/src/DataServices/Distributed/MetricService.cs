@@ -51,6 +51,8 @@ internal sealed class MetricService : DataServiceBase, IMetricService
 			throw;
 		}
 
+		// The raw metrics are stored as the processors left them.
+		_metricsStore.SaveMetrics(saveMetricsRequest.Metrics);
 
 		// Resampling state is shared across requests, so AddSamples calls are serialized on this
 		// instance's mutex.

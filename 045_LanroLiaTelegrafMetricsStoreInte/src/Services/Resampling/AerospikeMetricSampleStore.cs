@@ -38,6 +38,9 @@ namespace LanroLia.Telegraf.MetricsStore.InterfaceProvider.Services.Resampling
             _metricIdGenerator = metricIdGenerator;
             _tables = _options.Tables.ToDictionary(k => k.Name);
             _buffers = _options.Tables.ToDictionary(k => k.Name, _ => new Queue<DtoMetricInternal>(InitBufferCapacity));
+            // Each table is its own set, queried by timestamp range, so each gets its own indexes.
+            foreach (var table in _options.Tables)
+                _perfClient.CreateSecondaryIndexes(table.Name);
         }
 
 

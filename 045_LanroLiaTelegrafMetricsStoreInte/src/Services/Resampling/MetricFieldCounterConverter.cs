@@ -57,7 +57,7 @@ namespace LanroLia.Telegraf.MetricsStore.InterfaceProvider.Services.Resampling
                 return;
             }
 
-            var newMetric = _lastMetric.Clone(fieldsAsWell: false);
+            var newMetric = _lastMetric.Clone();
             foreach (var fieldName in _fieldNames)
             {
                 double computedValue;
@@ -79,10 +79,10 @@ namespace LanroLia.Telegraf.MetricsStore.InterfaceProvider.Services.Resampling
                     computedValue = (double)value / deltaTimestamp;
                 }
                 // A negative rate, such as after a counter reset, is stored as 0. It is logged
-                // only for plugins other than NetStats.
+                // only for plugins other than Net.
                 if (computedValue < 0)
                 {
-                    if (metric.Plugin == PluginType.NetStats)
+                    if (metric.Plugin == PluginType.Net)
                     {
                         computedValue = 0.0;
                     }

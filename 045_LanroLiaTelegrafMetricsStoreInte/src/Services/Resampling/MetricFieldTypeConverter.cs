@@ -41,7 +41,7 @@ namespace LanroLia.Telegraf.MetricsStore.InterfaceProvider.Services.Resampling
 
         public void AddSample(TelegrafMetric metric)
         {
-            var newMetric = metric.Clone(fieldsAsWell: false);
+            var newMetric = metric.Clone();
             foreach (var fieldName in _fieldNames)
             {
                 if (_convertFrom == MetricResamplerOptions.FieldDataType.Integer)

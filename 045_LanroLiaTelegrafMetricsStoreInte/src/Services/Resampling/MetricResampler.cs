@@ -119,7 +119,7 @@ namespace LanroLia.Telegraf.MetricsStore.InterfaceProvider.Services.Resampling
         {
             var metric = new TelegrafMetric()
             {
-                Type = TelegrafMetricType.Gauge,
+                Type = TelegrafMetricType.PerfMetric,
                 Timestamp = _timestampFrom.Value,
                 Tags = new Dictionary<string, string>(_tags),
                 Fields = new Dictionary<string, object>(),

@@ -60,7 +60,7 @@ namespace LanroLia.Telegraf.MetricsStore.InterfaceProvider.Services.Resampling
 
         private bool MetricSelector(TelegrafMetric metric)
         {
-            return metric.Type == TelegrafMetricType.Gauge &&
+            return metric.Type == TelegrafMetricType.PerfMetric &&
                 _plugins.ContainsKey(metric.PluginName);
         }
 

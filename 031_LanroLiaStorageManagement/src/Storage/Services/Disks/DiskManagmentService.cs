@@ -4,7 +4,6 @@ using LanroLia.Common.Command;
 using LanroLia.Common.DTO;
 using LanroLia.Storage.Management.DataProviders;
 using LanroLia.Storage.Management.DTO;
-using LanroLia.Storage.Management.Enums;
 using LanroLia.Storage.Management.Interfaces;
 using LanroLia.Storage.Management.LocalizationResources;
 using LanroLia.Storage.Management.Storage.Services.Interfaces;

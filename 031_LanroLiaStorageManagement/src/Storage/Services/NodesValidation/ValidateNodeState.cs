@@ -1,5 +1,4 @@
 using System.Runtime.Serialization;
-using LanroLia.Storage.Management.DTO.Validation;
 
 namespace LanroLia.Storage.Management.Storage.Services.NodesValidation
 {

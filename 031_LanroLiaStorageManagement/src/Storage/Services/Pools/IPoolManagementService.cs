@@ -1,6 +1,5 @@
 using LanroLia.Common.Command;
 using LanroLia.Common.DTO;
-using LanroLia.Storage.Management.Storage.Pools;
 using System.Collections.Generic;
 using System.Threading.Tasks;
 

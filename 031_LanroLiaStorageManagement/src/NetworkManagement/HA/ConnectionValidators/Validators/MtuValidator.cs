@@ -13,7 +13,7 @@ internal class MtuValidator : INetworkValidator
     /// <summary>
     ///     Confgiure a validator
     /// </summary>
-    public MtuValidator(Interfaces.IStorageAppliance appliance, GetStorageAppliance getStorageApplianceCommand)
+    public MtuValidator(LanroLia.Storage.Management.Interfaces.IStorageAppliance appliance, GetStorageAppliance getStorageApplianceCommand)
     {
         _appliance = appliance;
         _getStorageApplianceCommand = getStorageApplianceCommand;
@@ -68,9 +68,9 @@ internal class MtuValidator : INetworkValidator
     /// arguments are the same in all three cases, and the reported MTU is always the source value.
     /// </summary>
     private string GetDifferentMtuErrorMessage(DtoHaNetworkConfig sourceNetwork, DtoHaNetworkConfig targetNetwork,
-        Interfaces.IStorageAppliance remoteAppliance)
+        LanroLia.Storage.Management.Interfaces.IStorageAppliance remoteAppliance)
     {
-        if (targetNetwork.Role == LanroLia.Common.DTO.Appliance.Network.DtoNetworkAdapterRoleType.Iscsi)
+        if (targetNetwork.Role == LanroLia.Common.DTO.Appliance.Network.DtoNetworkAdapterRoleType.ISCSI)
         {
             return string.Format(
                 LocalizationResources.Error.ERR_MSG_HA_DATA_NETWORK_DIFFERENT_MTU,
@@ -78,7 +78,7 @@ internal class MtuValidator : INetworkValidator
                 sourceNetwork.Mtu);
         }
 
-        if (targetNetwork.Role == LanroLia.Common.DTO.Appliance.Network.DtoNetworkAdapterRoleType.Replication)
+        if (targetNetwork.Role == LanroLia.Common.DTO.Appliance.Network.DtoNetworkAdapterRoleType.Replica)
         {
             return string.Format(
                 LocalizationResources.Error.ERR_MSG_HA_REPLICA_NETWORK_DIFFERENT_MTU,

@@ -1,7 +1,6 @@
 using NLog;
 
 using LanroLia.Common.DTO.Appliance.Network;
-using LanroLia.Common.DTO.Interfaces.NetworkManager;
 using LanroLia.Common.Log;
 using LanroLia.Storage.Management.Interfaces;
 using LanroLia.Storage.Management.LocalizationResources;
@@ -161,7 +160,7 @@ namespace LanroLia.Storage.Management.NetworkManagement.HA.ConnectionValidators.
          var sourceAdapter = $"{_nodeName}: {sourceNetwork.AdapterName}";
          var targetAdapter = $"{targetAppliance.HostName}: {targetNetwork.AdapterName}";
 
-         if (targetNetwork.Role == DtoNetworkAdapterRoleType.Iscsi)
+         if (targetNetwork.Role == DtoNetworkAdapterRoleType.ISCSI)
          {
             _logger.Info("Generate the UnablePingDataNetwork validation error.");
 
@@ -172,7 +171,7 @@ namespace LanroLia.Storage.Management.NetworkManagement.HA.ConnectionValidators.
                targetNetwork);
          }
 
-         if (targetNetwork.Role == DtoNetworkAdapterRoleType.Replication)
+         if (targetNetwork.Role == DtoNetworkAdapterRoleType.Replica)
          {
             _logger.Info("Generate the UnablePingReplicationNetwork validation error.");
 

@@ -66,7 +66,8 @@ namespace LanroLia.Platform.Plugin.LicenseManager.Controllers
                 // complete file.
                 fStream.Close();
 
-                LicenseActivateResult result = _storageArray.ActivateLicense(filePath);
+                using var licenseFile = File.OpenRead(filePath);
+                LicenseActivateResult result = _storageArray.ActivateLicense(new LicenseUpload { Body = licenseFile, ContentLength = data.Length });
                 _logger.Info("License activation compleated");
                 return result;
 

@@ -22,7 +22,8 @@ namespace LanroLia.Platform.Plugin.LicenseManager.Mappers
                 .ForMember(s => s.LicenseInstalled, o => o.MapFrom(s => !s.LicenseNotInstalled));
 
             CreateMap<DtoLicenseType, DtoGeneralLicenseType>();
-            CreateMap<DtoStorageNodeLicenseFlags, DtoLicenseFlags>();
+            CreateMap<LanroLia.Storage.Management.DTO.DtoLicenseFlags, LanroLia.Platform.Plugin.LicenseManager.DTO.DtoLicenseFlags>()
+                .ForMember(d => d.SwVsanAllowed, o => o.MapFrom(s => s.SwVsanfAllowed));
         }
 
         #endregion

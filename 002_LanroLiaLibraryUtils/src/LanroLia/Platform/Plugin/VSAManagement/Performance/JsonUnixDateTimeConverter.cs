@@ -1,6 +1,7 @@
 using System;
 using Newtonsoft.Json;
 using LanroLia.Library.Utils;
+using LanroLia.Utils;
 
 namespace LanroLia.Platform.Plugin.VSAManagement.Performance
 {

@@ -1,0 +1,25 @@
+using System.Runtime.Serialization;
+
+namespace RENVITEC.InterfaceProvider.Rest.Api.Models.FileServices;
+
+/// <summary>
+/// REST form of DtoFileShareCreateParams.
+/// </summary>
+[DataContract, Serializable]
+public class FileShareCreateParams
+{
+    [DataMember(Name = "fileShareType")]
+    public FileShareType FileShareType { get; set; }
+
+    [DataMember(Name = "nodeId")]
+    public string NodeId { get; set; }
+
+    [DataMember(Name = "fileShareName")]
+    public string FileShareName { get; set; }
+
+    [DataMember(Name = "volumeName")]
+    public string VolumeName { get; set; }
+
+    [DataMember(Name = "pathOnVolume")]
+    public string PathOnVolume { get; set; }
+}

@@ -1,0 +1,19 @@
+using System.Runtime.Serialization;
+
+namespace RENVITEC.InterfaceProvider.Rest.Api.Models.FileServices;
+
+/// <summary>
+/// REST form of DtoFileShareReservationDeleteParams.
+/// </summary>
+[DataContract, Serializable]
+public class FileShareReservationDeleteParams
+{
+    [DataMember(Name = "nodeId")]
+    public string NodeId { get; set; }
+
+    [DataMember(Name = "reservationCode")]
+    public string ReservationCode { get; set; }
+
+    [DataMember(Name = "fileShareType")]
+    public FileShareType FileShareType { get; set; }
+}

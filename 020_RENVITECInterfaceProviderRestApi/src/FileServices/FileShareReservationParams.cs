@@ -1,0 +1,22 @@
+using System.Runtime.Serialization;
+
+namespace RENVITEC.InterfaceProvider.Rest.Api.Models.FileServices;
+
+/// <summary>
+/// REST form of DtoFileShareReservationParams.
+/// </summary>
+[DataContract, Serializable]
+public class FileShareReservationParams
+{
+    [DataMember(Name = "nodeId")]
+    public string NodeId { get; set; }
+
+    [DataMember(Name = "reservationType")]
+    public virtual FileShareReservationType ReservationType { get; set; }
+
+    [DataMember(Name = "reservationCode")]
+    public string ReservationCode { get; set; }
+
+    [DataMember(Name = "fileShareType")]
+    public FileShareType FileShareType { get; set; }
+}

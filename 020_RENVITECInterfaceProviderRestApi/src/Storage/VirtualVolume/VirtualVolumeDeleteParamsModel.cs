@@ -1,0 +1,13 @@
+using System.Runtime.Serialization;
+
+namespace RENVITEC.InterfaceProvider.Rest.Api.Models.Storage.VirtualVolume;
+
+/// <summary>
+/// REST form of DtoVirtualVolumeDeleteParams.
+/// </summary>
+[DataContract, Serializable]
+public class VirtualVolumeDeleteParamsModel
+{
+    [DataMember(Name = "virtualVolumeName")]
+    public string VirtualVolumeName { get; set; }
+}

@@ -1,0 +1,22 @@
+using System.Runtime.Serialization;
+
+namespace RENVITEC.InterfaceProvider.Rest.Api.Models.VTL;
+
+/// <summary>
+/// REST form of DtoMoveVTLTapeParams.
+/// </summary>
+[DataContract, Serializable]
+public class MoveVTLTapeParams
+{
+    [DataMember(Name = "nodeId")]
+    public string NodeId { get; set; }
+
+    [DataMember(Name = "vtlId")]
+    public string VtlId { get; set; }
+
+    [DataMember(Name = "barcodes")]
+    public List<string> Barcodes { get; set; }
+
+    [DataMember(Name = "destination")]
+    public VtlTapeShelfTypeEnum Destination { get; set; }
+}

@@ -1,0 +1,68 @@
+using System.Collections.Generic;
+
+namespace LanroLia.Common.EventLog
+{
+    public interface IEventReader
+    {
+        EventInfo GetEvent(string eventId);
+
+        IEnumerable<EventInfo> GetEvents();
+    }
+
+    public interface IEventWriter
+    {
+        void WriteEvent(EventInfo logEvent);
+    }
+
+    /// <summary>
+    /// Selects events to read.
+    /// </summary>
+    public class EventQuery
+    {
+    }
+
+    /// <summary>
+    /// The source an event comes from.
+    /// </summary>
+    public class EventSourceIdentity
+    {
+        public EventSourceIdentity(string id, string name)
+        {
+            Id = id;
+            Name = name;
+        }
+
+        public string Id { get; }
+
+        public string Name { get; }
+    }
+
+    /// <summary>
+    /// An event of the event log.
+    /// </summary>
+    public class EventInfo
+    {
+        public EventInfo(EventSourceIdentity sourceIdentity)
+        {
+            SourceIdentity = sourceIdentity;
+        }
+
+        public EventSourceIdentity SourceIdentity { get; }
+    }
+
+    /// <summary>
+    /// Where the platform reads and writes events.
+    /// </summary>
+    public class EventProvider
+    {
+        public EventProvider(IEventReader reader, IEventWriter writer)
+        {
+            Reader = reader;
+            Writer = writer;
+        }
+
+        public IEventReader Reader { get; }
+
+        public IEventWriter Writer { get; }
+    }
+}

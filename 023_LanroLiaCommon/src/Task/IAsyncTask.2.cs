@@ -1,0 +1,56 @@
+using LanroLia.Common.Command;
+
+namespace LanroLia.Common.Task
+{
+    /// <summary>
+    /// A command running in the background.
+    /// </summary>
+    public interface IAsyncTask
+    {
+        string Id { get; }
+
+        System.Threading.Tasks.TaskStatus Status { get; }
+
+        /// <summary>
+        /// The command's response; null until it has finished.
+        /// </summary>
+        CommandResponse Result { get; }
+
+        /// <summary>
+        /// Blocks until the task has finished; true when it ran to completion.
+        /// </summary>
+        bool WaitForComplete();
+    }
+
+    public interface ITaskManager
+    {
+        /// <summary>
+        /// Null when there is no task with this id.
+        /// </summary>
+        IAsyncTask<object> GetTask(string taskId);
+
+        IEnumerable<IAsyncTask<object>> GetTasks();
+    }
+
+    public enum TaskType
+    {
+        Internal,
+        External,
+        User
+    }
+
+    /// <summary>
+    /// The states of a task record, named as those of System.Threading.Tasks.TaskStatus.
+    /// </summary>
+    public enum TaskStatus
+    {
+        Created,
+        WaitingForActivation,
+        WaitingToRun,
+        Running,
+        WaitingForChildrenToComplete,
+        RanToCompletion,
+        Canceled,
+        Faulted
+    }
+}

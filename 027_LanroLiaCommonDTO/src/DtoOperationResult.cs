@@ -1,0 +1,77 @@
+using System.Runtime.Serialization;
+using LanroLia.DTO;
+
+namespace LanroLia.Common.DTO;
+
+/// <summary>
+/// The result of a plugin command: <see cref="DtoOperationResultBase{TUid}"/> keyed by a string.
+/// </summary>
+[Serializable]
+[DataContract]
+public class DtoOperationResult : DtoOperationResultBase<string>
+{
+    public DtoOperationResult()
+    {}
+
+    public DtoOperationResult(bool resIsOK, string resTxt, bool refValue = true, bool outputInLogs = true)
+        : base(resIsOK, resTxt, refValue, outputInLogs)
+    {}
+
+    public DtoOperationResult(string message, DtoBase<string> value, bool reportFullPercents = true)
+        : base(message, value, reportFullPercents)
+    {}
+
+    public DtoOperationResult(int statusCode, string message, DtoBase<string> value, bool reportFullPercents = true)
+        : base(statusCode, message, value, reportFullPercents)
+    {}
+
+    public DtoOperationResult(bool successfully, string message, string detailedMessage, bool returnReference = true, bool reportFullPercents = true)
+        : base(successfully, message, detailedMessage, returnReference, reportFullPercents)
+    {}
+
+    public DtoOperationResult(bool successfully, string message, DtoBase<string> value, bool returnReference = true, bool reportFullPercents = true)
+        : base(successfully, message, value, returnReference, reportFullPercents)
+    {}
+
+    protected DtoOperationResult(SerializationInfo info, StreamingContext context) : base(info, context)
+    {}
+
+    //-----------------static methods-----------------//
+    public new static DtoOperationResult Complete(string message = null)
+    {
+        return new DtoOperationResult(true, message);
+    }
+
+    public new static DtoOperationResult Completed(DtoBase<string> value = null, bool returnReferenceData = true)
+    {
+        return new DtoOperationResult(true, null, value, returnReferenceData);
+    }
+
+    /// <summary>
+    /// A DTO value is kept as it is; any other class is wrapped in a <see cref="DtoContainerBase{T, TUid}"/>.
+    /// </summary>
+    public new static DtoOperationResult Complete<T>(string message, T value) where T : class, new()
+    {
+        if (value is DtoBase<string> dtoValue)
+        {
+            return new DtoOperationResult(null, dtoValue);
+        }
+
+        return new DtoOperationResult(message, new DtoContainerBase<T, string>(value));
+    }
+
+    public new static DtoOperationResult Complete<T>(T value) where T : class, new()
+    {
+        return Complete<T>(null, value);
+    }
+
+    public new static DtoOperationResult Failed(Exception ex)
+    {
+        return new DtoOperationResult(false, ex?.Message ?? "");
+    }
+
+    public new static DtoOperationResult Failed(string ex)
+    {
+        return new DtoOperationResult(false, ex ?? "");
+    }
+}

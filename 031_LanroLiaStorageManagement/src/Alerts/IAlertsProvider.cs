@@ -1,0 +1,6 @@
+namespace LanroLia.Storage.Management.Alerts
+{
+    public interface IAlertsProvider
+    {
+    }
+}

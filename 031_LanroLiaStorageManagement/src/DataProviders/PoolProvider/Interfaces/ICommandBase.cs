@@ -1,0 +1,6 @@
+namespace LanroLia.Storage.Management.DataProviders.PoolProvider.Interfaces
+{
+    public interface ICommandBase
+    {
+    }
+}

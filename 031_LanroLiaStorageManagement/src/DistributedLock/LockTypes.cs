@@ -1,0 +1,14 @@
+namespace LanroLia.Storage.Management.DistributedLock
+{
+    public class LockDescriptor
+    {
+    }
+
+    public class LockIdentity
+    {
+    }
+
+    public class DistributedLockIdentity
+    {
+    }
+}

@@ -1,0 +1,8 @@
+using System;
+
+namespace LanroLia.Storage.Management.EventsBus.EventAdapters.StorageEvents
+{
+    public class OrphanedDeviceDetectedArgs : EventArgs
+    {
+    }
+}

@@ -1,0 +1,6 @@
+namespace LanroLia.Storage.Management.EventsBus
+{
+    public class EventMessage : EventArgs
+    {
+    }
+}

@@ -1,0 +1,18 @@
+namespace LanroLia.Storage.Management.HostComponent.Types
+{
+    public class AddSpareDiskToMdParams
+    {
+    }
+
+    public class AddSpareDiskToZfsParams
+    {
+    }
+
+    public class DeleteHardwarePoolParams
+    {
+    }
+
+    public class GenerateOpenCASNameParamsProcess
+    {
+    }
+}

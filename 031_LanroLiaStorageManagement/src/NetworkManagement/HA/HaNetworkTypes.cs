@@ -1,0 +1,10 @@
+namespace LanroLia.Storage.Management.NetworkManagement.HA
+{
+    public class DtoApplianceInfo
+    {
+    }
+
+    public class ValidationTransaction
+    {
+    }
+}

@@ -1,0 +1,8 @@
+using System;
+
+namespace LanroLia.Storage.Management.NetworkManagement.Interfaces
+{
+    public class HostnameChangedArgs : EventArgs
+    {
+    }
+}

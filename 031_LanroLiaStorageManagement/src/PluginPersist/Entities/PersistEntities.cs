@@ -1,0 +1,14 @@
+namespace PluginPersist.Entities
+{
+    public class DtoVolume
+    {
+    }
+
+    public class DtoVirtualVolume
+    {
+    }
+
+    public class DtoPhysicalDisk
+    {
+    }
+}

@@ -1,0 +1,6 @@
+namespace LanroLia.Storage.Management.SPDK.Exceptions
+{
+    public class DeviceEventArgs : EventArgs
+    {
+    }
+}

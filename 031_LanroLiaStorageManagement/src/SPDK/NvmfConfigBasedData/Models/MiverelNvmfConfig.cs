@@ -1,0 +1,6 @@
+namespace LanroLia.Storage.Management.SPDK.NvmfConfigBasedData.Models
+{
+    public class MiverelNvmfConfig
+    {
+    }
+}

@@ -1,0 +1,6 @@
+namespace LanroLia.Storage.Management.SPDK.SpdkFactory
+{
+    public interface ISpdkNvmfManagement
+    {
+    }
+}

@@ -1,0 +1,6 @@
+namespace LanroLia.Storage.Management.Storage.Remote
+{
+    public class Connection
+    {
+    }
+}

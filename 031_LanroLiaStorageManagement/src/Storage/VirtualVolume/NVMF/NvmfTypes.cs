@@ -1,0 +1,3 @@
+namespace LanroLia.Storage.Management.Storage.VirtualVolume.NVMF
+{
+}

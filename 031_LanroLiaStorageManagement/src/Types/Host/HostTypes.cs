@@ -1,0 +1,10 @@
+namespace LanroLia.Storage.Management.Types.Host
+{
+    public class HardwareStorageDisk
+    {
+    }
+
+    public class SCSIDevice
+    {
+    }
+}

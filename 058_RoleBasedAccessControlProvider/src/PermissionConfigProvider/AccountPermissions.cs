@@ -1,0 +1,53 @@
+using System.Collections.Generic;
+using RoleBasedAccessControlProvider.AccountResolver;
+
+namespace RoleBasedAccessControlProvider.PermissionConfigProvider
+{
+    /// <summary>
+    /// Reads the preconfigured permissions of the users of one account system.
+    /// </summary>
+    public interface IAccountPermissionsProvider
+    {
+        string ProviderOrigin { get; }
+
+        IEnumerable<MemberInfo> GetUsersPermissions();
+    }
+
+    public interface IAccountPermissionsProvider<TConfig> : IAccountPermissionsProvider
+    {
+    }
+
+    /// <summary>
+    /// Joins an account system's preconfigured permissions, its user lookup and the validation of
+    /// actions on its users.
+    /// </summary>
+    public interface IAccountPermissionsConfigurator
+    {
+        string OriginSystem { get; }
+
+        IUserDataProvider UserDataProvider { get; }
+
+        IEnumerable<MemberInfo> GetPreconfiguredUserRoles();
+
+        void ValidateAction(DtoMemberRole memberRole, MemberActionType action);
+    }
+
+    public abstract class AccountPermissionsConfiguratorBase : IAccountPermissionsConfigurator
+    {
+        private readonly IAccountPermissionsProvider _permissionsProvider;
+
+        public string OriginSystem => UserDataProvider.OriginSystem;
+
+        public IUserDataProvider UserDataProvider { get; }
+
+        protected AccountPermissionsConfiguratorBase(IAccountPermissionsProvider permissionsProvider, IUserDataProvider userDataProvider)
+        {
+            _permissionsProvider = permissionsProvider;
+            UserDataProvider = userDataProvider;
+        }
+
+        public IEnumerable<MemberInfo> GetPreconfiguredUserRoles() => _permissionsProvider.GetUsersPermissions();
+
+        public abstract void ValidateAction(DtoMemberRole memberRole, MemberActionType action);
+    }
+}

@@ -1,0 +1,28 @@
+namespace RemoteNodeClient
+{
+    /// <summary>
+    /// A task of a partner node as its tasks route reports it.
+    /// </summary>
+    public class PartnerTask
+    {
+        public string Id { get; set; }
+        public string TaskId { get; set; }
+        public string Status { get; set; }
+        public ulong StatusCode { get; set; }
+        public string Message { get; set; }
+        public int PercentComplete { get; set; }
+        public object ResultValue { get; set; }
+
+        public bool IsFinished => Status is "RanToCompletion" or "Faulted" or "Canceled";
+        public bool IsFailed => Status is "Faulted" or "Canceled";
+    }
+
+    /// <summary>
+    /// The status and message of a call answered without a body of its own.
+    /// </summary>
+    public class ClientResponse
+    {
+        public int StatusCode { get; set; }
+        public string Message { get; set; }
+    }
+}

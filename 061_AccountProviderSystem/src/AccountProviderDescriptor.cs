@@ -1,0 +1,7 @@
+namespace AccountProvider.System
+{
+    public class AccountProviderDescriptor
+    {
+        public const string OriginSystem = "linux";
+    }
+}

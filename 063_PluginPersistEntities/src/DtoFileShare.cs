@@ -1,0 +1,48 @@
+using System.Runtime.Serialization;
+using LanroLia.DTO;
+
+namespace PluginPersist.Entities
+{
+    /// <summary>
+    /// The plugin's stored record of a file share it manages (kept in the platform persist storage).
+    /// </summary>
+    [DataContract]
+    public class DtoFileShare : DtoBase
+    {
+        [DataMember]
+        public int Id { get; set; }
+
+        [DataMember]
+        public string ShareUid { get; set; }
+
+        [DataMember]
+        public string Name { get; set; }
+
+        [DataMember]
+        public DtoPersistFileShareType Type { get; set; }
+
+        [DataMember]
+        public DtoPersistFileShareState State { get; set; }
+    }
+
+    /// <summary>
+    /// Same order as the management states, so a value maps to the state of the same name or number.
+    /// </summary>
+    public enum DtoPersistFileShareState
+    {
+        ACTIVE = 0,
+        CREATING,
+        MISSING,
+        INCOMPLETE,
+        ERROR,
+        FAILED_TO_IMPORT,
+        UNMANAGED,
+        RESERVED
+    }
+
+    public enum DtoPersistFileShareType
+    {
+        SMB = 0,
+        NFS = 1
+    }
+}
