@@ -143,7 +143,7 @@ namespace LanroLia.Platform.InterfaceProvider.LicenseManager
             // non-public ones cannot be created.
             var mapperTypes = Assembly.GetExecutingAssembly().GetTypesWithBase<ModelDtoMapper>().Where(mapperType => mapperType.GetConstructors(BindingFlags.Public | BindingFlags.Instance).FirstOrDefault() != null);
 
-            _componentsModelMapper = ModelsMapper.BindAllModelMappers(mapperTypes).BindAutoMappers(new MapperConfiguration(cfg =>
+            _componentsModelMapper = new ComponentsModelMapper().BindAllModelMappers(mapperTypes).BindAutoMappers(new MapperConfiguration(cfg =>
             {
                 cfg.AddProfile(new ModelMappingProfile());
                 // Lets null source collections map to null instead of empty collections.

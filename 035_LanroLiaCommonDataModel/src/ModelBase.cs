@@ -32,7 +32,7 @@ namespace LanroLia.Common.Data.Model
         }
 
         [DataMember(Name = "name")]
-        public string Name { get; set; }
+        public virtual string Name { get; set; }
 
         [DataMember(Name = "description", EmitDefaultValue = false)]
         public string Description { get; set; }

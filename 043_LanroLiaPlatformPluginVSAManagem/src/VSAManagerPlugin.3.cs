@@ -85,6 +85,36 @@ namespace LanroLia.Platform.Plugin.VSAManagement
 			}
 		}
 
+		[PluginCommandHandler("RegisterIscsiHaCreationTask", new[] { "storage" }, true)]
+		public DtoOperationResult RegisterIscsiHaCreationTask(LanroLia.Storage.Management.DTO.DtoVirtualVolumeRegisterParams registerParams, ICommandExecutionContext context)
+		{
+			try
+			{
+				_frontController.RegisterIscsiHaCreationTaskAsync(registerParams, GetCommandContext(context)).GetAwaiter().GetResult();
+				return DtoOperationResult.Complete();
+			}
+			catch (Exception e)
+			{
+				Logger.Error($"Failed to register the iSCSI HA creation task. (Error:'{e.Message}')");
+				return new DtoOperationResult(false, e.Message, GetReturnReferenceValue(context.Metadata), true);
+			}
+		}
+
+		[PluginCommandHandler("CompleteIscsiHaCreationTask", new[] { "storage" }, true)]
+		public DtoOperationResult CompleteIscsiHaCreationTask(LanroLia.Storage.Management.DTO.DtoVirualVolumeCompletedParams completedParams, ICommandExecutionContext context)
+		{
+			try
+			{
+				_frontController.CompleteIscsiHaCreationTaskAsync(completedParams, GetCommandContext(context)).GetAwaiter().GetResult();
+				return DtoOperationResult.Complete();
+			}
+			catch (Exception e)
+			{
+				Logger.Error($"Failed to complete the iSCSI HA creation task. (Error:'{e.Message}')");
+				return new DtoOperationResult(false, e.Message, GetReturnReferenceValue(context.Metadata), true);
+			}
+		}
+
 		[PluginCommandHandler("ChangeHaCommunicationChannels", new[] { "storage" }, true)]
 		public DtoOperationResult ChangeHaCommunicationChannels(DtoHaCommunicationChannelsConfig haCommunicationChannelsConfig, ICommandExecutionContext context)
 		{

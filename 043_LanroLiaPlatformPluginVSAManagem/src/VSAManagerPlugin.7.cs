@@ -629,6 +629,8 @@ namespace LanroLia.Platform.Plugin.VSAManagement
                                     .BindAutoMappers(new MapperConfiguration(cfg =>
                                     {
                                         cfg.AddProfile(new PluginAutoMapperProfile());
+                                        cfg.AddProfile(new RemoteApplianceMappingProfile());
+                                        cfg.AddProfile(new VSA.PoolProfiles.PoolConfigurationMapperProfile());
                                         // With this setting, a null source collection maps to null
                                         // rather than to an empty collection.
                                         cfg.AllowNullCollections = true;

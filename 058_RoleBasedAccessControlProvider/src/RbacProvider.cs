@@ -1,7 +1,9 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using LanroLia.Common.DTO;
 using LanroLia.Common.Storage;
+using Newtonsoft.Json;
 using LanroLia.Core.Common.Authorization.DTO;
 using RoleBasedAccessControlProvider.Interfaces;
 using RoleBasedAccessControlProvider.Models;
@@ -22,6 +24,7 @@ namespace RoleBasedAccessControlProvider
         private readonly IPersistStorage _storage;
         private readonly IActionValidator _groupActionValidator;
         private readonly Dictionary<(string Owner, string Command), DtoCommandResourceDescription> _accessRules = new();
+        private readonly RbacState _state;
 
         public event Action<PermissionsChangeEventArgs> PermissionsChanged;
 
@@ -31,6 +34,13 @@ namespace RoleBasedAccessControlProvider
             _configurators = configurators ?? Array.Empty<IAccountPermissionsConfigurator>();
             _storage = storage ?? throw new ArgumentNullException(nameof(storage));
             _groupActionValidator = groupActionValidator;
+            var container = _storage.LoadObject<DtoVSADataContainer>(RbacState.ContainerUid);
+            _state = (container?.Data == null ? null : JsonConvert.DeserializeObject<RbacState>(container.Data)) ?? new RbacState();
+        }
+
+        private void Save()
+        {
+            _storage.SaveObject(new DtoVSADataContainer(RbacState.ContainerUid, JsonConvert.SerializeObject(_state)));
         }
 
         #region Users
@@ -51,7 +61,9 @@ namespace RoleBasedAccessControlProvider
                 record.GroupIds = CheckGroups(groupsIds ?? Enumerable.Empty<string>()).ToList();
                 record.IsEditable = isEditable;
                 record.ModifiersType = modifiersType;
-                Save(record, isNew);
+                if (isNew)
+                    _state.Users.Add(record);
+                Save();
             });
         }
 
@@ -63,7 +75,7 @@ namespace RoleBasedAccessControlProvider
                 record.Roles = (roles ?? Enumerable.Empty<RoleType>()).Distinct().ToList();
                 record.IsEditable = isEditable;
                 record.ModifiersType = modifiersType;
-                _storage.UpdateObject(record);
+                Save();
             });
         }
 
@@ -73,7 +85,8 @@ namespace RoleBasedAccessControlProvider
             {
                 var record = GetUserRecord(user);
                 ValidateUserAction(record, MemberActionType.Remove);
-                _storage.RemoveObject<DtoRbacUser>(record.Uid);
+                _state.Users.Remove(record);
+                Save();
             });
         }
 
@@ -83,10 +96,11 @@ namespace RoleBasedAccessControlProvider
             {
                 var record = GetUserRecord(editContext.User);
                 ValidateUserAction(record, MemberActionType.Edit);
-                record.Roles = Change(record.Roles, editContext.RolesToInclude, editContext.RolesToExclude);
-                record.GroupIds = Change(record.GroupIds, CheckGroups(editContext.GroupsToInclude ?? Enumerable.Empty<string>()),
+                var groupIds = Change(record.GroupIds, CheckGroups(editContext.GroupsToInclude ?? Enumerable.Empty<string>()),
                     editContext.GroupsToExclude);
-                _storage.UpdateObject(record);
+                record.Roles = Change(record.Roles, editContext.RolesToInclude, editContext.RolesToExclude);
+                record.GroupIds = groupIds;
+                Save();
             });
         }
 
@@ -95,7 +109,7 @@ namespace RoleBasedAccessControlProvider
             lock (_sync)
             {
                 var groups = LoadGroups();
-                return _storage.LoadObjects<DtoRbacUser>().Select(r => ToUser(r, groups)).ToList();
+                return _state.Users.Select(r => ToUser(r, groups)).ToList();
             }
         }
 
@@ -133,7 +147,8 @@ namespace RoleBasedAccessControlProvider
                     Roles = (roles ?? Enumerable.Empty<RoleType>()).Distinct().ToList(),
                     IsEditable = isEditable
                 };
-                _storage.SaveObject(record);
+                _state.Groups.Add(record);
+                Save();
                 return ToGroup(record);
             }
         }
@@ -150,7 +165,7 @@ namespace RoleBasedAccessControlProvider
                 if (description != null)
                     record.Description = description;
                 record.Roles = Change(record.Roles, rolesToInclude, rolesToExclude);
-                _storage.UpdateObject(record);
+                Save();
             });
         }
 
@@ -160,12 +175,10 @@ namespace RoleBasedAccessControlProvider
             {
                 var record = GetGroupRecord(groupId);
                 _groupActionValidator?.ValidateUserRemoving(ToMemberRole(record));
-                foreach (var user in _storage.LoadObjects<DtoRbacUser>().Where(u => u.GroupIds.Contains(groupId)))
-                {
+                foreach (var user in _state.Users.Where(u => u.GroupIds.Contains(groupId)))
                     user.GroupIds.Remove(groupId);
-                    _storage.UpdateObject(user);
-                }
-                _storage.RemoveObject<DtoRbacGroup>(groupId);
+                _state.Groups.Remove(record);
+                Save();
             });
         }
 
@@ -305,7 +318,7 @@ namespace RoleBasedAccessControlProvider
 
         private DtoRbacUser FindUserRecord(IUserIdentity user)
         {
-            var records = _storage.LoadObjects<DtoRbacUser>();
+            var records = _state.Users;
             return records.FirstOrDefault(r => r.UserId == user.Id && !string.IsNullOrEmpty(user.Id))
                 ?? records.FirstOrDefault(r => r.Name == user.Name
                     && string.Equals(r.OriginSystem, user.OriginSystem, StringComparison.OrdinalIgnoreCase));
@@ -318,20 +331,12 @@ namespace RoleBasedAccessControlProvider
 
         private DtoRbacGroup GetGroupRecord(string groupId)
         {
-            return _storage.LoadObject<DtoRbacGroup>(groupId) ?? throw new ArgumentException($"Group '{groupId}' not found.");
-        }
-
-        private void Save(DtoRbacUser record, bool isNew)
-        {
-            if (isNew)
-                _storage.SaveObject(record);
-            else
-                _storage.UpdateObject(record);
+            return _state.Groups.FirstOrDefault(g => g.Uid == groupId) ?? throw new ArgumentException($"Group '{groupId}' not found.");
         }
 
         private Dictionary<string, IAccessGroup> LoadGroups()
         {
-            return _storage.LoadObjects<DtoRbacGroup>().ToDictionary(g => g.Uid, g => (IAccessGroup)ToGroup(g));
+            return _state.Groups.ToDictionary(g => g.Uid, g => (IAccessGroup)ToGroup(g));
         }
 
         private static AccessGroup ToGroup(DtoRbacGroup record) => new AccessGroup
@@ -383,7 +388,7 @@ namespace RoleBasedAccessControlProvider
             var events = new List<PermissionsChangeEventArgs>();
             lock (_sync)
             {
-                var members = _storage.LoadObjects<DtoRbacUser>().Where(u => u.GroupIds.Contains(groupId))
+                var members = _state.Users.Where(u => u.GroupIds.Contains(groupId))
                     .Select(u => (IUserIdentity)new UserIdentity(u.Uid, u.UserId, u.Name, u.OriginSystem)).ToList();
                 var before = members.ToDictionary(m => m, PermissionsOf);
                 change();

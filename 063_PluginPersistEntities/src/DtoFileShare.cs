@@ -1,16 +1,25 @@
+using System;
 using System.Runtime.Serialization;
 using LanroLia.DTO;
 
 namespace PluginPersist.Entities
 {
     /// <summary>
-    /// The plugin's stored record of a file share it manages (kept in the platform persist storage).
+    /// The plugin's stored record of a file share it manages (kept in the plugin's own storage). The
+    /// storage key is Id: a new record gets one, and a record saved with the Id of a stored one
+    /// replaces it.
     /// </summary>
     [DataContract]
     public class DtoFileShare : DtoBase
     {
         [DataMember]
-        public int Id { get; set; }
+        public string Id { get; set; } = Guid.NewGuid().ToString();
+
+        public override string Uid
+        {
+            get => Id;
+            set => Id = value;
+        }
 
         [DataMember]
         public string ShareUid { get; set; }

@@ -1,5 +1,6 @@
 # Stand-in for the host network tools that 004 (LanroLia.NetworkManager.Network) runs: nmcli,
-# ethtool, iface_params and hostname. The scripts in bin/ are put on PATH by the start command;
+# ethtool, iface_params and hostname, and for the adapter-role scripts that 043's
+# NetworkAdapterRoleProvider runs (get_/set_mgmt_ip, get_/set_iscsi_ip, get_/set_replica_ip). The scripts in bin/ are put on PATH by the start command;
 # adapters, connection profiles and the host name are kept in a JSON file in the state folder
 # named by LANROLIA_NETWORK_STATE (default: /tmp/lanrolia-network). On first use the state is
 # filled from this machine's /sys/class/net and `ip -o -4 addr`; nothing on the machine is changed.
@@ -417,3 +418,64 @@ def hostname(args):
             st.save()
             return 0
     return _fail("hostname: option not supported by this stand-in", 1)
+
+
+# ---------------------------------------------------------------- adapter roles
+
+ROLE_KEYS = {"mgmt": "management", "iscsi": "iscsi", "replica": "replica"}
+
+
+def _roles(state):
+    roles = state.get("roles")
+    if roles is None:
+        mgmt = next(({"interface": n, "ip": str(ipaddress.IPv4Interface(d["ip4"]["addresses"][0]).ip)}
+                     for n, d in sorted(state["devices"].items())
+                     if d["type"] != "loopback" and d["state"] == 100 and d["ip4"]["addresses"]), None)
+        roles = state["roles"] = {"management": mgmt, "iscsi": [], "replica": []}
+    return roles
+
+
+def _role_output(status, result):
+    print(json.dumps({"type": "adapter_roles.1.0", "status": status, "result": result}))
+    return 0 if status == "Completed" else 1
+
+
+def get_role(role, args):
+    """get_mgmt_ip / get_iscsi_ip / get_replica_ip: the adapters holding the role."""
+    with State() as st:
+        roles = _roles(st.data)
+        st.save()
+        value = roles[ROLE_KEYS[role]]
+        items = [value] if isinstance(value, dict) else (value or [])
+        return _role_output("Completed", items or ["VALUE_NOT_SET"])
+
+
+def set_role(role, args):
+    """set_mgmt_ip IP IFACE; set_iscsi_ip / set_replica_ip --add|--remove IP IFACE ("null" = no IP)."""
+    key = ROLE_KEYS[role]
+    if key == "management":
+        action, rest = "--add", args
+    else:
+        action, rest = (args[0], args[1:]) if args else ("", [])
+    if action not in ("--add", "--remove") or len(rest) != 2:
+        return _role_output("Failed", [{"type": "Error", "message": "Bad arguments", "customData": " ".join(args)}])
+    ip, iface = rest
+    with State() as st:
+        state = st.data
+        if iface not in state["devices"] or state["devices"][iface]["type"] == "loopback":
+            return _role_output("Failed", [{"type": "Error", "message": "Interface not found", "customData": iface}])
+        if ip != "null":
+            try:
+                ipaddress.IPv4Address(ip)
+            except ValueError as e:
+                return _role_output("Failed", [{"type": "Error", "message": "Invalid IP address", "customData": str(e)}])
+        roles = _roles(state)
+        entry = {"interface": iface, "ip": "" if ip == "null" else ip}
+        if key == "management":
+            roles[key] = entry
+        else:
+            roles[key] = [r for r in roles[key] if r["interface"] != iface]
+            if action == "--add":
+                roles[key].append(entry)
+        st.save()
+        return _role_output("Completed", [entry])

@@ -56,6 +56,7 @@ namespace Core.Tests
             Assert.Equal("pong", client.GetStringAsync($"http://127.0.0.1:{TestRestProvider.HttpPort}/api/v1/ping").Result);
             Assert.Equal("pong", client.GetStringAsync($"https://127.0.0.1:{TestRestProvider.HttpsPort}/api/v1/ping").Result);
 
+            client.Dispose();
             Process.Start("kill", $"-TERM {Environment.ProcessId}").WaitForExit();
             Assert.True(run.Wait(30000));
             Assert.Equal(PlatformExitCodes.Success, run.Result);
@@ -108,6 +109,18 @@ namespace Core.Tests
             Assert.Contains("CN=Core Tests Local CA", cert.Issuer);
             Assert.Contains("127.0.0.1", cert.Extensions.OfType<X509SubjectAlternativeNameExtension>().Single().EnumerateIPAddresses().Select(a => a.ToString()));
             Assert.Equal(cert.Thumbprint, GetCertificate().Thumbprint);
+        }
+
+        [Fact]
+        public void PersistService_KeepsDataContainersInSqlite()
+        {
+            Platform.Initialize(Array.Empty<string>(), null);
+            Platform.Shutdown();
+            var storage = Platform.Services.GetService<IPersistService>().Storage;
+            storage.SaveObject(new DtoVSADataContainer("core-tests", "{\"a\":1}"));
+            Assert.Equal("{\"a\":1}", storage.LoadObject<DtoVSADataContainer>("core-tests").Data);
+            storage.RemoveObject<DtoVSADataContainer>("core-tests");
+            Assert.Null(storage.LoadObject<DtoVSADataContainer>("core-tests"));
         }
 
         private static int FreePort()

@@ -86,8 +86,10 @@ public class MiveRelClientTests : IDisposable
 
         using (var again = _factory.CreateClient(_node))
             Assert.Equal("kept", again.Devices.Single().name);
-        using (var other = _factory.CreateClient(Node(Interlocked.Increment(ref _port))))
+        var otherNode = Node(Interlocked.Increment(ref _port));
+        using (var other = _factory.CreateClient(otherNode))
             Assert.Empty(other.Devices);
+        DeleteState(otherNode.Port);
     }
 
     [Fact]

@@ -62,7 +62,7 @@ public sealed class MetricsServiceTests : IDisposable
         var statement = new Statement();
         statement.SetNamespace("lanrolia");
         statement.SetSetName("metrics");
-        var raw = new List<Record>();
+        var raw = new List<Aerospike.Client.Record>();
         using (var rs = client.Query(new QueryPolicy(), statement))
             while (rs.Next()) raw.Add(rs.Record);
         Assert.Equal(new[] { 10.0, 20.0, 30.0, 40.0 }, raw.Select(r => (double)r.GetMap("fields")["usage_idle"]).OrderBy(v => v));

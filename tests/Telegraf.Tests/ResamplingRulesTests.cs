@@ -1,3 +1,4 @@
+using System;
 using System.Collections.Generic;
 using System.Linq;
 using Microsoft.Extensions.Options;
@@ -69,14 +70,14 @@ public class ResamplingRulesTests
 
     [Theory]
     // Counter: rate of the increase since the last reading; a drop (counter reset) counts as 0.
-    [InlineData(FieldType.Counter, new long[] { 1000, 1300, 1900, 1600 }, new[] { 10.0, 20.0, 0.0 })]
+    [InlineData("Counter", new long[] { 1000, 1300, 1900, 1600 }, new[] { 10.0, 20.0, 0.0 })]
     // S3Counter: each reading is the amount of its own interval.
-    [InlineData(FieldType.S3Counter, new long[] { 1000, 300, 600, 300 }, new[] { 10.0, 20.0, 10.0 })]
-    public void Counters_AreTurnedIntoRatesBeforeAveraging(FieldType type, long[] readings, double[] rates)
+    [InlineData("S3Counter", new long[] { 1000, 300, 600, 300 }, new[] { 10.0, 20.0, 10.0 })]
+    public void Counters_AreTurnedIntoRatesBeforeAveraging(string type, long[] readings, double[] rates)
     {
         var metrics = readings.Select((v, i) => Metric("net", i * 30, "bytes_recv", v, ("interface", "eth0")));
 
-        var store = Resample("net", "bytes_recv", type, metrics);
+        var store = Resample("net", "bytes_recv", Enum.Parse<FieldType>(type), metrics);
 
         var sample = Assert.Single(store.Saved);
         Assert.Equal(0, sample.Metric.Timestamp);

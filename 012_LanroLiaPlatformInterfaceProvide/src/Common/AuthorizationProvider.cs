@@ -2,6 +2,7 @@ using AccountProvider.vCenter.Common;
 using NLog;
 using LanroLia.Common.Authentication.DTO;
 using LanroLia.Common.Services;
+using LanroLia.Common.SignInManagement;
 using LanroLia.Common.SignInManagement.Dto;
 using LanroLia.Platform.InterfaceProvider.VSAManagement.DataServices.UserManagement;
 using System;

@@ -1,6 +1,4 @@
 using LanroLia.Common.Data.Model;
-using LanroLia.Common.Data.Model.EventLog;
-using LanroLia.Common.Data.Model.Mapper.Attributes;
 using System;
 
 namespace LanroLia.Platform.InterfaceProvider.VSAManagement.DataServices

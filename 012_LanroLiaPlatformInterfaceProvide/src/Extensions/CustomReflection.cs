@@ -1,12 +1,8 @@
-using LanroLia.Platform.InterfaceProvider.VSAManagement.DataServices.Attributes;
 using LanroLia.Platform.InterfaceProvider.VSAManagement.WebService.Controllers;
 
 using System.Reflection;
 
 using RENVITEC.InterfaceProvider.Rest.Api.Models.Environment;
-using RENVITEC.InterfaceProvider.Rest.Api.Models.Hypervisor;
-using RENVITEC.InterfaceProvider.Rest.Api.Models.Networks;
-using RENVITEC.InterfaceProvider.Rest.Api.Models.Nodes;
 
 namespace LanroLia.Platform.InterfaceProvider.VSAManagement.Extensions
 {

@@ -7,10 +7,8 @@ using LanroLia.Platform.Plugin.VSAManagement.DTO;
 using LanroLia.Platform.Plugin.VSAManagement.DTO.ServiceHost;
 using LanroLia.Platform.Plugin.VSAManagement.DTO.Storage;
 using LanroLia.Platform.Plugin.VSAManagement.DTO.SystemService;
-using LanroLia.Library.Utils.Extensions;
 using LanroLia.Platform.InterfaceProvider.VSAManagement.WebService.Models.Params;
 using RENVITEC.InterfaceProvider.Rest.Api.Models;
-using RENVITEC.InterfaceProvider.Rest.Api.Models.Operation;
 using RENVITEC.InterfaceProvider.Rest.Api.Models.Storage;
 using RENVITEC.InterfaceProvider.Rest.Api.Models.Task;
 using RENVITEC.InterfaceProvider.Rest.Api.Models.Volumes;
@@ -23,10 +21,10 @@ namespace LanroLia.Platform.InterfaceProvider.VSAManagement.Mappers {
     /// Configures the maps between internal DTOs and the REST API models; AutoMapper picks up every
     /// map declared in this constructor.
     /// </summary>
-    public class ModelMappingProfile : Profile {
+    public partial class ModelMappingProfile : Profile {
 
 
-        public ModelMappingProfile() {
+        private void CreateProgressAndSystemServiceMappers() {
             
 
             // Stage is sent as the enum member name rather than its number, and Elapsed is read

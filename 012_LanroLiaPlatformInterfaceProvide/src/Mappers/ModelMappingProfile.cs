@@ -3,7 +3,6 @@ using System.Linq;
 using System.Collections.Generic;
 using AutoMapper;
 using LanroLia.DTO;
-using LanroLia.Platform.InterfaceProvider.VSAManagement.Utils;
 using LanroLia.Platform.InterfaceProvider.Widgets.Models;
 using LanroLia.Platform.Plugin.VSA.DTO.Widgets;
 using LanroLia.Platform.Plugin.VSAManagement.DTO.Widgets.Implementation;
@@ -29,7 +28,6 @@ using LanroLia.Platform.InterfaceProvider.VSAManagement.WebService.Models;
 using LanroLia.Platform.InterfaceProvider.VSAManagement.WebService.Models.Params;
 using LanroLia.Platform.InterfaceProvider.VSAManagement.WebService.Models.Performance;
 using RENVITEC.InterfaceProvider.Rest.Api.Models.Storage;
-using LanroLia.Platform.InterfaceProvider.VSAManagement.WebService.Models.Updater;
 using LanroLia.Platform.InterfaceProvider.VSAManagement.WebService.DataRepositories.DataProviders;
 using LanroLia.Platform.Plugin.VSAManagement.DTO;
 using LanroLia.Platform.Plugin.VSAManagement.DTO.DistributedLock;
@@ -551,6 +549,7 @@ namespace LanroLia.Platform.InterfaceProvider.VSAManagement.Mappers
             CreateFileSharesMappers();
             CreateVTLDevicesMapper();
             CreateApplianceConfigurationMappers();
+            CreateProgressAndSystemServiceMappers();
 
             CreateMap<SpdkSettings, DtoSpdkSettings>()
                 .IgnoreDtoBaseProperties()

@@ -1,3 +1,4 @@
+using System.Threading.Tasks;
 using Microsoft.AspNetCore.Http.Features;
 
 using LanroLia.Common.Log;

@@ -5,6 +5,7 @@ using LanroLia.Utils.JsonConverters;
 using System;
 using System.Runtime.CompilerServices;
 using System.Runtime.Serialization;
+using RENVITEC.InterfaceProvider.Rest.Api.Models.Task;
 
 namespace LanroLia.Platform.InterfaceProvider.VSAManagement.Models
 {
@@ -20,7 +21,7 @@ namespace LanroLia.Platform.InterfaceProvider.VSAManagement.Models
         /// Flattens a task, its metadata, progress and result into one row; missing metadata or
         /// result become empty strings or zero, never null.
         /// </summary>
-        public TaskPlainModel(Task task) : base(task.Id)
+        public TaskPlainModel(RENVITEC.InterfaceProvider.Rest.Api.Models.Task.Task task) : base(task.Id)
         {
             DisplayName = task.DisplayName;
             StartTime = task.StartTime;

@@ -1,6 +1,5 @@
 using System.ComponentModel.DataAnnotations;
 using NLog;
-using LanroLia.Platform.InterfaceProvider.VSAManagement.DataRepositories;
 using LanroLia.Platform.InterfaceProvider.VSAManagement.Common;
 
 namespace LanroLia.Platform.InterfaceProvider.VSAManagement.Services

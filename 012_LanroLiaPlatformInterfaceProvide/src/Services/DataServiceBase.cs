@@ -1,4 +1,3 @@
-using LanroLia.Library.Server.Core.Services;
 using LanroLia.Platform.InterfaceProvider.VSAManagement.Extensions;
 using System;
 using System.Collections.Generic;
@@ -6,7 +5,6 @@ using System.Linq;
 
 namespace LanroLia.Platform.InterfaceProvider.VSAManagement.Services
 {
-    using LanroLia.Common.Authentication.Core;
     using LanroLia.Platform.InterfaceProvider.VSAManagement.WebService.DataRepositories.DataProviders;
 
     internal abstract class DataServiceBase<T> : DataServiceBase, IDataService<T>

@@ -1,6 +1,4 @@
 using AutoMapper;
-using LanroLia.Common.Data.DataManager;
-using LanroLia.Common.Utility;
 using LanroLia.Platform.InterfaceProvider.LicenseManager.WebService.Models;
 using LanroLia.Platform.Plugin.LicenseManager.DTO;
 using LanroLia.DTO;

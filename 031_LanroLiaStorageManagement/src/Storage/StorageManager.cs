@@ -190,7 +190,7 @@ namespace LanroLia.Storage.Management.Storage
         public OperationResult<PoolIdentity, OperationStatusCode> DeletePool(string nodeId, DeletePoolParams deletePoolParams, ICommandContext cmdContext)
         {
             PoolIdentity pool = HostStorage.DeletePoolAsync(deletePoolParams, cmdContext).GetAwaiter().GetResult();
-            return new OperationResult<PoolIdentity, OperationStatusCode>(true, pool, default, null);
+            return new OperationResult<PoolIdentity, OperationStatusCode>(true, pool, OperationStatusCode.Success, null);
         }
 
         public StoragePoolsAvailableConfigurations GetPoolsAvailableConfigurations(string nodeId)

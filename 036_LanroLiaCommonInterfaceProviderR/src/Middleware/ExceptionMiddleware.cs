@@ -49,7 +49,7 @@ namespace LanroLia.Common.InterfaceProvider.Rest.Middleware
             var error = ErrorCodeMapper.ToDefaultError(context.Response.StatusCode, exception.Message);
 
             return context.Response.WriteAsync(error != null
-                ? error.ToJsonNew()
+                ? JsonSerializationHelper.ToJsonNew(error)
                 : exception.Message);
         }
 

@@ -17,9 +17,9 @@ namespace LanroLia.Core.Services
 
     public class UserDataProviderAdapter : IUserDataProvider<DtoUserIdentity>
     {
-        private IUserDataProvider<User> _identityDataProvider;
+        private IUserDataProvider _identityDataProvider;
 
-        public UserDataProviderAdapter(IUserDataProvider<User> identityDataProvider)
+        public UserDataProviderAdapter(IUserDataProvider identityDataProvider)
         {
             this._identityDataProvider = identityDataProvider;
         }

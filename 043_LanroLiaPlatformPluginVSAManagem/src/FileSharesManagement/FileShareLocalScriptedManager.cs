@@ -835,8 +835,8 @@ namespace LanroLia.Platform.Plugin.VSAManagement.FileSharesManagement
                 return false;
             }
 
-            if (!(userInfo.RolesLinkedToUser?.Any(r => r.RoleName == DtoRoleType.GlobalAdmin
-                                           || r.RoleName == DtoRoleType.GlobalUser) ?? false))
+            if (!(userInfo.RolesLinkedToUser?.Any(r => r.RoleName == DtoRoleType.GlobalAdministrator
+                                           || r.RoleName == DtoRoleType.ConsoleUser) ?? false))
             {
                 return false;
             }
@@ -1200,7 +1200,7 @@ namespace LanroLia.Platform.Plugin.VSAManagement.FileSharesManagement
             {
                 lock (_pluginPersistStorage)
                 {
-                    var record = _pluginPersistStorage.LoadObjects<PluginPersist.Entities.DtoFileShare, string>(f => f.ShareUid == shareUid).FirstOrDefault();
+                    var record = _pluginPersistStorage.LoadObjects<PluginPersist.Entities.DtoFileShare>(f => f.ShareUid == shareUid).FirstOrDefault();
                     if (record != null)
                     {
                         _logger.Debug($"Get by id '{shareUid}' file share record '{record.Name}' [{record.Type}] with state '{record.State}'");
@@ -1221,7 +1221,7 @@ namespace LanroLia.Platform.Plugin.VSAManagement.FileSharesManagement
             {
                 lock (_pluginPersistStorage)
                 {
-                    var record = _pluginPersistStorage.LoadObjects<PluginPersist.Entities.DtoFileShare, string>(
+                    var record = _pluginPersistStorage.LoadObjects<PluginPersist.Entities.DtoFileShare>(
                         f => f.ShareUid == shareUid).FirstOrDefault();
 
                     if (record == null)
@@ -1229,7 +1229,7 @@ namespace LanroLia.Platform.Plugin.VSAManagement.FileSharesManagement
                         return;
                     }
 
-                    _pluginPersistStorage.RemoveObject<PluginPersist.Entities.DtoFileShare, string>(record.Uid);
+                    _pluginPersistStorage.RemoveObject<PluginPersist.Entities.DtoFileShare>(record.Uid);
                     _logger.Debug($"Removed file share record '{record.Name}' [{record.Type}] with state '{record.State}'");
                 }
             }
@@ -1247,7 +1247,7 @@ namespace LanroLia.Platform.Plugin.VSAManagement.FileSharesManagement
             {
                 lock (_pluginPersistStorage)
                 {
-                    var oldRec = _pluginPersistStorage.LoadObjects<PluginPersist.Entities.DtoFileShare, string>(
+                    var oldRec = _pluginPersistStorage.LoadObjects<PluginPersist.Entities.DtoFileShare>(
                         f => f.ShareUid == info.FileShareUid).FirstOrDefault();
 
                     var newRec = _mapper.Map<PluginPersist.Entities.DtoFileShare>(info);
@@ -1258,7 +1258,7 @@ namespace LanroLia.Platform.Plugin.VSAManagement.FileSharesManagement
                         newRec.Id = oldRec.Id;
                     }
 
-                    _pluginPersistStorage.SaveObject<PluginPersist.Entities.DtoFileShare, string>(newRec);
+                    _pluginPersistStorage.SaveObject(newRec);
 
                     _logger.Debug($"Saved file share record '{info.FileShareName}' [{info.FileShareType}] with state '{info.FileShareState}'");
                 }
@@ -1328,7 +1328,7 @@ namespace LanroLia.Platform.Plugin.VSAManagement.FileSharesManagement
             {
                 try
                 {
-                    persistedInfo = _pluginPersistStorage.LoadObjects<PluginPersist.Entities.DtoFileShare, string>();
+                    persistedInfo = _pluginPersistStorage.LoadObjects<PluginPersist.Entities.DtoFileShare>();
                 }
                 catch (Exception ex)
                 {

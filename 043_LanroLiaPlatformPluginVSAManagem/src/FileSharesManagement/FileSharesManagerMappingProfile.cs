@@ -41,7 +41,7 @@ namespace LanroLia.Platform.Plugin.VSAManagement.FileSharesManagement
                 .ForMember(d => d.NodeId, c => c.MapFrom(s => s.User.NodeId))
                 .ForMember(d => d.FullName, c => c.MapFrom(s => s.User.FullName))
                 .ForMember(d => d.UserRole, c => c.MapFrom((s, d) =>
-                    s.RolesLinkedToUser?.Any(r => ((DtoAccessRole<DtoRoleType>)r).RoleName == DtoRoleType.VsakAdministrator) == true ? DtoUserRoleSMB.Administrator : DtoUserRoleSMB.User
+                    s.RolesLinkedToUser?.Any(r => ((DtoAccessRole<DtoRoleType>)r).RoleName == DtoRoleType.GlobalAdministrator) == true ? DtoUserRoleSMB.Administrator : DtoUserRoleSMB.User
                 ))
                 ;
 

@@ -51,6 +51,28 @@ namespace LanroLia.Platform.Plugin.VSAManagement.Migrations
 
                     b.ToTable("DtoAppliance");
                 });
+
+            modelBuilder.Entity("PluginPersist.Entities.DtoFileShare", b =>
+                {
+                    b.Property<string>("Uid")
+                        .HasColumnType("TEXT");
+
+                    b.Property<string>("Name")
+                        .HasColumnType("TEXT");
+
+                    b.Property<string>("ShareUid")
+                        .HasColumnType("TEXT");
+
+                    b.Property<int>("State")
+                        .HasColumnType("INTEGER");
+
+                    b.Property<int>("Type")
+                        .HasColumnType("INTEGER");
+
+                    b.HasKey("Uid");
+
+                    b.ToTable("DtoFileShare");
+                });
 #pragma warning restore 612, 618
         }
     }

@@ -602,8 +602,8 @@ namespace LanroLia.Platform.Plugin.VSAManagement.UserManagement
         {
             _logger.Info($"Register default vCenter user permissions for user '{user.Name}. Id: {user.Id}.'");
 
-            // vCenter users receive DEFAULT_USER as non-editable, with NoChangesAllowed.
-            RegisterUserOrUpdate(user, new[] { DtoRoleType.DEFAULT_USER }, false, AccessModifiersType.NoChangesAllowed);
+            // vCenter users receive ConsoleUser as non-editable, with NoChangesAllowed.
+            RegisterUserOrUpdate(user, new[] { DtoRoleType.ConsoleUser }, false, AccessModifiersType.NoChangesAllowed);
 
             _logger.Info($"Register default vCenter user permissions for user '{user.Name} si completed.");
         }

@@ -688,7 +688,7 @@ namespace LanroLia.Platform.Plugin.VSAManagement.VCenterPlugin
                 // result is success with a null Host.
                 if (par.HaFailoverStrategy != null)
                 {
-                    if (node.HaType != Platform.Plugin.VSAManagement.DTO.Storage.DtoStorageNodeType.STORAGE) {
+                    if (node.HaType != Platform.Plugin.VSAManagement.DTO.Storage.DtoStorageNodeType.MiveRelStorage) {
                         Logger.Info($"Skipping VMFS acceptance test for non-storage HA node '{node.NodeId}'.");
                         continue;
                     }
@@ -854,12 +854,12 @@ namespace LanroLia.Platform.Plugin.VSAManagement.VCenterPlugin
 
                     ifaces = ifaces != null ? ifaces.Where(adapt => adapterToChannelType.ContainsKey(adapt.Name)) : null;
 
-                    if (haFailoverStrategy == Platform.Plugin.VSAManagement.DTO.Storage.DtoFailoverStrategyType.HEARTBEAT)
+                    if (haFailoverStrategy == Platform.Plugin.VSAManagement.DTO.Storage.DtoFailoverStrategyType.Heartbeat)
                     {
-                        ifaces = ifaces != null ? ifaces.Where(adapt => adapterToChannelType[adapt.Name] == Platform.Plugin.VSAManagement.DTO.Storage.DtoHaChannelType.HEARTBEAT) : null;
+                        ifaces = ifaces != null ? ifaces.Where(adapt => adapterToChannelType[adapt.Name] == Platform.Plugin.VSAManagement.DTO.Storage.DtoHaChannelType.Heartbeat) : null;
                     } else
                     {
-                        ifaces = ifaces != null ? ifaces.Where(adapt => adapterToChannelType[adapt.Name] == Platform.Plugin.VSAManagement.DTO.Storage.DtoHaChannelType.SYNC) : null;
+                        ifaces = ifaces != null ? ifaces.Where(adapt => adapterToChannelType[adapt.Name] == Platform.Plugin.VSAManagement.DTO.Storage.DtoHaChannelType.Sync) : null;
                     }
                 }
                 else

@@ -11,6 +11,7 @@ using Microsoft.AspNetCore.Mvc;
 
 namespace LanroLia.Telegraf.MetricsStore.InterfaceProvider.Controllers;
 
+[ApiController]
 [Route("api/v1/metrics")]
 public class MetricsController : ModelController<IMetricService>
 {

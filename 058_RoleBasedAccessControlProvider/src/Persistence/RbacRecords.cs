@@ -1,33 +1,42 @@
 using System.Collections.Generic;
-using System.Runtime.Serialization;
-using LanroLia.DTO;
 
 namespace RoleBasedAccessControlProvider.Persistence.EntityFramework
 {
     /// <summary>
-    /// A registered user's access as kept in the platform persist storage.
+    /// A registered user's access.
     /// </summary>
-    [DataContract]
-    public class DtoRbacUser : DtoBase
+    public class DtoRbacUser
     {
-        [DataMember] public string UserId { get; set; }
-        [DataMember] public string Name { get; set; }
-        [DataMember] public string OriginSystem { get; set; }
-        [DataMember] public List<RoleType> Roles { get; set; } = new List<RoleType>();
-        [DataMember] public List<string> GroupIds { get; set; } = new List<string>();
-        [DataMember] public bool IsEditable { get; set; }
-        [DataMember] public AccessModifiersType ModifiersType { get; set; }
+        public string Uid { get; set; }
+        public string UserId { get; set; }
+        public string Name { get; set; }
+        public string OriginSystem { get; set; }
+        public List<RoleType> Roles { get; set; } = new List<RoleType>();
+        public List<string> GroupIds { get; set; } = new List<string>();
+        public bool IsEditable { get; set; }
+        public AccessModifiersType ModifiersType { get; set; }
     }
 
     /// <summary>
-    /// An access group as kept in the platform persist storage; Uid is the group id.
+    /// An access group; Uid is the group id.
     /// </summary>
-    [DataContract]
-    public class DtoRbacGroup : DtoBase
+    public class DtoRbacGroup
     {
-        [DataMember] public string Name { get; set; }
-        [DataMember] public string Description { get; set; }
-        [DataMember] public List<RoleType> Roles { get; set; } = new List<RoleType>();
-        [DataMember] public bool IsEditable { get; set; }
+        public string Uid { get; set; }
+        public string Name { get; set; }
+        public string Description { get; set; }
+        public List<RoleType> Roles { get; set; } = new List<RoleType>();
+        public bool IsEditable { get; set; }
+    }
+
+    /// <summary>
+    /// All users and groups, kept as one JSON data container of the platform persist storage.
+    /// </summary>
+    public class RbacState
+    {
+        public const string ContainerUid = "RoleBasedAccessControlProvider";
+
+        public List<DtoRbacUser> Users { get; set; } = new List<DtoRbacUser>();
+        public List<DtoRbacGroup> Groups { get; set; } = new List<DtoRbacGroup>();
     }
 }

@@ -244,7 +244,7 @@ namespace Aerospike.Client
                     return element.GetBoolean();
                 case JsonValueKind.Number:
                     var raw = element.GetRawText();
-                    return raw.IndexOfAny(new[] { '.', 'e', 'E' }) >= 0 ? element.GetDouble() : element.GetInt64();
+                    return raw.IndexOfAny(new[] { '.', 'e', 'E' }) >= 0 ? element.GetDouble() : (object)element.GetInt64();
                 case JsonValueKind.Object:
                     return element.EnumerateObject().ToDictionary(p => (object)p.Name, p => ReadValue(p.Value));
                 case JsonValueKind.Array:

@@ -6,12 +6,9 @@ using UserManagement.DTO;
 using LanroLia.Common.Authentication;
 using LanroLia.Common.Command;
 using LanroLia.Common.DTO;
-using LanroLia.Common.DTO.Tools;
 using LanroLia.Platform.InterfaceProvider.VSAManagement.Common;
-using LanroLia.Platform.InterfaceProvider.VSAManagement.Helpers;
 using LanroLia.Utils;
 using RENVITEC.InterfaceProvider.Rest.Api.Models;
-using LanroLia.Common.DTO.Requests.InterfaceProvider.Rest.VSAManagement;
 
 namespace LanroLia.Platform.InterfaceProvider.VSAManagement.Adapters.VSAManagement;
 

@@ -1,6 +1,5 @@
 using Newtonsoft.Json;
 using Newtonsoft.Json.Converters;
-using LanroLia.DTO.Attributes;
 using System.Runtime.Serialization;
 using RENVITEC.InterfaceProvider.Rest.Api.Models;
 

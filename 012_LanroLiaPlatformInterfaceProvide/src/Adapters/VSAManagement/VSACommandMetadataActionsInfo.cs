@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using LanroLia.Common.DTO.Commands;
 using RENVITEC.InterfaceProvider.Rest.Api.Models;
 using NLog;
 

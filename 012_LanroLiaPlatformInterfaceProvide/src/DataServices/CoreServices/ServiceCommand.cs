@@ -1,6 +1,5 @@
 using LanroLia.Common;
 using LanroLia.Common.Command;
-using LanroLia.Common.Command.Executors;
 using LanroLia.Common.ComponentModel;
 using LanroLia.Common.Services;
 using LanroLia.Common.Task;

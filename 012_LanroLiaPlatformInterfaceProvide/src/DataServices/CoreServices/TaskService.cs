@@ -4,7 +4,6 @@ using LanroLia.Common.Task;
 using LanroLia.Core.Command.Executors;
 using LanroLia.DTO;
 using LanroLia.Platform.InterfaceProvider.VSAManagement.Adapters.Platform;
-using LanroLia.Platform.InterfaceProvider.VSAManagement.DataServices.Interfaces.TaskManager;
 
 namespace LanroLia.Platform.InterfaceProvider.VSAManagement.DataServices.CoreServices
 {

@@ -1,4 +1,3 @@
-using LanroLia.Platform.InterfaceProvider.VSAManagement.DataServices.Interfaces.Common;
 using LanroLia.Platform.InterfaceProvider.VSAManagement.Common;
 
 using LanroLia.Platform.InterfaceProvider.VSAManagement.Adapters.VSAManagement;

@@ -1,6 +1,5 @@
 using LanroLia.Common.Command;
 using LanroLia.Common.Data.Model;
-using LanroLia.Common.Storage.Exceptions.Localized;
 using LanroLia.DTO;
 using LanroLia.Platform.InterfaceProvider.VSAManagement.Adapters.VSAManagement;
 using LanroLia.Platform.InterfaceProvider.VSAManagement.Common;

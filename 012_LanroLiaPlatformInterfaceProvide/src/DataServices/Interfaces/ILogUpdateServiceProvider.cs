@@ -1,4 +1,3 @@
-using LanroLia.Platform.InterfaceProvider.VSAManagement.WebService.Models.Updater;
 
 namespace LanroLia.Platform.InterfaceProvider.VSAManagement.DataServices.Interfaces
 {

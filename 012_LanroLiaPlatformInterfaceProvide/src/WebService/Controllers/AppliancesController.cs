@@ -7,7 +7,6 @@ using LanroLia.Common.Data.Model;
 using LanroLia.Platform.InterfaceProvider.VSAManagement.DataServices;
 using LanroLia.Platform.InterfaceProvider.VSAManagement.DataServices.Interfaces;
 using LanroLia.Platform.InterfaceProvider.VSAManagement.DataServices.Interfaces.Storage;
-using LanroLia.Platform.InterfaceProvider.VSAManagement.DataServices.Storage;
 using LanroLia.Platform.InterfaceProvider.VSAManagement.Models;
 using LanroLia.Platform.InterfaceProvider.VSAManagement.WebService.DataRepositories.DataProviders;
 using LanroLia.Platform.InterfaceProvider.VSAManagement.WebService.Models;

@@ -2,7 +2,6 @@ using Microsoft.AspNetCore.Authorization;
 using Microsoft.AspNetCore.Mvc;
 using LanroLia.Platform.InterfaceProvider.VSAManagement.DataServices.Interfaces;
 using LanroLia.Platform.InterfaceProvider.VSAManagement.DataServices.Interfaces.Storage;
-using LanroLia.Platform.InterfaceProvider.VSAManagement.DataServices.Storage;
 using LanroLia.Platform.InterfaceProvider.VSAManagement.WebService.DataRepositories.DataProviders;
 using Swashbuckle.AspNetCore.Annotations;
 using RENVITEC.InterfaceProvider.Rest.Api.Models;

@@ -1,7 +1,6 @@
 using Microsoft.AspNetCore.Diagnostics;
 using Microsoft.AspNetCore.Mvc;
 using NLog;
-using LanroLia.Platform.InterfaceProvider.VSAManagement.WebService.Helpers;
 using System;
 using System.Diagnostics;
 

@@ -2,7 +2,6 @@ using Microsoft.AspNetCore.Authorization;
 using Microsoft.AspNetCore.Mvc;
 using LanroLia.Platform.InterfaceProvider.VSAManagement.DataServices.Interfaces.Storage;
 using LanroLia.Platform.InterfaceProvider.VSAManagement.Models;
-using LanroLia.Platform.InterfaceProvider.VSAManagement.WebService.Helpers;
 using System.Collections.Generic;
 using System.Linq;
 using RENVITEC.InterfaceProvider.Rest.Api.Models.Appliance;

@@ -3,15 +3,9 @@ using Microsoft.AspNetCore.Mvc;
 using LanroLia.Platform.InterfaceProvider.VSAManagement.DataServices.Interfaces;
 using LanroLia.Platform.InterfaceProvider.VSAManagement.Models;
 using LanroLia.Platform.InterfaceProvider.VSAManagement.WebService.DataRepositories.DataProviders;
-using LanroLia.Platform.InterfaceProvider.VSAManagement.WebService.Utils;
 using LanroLia.Platform.InterfaceProvider.VSAManagement.WebService.Models.Common.Attributes;
-using LanroLia.Platform.InterfaceProvider.VSAManagement.WebService.Models.Common.DTO;
-using LanroLia.Platform.InterfaceProvider.VSAManagement.WebService.Models.Common.DTO.Result;
-using LanroLia.Platform.InterfaceProvider.VSAManagement.WebService.Models.Common.DTO.Result.OperationResult;
 using LanroLia.Platform.InterfaceProvider.VSAManagement.WebService.Models.Params;
-using LanroLia.Platform.InterfaceProvider.VSAManagement.WebService.Utils.OperationResults;
 using System;
-using RENVITEC.InterfaceProvider.Rest.Api.Models.Wizard;
 
 namespace LanroLia.Platform.InterfaceProvider.VSAManagement.WebService.Controllers
 {

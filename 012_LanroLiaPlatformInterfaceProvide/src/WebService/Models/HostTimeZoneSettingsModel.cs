@@ -55,7 +55,7 @@ namespace LanroLia.Platform.InterfaceProvider.VSAManagement.WebService.Models
             LocalTimeNow = DateTime.Now;
             UtcTimestamp = DateTime.UtcNow.ToUnixTimeMilliseconds();
             TimeZoneId = dtoTimeZoneSettings.TimeZoneId;
-            TimeSyncMode = dtoTimeZoneSettings.DateTimeSynchronizationMode;
+            TimeSyncMode = (TimeSynchronizationMode)dtoTimeZoneSettings.DateTimeSynchronizationMode;
             // NtpServers is copied into a new list, so later changes to the DTO collection do not
             // show up here; a null NtpServers throws here.
             NtpServersIp = dtoTimeZoneSettings.NtpServers.ToList();

@@ -4,6 +4,7 @@ using LanroLia.Platform.InterfaceProvider.VSAManagement.WebService.Models.Common
 using LanroLia.Utils.JsonConverters;
 using System;
 using System.Runtime.Serialization;
+using RENVITEC.InterfaceProvider.Rest.Api.Models.Task;
 using LanroLia.Platform.InterfaceProvider.VSAManagement.Models;
 
 namespace LanroLia.Platform.InterfaceProvider.VSAManagement.WebService.Models
@@ -18,7 +19,7 @@ namespace LanroLia.Platform.InterfaceProvider.VSAManagement.WebService.Models
         /// Flattens a task into a single row; missing metadata becomes empty strings so the client
         /// never sees null for those fields.
         /// </summary>
-        public TaskPlainMainInfo(LanroLia.Platform.InterfaceProvider.VSAManagement.Models.Task task)
+        public TaskPlainMainInfo(RENVITEC.InterfaceProvider.Rest.Api.Models.Task.Task task)
             : base(task.Id)
         {
             DisplayName = task.DisplayName;

@@ -1,5 +1,5 @@
 using LanroLia.Common.Data.Model;
-using LanroLia.Platform.InterfaceProvider.VSAManagement.WebService.Models.Enums;
+using System.Linq;
 using System.Runtime.Serialization;
 using RENVITEC.InterfaceProvider.Rest.Api.Models.UserManagement;
 
@@ -12,7 +12,7 @@ namespace LanroLia.Platform.InterfaceProvider.VSAManagement.WebService.Models
         public string name { get; set; }
 
         [DataMember (Name="role")]
-        public UserRoleType role { get; set; }
+        public RoleType role { get; set; }
 
         /// <summary>
         /// Copies only name and role, so no other access data leaves the service through whoami.
@@ -20,7 +20,7 @@ namespace LanroLia.Platform.InterfaceProvider.VSAManagement.WebService.Models
         public UserInfo(UserAccessData perms)
         {
             this.name = perms.Name;
-            this.role = perms.Role;
+            this.role = perms.RolesLinkedToUser?.FirstOrDefault()?.RoleName ?? default;
         }
     }
 }

@@ -1,7 +1,6 @@
 using Microsoft.AspNetCore.Mvc;
 using Microsoft.AspNetCore.Http;
 using Microsoft.Extensions.Primitives;
-using LanroLia.Common.Data.DataManager;
 using LanroLia.Common.Data.Model;
 using LanroLia.Common.InterfaceProvider.Rest;
 using LanroLia.Utils.JsonConverters;

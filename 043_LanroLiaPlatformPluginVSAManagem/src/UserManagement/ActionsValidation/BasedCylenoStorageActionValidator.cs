@@ -108,7 +108,7 @@ namespace LanroLia.Platform.Plugin.VSAManagement.UserManagement.ActionsValidatio
         {
             _logger.Info("Checking user  " + userIdentity.Id + " on admin role.");
             bool result = false;
-            if (CheckForRole(userIdentity, RoleType.Administrator))
+            if (CheckForRole(userIdentity, RoleType.GlobalAdministrator))
             {
                 result = await UserHasLinkedVolumeAsync(userIdentity.Name);
             }
@@ -142,7 +142,7 @@ namespace LanroLia.Platform.Plugin.VSAManagement.UserManagement.ActionsValidatio
         private bool CanBeEdited(IUserAccessEditContext editContext)
         {
             _logger.Info($"Checking possibility to change user. [Name: {editContext.User.Name}, Id: {editContext.User.Id}, Origin: {editContext.User.OriginSystem}]");
-            if (WiilBeIncludeInRole(editContext, RoleType.Administrator))
+            if (WiilBeIncludeInRole(editContext, RoleType.GlobalAdministrator))
             {
                 return true;
             }

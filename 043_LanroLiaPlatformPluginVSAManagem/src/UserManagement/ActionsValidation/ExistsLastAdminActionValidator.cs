@@ -24,7 +24,7 @@ namespace LanroLia.Platform.Plugin.VSAManagement.UserManagement.ActionsValidatio
     {
         private readonly NLog.ILogger _logger = PlatformLogManager.GetDefaultLogger();
 
-        private const RoleType _adminRole = RoleType.Admin;
+        private const RoleType _adminRole = RoleType.GlobalAdministrator;
         private IUserAccessControlDataProvider _accessControlDataProvider;
 
         public ExistsLastAdminActionValidator(IUserAccessControlDataProvider accessControlDataProvider)

@@ -83,7 +83,7 @@ namespace LanroLia.Platform.Plugin.VSAManagement.UserManagement.UserManagementCo
                     try
                     {
                         _accessControlManager.UpdateUserProperties(
-                            user, user.AllRoles.Select(p => p.Role), isEditable: true, modificatorsType: user.AccessModifiersType);
+                            user, user.AllRoles.Select(p => (DtoRoleType)p.Role), isEditable: true, modifiersType: user.AccessModifiersType);
                     }
                     catch (Exception)
                     {
@@ -231,14 +231,14 @@ namespace LanroLia.Platform.Plugin.VSAManagement.UserManagement.UserManagementCo
         }
 
         /// <summary>
-        /// Matching ignores case, so "Global_Admin" maps to GlobalAdmin. Any other name throws
+        /// Matching ignores case, so "Global_Admin" maps to GlobalAdministrator. Any other name throws
         /// NotImplementedException and stops the current registration.
         /// </summary>
         private DtoRoleType ParseRole(string roleStr)
         {
             if (roleStr.Equals("global_admin", StringComparison.InvariantCultureIgnoreCase))
             {
-                return DtoRoleType.GlobalAdmin;
+                return DtoRoleType.GlobalAdministrator;
             }
             if (roleStr.Equals("console_user", StringComparison.InvariantCultureIgnoreCase))
             {

@@ -138,7 +138,7 @@ namespace LanroLia.Platform.Plugin.VSAManagement.UserManagement.UserManagementCo
         }
 
         /// <summary>
-        /// Matching ignores case, so "Global_Admin" maps to SystemAdministrator; any other name
+        /// Matching ignores case, so "Global_Admin" maps to GlobalAdministrator; any other name
         /// throws.
         /// </summary>
         private DtoRoleType ParseRole(string roleStr)
@@ -146,11 +146,11 @@ namespace LanroLia.Platform.Plugin.VSAManagement.UserManagement.UserManagementCo
 
             if (roleStr.Equals("global_admin", StringComparison.InvariantCultureIgnoreCase))
             {
-                return DtoRoleType.SystemAdministrator;
+                return DtoRoleType.GlobalAdministrator;
             }
             if (roleStr.Equals("console_user", StringComparison.InvariantCultureIgnoreCase))
             {
-                return DtoRoleType.LanroLiaUser;
+                return DtoRoleType.ConsoleUser;
             }
             if (roleStr.Equals("cyleno_service", StringComparison.InvariantCultureIgnoreCase))
             {

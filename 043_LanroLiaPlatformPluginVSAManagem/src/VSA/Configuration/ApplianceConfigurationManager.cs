@@ -94,7 +94,7 @@ namespace LanroLia.Platform.Plugin.VSAManagement.VSA.Configuration
 
             // File shares are kept in plugin storage rather than by the storage manager, so they
             // are loaded and merged into the result separately.
-            var fileSharesRaw = _pluginStorage.LoadObjects<DtoFileShare, string>().ToList();
+            var fileSharesRaw = _pluginStorage.LoadObjects<DtoFileShare>().ToList();
             result.FileShares = _mapper.MapItems<DtoFileShareConfiguration>(fileSharesRaw, true).ToList();
 
             return result;
@@ -255,7 +255,7 @@ namespace LanroLia.Platform.Plugin.VSAManagement.VSA.Configuration
                 {
                     _logger.Info("Configure file share [" + share.Name + "]");
 
-                    _pluginStorage.SaveObject<DtoFileShare, string>(_mapper.Map<DtoFileShare>(share));
+                    _pluginStorage.SaveObject(_mapper.Map<DtoFileShare>(share));
                 }
             }
         }

@@ -59,6 +59,8 @@ namespace LanroLia.Platform.Plugin.VSAManagement.VSA.Database
             // count as the same row.
             modelBuilder.Entity<DtoAppliance>().HasKey(a => a.Uid);
             modelBuilder.Entity<DtoAppliance>().Ignore(a => a.NodeId);
+            modelBuilder.Entity<PluginPersist.Entities.DtoFileShare>().HasKey(a => a.Uid);
+            modelBuilder.Entity<PluginPersist.Entities.DtoFileShare>().Ignore(a => a.Id);
         }
 
         #region Syncronized access Methods

@@ -67,7 +67,7 @@ namespace LanroLia.Platform.Plugin.VSAManagement.VSA.NodesValidation
 				_logger.Error(Error.ERR_MSG_NO_COMPATIBLE_VOLUMES_WAS_FOUND);
 				// Reports NO_COMPATIBLE_VOLUMES_WAS_FOUND and skips the licence and network
 				// checks.
-				return Task.FromResult(new DtoOperationResult(true, Error.ERR_MSG_NO_COMPATIBLE_VOLUMES_WAS_FOUND, new DtoValidateNodesResult(DtoValidateNodeState.NO_COMPATIBLE_VOLUMES_WAS_FOUND, Error.ERR_MSG_NO_COMPATIBLE_VOLUMES_WAS_FOUND)));
+				return Task.FromResult(new DtoOperationResult(true, Error.ERR_MSG_NO_COMPATIBLE_VOLUMES_WAS_FOUND, new DtoValidateNodesResult(DtoValidateNodeState.NoCompatibleVolumesWasFound, Error.ERR_MSG_NO_COMPATIBLE_VOLUMES_WAS_FOUND)));
 			}
 
 			var licensingValidationResult = this.ValidateNodesLicense(requiredSizeBytes, dtoHaValidateConfigParams.Nodes, context);
@@ -122,11 +122,11 @@ namespace LanroLia.Platform.Plugin.VSAManagement.VSA.NodesValidation
 		}
 
 		/// <summary>
-		/// Only LOCAL nodes are compared; with none found the check passes.
+		/// Only storage nodes are compared; with none found the check passes.
 		/// </summary>
 		private DtoOperationResult ValidateHardwareBetweenNodes(List<DtoNodeInfo> nodeIds, ICommandContext context)
 		{
-			nodeIds = nodeIds.Where(x => x.Type == DtoStorageNodeType.LOCAL).ToList();
+			nodeIds = nodeIds.Where(x => x.Type == DtoStorageNodeType.MiveRelStorage).ToList();
 
 			var nodes = _storageManager.StorageAppliances
 				.Select(x => x.Value)
@@ -151,7 +151,7 @@ namespace LanroLia.Platform.Plugin.VSAManagement.VSA.NodesValidation
 				}
 
 				return new DtoOperationResult(false, "Incompatible hardware configuration",
-					new DtoValidateNodesResult(DtoValidateNodeState.NODES_NOT_HAVE_SAME_HARDWARE_CONFIGURATION,
+					new DtoValidateNodesResult(DtoValidateNodeState.IncompatibleHardware,
 						description.ToString().TrimEnd()));
 			}
 
@@ -168,7 +168,7 @@ namespace LanroLia.Platform.Plugin.VSAManagement.VSA.NodesValidation
 			{
 				var storageSystem = _storageManager.StorageAppliances[node.NodeId];
 
-				if (node.Type == DtoStorageNodeType.LOCAL)
+				if (node.Type == DtoStorageNodeType.MiveRelStorage)
 				{
 
 					var storageVolumes = storageSystem.GetStorageVolumes(context).GetAwaiter().GetResult();
@@ -204,7 +204,7 @@ namespace LanroLia.Platform.Plugin.VSAManagement.VSA.NodesValidation
 					return new DtoOperationResult(
 							false,
 							"Node not found [NodeId:" + nodeId + "]",
-							new DtoValidateNodesResult(DtoValidateNodeState.NODE_ID_NOT_FOUND, string.Format(Error.ERR_MSG_NODE_ID_NOT_FOUND, nodeId)));
+							new DtoValidateNodesResult(DtoValidateNodeState.NodeNotFound, string.Format(Error.ERR_MSG_NODE_ID_NOT_FOUND, nodeId)));
 				}
 
 				if (!node.IsLicensed)
@@ -214,7 +214,7 @@ namespace LanroLia.Platform.Plugin.VSAManagement.VSA.NodesValidation
 							false,
 							"License on node don't installed",
 							new DtoValidateNodesResult(
-									DtoValidateNodeState.LICENSE_NOT_INSTALLED,
+									DtoValidateNodeState.NodeHaveNotLicense,
 									string.Format(Error.ERR_MSG_LICENSE_NOT_INSTALLED, node.HostName)));
 				}
 
@@ -225,7 +225,7 @@ namespace LanroLia.Platform.Plugin.VSAManagement.VSA.NodesValidation
 							false,
 							"License on node don't have HA flag [NodeId:" + nodeId + "]",
 							new DtoValidateNodesResult(
-									DtoValidateNodeState.LICENSE_HAVENOT_HA_FLAG,
+									DtoValidateNodeState.NodeHaveNotHAFlag,
 									string.Format(Error.ERR_MSG_LICENSE_HAVENOT_HA_FLAG, node.HostName)));
 				}
 
@@ -238,7 +238,7 @@ namespace LanroLia.Platform.Plugin.VSAManagement.VSA.NodesValidation
 							false,
 							string.Format(Error.ERR_MSG_LICENSE_IS_EXPIRED, node.HostName),
 							new DtoValidateNodesResult(
-									DtoValidateNodeState.LICENSE_IS_EXPIRED,
+									DtoValidateNodeState.LicenseExpired,
 									string.Format(Error.ERR_MSG_LICENSE_IS_EXPIRED, node.HostName)));
 				}
 
@@ -254,7 +254,7 @@ namespace LanroLia.Platform.Plugin.VSAManagement.VSA.NodesValidation
 							false,
 							string.Format(Error.ERR_MSG_LICENSE_INVALID, node.HostName),
 							new DtoValidateNodesResult(
-									DtoValidateNodeState.LICENSE_INVALID,
+									DtoValidateNodeState.InvalidLicense,
 									string.Format(Error.ERR_MSG_LICENSE_INVALID, node.HostName)));
 				}
 
@@ -267,7 +267,7 @@ namespace LanroLia.Platform.Plugin.VSAManagement.VSA.NodesValidation
 								false,
 								string.Format(Error.ERR_MSG_LICENSE_NODES_LIMITED, nodesToValidate.Count, license.ServersPerLicense),
 								new DtoValidateNodesResult(
-										DtoValidateNodeState.LICENSE_INVALID,
+										DtoValidateNodeState.InvalidLicense,
 										string.Format(Error.ERR_MSG_LICENSE_NODES_LIMITED, nodesToValidate.Count, license.ServersPerLicense)));
 					}
 				}
@@ -286,7 +286,7 @@ namespace LanroLia.Platform.Plugin.VSAManagement.VSA.NodesValidation
 								false,
 								Error.ERR_MSG_STORAGE_CAPACITY_LICENSE_EXCEEDED,
 								new DtoValidateNodesResult(
-										DtoValidateNodeState.LICENSE_HA_CAPACITY_LIMITED_EXCEEDED,
+										DtoValidateNodeState.LicenseStorageCapacityExceeded,
 										Error.ERR_MSG_STORAGE_CAPACITY_LICENSE_EXCEEDED));
 					}
 				}

@@ -154,7 +154,7 @@ namespace LanroLia.Platform.Plugin.VSAManagement.VSA.Wizard
             // The kept user must match both by exact name and by the global_admin role. A
             // same-named user without that role makes the reset throw and removes nobody.
             var user = allUsers
-                .FirstOrDefault(x => x.User.Name == username && x.RolesLinkedToUser?.Any(r => r.RoleName == DtoRoleType.global_admin) == true);
+                .FirstOrDefault(x => x.User.Name == username && x.RolesLinkedToUser?.Any(r => r.RoleName == DtoRoleType.GlobalAdministrator) == true);
 
             if (user == null)
             {
@@ -298,7 +298,7 @@ namespace LanroLia.Platform.Plugin.VSAManagement.VSA.Wizard
             }
 
             // A user with that name counts as created only when it holds global_admin.
-            return _frontController.UserContainsAnyRole(user, RoleType.global_admin).GetAwaiter().GetResult();
+            return _frontController.UserContainsAnyRole(user, new[] { RoleType.GlobalAdministrator }).GetAwaiter().GetResult();
         }
         private void ConfigurateTimeZone(DtoTimeZoneSettings timeZoneSettings, ZeroDayWizardProgress progress)
         {
@@ -335,7 +335,7 @@ namespace LanroLia.Platform.Plugin.VSAManagement.VSA.Wizard
 
             if (user == null)
             {
-                _logger.Info($"[FRW]: User '{administratorData.UserName}' not found, create with role {RoleType.global_admin.ToString()}");
+                _logger.Info($"[FRW]: User '{administratorData.UserName}' not found, create with role {RoleType.GlobalAdministrator.ToString()}");
                 await _frontController.CreatePrivilegedUserAsync(new DtoPrivilegedUserCreationContext
                 {
                     AccountCreationContext = new DtoUserCreationContext
@@ -345,18 +345,18 @@ namespace LanroLia.Platform.Plugin.VSAManagement.VSA.Wizard
                         FullName = administratorData.FullName,
                         Password = administratorData.NewPassword
                     },
-                    RolesToInclude = new List<DtoRoleType> { DtoRoleType.global_admin }
+                    RolesToInclude = new List<DtoRoleType> { DtoRoleType.GlobalAdministrator }
                 },
                 progress.ReportStageStart(ProgressStage.OperationProgressStageCreatePrivilegedUser));
             }
             else
             {
-                _logger.Info($"[FRW]: User '{administratorData.UserName}' found, include role {RoleType.global_admin.ToString()}");
+                _logger.Info($"[FRW]: User '{administratorData.UserName}' found, include role {RoleType.GlobalAdministrator.ToString()}");
                 await _frontController.EditPrivilegedUserAsync(new DtoPrivilegedUserEditContext
                 {
                     Email = administratorData.Email,
                     FullName = administratorData.FullName,
-                    RolesToInclude = new List<DtoRoleType>() { DtoRoleType.global_admin },
+                    RolesToInclude = new List<DtoRoleType>() { DtoRoleType.GlobalAdministrator },
                     NewPassword = administratorData.NewPassword,
                     Username = administratorData.UserName,
                     UserIdentity = new DtoUserNodeIdentity()

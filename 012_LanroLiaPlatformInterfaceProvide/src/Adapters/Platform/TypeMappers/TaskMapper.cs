@@ -5,7 +5,6 @@ using LanroLia.Common;
 using LanroLia.Common.Command;
 using LanroLia.Common.Data.Model.Mapper;
 using LanroLia.Common.DTO;
-using LanroLia.Common.DTO.Commands;
 using LanroLia.Platform.InterfaceProvider.VSAManagement.DTO.Adapters;
 using LanroLia.Platform.Plugin.VSAManagement.DTO;
 using Task = RENVITEC.InterfaceProvider.Rest.Api.Models.Task.Task;

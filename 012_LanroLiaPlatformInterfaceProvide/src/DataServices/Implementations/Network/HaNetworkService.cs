@@ -3,7 +3,7 @@ using System.Linq;
 using NLog;
 using LanroLia.Common.Command;
 using LanroLia.Platform.InterfaceProvider.VSAManagement.Adapters.VSAManagement;
-using LanroLia.Platform.InterfaceProvider.VSAManagement.Adapters.VSAManagement.VSACommandMetadata;
+using static LanroLia.Platform.InterfaceProvider.VSAManagement.Adapters.VSAManagement.VSACommandMetadata;
 using LanroLia.Platform.InterfaceProvider.VSAManagement.Common;
 using LanroLia.Platform.InterfaceProvider.VSAManagement.DataServices.Interfaces.Network;
 using RENVITEC.InterfaceProvider.Rest.Api.Models.Network.HA;
@@ -28,7 +28,7 @@ namespace LanroLia.Platform.InterfaceProvider.VSAManagement.DataServices.Impleme
         {
         }
 
-        public Models.AsyncOperationResult ValidateHaNetworkConfig(HaNetworksConfig networksConfig)
+        public AsyncOperationResult ValidateHaNetworkConfig(HaNetworksConfig networksConfig)
         {
             // Adapter names from all nodes are joined once each, so two nodes sharing an adapter
             // name yield a single entry; this string names the command's entity and appears in the

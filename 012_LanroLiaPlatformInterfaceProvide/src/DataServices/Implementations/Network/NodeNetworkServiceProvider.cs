@@ -4,6 +4,7 @@ using System.Linq;
 using LanroLia.Common.Command;
 using LanroLia.Common.DTO.Appliance.Network;
 using LanroLia.DTO;
+using LanroLia.Platform.InterfaceProvider.VSAManagement.Adapters.VSAManagement;
 using LanroLia.Platform.InterfaceProvider.VSAManagement.Common;
 using LanroLia.Platform.InterfaceProvider.VSAManagement.DataServices.Interfaces.Network;
 using RENVITEC.InterfaceProvider.Rest.Api.Models.Network;
@@ -43,7 +44,7 @@ namespace LanroLia.Platform.InterfaceProvider.VSAManagement.DataServices.Impleme
             return Mapper.Map<HostNetworkSettingsModel>(dtoValue);
         }
 
-        public Models.AsyncOperationResult ChangeNodesNetworkAdapterSettings(NodesNetworkAdapterSettings settings)
+        public AsyncOperationResult ChangeNodesNetworkAdapterSettings(NodesNetworkAdapterSettings settings)
         {
             // Distinct adapter names across all nodes; the same name on two nodes appears once.
             var name = string.Join(", ",

@@ -5,7 +5,7 @@ using LanroLia.Common.DTO;
 using LanroLia.DTO;
 using LanroLia.Platform.Plugin.VSAManagement.DTO.DistributedLock;
 using LanroLia.Platform.InterfaceProvider.VSAManagement.Adapters.VSAManagement;
-using LanroLia.Platform.InterfaceProvider.VSAManagement.Adapters.VSAManagement.VSACommandMetadata;
+using static LanroLia.Platform.InterfaceProvider.VSAManagement.Adapters.VSAManagement.VSACommandMetadata;
 using LanroLia.Platform.InterfaceProvider.VSAManagement.Common;
 using LanroLia.Platform.InterfaceProvider.VSAManagement.DataServices.Interfaces.Storage;
 using LanroLia.Platform.InterfaceProvider.VSAManagement.Models;

@@ -1,6 +1,5 @@
 using LanroLia.Common.Data.Model;
 using LanroLia.DTO;
-using LanroLia.DTO.Plugins.Commands;
 using LanroLia.Platform.InterfaceProvider.VSAManagement.Adapters.VSAManagement;
 using LanroLia.Platform.InterfaceProvider.VSAManagement.Common;
 using LanroLia.Platform.InterfaceProvider.VSAManagement.DataServices.Interfaces;

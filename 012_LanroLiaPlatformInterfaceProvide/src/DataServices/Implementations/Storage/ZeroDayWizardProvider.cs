@@ -1,4 +1,5 @@
 using LanroLia.Common.Authentication;
+using LanroLia.Platform.InterfaceProvider.VSAManagement.Adapters.VSAManagement;
 using LanroLia.Platform.InterfaceProvider.VSAManagement.Common;
 using LanroLia.Platform.InterfaceProvider.VSAManagement.DataServices.Interfaces;
 using LanroLia.Platform.InterfaceProvider.VSAManagement.DataServices.Interfaces.Storage;

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.ComponentModel.DataAnnotations;
-using LanroLia.Platform.InterfaceProvider.VSAManagement.Validators;
 using System.Runtime.Serialization;
 
 namespace LanroLia.Platform.InterfaceProvider.VSAManagement.WebService.Models.Params

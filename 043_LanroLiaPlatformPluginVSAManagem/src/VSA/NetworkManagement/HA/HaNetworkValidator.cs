@@ -101,10 +101,10 @@ namespace LanroLia.Platform.Plugin.VSAManagement.VSA.NetworkManagement.HA
         {
             _logger.Info($"Validate connection between nodes. [SourceNode(id/hostname/ip): {sourceInfo.Appliance.Id}/{sourceInfo.Appliance.HostName}/{sourceInfo.Appliance.Ip}, TargetNode(id/hostname/ip): {targetInfo.Appliance.Id}/{targetInfo.Appliance.HostName}/{targetInfo.Appliance.Ip}]");
 
-            // If either node is of type Vsan, the check uses management and data networks instead
+            // If either node is a witness, the check uses management and data networks instead
             // of replication networks.
-            if (sourceInfo.Type == Platform.Plugin.VSAManagement.DTO.Storage.DtoStorageNodeType.Vsan 
-                || targetInfo.Type == Platform.Plugin.VSAManagement.DTO.Storage.DtoStorageNodeType.Vsan)
+            if (sourceInfo.Type == Platform.Plugin.VSAManagement.DTO.Storage.DtoStorageNodeType.MiveRelWitness 
+                || targetInfo.Type == Platform.Plugin.VSAManagement.DTO.Storage.DtoStorageNodeType.MiveRelWitness)
             {
                 return ValidateWitnessNode(sourceInfo, targetInfo);
             }

@@ -3,6 +3,8 @@ using System.Collections.Concurrent;
 using System.Collections.Generic;
 using System.Collections.Specialized;
 using System.Linq;
+using LanroLia.Common;
+using UserManagement.DTO;
 using System.Net;
 using System.Threading;
 using System.Threading.Tasks;
@@ -26,8 +28,6 @@ using LanroLia.Platform.InterfaceProvider.VSAManagement.DataServices.CoreService
 using LanroLia.Platform.InterfaceProvider.VSAManagement.DataServices.Interfaces;
 using LanroLia.Platform.InterfaceProvider.VSAManagement.DataServices.Interfaces.Network;
 using LanroLia.Platform.InterfaceProvider.VSAManagement.DataServices.Interfaces.Storage;
-using LanroLia.Platform.InterfaceProvider.VSAManagement.DataServices.Interfaces.VSAHost;
-using LanroLia.Platform.InterfaceProvider.VSAManagement.DataServices.Interfaces.VSAHostVm;
 using LanroLia.Platform.InterfaceProvider.VSAManagement.DataServices.Plugins.VMware;
 using LanroLia.Platform.InterfaceProvider.VSAManagement.Models;
 using LanroLia.Platform.InterfaceProvider.VSAManagement.WebService.Models;

@@ -1,4 +1,3 @@
-using LanroLia.Common.Data.Model.Configuration;
 using LanroLia.Platform.InterfaceProvider.VSAManagement.DTO;
 using LanroLia.Platform.InterfaceProvider.VSAManagement.WebService.Models.UISettings;
 using UserManagement.DTO;

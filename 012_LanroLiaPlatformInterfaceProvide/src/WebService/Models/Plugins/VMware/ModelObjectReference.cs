@@ -1,3 +1,4 @@
+using LanroLia.Common.Data.Model;
 using System.Runtime.Serialization;
 
 namespace LanroLia.Platform.InterfaceProvider.VSAManagement.WebService.Models.Plugins.VMware

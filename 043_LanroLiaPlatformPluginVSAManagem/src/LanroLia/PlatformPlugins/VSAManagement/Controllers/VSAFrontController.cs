@@ -247,6 +247,12 @@ namespace LanroLia.PlatformPlugins.VSAManagement.Controllers
         public Task<DtoOperationResult> EditVirtualVolumeAsync(string nodeId, VirtualVolumeEditParams virtualVolumeEditParams, ICommandContext context)
             => Storage.VirtualVolumeManagementService.EditVirtualVolumeAsync(nodeId, virtualVolumeEditParams, context);
 
+        public Task RegisterIscsiHaCreationTaskAsync(DtoVirtualVolumeRegisterParams registerParams, ICommandContext context)
+            => Storage.VirtualVolumeManagementService.RegisterIscsiHaCreationTask(registerParams, context);
+
+        public Task CompleteIscsiHaCreationTaskAsync(DtoVirualVolumeCompletedParams completedParams, ICommandContext context)
+            => Storage.VirtualVolumeManagementService.CompleteIscsiHaCreationTask(completedParams, context);
+
         public Task<DtoOperationResult> ChangeAccessRightsAsync(ChangeAccessRightsParams dtoChangeAccessRightsParams, ICommandContext context)
             => Storage.VirtualVolumeManagementService.ChangeAccessRightsAsync(dtoChangeAccessRightsParams, context);
 

@@ -3,6 +3,7 @@ using System.Diagnostics;
 using System.Runtime.CompilerServices;
 using System.Runtime.Serialization;
 
+using Microsoft.AspNetCore.Mvc.ModelBinding.Validation;
 using Newtonsoft.Json;
 
 using LanroLia.Common.Data.Model;
@@ -73,6 +74,7 @@ public sealed class TelegrafMetric : ModelBase
     /// </summary>
     [JsonIgnore]
     [IgnoreDataMember]
+    [ValidateNever]
     public DateTimeOffset DateTime => DateTimeOffset.FromUnixTimeSeconds(Timestamp);
 
     /// <summary>
@@ -80,6 +82,7 @@ public sealed class TelegrafMetric : ModelBase
     /// </summary>
     [JsonIgnore]
     [IgnoreDataMember]
+    [ValidateNever]
     public PluginType Plugin => _pluginType ??= PluginTypeExtensions.GetPluginType(PluginName);
 
     /// <summary>
@@ -87,6 +90,7 @@ public sealed class TelegrafMetric : ModelBase
     /// </summary>
     [JsonIgnore]
     [IgnoreDataMember]
+    [ValidateNever]
     public string PluginName => string.IsNullOrEmpty(_pluginName) ? _pluginName = GetTag(MetricKeys.Tags.PluginName) : _pluginName;
 
     /// <summary>

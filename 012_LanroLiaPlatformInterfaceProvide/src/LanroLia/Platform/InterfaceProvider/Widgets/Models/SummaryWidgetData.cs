@@ -1,7 +1,6 @@
 using System;
 using System.Runtime.Serialization;
 using Newtonsoft.Json;
-using SerializeControl = LanroLia.Platform.InterfaceProvider.ArraysDataSerializer.Serializing.Attributes.SerializeControl;
 
 namespace LanroLia.Platform.InterfaceProvider.Widgets.Models
 {

@@ -402,5 +402,9 @@ namespace LanroLia.PlatformPlugins.VSAManagement.Controllers.Interfaces
         Task<DtoVCenterPluginIntegrationInfo> TryGetPluginInfoAsync(DtoAttemptParams pars, ICommandContext context);
 
         Task<DtoVCenterPluginIntegrationInfo> TryGetPluginInfoFastAsync(ICommandContext context);
+
+        Task RegisterIscsiHaCreationTaskAsync(DtoVirtualVolumeRegisterParams registerParams, ICommandContext context);
+
+        Task CompleteIscsiHaCreationTaskAsync(DtoVirualVolumeCompletedParams completedParams, ICommandContext context);
     }
 }

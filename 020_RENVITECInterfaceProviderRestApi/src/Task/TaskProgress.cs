@@ -5,7 +5,7 @@ using System.Runtime.CompilerServices;
 using System.Runtime.Serialization;
 using Newtonsoft.Json;
 
-namespace LanroLia.Platform.InterfaceProvider.VSAManagement.Models
+namespace RENVITEC.InterfaceProvider.Rest.Api.Models.Task
 {
     /// <summary>
     /// Percent complete is unsigned; the flattened model treats its absence as -1.

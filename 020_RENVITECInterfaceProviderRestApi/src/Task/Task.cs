@@ -5,7 +5,7 @@ using System;
 using System.Runtime.CompilerServices;
 using System.Runtime.Serialization;
 
-namespace LanroLia.Platform.InterfaceProvider.VSAManagement.Models
+namespace RENVITEC.InterfaceProvider.Rest.Api.Models.Task
 {
     public class Task : ModelObject
     {

@@ -1,6 +1,6 @@
 using System.Runtime.Serialization;
 
-namespace RENVITEC.InterfaceProvider.Rest.Api.Models;
+namespace LanroLia.Platform.InterfaceProvider.VSAManagement.Models;
 
 /// <summary>
 /// REST form of DtoAvailableServiceAction.

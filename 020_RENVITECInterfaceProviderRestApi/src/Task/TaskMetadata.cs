@@ -2,7 +2,7 @@ using LanroLia.Common.Data.Model;
 using System.Runtime.CompilerServices;
 using System.Runtime.Serialization;
 
-namespace LanroLia.Platform.InterfaceProvider.VSAManagement.Models
+namespace RENVITEC.InterfaceProvider.Rest.Api.Models.Task
 {
     /// <summary>
     /// Describes who started a task and on which entity; any field may be absent and is read with

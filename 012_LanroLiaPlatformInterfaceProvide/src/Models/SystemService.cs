@@ -1,6 +1,6 @@
 using System.Runtime.Serialization;
 
-namespace RENVITEC.InterfaceProvider.Rest.Api.Models;
+namespace LanroLia.Platform.InterfaceProvider.VSAManagement.Models;
 
 /// <summary>
 /// REST form of DtoSystemService.
@@ -21,7 +21,7 @@ public class SystemService
     public SystemServiceStatus Status { get; set; }
 
     [DataMember(Name = "autostart")]
-    public SystemAutostartState Autostart { get; set; }
+    public SystemAutostartStatus Autostart { get; set; }
 
     [DataMember(Name = "dependencies")]
     public string Dependencies { get; set; }

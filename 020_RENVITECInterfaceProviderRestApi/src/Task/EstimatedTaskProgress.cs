@@ -4,7 +4,7 @@ using System.Runtime.Serialization;
 using Newtonsoft.Json;
 using LanroLia.Utils.JsonConverters;
 
-namespace LanroLia.Platform.InterfaceProvider.VSAManagement.Models
+namespace RENVITEC.InterfaceProvider.Rest.Api.Models.Task
 {
     /// <summary>
     /// Adds elapsed time, which unlike the estimate is not nullable and is always written.

@@ -1,3 +1,0 @@
-namespace LanroLia.Storage.Management.Storage.VirtualVolume.NVMF
-{
-}
