@@ -19,6 +19,7 @@ using RENVITEC.InterfaceProvider.Rest.Api.Models.UserManagement;
 using RENVITEC.InterfaceProvider.Rest.Api.Models.UserManagement.AccessManagement;
 using RENVITEC.InterfaceProvider.Rest.Api.Models.Volumes;
 using RemoteNodeClient.Exceptions;
+using Task = System.Threading.Tasks.Task;
 
 namespace RemoteNodeClient
 {

@@ -75,7 +75,7 @@ namespace LanroLia.Storage.Management.LicenseManager
         /// </summary>
         private string Execute(string path, Method method, object body)
         {
-            var client = new RestClient(_serviceUrl);
+            using var client = new RestClient(_serviceUrl);
             var request = new RestRequest(path, method) { Timeout = RequestTimeoutMs };
             if (body != null)
             {

@@ -33,8 +33,8 @@ namespace LanroLia.Core.Services
         }
 
         /// <summary>
-        /// Serial and synchronous commands run at once and return the handler's result; asynchronous ones run as
-        /// a task and return its id. An unknown plugin or command, or a handler that throws, gives a failed response.
+        /// Serial (one at a time per plugin) and synchronous commands run at once and return the handler's result;
+        /// asynchronous ones run as a task and return its id. An unknown plugin or command, or a handler that throws, gives a failed response.
         /// </summary>
         public CommandResponse ExecuteCommand(ComponentUid pluginUid, string commandName, CommandParameters parameters)
         {
@@ -54,6 +54,12 @@ namespace LanroLia.Core.Services
             {
                 var task = ServiceCommandExecutor.ExecuteTask(func, commandName, parameters.TaskType, null, parameters.Metadata);
                 return CommandResponse.CreateAsyncResponse(task.Id);
+            }
+            if (parameters?.ExecutionType == CommandExecutionType.Serial)
+            {
+                // Serial commands of a plugin run one after another.
+                lock (plugin)
+                    return ServiceCommandExecutor.ExecuteFunction(func, new PluginCommand(commandName, parameters));
             }
             return ServiceCommandExecutor.ExecuteFunction(func, new PluginCommand(commandName, parameters));
         }
