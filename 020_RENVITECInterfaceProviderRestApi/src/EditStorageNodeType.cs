@@ -11,5 +11,7 @@ public enum EditStorageNodeType
 {
     Unknown = 0,
     MiveRelStorage,
-    MiveRelWitness
+    MiveRelWitness,
+    Storage,
+    Datastore
 }

@@ -9,5 +9,6 @@ namespace RENVITEC.InterfaceProvider.Rest.Api.Models;
 [JsonConverter(typeof(StringEnumConverter))]
 public enum OrderType
 {
-
+    Ascending = 0,
+    Descending = 1
 }

@@ -1,6 +1,5 @@
 using AutoMapper;
 using LanroLia.Common.Data.Model;
-using LanroLia.Common.Data.Model.OData;
 using LanroLia.DTO;
 
 /// <summary>

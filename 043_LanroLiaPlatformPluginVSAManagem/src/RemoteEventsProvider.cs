@@ -11,7 +11,7 @@ using LanroLia.Platform.Plugin.VSAManagement.DTO;
 using LanroLia.Platform.Plugin.VSAManagement.DTO.Event;
 using LanroLia.Storage.Management.Helpers.CommandContext;
 using LanroLia.Storage.Management.Interfaces;
-using LanroLia.Storage.Management.RemoteClients;
+using LanroLia.Platform.Plugin.VSAManagement.VSA.NetworkManagement.HA.RemoteClients;
 using LanroLia.Storage.Management.Storage;
 using RENVITEC.InterfaceProvider.Rest.Api.Models;
 using RENVITEC.InterfaceProvider.Rest.Api.Models.Attributes;

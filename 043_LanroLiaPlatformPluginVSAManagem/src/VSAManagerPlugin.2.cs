@@ -22,8 +22,6 @@ using LanroLia.Platform.Plugin.VSAManagement.DTO.Storage;
 using LanroLia.Platform.Plugin.VSAManagement.EventLog;
 using LanroLia.Platform.Plugin.VSAManagement.LocalizationResources;
 using LanroLia.PlatformPlugins.VSAManagement.Controllers.Interfaces;
-using LanroLia.PlatformPlugins.VSAManagement.StorageProviders;
-using LanroLia.PlatformPlugins.VSAManagement.Storage;
 using LanroLia.Storage.Management;
 using LanroLia.Utils;
 

@@ -7,12 +7,6 @@ using LanroLia.Common.DTO;
 using LanroLia.Common.DTO.Appliance;
 using LanroLia.Common.DTO.Appliance.Network;
 using LanroLia.DTO;
-using LanroLia.Platform.Plugin.VSAManagement.DataModel.Mapper;
-using LanroLia.Platform.Plugin.VSAManagement.DataModel.Mapper.DTO;
-using LanroLia.Platform.Plugin.VSAManagement.DataModel.Mapper.DTO.Performance;
-using LanroLia.Platform.Plugin.VSAManagement.DataModel.Mapper.DTO.ServiceHost;
-using LanroLia.Platform.Plugin.VSAManagement.DataModel.Mapper.DTO.Storage;
-using LanroLia.Platform.Plugin.VSAManagement.DataModel.Mapper.DTO.UserManagement;
 using LanroLia.Platform.Plugin.VSAManagement.DTO;
 using LanroLia.Platform.Plugin.VSAManagement.DTO.Network;
 using LanroLia.Platform.Plugin.VSAManagement.DTO.ServiceHost;
@@ -25,7 +19,7 @@ using LanroLia.Platform.Plugin.VSAManagement.EventLog;
 using LanroLia.Utils;
 using LanroLia.Platform.Plugin.VSA.DTO.Widgets;
 using LanroLia.Platform.Plugin.VSAManagement.DTO.Network.Ha;
-using LanroLia.Platform.Plugin.VSAManagement.DTO.Storages;
+using LanroLia.Platform.Plugin.VSAManagement.DTO.Performance;
 using LocalizationResources = LanroLia.Platform.Plugin.VSAManagement.LocalizationResources;
 
 

@@ -24,7 +24,6 @@ using LanroLia.Platform.Plugin.VSAManagement.DTO.ServiceHost;
 using LanroLia.Platform.Plugin.VSAManagement.DTO.UserManagement;
 using LanroLia.Platform.Plugin.VSAManagement.DTO.UserManagement.AccessManagement;
 using LanroLia.Platform.Plugin.VSAManagement.DTO.Storage;
-using LanroLia.Platform.Plugin.VSAManagement.DTO.RebootManager;
 
 using LanroLia.PlatformPlugins.VSAManagement.Controllers.Interfaces;
 using LanroLia.Platform.Plugin.VSAManagement.UserManagement;
@@ -35,8 +34,6 @@ using CommandContext = LanroLia.Common.Command.CommandContext;
 using ModelsAccessGroup = RoleBasedAccessControlProvider.Models.AccessGroup;
 using RoleType = RoleBasedAccessControlProvider.RoleType;
 
-using LanroLia.Library.Utils.Logging;
-using LanroLia.Platform.Plugin.VSAManagement.Core;
 
 namespace LanroLia.Platform.Plugin.VSAManagement
 {

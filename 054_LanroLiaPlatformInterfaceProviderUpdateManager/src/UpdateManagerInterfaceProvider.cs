@@ -1,5 +1,4 @@
 using System.IO;
-using System.Net;
 using System.Reflection;
 using Microsoft.AspNetCore.Hosting;
 using NLog;
@@ -7,13 +6,13 @@ using LanroLia.Common;
 using LanroLia.Common.ComponentModel;
 using LanroLia.Common.InterfaceProvider.Rest;
 using LanroLia.Common.InterfaceProvider.Rest.Configuration;
-using LanroLia.Common.Security;
 
 namespace LanroLia.Platform.InterfaceProvider.UpdateManager
 {
     /// <summary>
     /// REST interface provider of the update manager service: hosts its web service on the
-    /// provider's ports with the certificate parameters the service registers.
+    /// provider's ports; HTTPS uses the platform's certificate, made from the certificate
+    /// parameters the service registers.
     /// </summary>
     public class UpdateManagerInterfaceProvider : InterfaceProviderRest
     {
@@ -24,12 +23,6 @@ namespace LanroLia.Platform.InterfaceProvider.UpdateManager
 
         public const int DefaultApiPort = 9700;
         public const int DefaultApiSslPort = 9743;
-
-        /// <summary>
-        /// Optional app config key; when absent or not a valid IP address, the base address lookup
-        /// is used instead.
-        /// </summary>
-        private const string WebHostIpConfigPath = "WebHost:Ip";
 
         internal static IPlatform Platform { get; private set; }
 
@@ -63,7 +56,6 @@ namespace LanroLia.Platform.InterfaceProvider.UpdateManager
                 ConfigureIdentity = true,
                 ConfigureCors = true,
                 UseRequestLogging = true,
-                SSLCertificateSettings = platform.Services.GetService<SSLCertificateParameters>(),
                 Swagger = new SwaggerSettings { IsConfigured = false }
             };
             return Settings;
@@ -72,13 +64,6 @@ namespace LanroLia.Platform.InterfaceProvider.UpdateManager
         protected override IWebHostBuilder ConfigureAspCore(IWebHostBuilder webHost, InterfaceProviderRestSettings settings)
         {
             return webHost.UseStartup<WebServiceStarter>();
-        }
-
-        protected override IPAddress GetCurrentIp()
-        {
-            return IPAddress.TryParse(_platform.Parameters.AppConfig[WebHostIpConfigPath], out var address)
-                ? address
-                : base.GetCurrentIp();
         }
     }
 }

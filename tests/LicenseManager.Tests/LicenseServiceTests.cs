@@ -22,14 +22,18 @@ public sealed class LicenseServiceTests : IDisposable
     private const string Url = "http://127.0.0.1:8280/api/v1/license";
     private static readonly string DllPath = Path.Combine(AppContext.BaseDirectory, "MiveRel.LicenseManager.dll");
     private readonly WebApplication _licenseService = LicenseServiceStandIn.Program.Build(LicenseServiceStandIn.Program.DefaultPort);
-    private readonly ServiceProcess _service;
     private readonly HttpClient _http = new();
 
     public LicenseServiceTests()
     {
         _licenseService.StartAsync().Wait();
-        _service = new ServiceProcess(DllPath, new Dictionary<string, string>());
-        _service.WaitForPort(8280);
+    }
+
+    private static ServiceProcess Start(params string[] args)
+    {
+        var service = new ServiceProcess(DllPath, new Dictionary<string, string>(), args);
+        service.WaitForPort(8280);
+        return service;
     }
 
     private (HttpStatusCode Status, JObject Body) Send(HttpMethod method, string path, string json = null)
@@ -45,6 +49,7 @@ public sealed class LicenseServiceTests : IDisposable
     [Fact]
     public void GetLicense_ReportsNoLicenseAndTheUsedCapacity()
     {
+        using var service = Start();
         var (status, body) = Send(HttpMethod.Get, "");
 
         Assert.Equal(HttpStatusCode.OK, status);
@@ -57,6 +62,7 @@ public sealed class LicenseServiceTests : IDisposable
     [Fact]
     public void ApplyLicense_IsRefusedWithTheLicenseServiceReason()
     {
+        using var service = Start();
         string license = Convert.ToBase64String(Encoding.UTF8.GetBytes("licence file"));
 
         var (status, body) = Send(HttpMethod.Put, "/apply", $"{{\"license\":\"{license}\"}}");
@@ -69,6 +75,7 @@ public sealed class LicenseServiceTests : IDisposable
     [Fact]
     public void RemoveLicense_FailsAsNoLicenseIsInstalled()
     {
+        using var service = Start();
         var (status, body) = Send(HttpMethod.Post, "/remove");
 
         Assert.Equal(HttpStatusCode.BadRequest, status);
@@ -79,6 +86,7 @@ public sealed class LicenseServiceTests : IDisposable
     [Fact]
     public void ApplyLicense_WithoutLicenseContent_FailsBeforeTheLicenseService()
     {
+        using var service = Start();
         var (status, body) = Send(HttpMethod.Put, "/apply", "{}");
 
         Assert.Equal(HttpStatusCode.OK, status);
@@ -86,9 +94,19 @@ public sealed class LicenseServiceTests : IDisposable
         Assert.Contains("Value cannot be null", (string)body["message"]);
     }
 
+    [Fact]
+    public void AsService_AnswersTheSameRoutes()
+    {
+        using var service = Start("--as-service");
+
+        var (status, body) = Send(HttpMethod.Get, "");
+
+        Assert.Equal(HttpStatusCode.OK, status);
+        Assert.False((bool)body["licenseInstalled"]);
+    }
+
     public void Dispose()
     {
-        _service.Dispose();
         _licenseService.StopAsync().Wait();
         _licenseService.DisposeAsync().AsTask().Wait();
         _http.Dispose();

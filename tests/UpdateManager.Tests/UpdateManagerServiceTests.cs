@@ -27,6 +27,10 @@ public sealed class UpdateManagerServiceTests : IDisposable
         foreach (var file in Directory.GetFiles(AppContext.BaseDirectory))
             File.Copy(file, Path.Combine(_appPath, Path.GetFileName(file)).EnsureFolder());
         Directory.CreateDirectory(Path.Combine(_appPath, "lanrolia"));
+        // The platform's log on the console shows which components it initializes.
+        File.WriteAllText(Path.Combine(_appPath, "nlog.config"),
+            "<nlog><targets><target name=\"c\" type=\"Console\" layout=\"${message}\"/></targets>" +
+            "<rules><logger name=\"LanroLia\" minlevel=\"Info\" writeTo=\"c\"/></rules></nlog>");
 
         // A local HTTP server stands for the ConfigUrl host: it serves the config file and counts downloads.
         var port = FreePort();
@@ -82,6 +86,7 @@ public sealed class UpdateManagerServiceTests : IDisposable
             using var service = Start();
             service.WaitForPort(ProviderPort);
             Assert.Equal(ConfigJson, File.ReadAllText(configFile));
+            Assert.Contains("Initializing 'UpdateManagerManagementPlugin'", service.Output);
         }
 
         Assert.Equal(1, _downloads);
@@ -96,6 +101,8 @@ public sealed class UpdateManagerServiceTests : IDisposable
         using var service = Start("-InterfaceProviderStub");
         service.WaitForPort(ProviderPort);
 
+        Assert.Contains("Initializing 'UpdateManagerInterfaceProvider'", service.Output);
+        Assert.DoesNotContain("UpdateManagerManagementPlugin", service.Output);
         Assert.True(File.Exists(Path.Combine(_appPath, "logs", "bash_client.log")));
         Assert.Equal(0, _downloads);
     }

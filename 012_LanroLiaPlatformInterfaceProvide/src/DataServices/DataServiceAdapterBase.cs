@@ -1,3 +1,4 @@
+using LanroLia.Common.Task;
 using LanroLia.Common.Command;
 using LanroLia.Common.Data.Model.Mapper;
 using LanroLia.Common.DTO;

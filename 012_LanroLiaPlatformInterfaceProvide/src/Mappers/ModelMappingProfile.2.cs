@@ -4,6 +4,7 @@ using System.Data.SqlTypes;
 using System.Linq;
 using LanroLia.DTO;
 using AutoMapper;
+using LanroLia.Platform.InterfaceProvider.VSAManagement.Utils;
 using LanroLia.Common.Data.Model;
 using LanroLia.Platform.Plugin.VSAManagement.DTO;
 using LanroLia.Platform.Plugin.VSAManagement.DTO.FileShares;

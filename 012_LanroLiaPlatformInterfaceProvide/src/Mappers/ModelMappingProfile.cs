@@ -7,6 +7,8 @@ using LanroLia.Platform.InterfaceProvider.Widgets.Models;
 using LanroLia.Platform.Plugin.VSA.DTO.Widgets;
 using LanroLia.Platform.Plugin.VSAManagement.DTO.Widgets.Implementation;
 using LanroLia.Platform.Plugin.VSAManagement.DTO.Widgets.Implementation.ResourceUsage;
+using LanroLia.Platform.InterfaceProvider.VSAManagement.Common;
+using LanroLia.Platform.InterfaceProvider.VSAManagement.Utils;
 using LanroLia.Utils;
 using LanroLia.Utils.Extensions;
 using RENVITEC.InterfaceProvider.Rest.Api.Models;

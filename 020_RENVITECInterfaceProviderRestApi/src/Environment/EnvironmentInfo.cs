@@ -27,7 +27,7 @@ public class EnvironmentInfo
     public string BuildDate { get; set; }
 
     [DataMember(Name = "hypervisor")]
-    public string Hypervisor { get; set; }
+    public HypervisorTypeModel Hypervisor { get; set; }
 
     [DataMember(Name = "description")]
     public string Description { get; set; }

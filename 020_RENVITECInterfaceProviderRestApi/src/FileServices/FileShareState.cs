@@ -9,5 +9,11 @@ namespace RENVITEC.InterfaceProvider.Rest.Api.Models.FileServices;
 [JsonConverter(typeof(StringEnumConverter))]
 public enum FileShareState
 {
-
+    Active=0,
+    Creating,
+    Missing,
+    Incomplete,
+    FailedToCreate,
+    FailedToImport,
+    Unmanaged
 }

@@ -9,5 +9,6 @@ namespace RENVITEC.InterfaceProvider.Rest.Api.Models.FileServices;
 [JsonConverter(typeof(StringEnumConverter))]
 public enum FileShareType
 {
-
+    SMB = 0,
+    NFS = 1
 }

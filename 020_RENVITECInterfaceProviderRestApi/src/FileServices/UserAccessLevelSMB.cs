@@ -9,5 +9,7 @@ namespace RENVITEC.InterfaceProvider.Rest.Api.Models.FileServices;
 [JsonConverter(typeof(StringEnumConverter))]
 public enum UserAccessLevelSMB
 {
-
+    NoAccess,
+    ReadOnly,
+    ReadWrite
 }

@@ -38,4 +38,7 @@ public class AssignUserToVolumeParams
     public bool EnableSSH { get; set; }
 
     #endregion
+
+    [DataMember(Name = "nodeId")]
+    public string NodeId { get; set; }
 }

@@ -24,4 +24,7 @@ public class CreateVolumeParams
 
     [DataMember(Name = "type")]
     public VolumeType VolumeType { get; set; }
+
+    [DataMember(Name = "nodeId")]
+    public string NodeId { get; set; }
 }

@@ -11,4 +11,7 @@ public class DeleteVolumeParams
 {
     [DataMember(Name = "volumeIds")]
     public List<string> VolumeIds { get; set; }
+
+    [DataMember(Name = "volumes")]
+    public List<VolumeInfoModel> Volumes { get; set; }
 }

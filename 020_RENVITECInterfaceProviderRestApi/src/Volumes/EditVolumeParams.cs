@@ -20,4 +20,7 @@ public class EditVolumeParams
     public long NewSizeBytes { get; set; }
 
     #endregion
+
+    [DataMember(Name = "nodeId")]
+    public string NodeId { get; set; }
 }

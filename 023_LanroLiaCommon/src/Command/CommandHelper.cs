@@ -1,4 +1,5 @@
 using LanroLia.Common.DTO;
+using LanroLia.DTO;
 
 namespace LanroLia.Common.Command
 {
@@ -10,6 +11,24 @@ namespace LanroLia.Common.Command
         public static T GetOperationResultValue<T>(CommandResponse response) where T : class
         {
             return response?.GetResult<DtoOperationResult>()?.Value as T;
+        }
+
+        /// <summary>
+        /// The same value, for callers that read a result whatever its status.
+        /// </summary>
+        public static T GetOperationResultValueWithoutValidation<T>(CommandResponse response) where T : class
+        {
+            return GetOperationResultValue<T>(response);
+        }
+
+        public static DtoContainer GetOperationResultContainer(CommandResponse response)
+        {
+            return GetOperationResultValue<DtoContainer>(response);
+        }
+
+        public static IEnumerable<DtoContainer> GetOperationResultContainersList(CommandResponse response)
+        {
+            return GetOperationResultValue<DtoList>(response)?.GetItems<DtoContainer>();
         }
     }
 }

@@ -9,7 +9,14 @@ namespace LanroLia.Common.Command
     {
         Synchronous,
         Serial,
-        Asynchronous
+        Asynchronous,
+        // Names the VSA REST provider (012) sends; each runs as the kind it stands for.
+        Execute = Synchronous,
+        Quick = Synchronous,
+        CachedOrExecute = Synchronous,
+        SynchronousForTask = Synchronous,
+        Async = Asynchronous,
+        IrpProcessorInExternalProcess = Asynchronous
     }
 
     public interface ICommandParameters

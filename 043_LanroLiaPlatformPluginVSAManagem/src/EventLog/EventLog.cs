@@ -3,7 +3,6 @@ using LanroLia.Common.Command;
 using LanroLia.Common.DTO.Events;
 using LanroLia.Common.EventLog;
 using LanroLia.Common.Log;
-using LanroLia.Common.Parameters;
 using LanroLia.Common.Services;
 using LanroLia.DTO;
 using LanroLia.Platform.Plugin.VSAManagement.DTO;

@@ -1,5 +1,4 @@
 using LanroLia.Platform.Plugin.VSAManagement.DTO.Performance;
-using LanroLia.Platform.Plugin.VSAManagement.Performance.MetricStoreMonitor;
 
 using NLog;
 

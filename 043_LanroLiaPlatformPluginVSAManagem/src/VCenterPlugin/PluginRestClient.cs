@@ -8,12 +8,7 @@ using LanroLia.Platform.Plugin.VSAManagement.DTO;
 using LanroLia.Utils.Communication;
 using System.Security.Authentication;
 using Newtonsoft.Json;
-using LanroLia.Platform.InterfaceProvider.VSAManagement.Models.VCenter;
-using LanroLia.Utils.Configuration;
 using System.Net.Security;
-using LanroLia.Core.Common.AccessControlProvider;
-using LanroLia.Library.Common.Configuration;
-using LanroLia.Library.Common.Logger;
 using System.Security.Cryptography.X509Certificates;
 
 namespace LanroLia.Platform.Plugin.VSAManagement.VCenterPlugin;

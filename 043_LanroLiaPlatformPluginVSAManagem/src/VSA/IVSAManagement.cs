@@ -8,15 +8,12 @@ using LanroLia.Platform.Plugin.VSAManagement.DTO.ServiceHost;
 using LanroLia.Platform.Plugin.VSAManagement.DTO.Storage;
 using LanroLia.Platform.Plugin.VSAManagement.DTO.Version;
 using LanroLia.Platform.Plugin.VSAManagement.DTO.Widgets;
-using LanroLia.Platform.Plugin.VSAManagement.Events.Version;
-using LanroLia.Platform.Plugin.VSAManagement.VSA.Entities;
-using LanroLia.Platform.Plugin.VSAManagement.VSA.Widgets;
 using LanroLia.Storage.Management.DTO;
 using LanroLia.Storage.Management.Interfaces;
 using System;
 using System.Collections.Generic;
 using System.Threading.Tasks;
-using Version = LanroLia.Library.Utils.Version;
+using DtoStorageNode = LanroLia.Storage.Management.DTO.DtoStorageNode;
 using LanroLia.Platform.Plugin.VSAManagement.DTO.Performance;
 
 namespace LanroLia.Platform.Plugin.VSAManagement.VSA

@@ -18,6 +18,8 @@ using LanroLia.Platform.Plugin.VSAManagement.Performance;
 using LanroLia.Storage.Management.DTO;
 using LanroLia.Storage.Management.Interfaces;
 using LanroLia.Utils.Linux;
+using LanroLia.Platform.Plugin.VSAManagement.VSA.Interfaces;
+using DtoStorageNode = LanroLia.Storage.Management.DTO.DtoStorageNode;
 
 namespace LanroLia.Platform.Plugin.VSAManagement.VSA
 {

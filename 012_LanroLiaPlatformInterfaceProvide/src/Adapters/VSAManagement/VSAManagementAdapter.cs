@@ -19,7 +19,7 @@ namespace LanroLia.Platform.InterfaceProvider.VSAManagement.Adapters.VSAManageme
         /// <summary>
         /// The plugin is looked up by this name each time the platform changes.
         /// </summary>
-        private const string VSAManagementPluginName = "VSAPlugin";
+        internal const string VSAManagementPluginName = "VSAPlugin";
 
         // plugin component uid
         public ComponentUid PluginUid { get; private set; }

@@ -9,5 +9,16 @@ namespace RENVITEC.InterfaceProvider.Rest.Api.Models.Network.HA;
 [JsonConverter(typeof(StringEnumConverter))]
 public enum NetworkValidationState
 {
-
+    Valid = 0,
+    AdaptersHaveSameIp,
+    IpAlreadyInUse,
+    UnablePingReplicationNetwork,
+    UnstableNetworkConnection,
+    UnablePingDataNetwork,
+    HighReplicationNetworkLatency,
+    MtuSizeInconsistencyDetected,
+    NetworkMisconfigured,
+    DifferentBandwidths,
+    IncompatibleHardware,
+    LicenseStorageCapacityExceeded
 }

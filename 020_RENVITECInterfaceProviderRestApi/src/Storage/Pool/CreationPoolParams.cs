@@ -38,4 +38,7 @@ public class CreationPoolParams
     public bool CreateWithoutHotSpareDisks => HotSpareDisks?.Any() != true;
 
     #endregion
+
+    [DataMember(Name = "nodeId")]
+    public string NodeId { get; set; }
 }

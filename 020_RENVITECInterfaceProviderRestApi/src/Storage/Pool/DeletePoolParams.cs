@@ -14,4 +14,7 @@ public class DeletePoolParams
     public string PoolId { get; set; }
 
     #endregion
+
+    [DataMember(Name = "nodeId")]
+    public string NodeId { get; set; }
 }

@@ -27,4 +27,7 @@ public class RebuildPoolParams
     public bool Replace { get; set; }
 
     #endregion
+
+    [DataMember(Name = "nodeId")]
+    public string NodeId { get; set; }
 }

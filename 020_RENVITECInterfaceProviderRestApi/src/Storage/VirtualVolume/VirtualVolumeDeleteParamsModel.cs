@@ -10,4 +10,7 @@ public class VirtualVolumeDeleteParamsModel
 {
     [DataMember(Name = "virtualVolumeName")]
     public string VirtualVolumeName { get; set; }
+
+    [DataMember(Name = "nodeId")]
+    public string NodeId { get; set; }
 }

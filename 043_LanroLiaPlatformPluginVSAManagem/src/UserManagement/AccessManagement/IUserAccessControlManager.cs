@@ -7,7 +7,6 @@ using RoleBasedAccessControlProvider;
 using RoleBasedAccessControlProvider.Models;
 using UserManagement.DTO;
 using LanroLia.Platform.Plugin.VSAManagement.UserManagement.ActionsValidation;
-using UserAccess = AccessControlProvider.UserAccess;
 using LanroLia.Platform.Plugin.VSAManagement.DTO.UserManagement.AccessManagement;
 using LanroLia.Platform.Plugin.VSAManagement.UserManagement.AccessManagement.PermissionsChangeHandling;
 

@@ -59,9 +59,9 @@ namespace LanroLia.Platform.Plugin.VSAManagement.UserManagement.AccessManagement
 
         public IEnumerable<Permissions> GetPermissions() => _provider.GetPermissions();
 
-        public IEnumerable<User> GetUsers() => _provider.GetUsers();
+        public IEnumerable<RoleBasedAccessControlProvider.Models.User> GetUsers() => _provider.GetUsers();
 
-        public User GetUser(IUserIdentity user) => _provider.GetUser(user);
+        public RoleBasedAccessControlProvider.Models.User GetUser(IUserIdentity user) => _provider.GetUser(user);
 
         public IEnumerable<IAccessGroup> GetGroups() => _provider.GetGroups();
 

@@ -1,7 +1,6 @@
 using System;
 using Newtonsoft.Json;
 using LanroLia.Common.Storage;
-using LanroLia.Platform.Plugin.VSAManagement.Events.DataProvider;
 
 namespace LanroLia.Platform.Plugin.VSAManagement.UserManagement.AccountManagement
 {
@@ -30,7 +29,7 @@ namespace LanroLia.Platform.Plugin.VSAManagement.UserManagement.AccountManagemen
     /// <summary>
     /// The accounts' additional data, kept as one JSON entry in the persist storage.
     /// </summary>
-    internal class UserAdditionalDataProvider : DataProviderJson<UserAdditionalData[]>, IObjectProvider<UserAdditionalData[]>
+    internal class UserAdditionalDataProvider : Events.DataProvider.DataProviderJson<UserAdditionalData[]>, IObjectProvider<UserAdditionalData[]>
     {
         public UserAdditionalDataProvider(IPersistStorage persistStorage) : base(persistStorage)
         {

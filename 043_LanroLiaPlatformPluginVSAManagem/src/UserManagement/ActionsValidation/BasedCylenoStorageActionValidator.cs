@@ -2,7 +2,6 @@ using RoleBasedAccessControlProvider;
 using RoleBasedAccessControlProvider.Interfaces;
 using LanroLia.Common.Command;
 using LanroLia.Common.Log;
-using LanroLia.Common.UserManagement.UserRoles;
 using LanroLia.Platform.Plugin.VSAManagement.LocalizationResources;
 using LanroLia.Platform.Plugin.VSAManagement.UserManagement.AccessManagement;
 using LanroLia.Platform.Plugin.VSAManagement.UserManagement.ActionsValidation.Exceptions;
@@ -10,7 +9,6 @@ using LanroLia.Platform.Plugin.VSAManagement.UserManagement.UserManagementConfig
 using LanroLia.Storage.Management.Interfaces;
 using LanroLia.Storage.Management.Storage.Services.Volumes;
 using LanroLia.Utils;
-using LanroLia.Utils.Collections;
 using System;
 using System.Collections.Generic;
 using System.Linq;

@@ -8,7 +8,7 @@ using global::UserManagement.DTO;
 using System.Collections.Generic;
 using System.Linq;
 using System.Threading.Tasks;
-using static LanroLia.Platform.Plugin.VSAManagement.UserManagement.UserManagementConfiguration;
+using LanroLia.Platform.Plugin.VSAManagement.UserManagement.UserManagementConfiguration;
 using LanroLia.Utils;
 using RoleBasedAccessControlProvider.Interfaces;
 using RoleBasedAccessControlProvider.Models;

@@ -1,5 +1,4 @@
 using RoleBasedAccessControlProvider;
-using LanroLia.Common.DTO.UserManagement;
 using LanroLia.Platform.Plugin.VSAManagement.DTO.UserManagement.AccessManagement;
 using System.Collections.Generic;
 

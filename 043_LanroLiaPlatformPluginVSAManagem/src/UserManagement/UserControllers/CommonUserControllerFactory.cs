@@ -5,7 +5,7 @@ using LanroLia.Platform.Plugin.VSAManagement.UserManagement.AccessManagement.Int
 using LanroLia.Storage.Management;
 using LanroLia.Storage.Management.Interfaces;
 using LanroLia.Storage.Management.Storage.Services.Interfaces;
-using LanroLia.Storage.Management.RemoteClients;
+using LanroLia.Platform.Plugin.VSAManagement.VSA.NetworkManagement.HA.RemoteClients;
 using System.Collections.Generic;
 using System.Linq;
 

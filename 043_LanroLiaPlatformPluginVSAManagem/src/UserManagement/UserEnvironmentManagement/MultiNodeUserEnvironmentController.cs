@@ -8,7 +8,7 @@ using LanroLia.Platform.Plugin.VSAManagement.LocalizationResources;
 using LanroLia.Platform.Plugin.VSAManagement.UserManagement.AccessManagement.Interfaces;
 using LanroLia.Platform.Plugin.VSAManagement.SSH;
 using LanroLia.Storage.Management.Helpers.CommandContext;
-using LanroLia.Storage.Management.RemoteClients;
+using LanroLia.Platform.Plugin.VSAManagement.VSA.NetworkManagement.HA.RemoteClients;
 using RENVITEC.InterfaceProvider.Rest.Api.Models.UserManagement;
 using LanroLia.Common.Command;
 

@@ -1,5 +1,6 @@
 using NLog;
 using RoleBasedAccessControlProvider;
+using RoleBasedAccessControlProvider.AccountResolver;
 using RoleBasedAccessControlProvider.Models;
 using LanroLia.Common.Log;
 using LanroLia.Platform.Plugin.VSAManagement.DTO.UserManagement.AccessManagement;

@@ -1,5 +1,6 @@
 using NLog;
 using RoleBasedAccessControlProvider;
+using RoleBasedAccessControlProvider.AccountResolver;
 using RoleBasedAccessControlProvider.Factory;
 using RoleBasedAccessControlProvider.PermissionConfigProvider;
 using LanroLia.Common.Log;

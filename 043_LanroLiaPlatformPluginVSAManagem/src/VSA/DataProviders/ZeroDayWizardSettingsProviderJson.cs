@@ -1,6 +1,5 @@
 using System.Runtime.Serialization;
 using LanroLia.Common.Storage;
-using LanroLia.Platform.Plugin.VSAManagement.Events.DataProvider;
 
 namespace LanroLia.Platform.Plugin.VSAManagement.VSA.DataProviders
 {
@@ -19,7 +18,7 @@ namespace LanroLia.Platform.Plugin.VSAManagement.VSA.DataProviders
     /// The wizard settings as one JSON data container of the persist storage, under the same id the
     /// REST provider reads them from; until saved, the wizard is to run.
     /// </summary>
-    internal class ZeroDayWizardSettingsProviderJson : DataProviderJson<DtoZeroDayWizardSettings>, IZeroDayWizardSettingsProvider
+    internal class ZeroDayWizardSettingsProviderJson : Events.DataProvider.DataProviderJson<DtoZeroDayWizardSettings>, IZeroDayWizardSettingsProvider
     {
         private const string ZeroDayWizardDataContainerGuid = "005B8757-6EA4-47B2-B961-4F12A402CE3E";
 

@@ -1,30 +1,15 @@
 using Microsoft.EntityFrameworkCore;
 using LanroLia.Platform.Plugin.VSAManagement.DTO.Storage.Appliance;
-using LanroLia.Platform.Plugin.VSAManagement.VSA.Api.Logger;
-using LanroLia.Platform.Plugin.VSAManagement.VSA.Database.Entities;
 using Microsoft.Extensions.Configuration;
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using LanroLia.Common.Api.Impl.DTO.License;
-using LanroLia.Common.Api.Impl.DTO.NotificationEmail;
 using LanroLia.Common.DTO;
 using LanroLia.Common.Log;
-using LanroLia.Platform.Plugin.VSAManagement.API.Api.DTO;
-using LanroLia.Platform.Plugin.VSAManagement.API.Api.DTO.Appliance.Controller;
-using LanroLia.Platform.Plugin.VSAManagement.DTO.Storage.Fault;
-using LanroLia.Platform.Plugin.VSAManagement.VSA.Alarm.NotificationManagement.Configuration;
-using LanroLia.Platform.Plugin.VSAManagement.VSA.DeviceManagement;
-using LanroLia.Platform.Plugin.VSAManagement.VSA.Infrastructure.Appliance.Controller;
-using LanroLia.Platform.Plugin.VSAManagement.VSA.Infrastructure.BuildInformation;
-using LanroLia.Platform.Plugin.VSAManagement.VSA.Infrastructure.HighAvailability;
-using LanroLia.Platform.Plugin.VSAManagement.VSA.Notificator.Alarm;
-using LanroLia.Platform.Plugin.VSAManagement.VSA.Update;
 using PerformanceMetricRecord = LanroLia.Platform.Plugin.VSAManagement.VSA.Database.Entities.PerformanceMetricRecord;
 using PerformanceMetricRecordCapacity = LanroLia.Platform.Plugin.VSAManagement.VSA.InfrastructureMonitor.Telegraf.CustomMetric.Capacity.PerformanceMetricRecordCapacity;
 using PerformanceMetricRecordNet = LanroLia.Platform.Plugin.VSAManagement.VSA.InfrastructureMonitor.Telegraf.CustomMetric.Network.PerformanceMetricRecordNet;
 using PerformanceMetricRecordVolume = LanroLia.Platform.Plugin.VSAManagement.VSA.InfrastructureMonitor.Telegraf.CustomMetric.Volume.PerformanceMetricRecordVolume;
-using LanroLia.Library.Utils.Process;
 
 namespace LanroLia.Platform.Plugin.VSAManagement.VSA.Database
 {

@@ -2,6 +2,7 @@ using NLog;
 using LanroLia.Platform.Plugin.VSAManagement.DTO.Storage;
 using LanroLia.Platform.Plugin.VSAManagement.DTO.Storage.Appliance;
 using LanroLia.Storage.Management.DTO;
+using MediaType = LanroLia.Storage.Management.DTO.MediaType;
 
 namespace LanroLia.Platform.Plugin.VSAManagement.VSA.HA
 {

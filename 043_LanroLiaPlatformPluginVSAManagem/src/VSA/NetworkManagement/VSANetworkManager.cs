@@ -12,7 +12,6 @@ using System.Threading.Tasks;
 using RENVITEC.InterfaceProvider.Rest.Api.Models.Attributes;
 using DtoNetworkAdapterStatusDto = LanroLia.Common.DTO.Appliance.Network.NetworkAdapterStatusDto;
 using LanroLia.Storage.Management.NetworkManagement.RDMA;
-using CommandExecutor.Bash;
 using LanroLia.Platform.Plugin.VSAManagement.VSA.NetworkManagement.Interfaces;
 using LanroLia.Platform.Plugin.VSAManagement.LocalizationResources;
 using LanroLia.Platform.Plugin.VSAManagement.DTO;

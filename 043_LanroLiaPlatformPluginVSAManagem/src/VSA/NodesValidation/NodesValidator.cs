@@ -1,6 +1,5 @@
 using LanroLia.Common.Command;
 using LanroLia.Common.DTO;
-using LanroLia.Common.Entities.Exceptions;
 using LanroLia.Platform.Plugin.VSAManagement.DTO.Storage.Appliance;
 using LanroLia.Platform.Plugin.VSAManagement.LocalizationResources;
 using LanroLia.Platform.Plugin.VSAManagement.VSA.HA;

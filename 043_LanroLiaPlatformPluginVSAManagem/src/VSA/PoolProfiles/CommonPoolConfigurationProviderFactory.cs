@@ -2,7 +2,7 @@ using System.Collections.Generic;
 using System.Linq;
 using LanroLia.Storage.Management;
 using LanroLia.Storage.Management.Interfaces;
-using LanroLia.Storage.Management.RemoteClients;
+using LanroLia.Platform.Plugin.VSAManagement.VSA.NetworkManagement.HA.RemoteClients;
 using LanroLia.Common.Data.Model.Mapper;
 
 namespace LanroLia.Platform.Plugin.VSAManagement.VSA.PoolProfiles

@@ -2,7 +2,7 @@ using RemoteNodeClient;
 using LanroLia.Common.Command;
 using LanroLia.Platform.Plugin.VSAManagement.DTO.Storage;
 using LanroLia.Storage.Management.Helpers.CommandContext;
-using LanroLia.Storage.Management.RemoteClients;
+using LanroLia.Platform.Plugin.VSAManagement.VSA.NetworkManagement.HA.RemoteClients;
 using RENVITEC.InterfaceProvider.Rest.Api.Models.Storage.Pool.Profiles;
 using RENVITEC.InterfaceProvider.Rest.Api.Models.Storage;
 using LanroLia.Common.Data.Model.Mapper;

@@ -2,7 +2,6 @@ using LanroLia.Common.DTO;
 using LanroLia.Common.DTO.Events;
 using LanroLia.Library.Utils;
 using LanroLia.Platform.Plugin.VSAManagement.DTO.SystemService;
-using LanroLia.Platform.Plugin.VSAManagement.VSA.Entities;
 using System.Collections.Generic;
 
 namespace LanroLia.Platform.Plugin.VSAManagement.VSA.ServiceManagement

@@ -12,6 +12,8 @@ using LanroLia.Platform.Plugin.VSAManagement.DTO.SystemService;
 using LanroLia.Platform.Plugin.VSAManagement.VSA.NetworkManagement;
 using LanroLia.Platform.Plugin.VSAManagement.LocalizationResources;
 using LanroLia.Storage.Management.NetworkManagement.Interfaces;
+using INetworkEvents = LanroLia.Platform.Plugin.VSAManagement.VSA.NetworkManagement.INetworkEvents;
+using HostnameChangedArgs = LanroLia.Platform.Plugin.VSAManagement.VSA.NetworkManagement.HostnameChangedArgs;
 
 #endregion
 

@@ -12,7 +12,6 @@ using LanroLia.Platform.Plugin.VSAManagement.VSA.DataProviders;
 using LanroLia.Platform.Plugin.VSAManagement.DTO.Storage;
 using LanroLia.Platform.Plugin.VSAManagement.DTO.UserManagement;
 using LanroLia.Platform.Plugin.VSAManagement.DTO.UserManagement.AccessManagement;
-using LanroLia.Platform.Plugin.VSAManagement.UserManagement.Exceptions;
 using LanroLia.PlatformPlugins.VSAManagement.Controllers.Interfaces;
 using LanroLia.Storage.Management.Exceptions;
 using LanroLia.Utils;

@@ -100,7 +100,7 @@ namespace LanroLia.Platform.InterfaceProvider.VSAManagement.DataServices.Impleme
             // The action_type key, entity id and entity name are sent as metadata attributes with
             // the task. The key also selects the type_info through VSACommandMetadataActionsInfo.
             var metadata = CreateMetadata(_sessionContext, actionTypeKey: "CREATE_SMB_FILE_SHARE", entity: entity);
-            var parameters = CommandParameters.Create(CommandExecutionType.Execute, LanroLia.Common.DTO.TaskType.ShowIndicatorAndCreateTask, metadata, _mapper.Map<DtoFileShareCreateParamsSMB>(pars));
+            var parameters = CommandParameters.Create(CommandExecutionType.Execute, LanroLia.Common.Task.TaskType.ShowIndicatorAndCreateTask, metadata, _mapper.Map<DtoFileShareCreateParamsSMB>(pars));
             return ExecuteAsTask(nameof(CreateFileShareSMB), parameters);
 
         }
@@ -115,7 +115,7 @@ namespace LanroLia.Platform.InterfaceProvider.VSAManagement.DataServices.Impleme
             };
 
             var metadata = CreateMetadata(_sessionContext, actionTypeKey: "CREATE_NFS_FILE_SHARE", entity: entity);
-            var parameters = CommandParameters.Create(CommandExecutionType.Execute, LanroLia.Common.DTO.TaskType.ShowIndicatorAndCreateTask, metadata, _mapper.Map<DtoFileShareCreateParamsNFS>(pars));
+            var parameters = CommandParameters.Create(CommandExecutionType.Execute, LanroLia.Common.Task.TaskType.ShowIndicatorAndCreateTask, metadata, _mapper.Map<DtoFileShareCreateParamsNFS>(pars));
             return ExecuteAsTask(nameof(CreateFileShareNFS), parameters);
         }
 
@@ -129,7 +129,7 @@ namespace LanroLia.Platform.InterfaceProvider.VSAManagement.DataServices.Impleme
             };
 
             var metadata = CreateMetadata(_sessionContext, actionTypeKey: "EDIT_SMB_FILE_SHARE", entity: entity);
-            var parameters = CommandParameters.Create(CommandExecutionType.Execute, LanroLia.Common.DTO.TaskType.ShowIndicatorAndCreateTask, metadata, _mapper.Map<DtoFileShareUpdateParamsSMB>(pars));
+            var parameters = CommandParameters.Create(CommandExecutionType.Execute, LanroLia.Common.Task.TaskType.ShowIndicatorAndCreateTask, metadata, _mapper.Map<DtoFileShareUpdateParamsSMB>(pars));
             return ExecuteAsTask(nameof(UpdateFileShareSMB), parameters);
         }
 
@@ -143,7 +143,7 @@ namespace LanroLia.Platform.InterfaceProvider.VSAManagement.DataServices.Impleme
             };
 
             var metadata = CreateMetadata(_sessionContext, actionTypeKey: "EDIT_NFS_FILE_SHARE", entity: entity);
-            var parameters = CommandParameters.Create(CommandExecutionType.Execute, LanroLia.Common.DTO.TaskType.ShowIndicatorAndCreateTask, metadata, _mapper.Map<DtoFileShareUpdateParamsNFS>(pars));
+            var parameters = CommandParameters.Create(CommandExecutionType.Execute, LanroLia.Common.Task.TaskType.ShowIndicatorAndCreateTask, metadata, _mapper.Map<DtoFileShareUpdateParamsNFS>(pars));
             return ExecuteAsTask(nameof(UpdateFileShareNFS), parameters);
         }
 
@@ -172,7 +172,7 @@ namespace LanroLia.Platform.InterfaceProvider.VSAManagement.DataServices.Impleme
 
             
             var metadata = CreateMetadata(_sessionContext, actionTypeKey: actionTypeKey, entity: entity);
-            var parameters = CommandParameters.Create(CommandExecutionType.Execute, LanroLia.Common.DTO.TaskType.ShowIndicatorAndCreateTask, metadata, _mapper.Map<DtoFileShareDeleteParams>(pars));
+            var parameters = CommandParameters.Create(CommandExecutionType.Execute, LanroLia.Common.Task.TaskType.ShowIndicatorAndCreateTask, metadata, _mapper.Map<DtoFileShareDeleteParams>(pars));
             return ExecuteAsTask(nameof(RemoveFileShare), parameters);
         }
 
@@ -181,7 +181,7 @@ namespace LanroLia.Platform.InterfaceProvider.VSAManagement.DataServices.Impleme
             var metadata = CreateMetadata(_sessionContext);
             // Reservation tasks use TaskType.Default and empty metadata, unlike create, edit and
             // delete, which show an indicator.
-            var parameters = CommandParameters.Create(CommandExecutionType.Execute, taskType: LanroLia.Common.DTO.TaskType.Default, metadata, _mapper.Map<DtoFileShareReservationParams>(pars));
+            var parameters = CommandParameters.Create(CommandExecutionType.Execute, taskType: LanroLia.Common.Task.TaskType.Default, metadata, _mapper.Map<DtoFileShareReservationParams>(pars));
             return ExecuteAsTask(nameof(ReservateFileShare), parameters);
         }
 
@@ -206,7 +206,7 @@ namespace LanroLia.Platform.InterfaceProvider.VSAManagement.DataServices.Impleme
         public AsyncOperationResult RemoveFileShareReservation(FileShareReservationDeleteParams pars)
         {
             var metadata = CreateMetadata(_sessionContext);
-            var parameters = CommandParameters.Create(CommandExecutionType.Execute, taskType: LanroLia.Common.DTO.TaskType.Default, metadata, _mapper.Map<DtoFileShareReservationDeleteParams>(pars));
+            var parameters = CommandParameters.Create(CommandExecutionType.Execute, taskType: LanroLia.Common.Task.TaskType.Default, metadata, _mapper.Map<DtoFileShareReservationDeleteParams>(pars));
             return ExecuteAsTask(nameof(RemoveFileShareReservation), parameters);
         }
 

@@ -5,6 +5,7 @@ using LanroLia.Common.Command;
 using LanroLia.Common.DTO.Appliance.Network;
 using LanroLia.DTO;
 using LanroLia.Platform.InterfaceProvider.VSAManagement.Adapters.VSAManagement;
+using static LanroLia.Platform.InterfaceProvider.VSAManagement.Adapters.VSAManagement.VSACommandMetadata;
 using LanroLia.Platform.InterfaceProvider.VSAManagement.Common;
 using LanroLia.Platform.InterfaceProvider.VSAManagement.DataServices.Interfaces.Network;
 using RENVITEC.InterfaceProvider.Rest.Api.Models.Network;

@@ -5,6 +5,8 @@ using System;
 using RENVITEC.InterfaceProvider.Rest.Api.Models;
 using RENVITEC.InterfaceProvider.Rest.Api.Models.Task;
 
+using LanroLia.Platform.InterfaceProvider.VSAManagement.Models;
+
 namespace LanroLia.Platform.InterfaceProvider.VSAManagement.WebService.DataRepositories.DataProviders
 {
     /// <summary>

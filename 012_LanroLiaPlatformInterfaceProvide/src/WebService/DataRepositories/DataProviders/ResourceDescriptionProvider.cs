@@ -7,6 +7,8 @@ using RENVITEC.InterfaceProvider.Rest.Api.Models.Volumes;
 using LanroLia.Platform.InterfaceProvider.VSAManagement.WebService.Models;
 using LanroLia.Platform.InterfaceProvider.VSAManagement.WebService.Models.UISettings;
 
+using LanroLia.Platform.InterfaceProvider.VSAManagement.Models;
+
 namespace LanroLia.Platform.InterfaceProvider.VSAManagement.WebService.DataRepositories.DataProviders;
 
 /// <summary>

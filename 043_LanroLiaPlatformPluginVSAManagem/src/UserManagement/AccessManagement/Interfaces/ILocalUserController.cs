@@ -1,18 +1,12 @@
-using AccessControlProvider.Models;
 using AccountProvider.Models;
 using RoleBasedAccessControlProvider;
 using LanroLia.Common.Command;
-using LanroLia.Platform.Plugin.VSAManagement.Core;
 using LanroLia.Platform.Plugin.VSAManagement.DTO.UserManagement;
 using LanroLia.Platform.Plugin.VSAManagement.DTO.UserManagement.AccessManagement;
-using LanroLia.Platform.Plugin.VSAManagement.Entities.UserManagement;
 using LanroLia.Platform.Plugin.VSAManagement.UserManagement.ActionsValidation;
 using System;
 using LanroLia.Platform.Plugin.VSAManagement.UserManagement.UserEnvironmentManagement;
 using LanroLia.Platform.Plugin.VSAManagement.UserManagement.AccessManagement.PermissionsChangeHandling;
-using LanroLia.Platform.Plugin.VSAManagement.VSA.StorageNode;
-using LanroLia.Platform.Plugin.VSAManagement.DTO.Cloud;
-using LanroLia.Platform.Plugin.VSAManagement.VSA.Cloud;
 using UserManagement.DTO;
 
 namespace LanroLia.Platform.Plugin.VSAManagement.UserManagement.AccessManagement.Interfaces

@@ -1,4 +1,3 @@
-using LanroLia.Platform.Plugin.VSAManagement.Core;
 using LanroLia.Platform.Plugin.VSAManagement.DTO.UserManagement;
 
 namespace LanroLia.Platform.Plugin.VSAManagement.UserManagement.AccessManagement.Interfaces

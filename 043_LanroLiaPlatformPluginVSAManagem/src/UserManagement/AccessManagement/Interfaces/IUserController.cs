@@ -9,9 +9,6 @@ using System.Threading.Tasks;
 using LanroLia.Platform.Plugin.VSAManagement.UserManagement.UserEnvironmentManagement;
 using LanroLia.Platform.Plugin.VSAManagement.UserManagement.AccessManagement.PermissionsChangeHandling;
 using UserManagement.DTO;
-using LanroLia.Platform.Plugin.VSAManagement.VSA.StorageNode;
-using LanroLia.Platform.Plugin.VSAManagement.DTO.Cloud;
-using LanroLia.Platform.Plugin.VSAManagement.VSA.Cloud;
 
 namespace LanroLia.Platform.Plugin.VSAManagement.UserManagement.AccessManagement.Interfaces
 {

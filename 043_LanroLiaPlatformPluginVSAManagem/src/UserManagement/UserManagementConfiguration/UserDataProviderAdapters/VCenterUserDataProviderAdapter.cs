@@ -8,7 +8,7 @@ namespace LanroLia.Platform.Plugin.VSAManagement.UserManagement.UserManagementCo
     /// <summary>
     /// Adapts vCenter identities to RBAC identities, always querying with the "vCenter" origin.
     /// </summary>
-    internal class VCenterUserDataProviderAdapter : IUserDataProvider
+    internal class VCenterUserDataProviderAdapter : RoleBasedAccessControlProvider.AccountResolver.IUserDataProvider
     {
         private const string _vCenterOriginName = "vCenter";
         private IUserDataProvider<IUserIdentity> _userProvider;

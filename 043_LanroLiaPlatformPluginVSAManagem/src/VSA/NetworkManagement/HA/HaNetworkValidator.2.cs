@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using System.Net.NetworkInformation;
 using LanroLia.Common.Command;
-using LanroLia.Common.Command.Impl;
 using LanroLia.Common.DTO.Appliance.Network;
 using LanroLia.Platform.Plugin.VSAManagement.DTO.Network.HA;
 using LanroLia.Storage.Management.Interfaces;

@@ -4,7 +4,6 @@ using System.Linq;
 using NLog;
 using LanroLia.Common.DTO.Appliance.Network;
 using LanroLia.Common.Command;
-using LanroLia.Common.DTO.Network;
 using LanroLia.Common.Log;
 using LanroLia.Platform.Plugin.VSAManagement.DTO.Network.HA;
 using LanroLia.Platform.Plugin.VSAManagement.LocalizationResources;

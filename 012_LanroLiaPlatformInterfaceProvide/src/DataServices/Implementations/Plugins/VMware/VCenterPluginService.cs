@@ -176,6 +176,24 @@ namespace LanroLia.Platform.InterfaceProvider.VSAManagement.DataServices.Impleme
 		}
 
 		/// <inheritdoc/>
+		public AsyncOperationResult CheckDiskAssociatedVmfsStorageAsync(VirtualVolume virtualVolume)
+		{
+			var vsaCommandMetadata = CommandMetadata.CreateMetadata(new SessionContext(User),
+				"CHECK_DISK_ASSOCIATED_VMFS_STORAGE",
+				new VSACommandMetadata.EntityDescriptor
+				{
+					EntityId = virtualVolume.Id,
+					EntityName = virtualVolume.VolumeName,
+					EntityTypeInfo = VSACommandEntityType.VirtualDisk
+				});
+			CommandResponse commandResponse = _taskService.ExecuteTask(
+				context => CheckDiskAssociatedVmfsStorage(null, virtualVolume.Id, null),
+				"CheckDiskAssociatedVmfsStorage",
+				CommandParameters.Create(vsaCommandMetadata));
+			return new AsyncOperationResult(commandResponse.TaskId);
+		}
+
+		/// <inheritdoc/>
 		public AsyncOperationResult CreateVmfsDatastore(string virtualDiskTaskId, DatastoreCreateParams datastoreParams)
 		{
 			Logger.Info("+++ Create datastore");

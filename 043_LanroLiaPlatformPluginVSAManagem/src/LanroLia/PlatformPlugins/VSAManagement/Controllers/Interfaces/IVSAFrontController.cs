@@ -35,6 +35,20 @@ using RoleBasedAccessControlProvider;
 using RoleBasedAccessControlProvider.Models;
 using UserManagement.DTO;
 using Task = System.Threading.Tasks.Task;
+using DtoHaSynchronizationParams = LanroLia.Storage.Management.DTO.DtoHaSynchronizationParams;
+using DtoEditHaSyncPriority = LanroLia.Storage.Management.DTO.DtoEditHaSyncPriority;
+using DtoEditMaintenanceMode = LanroLia.Storage.Management.DTO.DtoEditMaintenanceMode;
+using DtoAddHaPartnerParams = LanroLia.Platform.Plugin.VSAManagement.DTO.Storage.DtoAddHaPartnerParams;
+using DtoAddPartnerResultInfo = LanroLia.Storage.Management.DTO.DtoAddPartnerResultInfo;
+using DtoDeleteHaPartnerParams = LanroLia.Storage.Management.DTO.DtoDeleteHaPartnerParams;
+using DtoDeleteDisksParams = LanroLia.Storage.Management.DTO.DtoDeleteDisksParams;
+using DtoGetVolumesInfo = LanroLia.Storage.Management.DTO.DtoGetVolumesInfo;
+using DtoVolumesInfo = LanroLia.Storage.Management.DTO.DtoVolumesInfo;
+using DtoStorageNode = LanroLia.Storage.Management.DTO.DtoStorageNode;
+using DtoApplianceCredentials = LanroLia.Storage.Management.DTO.DtoApplianceCredentials;
+using DtoDeleteAppliance = LanroLia.Storage.Management.DTO.DtoDeleteAppliance;
+using DtoSystemService = LanroLia.Platform.Plugin.VSAManagement.DTO.SystemService.DtoSystemService;
+using DtoNodeNetwork = LanroLia.Platform.Plugin.VSAManagement.DTO.DtoNodeNetwork;
 
 namespace LanroLia.PlatformPlugins.VSAManagement.Controllers.Interfaces
 {

@@ -1,6 +1,4 @@
 using LanroLia.Platform.Plugin.VSA.Widgets;
-using LanroLia.Platform.Plugin.VSAManagement.Widgets.Implementation;
-using LanroLia.Platform.Plugin.VSAManagement.Widgets.Implementation.ResourceUsage;
 
 namespace LanroLia.Platform.InterfaceProvider.VSAManagement.Widgets.Widgets
 {

@@ -1,7 +1,7 @@
 using System.Runtime.Serialization;
 using LanroLia.Common.Data.Model;
 
-namespace LanroLia.Platform.InterfaceProvider.VSAManagement.Models
+namespace RENVITEC.InterfaceProvider.Rest.Api.Models.Task
 {
     public class CommandMetadata : ModelObject
     {

@@ -2,7 +2,7 @@ using System.Runtime.Serialization;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Converters;
 
-namespace LanroLia.Platform.InterfaceProvider.VSAManagement.WebService.Models;
+namespace RENVITEC.InterfaceProvider.Rest.Api.Models;
 
 /// <summary>
 /// Models the hypervisor type.

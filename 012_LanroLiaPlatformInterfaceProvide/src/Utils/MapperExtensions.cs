@@ -1,0 +1,28 @@
+using AutoMapper;
+using LanroLia.Common.Data.Model;
+using LanroLia.DTO;
+
+namespace LanroLia.Platform.InterfaceProvider.VSAManagement.Utils
+{
+    /// <summary>
+    /// Ignores, on the destination of a map, the members the DTO and model bases carry.
+    /// </summary>
+    public static class MapperExtensions
+    {
+        /// <summary>
+        /// Leaves DtoBase's Uid unmapped.
+        /// </summary>
+        public static IMappingExpression<TSource, TDestination> IgnoreDtoBaseProperties<TSource, TDestination>(this IMappingExpression<TSource, TDestination> expression)
+        {
+            return expression.ForMember(nameof(DtoBase.Uid), o => o.Ignore());
+        }
+
+        /// <summary>
+        /// Leaves ModelObject's Name unmapped.
+        /// </summary>
+        public static IMappingExpression<TSource, TDestination> IgnoreModelObjectNameProperty<TSource, TDestination>(this IMappingExpression<TSource, TDestination> expression)
+        {
+            return expression.ForMember(nameof(ModelObject.Name), o => o.Ignore());
+        }
+    }
+}
