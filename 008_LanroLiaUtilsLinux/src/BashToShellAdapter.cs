@@ -62,7 +62,7 @@ namespace LanroLia.Utils.Linux
 
         /// <summary>
         /// Runs the program named by the first word of the command with the command's other words and the given
-        /// arguments, and returns its output.
+        /// arguments, and returns its output without the trailing newline.
         /// </summary>
         public static string ExecuteCommandErrorCheck(string command, out int exitCode, out string errorMessage, params string[] arguments)
         {
@@ -70,7 +70,7 @@ namespace LanroLia.Utils.Linux
             var result = Run(new ShellCommand(words[0], words.Skip(1).Concat(arguments ?? Array.Empty<string>())), false);
             exitCode = result.ExitCode;
             errorMessage = result.Error;
-            return result.Output;
+            return result.Output?.TrimEnd('\n');
         }
 
         public static string ExecuteCommandWithRedirectOutput(string command)

@@ -1,3 +1,4 @@
+using LanroLia.Common.Data.Model;
 using System.Runtime.Serialization;
 
 namespace RENVITEC.InterfaceProvider.Rest.Api.Models;
@@ -6,7 +7,7 @@ namespace RENVITEC.InterfaceProvider.Rest.Api.Models;
 /// REST form of DtoStorageAlert.
 /// </summary>
 [DataContract, Serializable]
-public class AlertModel
+public class AlertModel : ModelObject
 {
     [DataMember(Name = "nodeId")]
     public string NodeId { get; set; }

@@ -1,3 +1,4 @@
+using LanroLia.Common.Data.Model;
 using System.Runtime.Serialization;
 
 namespace RENVITEC.InterfaceProvider.Rest.Api.Models;
@@ -6,7 +7,7 @@ namespace RENVITEC.InterfaceProvider.Rest.Api.Models;
 /// REST form of DtoSessionAndACL.
 /// </summary>
 [DataContract, Serializable]
-public class SessionAndACL
+public class SessionAndACL : ModelObject
 {
     [DataMember(Name = "type")]
     public SessionAndACLType Type { get; set; }

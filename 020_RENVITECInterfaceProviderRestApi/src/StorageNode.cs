@@ -15,6 +15,12 @@ namespace RENVITEC.InterfaceProvider.Rest.Api.Models
     [DataContract]
     public class StorageNode : ModelObject
     {
+        [DataMember(Name = "networkAdapters")]
+        public IEnumerable<NetworkAdapter> NetworkAdapters { get; set; }
+
+        [DataMember(Name = "hardware")]
+        public HardwareInfo Hardware { get; set; }
+
         /// <summary>
         /// Login travels in the JSON payload alongside the address and port.
         /// </summary>

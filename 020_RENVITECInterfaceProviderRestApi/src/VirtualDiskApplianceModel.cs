@@ -8,6 +8,9 @@ namespace RENVITEC.InterfaceProvider.Rest.Api.Models;
 [DataContract, Serializable]
 public class VirtualDiskApplianceModel
 {
+    [DataMember(Name = "status")]
+    public ApplianceStatus Status { get; set; }
+
     [DataMember(Name = "applianceStatus")]
     public bool ApplianceStatus { get; set; }
 

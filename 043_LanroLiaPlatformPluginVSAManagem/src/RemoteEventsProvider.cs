@@ -50,7 +50,7 @@ internal class RemoteEventsProvider : IRemoteEventsProvider
     /// <param name="pagination">The pagination parameters.</param>
     /// <param name="context">The command context.</param>
     /// <returns>The task representing the asynchronous operation.</returns>
-    public async Task<DtoCollectionPage<VsaEventLog, long>> GetEventsFromRemoteNodes(DtoPaginationParams pagination, ICommandContext context)
+    public async Task<DtoCollectionPage<VsaEventLog>> GetEventsFromRemoteNodes(DtoPaginationParams pagination, ICommandContext context)
     {
         _logger.Debug("Get events from all remote nodes. Pagination: " + pagination.ToJsonNew());
         // The local appliance is excluded by Id, so only other nodes are queried, all
@@ -74,7 +74,7 @@ internal class RemoteEventsProvider : IRemoteEventsProvider
 
         // Items from every node are concatenated without sorting. The total row count is the sum
         // of each node's reported total.
-        return new DtoCollectionPage<VsaEventLog, long>(eventLogs, pagination.PageSize.GetValueOrDefault(), pagination.PageNumber.GetValueOrDefault(), eventsCollections.Sum(p => p.TotalRowCount));
+        return new DtoCollectionPage<VsaEventLog>(eventLogs, pagination.PageSize.GetValueOrDefault(), pagination.PageNumber.GetValueOrDefault(), eventsCollections.Sum(p => p.TotalRowCount));
     }
 
     /// <summary>
@@ -84,7 +84,7 @@ internal class RemoteEventsProvider : IRemoteEventsProvider
     /// <param name="pagination">The pagination parameters.</param>
     /// <param name="nodeId">The node ID.</param>
     /// <returns>The task representing the asynchronous operation.</returns>
-    private async Task<DtoCollectionPage<VsaEventLog, long>> GetAllEventsForNodeAsync(IPartnerNodeClient remoteClient, DtoPaginationParams pagination,
+    private async Task<DtoCollectionPage<VsaEventLog>> GetAllEventsForNodeAsync(IPartnerNodeClient remoteClient, DtoPaginationParams pagination,
         string nodeId)
     {
         // A missing page size becomes 0, which takes the single-request path with the original
@@ -95,7 +95,7 @@ internal class RemoteEventsProvider : IRemoteEventsProvider
         if (totalNeeded <= MaxRemotePageSize)
         {
             var result = await GetRemoteEventsAsync(remoteClient, pagination, nodeId);
-            return new DtoCollectionPage<VsaEventLog, long>(
+            return new DtoCollectionPage<VsaEventLog>(
                 result.Collection?.Select(MapRemoteClientEvent) ?? Array.Empty<VsaEventLog>(),
                 pagination.PageSize.GetValueOrDefault(),
                 pagination.PageNumber.GetValueOrDefault(),
@@ -141,7 +141,7 @@ internal class RemoteEventsProvider : IRemoteEventsProvider
             batchPage++;
         }
 
-        return new DtoCollectionPage<VsaEventLog, long>(
+        return new DtoCollectionPage<VsaEventLog>(
             allEvents,
             pagination.PageSize.GetValueOrDefault(),
             pagination.PageNumber.GetValueOrDefault(),
@@ -155,7 +155,7 @@ internal class RemoteEventsProvider : IRemoteEventsProvider
     /// <param name="nodeId">The node ID.</param>
     /// <param name="context">The command context.</param>
     /// <returns>The task representing the asynchronous operation.</returns>
-    public async Task<DtoCollectionPage<VsaEventLog, long>> GetRemoteEvents(DtoPaginationParams pagination, string nodeId, ICommandContext context)
+    public async Task<DtoCollectionPage<VsaEventLog>> GetRemoteEvents(DtoPaginationParams pagination, string nodeId, ICommandContext context)
     {
         _logger.Debug("Get remote events. Pagination: " + pagination.ToJsonNew() + ", NodeId: " + nodeId);
 
@@ -166,7 +166,7 @@ internal class RemoteEventsProvider : IRemoteEventsProvider
 
         // The page describes exactly what was returned, with page size and total both equal to the
         // item count and the page number fixed at 1. The remote total row count is not used.
-        return new DtoCollectionPage<VsaEventLog, long>(eventLogs, eventLogs.Count, 1, eventLogs.Count);
+        return new DtoCollectionPage<VsaEventLog>(eventLogs, eventLogs.Count, 1, eventLogs.Count);
     }
 
     /// <summary>
@@ -223,7 +223,7 @@ internal class RemoteEventsProvider : IRemoteEventsProvider
 
         var dtoEvent = new DtoEvent
         {
-            Uid = Int64.Parse(eventModel.Id),
+            Uid = eventModel.Id,
             DateUtc = eventModel.CreationTime,
             EventCode = eventCode,
             SourceIdentity = new DtoEventSourceIdentity(eventModel.EventSource, eventModel.EventSourceName),

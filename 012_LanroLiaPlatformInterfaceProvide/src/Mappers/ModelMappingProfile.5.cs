@@ -43,9 +43,9 @@ namespace LanroLia.Platform.InterfaceProvider.VSAManagement.Mappers {
                 .ConvertUsing((value, _) => {
                     switch (value) {
                         case LanroLia.Platform.InterfaceProvider.VSAManagement.WebService.Models.Params.HostPowerActionType.SHUTDOWN:
-                            return DtoPowerAction.Shutdown;
+                            return DtoPowerAction.Off;
                         case LanroLia.Platform.InterfaceProvider.VSAManagement.WebService.Models.Params.HostPowerActionType.REBOOT:
-                            return DtoPowerAction.Restart;
+                            return DtoPowerAction.Reset;
                         default:
                             throw new ArgumentOutOfRangeException(nameof(value), value, "Unknown enum value of the type: '" + value.GetType().FullName + "'.");
                     }

@@ -94,7 +94,7 @@ namespace LanroLia.Platform.InterfaceProvider.VSAManagement.Mappers
             // every member is ignored so that AutoMapper does not overwrite what the constructor
             // set.
             CreateMap<DtoEvent, EventModel>()
-                .ConstructUsing((s) => new EventModel(s))
+                .ConstructUsing((s) => new EventModel(new DtoEventInfo { Uid = s.Uid, Event = s }))
                 .ForAllMembers(opt => opt.Ignore());
 
             // On the way back to the query model, Id is ignored and is not copied from the DTO.
@@ -456,8 +456,8 @@ namespace LanroLia.Platform.InterfaceProvider.VSAManagement.Mappers
             CreateMap<HostPowerActionType, DtoPowerAction>()
                 .ConvertUsing((value, dest) => value switch
                 {
-                    HostPowerActionType.SHUTDOWN => DtoPowerAction.Shutdown,
-                    HostPowerActionType.REBOOT => DtoPowerAction.Reboot,
+                    HostPowerActionType.SHUTDOWN => DtoPowerAction.Off,
+                    HostPowerActionType.REBOOT => DtoPowerAction.Reset,
                     _ => throw new ArgumentOutOfRangeException(nameof(value), value, $"Unknown enum value of the type: '{value.GetType().FullName}'.")
                 });
             

@@ -10,5 +10,9 @@ namespace LanroLia.Platform.Plugin.VSAManagement.DTO.Storage
         public string Id { get; set; }
 
         public string VolumeName { get; set; }
+
+        public string NodeId { get; set; }
+
+        public string VolumeId { get; set; }
     }
 }

@@ -8,6 +8,9 @@ namespace RENVITEC.InterfaceProvider.Rest.Api.Models.Appliance;
 [DataContract, Serializable]
 public class AddAppliance
 {
+    [DataMember(Name = "nodeId")]
+    public string NodeId { get; set; }
+
     [DataMember(Name = "ip")]
     public string Ip { get; set; }
 

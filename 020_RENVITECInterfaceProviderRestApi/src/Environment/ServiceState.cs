@@ -15,5 +15,6 @@ public enum ServiceState
     /// </summary>
     [EnumMember(Value = "ok")] Ok = 0,
     [EnumMember(Value = "invalid")] Invalid = 1,
-    [EnumMember(Value = "notConfigured")] NotConfigured = 2
+    [EnumMember(Value = "notConfigured")] NotConfigured = 2,
+    [EnumMember(Value = "rebootRequired")] RebootRequired = 3
 }

@@ -8,6 +8,9 @@ namespace RENVITEC.InterfaceProvider.Rest.Api.Models.FileServices;
 [DataContract, Serializable]
 public class FileShareCreateParams
 {
+    [DataMember(Name = "objectType")]
+    public string ObjectType { get; set; }
+
     [DataMember(Name = "fileShareType")]
     public FileShareType FileShareType { get; set; }
 

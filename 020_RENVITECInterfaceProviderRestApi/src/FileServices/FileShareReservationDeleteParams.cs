@@ -8,6 +8,9 @@ namespace RENVITEC.InterfaceProvider.Rest.Api.Models.FileServices;
 [DataContract, Serializable]
 public class FileShareReservationDeleteParams
 {
+    [DataMember(Name = "objectType")]
+    public string ObjectType { get; set; }
+
     [DataMember(Name = "nodeId")]
     public string NodeId { get; set; }
 

@@ -9,5 +9,5 @@ namespace RENVITEC.InterfaceProvider.Rest.Api.Models.FileServices;
 [JsonConverter(typeof(StringEnumConverter))]
 public enum FileShareReservationType
 {
-    UpdateAction = 0
+    FileShareUpdate = 0
 }

@@ -1,3 +1,4 @@
+using LanroLia.Common.Data.Model;
 using System.Runtime.Serialization;
 
 namespace RENVITEC.InterfaceProvider.Rest.Api.Models.Storage;
@@ -6,7 +7,7 @@ namespace RENVITEC.InterfaceProvider.Rest.Api.Models.Storage;
 /// REST form of DtoActivateLicenseOperationResult.
 /// </summary>
 [DataContract, Serializable]
-public class ActivateLicenseOperationResultModel
+public class ActivateLicenseOperationResultModel : ModelObject
 {
     [DataMember(Name = "success")]
     public bool Success { get; set; }

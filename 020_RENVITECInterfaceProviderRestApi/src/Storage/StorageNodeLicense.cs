@@ -8,6 +8,9 @@ namespace RENVITEC.InterfaceProvider.Rest.Api.Models.Storage;
 [DataContract, Serializable]
 public class StorageNodeLicense
 {
+    [DataMember(Name = "licenseEvalMode")]
+    public bool LicenseEvalMode { get; set; }
+
     [DataMember(Name = "isLicenseManagerActive")]
     public bool IsLicenseManagerActive { get; set; }
 

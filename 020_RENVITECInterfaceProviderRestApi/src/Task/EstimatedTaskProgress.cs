@@ -11,6 +11,15 @@ namespace RENVITEC.InterfaceProvider.Rest.Api.Models.Task
     /// </summary>
     public class EstimatedTaskProgress : TaskProgress
     {
+        [DataMember(Name = "stage")]
+        public string Stage { get; set; }
+
+        [DataMember(Name = "elapsed")]
+        public TimeSpan Elapsed { get; set; }
+
+        [DataMember(Name = "pendingStages")]
+        public IEnumerable<string> PendingStages { get; set; }
+
         [DataMember(Name = "timeElapsed"), JsonConverter(typeof(JsonTimeSpanConverter))]
         public TimeSpan TimeElapsed { get; set; }
     }

@@ -10,6 +10,12 @@ namespace RENVITEC.InterfaceProvider.Rest.Api.Models.Task
     /// </summary>
     public class TaskMetadata : ModelObject
     {
+        [DataMember(Name = "nodeName")]
+        public string NodeName { get; set; }
+
+        [DataMember(Name = "nodeId")]
+        public string NodeId { get; set; }
+
         [DataMember(Name = "caller_id")]
         public string CallerId { get; set; }
         [DataMember(Name = "caller_name")]

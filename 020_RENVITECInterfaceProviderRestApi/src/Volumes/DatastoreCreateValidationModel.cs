@@ -9,7 +9,7 @@ namespace RENVITEC.InterfaceProvider.Rest.Api.Models.Volumes;
 public class DatastoreCreateValidationModel
 {
     [DataMember(Name = "status")]
-    public int Status { get; set; }
+    public EGetPrecreateDatastoreResult Status { get; set; }
 
     [DataMember(Name = "errorMessage")]
     public string ErrorMessage { get; set; }

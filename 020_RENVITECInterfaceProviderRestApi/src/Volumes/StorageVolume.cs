@@ -16,6 +16,9 @@ namespace RENVITEC.InterfaceProvider.Rest.Api.Models.Volumes
     [DataContract]
     public class StorageVolume : ModelObject
     {
+        [DataMember(Name = "nodeId")]
+        public string NodeId { get; set; }
+
         [VisibleMember("IDS_UNKNOWN", IsVisible = true)]
         [DataMember(Name = "volumeName")]
         public string VolumeName { get; set; }

@@ -57,6 +57,24 @@ namespace RENVITEC.InterfaceProvider.Rest.Api.Models.Volumes
         /// <summary>
         /// Private constructor used by Json.NET to bind the id into the base object.
         /// </summary>
+        [DataMember(Name = "nodeId")]
+        public string NodeId { get; set; }
+
+        [DataMember(Name = "nodeName")]
+        public string NodeName { get; set; }
+
+        [DataMember(Name = "haNodeType")]
+        public MiverelHaNodeTypeModel HaNodeType { get; set; }
+
+        [DataMember(Name = "failoverType")]
+        public FailoverStrategyType FailoverType { get; set; }
+
+        [DataMember(Name = "appliances")]
+        public List<VirtualDiskApplianceModel> Appliances { get; set; }
+
+        [DataMember(Name = "interfaces")]
+        public List<MiverelSyncInterface> Interfaces { get; set; }
+
         [JsonConstructor]
         private VirtualVolume([JsonProperty("id")]string id) : base(id)
         {

@@ -36,7 +36,12 @@ namespace LanroLia.Common.Task
     {
         Internal,
         External,
-        User
+        User,
+        // Names the VSA REST provider (012) passes: a user-visible task, and the default kind.
+        ShowIndicatorAndCreateTask = User,
+        Default = Internal,
+        VmfsDatastoreCreate = User,
+        DatastoreRescan = User
     }
 
     /// <summary>

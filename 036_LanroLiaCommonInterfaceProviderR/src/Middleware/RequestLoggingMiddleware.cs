@@ -89,7 +89,7 @@ namespace LanroLia.Common.InterfaceProvider.Rest.Middleware
                 context.Request.EnableBuffering();
                 enableRewind = true;
                 var stream = new StreamReader(request.Body);
-                var body = stream.ReadToEnd();
+                var body = stream.ReadToEndAsync().GetAwaiter().GetResult();
                 if (!string.IsNullOrEmpty(body))
                 {
                     try

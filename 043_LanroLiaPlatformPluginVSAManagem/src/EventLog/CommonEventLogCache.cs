@@ -76,7 +76,7 @@ internal class CommonEventLogCache : ICommonEventLogCache
         _actualizeDataScheduler.StartJobScheduler(_actualizeDataSchedulerIdentity, TimeSpan.FromMinutes(1));
     }
 
-    public async Task<DtoCollectionPage<VsaEventLog, long>> GetEvents(DtoPaginationParams pagination, string nodeId, Common.Command.ICommandContext context)
+    public async Task<DtoCollectionPage<VsaEventLog>> GetEvents(DtoPaginationParams pagination, string nodeId, Common.Command.ICommandContext context)
     {
         // Uses the cache only for all-node, newest-first requests whose last item falls within the
         // cached range. For example, page 10 of size 100 ends at item 1000 and is served from the
@@ -170,10 +170,10 @@ internal class CommonEventLogCache : ICommonEventLogCache
         return events.TotalRowCount;
     }
 
-    private static DtoCollectionPage<VsaEventLog, long> CreateCollectionPage(
+    private static DtoCollectionPage<VsaEventLog> CreateCollectionPage(
         IEnumerable<VsaEventLog> paginatedEvents, DtoPaginationParams pagination, int totalRowCount)
     {
-        return new DtoCollectionPage<VsaEventLog, long>(
+        return new DtoCollectionPage<VsaEventLog>(
             paginatedEvents,
             pagination.PageSize ?? 0,
             pagination.PageNumber ?? 0,
@@ -288,7 +288,7 @@ internal class CommonEventLogCache : ICommonEventLogCache
         Interlocked.Exchange(ref _partnerLastEventUid, partnersLastEvents);
     }
 
-    private async Task<DtoCollectionPage<VsaEventLog, long>> GetActiveEvents(DtoPaginationParams pagination, string nodeId)
+    private async Task<DtoCollectionPage<VsaEventLog>> GetActiveEvents(DtoPaginationParams pagination, string nodeId)
     {
         var partnerServiceContext = await _partnerServiceContextProvider.GetCommandContextAsync();
         return await _eventLog.GetEvents(pagination, nodeId, partnerServiceContext);

@@ -121,7 +121,7 @@ namespace LanroLia.Platform.Plugin.VSAManagement.EventLog
 			_eventLogger?.WriteEntry((ulong)eventCode, severity, metadata, namedParameters, localizeArgs: args);
 		}
 
-		public Task<DtoCollectionPage<VsaEventLog, long>> GetEvents(DtoPaginationParams pagination, string nodeId, ICommandContext context)
+		public Task<DtoCollectionPage<VsaEventLog>> GetEvents(DtoPaginationParams pagination, string nodeId, ICommandContext context)
 		{
 			// Null or empty nodeId means all nodes; any other id that does not match the local
 			// appliance goes to the remote provider.
@@ -143,7 +143,7 @@ namespace LanroLia.Platform.Plugin.VSAManagement.EventLog
 			return AddLocalInitiatorData(ref plEvent);
 		}
 
-		private Task<DtoCollectionPage<VsaEventLog, long>> GetEventsFromAllNodes(DtoPaginationParams pagination,
+		private Task<DtoCollectionPage<VsaEventLog>> GetEventsFromAllNodes(DtoPaginationParams pagination,
 			ICommandContext context)
 		{
 			var eventAggregator = new EventsAllNodesAggregator(_remoteEventsProvider, GetLocalEvents);
@@ -165,7 +165,7 @@ namespace LanroLia.Platform.Plugin.VSAManagement.EventLog
 			_lastEventLogMessageUid = plEvent.Uid.ToString();
 		}
 
-		private DtoCollectionPage<VsaEventLog, long> GetLocalEvents(DtoPaginationParams pagination)
+		private DtoCollectionPage<VsaEventLog> GetLocalEvents(DtoPaginationParams pagination)
 		{
 			_logger.Debug("Get local events. Pagination: " + SensitiveDataHelper.ToJsonNew(pagination));
 
@@ -175,15 +175,15 @@ namespace LanroLia.Platform.Plugin.VSAManagement.EventLog
 							pagination.Order.GetValueOrDefault() == DtoOrderType.Asc,
 							pagination.PageSize.GetValueOrDefault(),
 							pagination.PageNumber.GetValueOrDefault())
-						?? new DtoCollectionPage<DtoEvent, long>();
+						?? new DtoCollectionPage<DtoEvent>();
 
 			// Select is lazy, so MapEvent runs, and reads the local appliance, each time the page
 			// is enumerated.
-			return new DtoCollectionPage<VsaEventLog, long>(events.Select(MapEvent),
+			return new DtoCollectionPage<VsaEventLog>(events.Select(MapEvent),
 				events.PageSize, events.PageNumber, events.TotalRowCount);
 		}
 
-		private DtoCollectionPage<VsaEventLog, long> AddLocalInitiatorData(DtoCollectionPage<VsaEventLog, long> events)
+		private DtoCollectionPage<VsaEventLog> AddLocalInitiatorData(DtoCollectionPage<VsaEventLog> events)
 		{
 			foreach (var eventLog in events)
 			{

@@ -11,9 +11,9 @@ namespace LanroLia.Platform.Plugin.VSAManagement
     /// </summary>
     internal interface IRemoteEventsProvider
     {
-        Task<DtoCollectionPage<VsaEventLog, long>> GetEventsFromRemoteNodes(DtoPaginationParams pagination, ICommandContext context);
+        Task<DtoCollectionPage<VsaEventLog>> GetEventsFromRemoteNodes(DtoPaginationParams pagination, ICommandContext context);
 
-        Task<DtoCollectionPage<VsaEventLog, long>> GetRemoteEvents(DtoPaginationParams pagination, string nodeId, ICommandContext context);
+        Task<DtoCollectionPage<VsaEventLog>> GetRemoteEvents(DtoPaginationParams pagination, string nodeId, ICommandContext context);
     }
 }
 
@@ -24,6 +24,6 @@ namespace LanroLia.Platform.Plugin.VSAManagement.EventLog
     /// </summary>
     internal interface ICommonEventLogCache
     {
-        Task<DtoCollectionPage<VsaEventLog, long>> GetEvents(DtoPaginationParams pagination, string nodeId, ICommandContext context);
+        Task<DtoCollectionPage<VsaEventLog>> GetEvents(DtoPaginationParams pagination, string nodeId, ICommandContext context);
     }
 }

@@ -1,3 +1,4 @@
+using LanroLia.DTO;
 using System;
 using System.Collections.Generic;
 using System.Linq;

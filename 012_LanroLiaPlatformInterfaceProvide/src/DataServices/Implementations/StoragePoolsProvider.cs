@@ -1,3 +1,4 @@
+using LanroLia.DTO;
 using System.Collections.Generic;
 using RENVITEC.InterfaceProvider.Rest.Api.Models.Storage;
 using LanroLia.Platform.InterfaceProvider.VSAManagement.DataServices.Interfaces;

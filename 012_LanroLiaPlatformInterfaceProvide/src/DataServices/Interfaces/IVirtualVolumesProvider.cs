@@ -12,7 +12,7 @@ namespace LanroLia.Platform.InterfaceProvider.VSAManagement.DataServices.Interfa
         /// <summary>
         /// groupByLun chooses whether volumes come back grouped by LUN.
         /// </summary>
-        IEnumerable<VirtualVolume> GetVirtualVolumes(string nodeId, bool groupByLun);
+        IEnumerable<VirtualVolume> GetVirtualVolumes(string nodeId, bool groupByLun = false);
         AsyncOperationResult CreateVirtualVolume(string nodeId, VirtualVolumeCreateParams param);
         /// <summary>
         /// Unlike CreateVirtualVolume, HA disk creation takes no node id argument, so the node ids

@@ -21,7 +21,7 @@ namespace LanroLia.Platform.InterfaceProvider.VSAManagement.DataServices.UserMan
         /// <summary>
         /// Holding any one of these roles is enough; they do not all have to be present.
         /// </summary>
-        private readonly RoleType[] _allowedRoleToLogin = {RoleType.Administrator, RoleType.Supervisor};
+        private readonly RoleType[] _allowedRoleToLogin = {RoleType.GlobalAdministrator, RoleType.ConsoleUser};
 
         /// <summary>
         /// Built without a session because it runs before the user has logged in.

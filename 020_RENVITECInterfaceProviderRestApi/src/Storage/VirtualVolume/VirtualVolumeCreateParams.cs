@@ -28,6 +28,9 @@ public class VirtualVolumeCreateParams
 
     [DataMember(Name = "createVmfsDatastore")]
     public bool CreateVmfsDatastore { get; set; }
+
+    [DataMember(Name = "mpio")]
+    public bool MPIO { get; set; }
 }
 
 /// <summary>
@@ -41,4 +44,10 @@ public class StorageNodeParams
 
     [DataMember(Name = "priority")]
     public int Priority { get; set; }
+
+    [DataMember(Name = "volume_id")]
+    public string VolumeId { get; set; }
+
+    [DataMember(Name = "type")]
+    public EditStorageNodeType Type { get; set; }
 }

@@ -4,7 +4,7 @@ namespace LanroLia.Common.Storage
     /// Provides one object of type T. The base keeps it in memory, starting from <see cref="GetDefaultObject"/>;
     /// subclasses that persist it override GetObject, SetObject and RemoveObject.
     /// </summary>
-    public abstract class DataProviderBase<T> where T : class
+    public abstract class DataProviderBase<T> : IObjectProvider<T> where T : class
     {
         private T _object;
 

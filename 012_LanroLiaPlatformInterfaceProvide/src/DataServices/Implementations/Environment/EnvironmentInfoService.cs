@@ -1,3 +1,4 @@
+using System.IO;
 using LanroLia.Platform.InterfaceProvider.VSAManagement.DataServices.Implementations.Storage;
 using LanroLia.Platform.InterfaceProvider.VSAManagement.DataServices.Interfaces.Environment;
 using LanroLia.Platform.InterfaceProvider.VSAManagement.DTO;
@@ -75,7 +76,7 @@ namespace LanroLia.Platform.InterfaceProvider.VSAManagement.DataServices.Impleme
             
             var needReboot = _vsaHostManagementServiceProvider.GetNeedRebootLocalNode();
             
-            return needReboot ? ServiceState.RebootRequired : ServiceState.Operable;
+            return needReboot ? ServiceState.RebootRequired : ServiceState.Ok;
         }
 
         private string GetUid()

@@ -248,6 +248,21 @@ namespace LanroLia.Platform.InterfaceProvider.VSAManagement.DataServices.Impleme
             return t;
         }
 
+        /// <summary>
+        /// Runs a read command and returns the value of its operation result; a failed operation
+        /// gives a FileShareServiceException with status 500 and the plugin's message.
+        /// </summary>
+        private T ExecuteAndGetResult<T>(string commandName, CommandParameters pars) where T : class
+        {
+            var result = _pluginService?.ExecuteCommand(_pluginUid, commandName, pars);
+            var operationResult = result?.GetResult<LanroLia.Common.DTO.DtoOperationResult>();
+            if (operationResult == null || !operationResult.IsSuccess())
+            {
+                throw new FileShareServiceException(500, operationResult?.Message ?? result?.ErrorMessage);
+            }
+            return operationResult.Value as T;
+        }
+
         private AsyncOperationResult ExecuteAsTask(string commandName, CommandParameters pars)
         {
             try
@@ -255,7 +270,7 @@ namespace LanroLia.Platform.InterfaceProvider.VSAManagement.DataServices.Impleme
                 // If _pluginService is null, result is null, and the null is passed on to
                 // CreateOperationResult.
                 var result = _pluginService?.ExecuteCommand(_pluginUid, commandName, pars);
-                return CommandHelper.CreateOperationResult(result);
+                return Adapters.Platform.CommandHelper.CreateOperationResult(result);
             }
             catch (Exception e)
             {

@@ -13,7 +13,7 @@ namespace LanroLia.Platform.InterfaceProvider.VSAManagement.DataServices.Interfa
         /// The three flags add network adapters, SSH details and hardware info to each node. Leave
         /// them off for lighter results.
         /// </summary>
-        IEnumerable<StorageNode> GetStorageNodes(string nodeId, bool includeNetworkAdapters, bool includeSshInfo, bool includeHardwareInfo);
+        IEnumerable<StorageNode> GetStorageNodes(string nodeId, bool includeNetworkAdapters = false, bool includeSshInfo = false, bool includeHardwareInfo = false);
 
         ApplianceCompability CheckCompatibility(string nodeId, ApplianceCredentials credentials);
 

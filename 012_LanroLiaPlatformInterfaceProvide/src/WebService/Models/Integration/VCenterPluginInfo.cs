@@ -17,6 +17,9 @@ namespace LanroLia.Platform.InterfaceProvider.VSAManagement.WebService.Models.In
     [DataMember(Name = "vCenterIp")]
     public string VCenterIp { get; set; }
 
+    [DataMember(Name = "vCenterAltIP")]
+    public string VCenterAltIP { get; set; }
+
     [DataMember(Name = "vCenterFQDN")]
     public string VCenterFQDN { get; set; }
 

@@ -3,6 +3,8 @@ using System.Collections.Generic;
 using System.ComponentModel.DataAnnotations;
 using System.Runtime.Serialization;
 
+using LanroLia.Platform.InterfaceProvider.VSAManagement.Validators;
+
 namespace LanroLia.Platform.InterfaceProvider.VSAManagement.WebService.Models.Params
 {
   /// <summary>

@@ -7,7 +7,6 @@ using RoleBasedAccessControlProvider.PermissionConfigProvider;
 using LanroLia.Common.Log;
 using LanroLia.Utils;
 using AccessControlProvider;
-using static AccessControlProvider.Constants.RbacConst;
 
 namespace LanroLia.Platform.Plugin.VSAManagement.UserManagement.UserManagementConfiguration.PermissionConfigProvider
 {

@@ -5,7 +5,6 @@ using RoleBasedAccessControlProvider;
 using RoleBasedAccessControlProvider.PermissionConfigProvider;
 using LanroLia.Common.Log;
 using AccessControlProvider;
-using static AccessControlProvider.Constants.RbacConst;
 
 namespace LanroLia.Platform.Plugin.VSAManagement.UserManagement.UserManagementConfiguration.PermissionConfigProvider
 {

@@ -1,3 +1,4 @@
+using LanroLia.Storage.Management.NetworkManagement.HA.Ping;
 using LanroLia.Common.DTO.Appliance.Network;
 using System;
 using System.Collections.Concurrent;

@@ -1,3 +1,4 @@
+using LanroLia.Storage.Management.NetworkManagement.HA.Ping;
 using System;
 using System.Net.NetworkInformation;
 using LanroLia.Utils;

@@ -111,7 +111,7 @@ namespace LanroLia.Platform.InterfaceProvider.VSAManagement.DataServices.Impleme
 							$"[SerialId:'{volume.SerialId}', IscsiTarget:'{volume.IscsiLun}']");
 
 				StorageNode storageNode = _storageNodesService
-					.GetStorageNodes(nodeId, getAllData: true)?.FirstOrDefault();
+					.GetStorageNodes(nodeId, true, true, true)?.FirstOrDefault();
 
 				string applianceAddress = null;
 				if (storageNode != null)
@@ -187,7 +187,7 @@ namespace LanroLia.Platform.InterfaceProvider.VSAManagement.DataServices.Impleme
 					EntityTypeInfo = VSACommandEntityType.VirtualDisk
 				});
 			CommandResponse commandResponse = _taskService.ExecuteTask(
-				context => CheckDiskAssociatedVmfsStorage(null, virtualVolume.Id, null),
+				context => CommandResponse.CreateCompleteResponse(CheckDiskAssociatedVmfsStorage(null, virtualVolume.Id, null)),
 				"CheckDiskAssociatedVmfsStorage",
 				CommandParameters.Create(vsaCommandMetadata));
 			return new AsyncOperationResult(commandResponse.TaskId);
@@ -274,7 +274,7 @@ namespace LanroLia.Platform.InterfaceProvider.VSAManagement.DataServices.Impleme
 
 					IAsyncTask task = _taskService.GetTask(changesTaskId);
 					task.WaitForComplete();
-					if (task.Status != TaskStatus.RanToCompletion)
+					if (task.Status != System.Threading.Tasks.TaskStatus.RanToCompletion)
 					{
 						Logger.Warn($"VSA appliance changes task failed. Error('{task.Result.ErrorMessage}'). " +
 									"Notification has not been sent to plugin");
@@ -341,7 +341,7 @@ namespace LanroLia.Platform.InterfaceProvider.VSAManagement.DataServices.Impleme
 				{
 					Logger.Info($"Waiting for the virtual disk creation task '{virtualDiskTaskId}' completed ...");
 					createLunTask.WaitForComplete();
-					if (createLunTask.Status != TaskStatus.RanToCompletion)
+					if (createLunTask.Status != System.Threading.Tasks.TaskStatus.RanToCompletion)
 					{
 						Logger.Error("Failed to create datastore as the LUN was not created. " +
 						             $"Error ('{createLunTask.Result?.ErrorMessage}')");
@@ -407,13 +407,13 @@ namespace LanroLia.Platform.InterfaceProvider.VSAManagement.DataServices.Impleme
 
 					foreach (var volumeInstance in volumeInstances)
 					{
-						if ((volumeInstance.HaNodeType & MiverelHAType.Witness) == MiverelHAType.Witness)
+						if ((volumeInstance.HaNodeType & MiverelHaNodeTypeModel.Witness) == MiverelHaNodeTypeModel.Witness)
 						{
 							Logger.Info($"Volume instance '{volumeInstance.IscsiLun}' has been ignored because its from 'witness'");
 							continue;
 						}
 
-						var node = _storageNodesService.GetStorageNodes(volumeInstance.NodeId, getAllData: true)?.FirstOrDefault();
+						var node = _storageNodesService.GetStorageNodes(volumeInstance.NodeId, true, true, true)?.FirstOrDefault();
 						
 						var anyInterface = node?.NetworkAdapters?.Where(adapter =>
 								adapter.Status == NetworkAdapterStatus.Up && adapter.IPv4Properties != null)?.Select(adapter => adapter.IpAddress);
@@ -477,7 +477,7 @@ namespace LanroLia.Platform.InterfaceProvider.VSAManagement.DataServices.Impleme
 										$"'{volumeInstance.NodeId} | {volumeInstance.NodeName}'");
 							dataInterfaces = node?.NetworkAdapters?.Where(adapter =>
 								(
-									adapter.Role == NetworkAdapterRoleType.iSCSI &&
+									adapter.Role == NetworkAdapterRoleType.ISCSI &&
 									adapter.Status == NetworkAdapterStatus.Up &&
 									adapter.IPv4Properties != null &&
 									adapter.IsDhcpEnabled == false
@@ -522,8 +522,8 @@ namespace LanroLia.Platform.InterfaceProvider.VSAManagement.DataServices.Impleme
 						{ "vmware-api-session-id", datastoreParams.PluginSession.sessionID }
 					};
 					Logger.Info($" ==> Send to '{endpoint}' req: ++{EXTERNAL_API_PLUGIN_CREATE_VMFS}" +
-								$"{Environment.NewLine}content: {JsonConvert.SerializeObject(postData, Formatting.Indented)}" +
-								$"{Environment.NewLine}header_params:{JsonConvert.SerializeObject(headerParams)}");
+								$"{System.Environment.NewLine}content: {JsonConvert.SerializeObject(postData, Formatting.Indented)}" +
+								$"{System.Environment.NewLine}header_params:{JsonConvert.SerializeObject(headerParams)}");
 
 					remoteTask = RestClient.POST<VCenterPluginRemoteTaskModel>(
 						endpoint,
@@ -584,7 +584,7 @@ namespace LanroLia.Platform.InterfaceProvider.VSAManagement.DataServices.Impleme
 			try
 			{
 				Logger.Info($"Lookup the storage node that has the vCenter plugin installed...");
-				var storageNodes = _storageNodesService.GetStorageNodes(null, getAllData: true);
+				var storageNodes = _storageNodesService.GetStorageNodes(null, true, true, true);
 				if (storageNodes == null || !storageNodes.Any())
 				{
 					Logger.Warn($"No storage nodes found");
@@ -592,7 +592,7 @@ namespace LanroLia.Platform.InterfaceProvider.VSAManagement.DataServices.Impleme
 				}
 
 				var availableNodeList = storageNodes?.SelectMany(node => node?.NetworkAdapters)?.Where(adapter =>
-					    adapter.Role == NetworkAdapterRoleType.iSCSI &&
+					    adapter.Role == NetworkAdapterRoleType.ISCSI &&
 					    adapter.Status == NetworkAdapterStatus.Up &&
 					    adapter.IPv4Properties != null &&
 					    !adapter.IsDhcpEnabled
@@ -823,7 +823,7 @@ namespace LanroLia.Platform.InterfaceProvider.VSAManagement.DataServices.Impleme
 			string applianceName = null;
 			try
 			{
-				StorageNode applianceReg = _storageNodesService.GetStorageNodes(applianceId, getAllData: true)?.FirstOrDefault();
+				StorageNode applianceReg = _storageNodesService.GetStorageNodes(applianceId, true, true, true)?.FirstOrDefault();
 				if (applianceReg == null)
 				{
 					return new DatastoreCreateValidationModel
@@ -902,19 +902,19 @@ namespace LanroLia.Platform.InterfaceProvider.VSAManagement.DataServices.Impleme
 
 					networkAdapterList = networkAdapterList?.Where(adapt => adapterToChannelType.ContainsKey(adapt.Name));
 
-					if (haFailoverStrategy == FailoverStrategyType.HeartBeat)
+					if (haFailoverStrategy == FailoverStrategyType.Heartbeat)
 					{
-						networkAdapterList = networkAdapterList?.Where(adapt => adapterToChannelType[adapt.Name] == HaChannelType.HeartBeat);
+						networkAdapterList = networkAdapterList?.Where(adapt => adapterToChannelType[adapt.Name] == HaChannelType.Heartbeat);
 					}
 					else
 					{
-						networkAdapterList = networkAdapterList?.Where(adapt => adapterToChannelType[adapt.Name] == HaChannelType.Synchronization);
+						networkAdapterList = networkAdapterList?.Where(adapt => adapterToChannelType[adapt.Name] == HaChannelType.Sync);
 					}
 				}
 				else
 				{
 					networkAdapterList = applianceReg?.NetworkAdapters?.Where(adapter =>
-						adapter.Role == NetworkAdapterRoleType.iSCSI);
+						adapter.Role == NetworkAdapterRoleType.ISCSI);
 				}
 
 				if (networkAdapterList == null || !networkAdapterList.Any())

@@ -612,7 +612,7 @@ namespace LanroLia.PlatformPlugins.VSAManagement.Controllers
 
         public bool CancelTask(string taskId) => _parts.TaskController.CancelTask(taskId);
 
-        public Task<DtoCollectionPage<VsaEventLog, long>> GetEvents(DtoPaginationParams pagination, string nodeId, ICommandContext context)
+        public Task<DtoCollectionPage<VsaEventLog>> GetEvents(DtoPaginationParams pagination, string nodeId, ICommandContext context)
             => Singleton<LanroLia.Platform.Plugin.VSAManagement.EventLog.EventLog>.Instance.GetEvents(pagination, nodeId, context);
 
         public void CreateEvent(DtoEventCreateParams eventCreateParams)

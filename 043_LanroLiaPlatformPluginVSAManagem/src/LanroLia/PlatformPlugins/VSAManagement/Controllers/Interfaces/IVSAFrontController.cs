@@ -379,7 +379,7 @@ namespace LanroLia.PlatformPlugins.VSAManagement.Controllers.Interfaces
         /// </summary>
         void NotificationVersion(DtoVersionData data, ICommandMetadata metadata);
 
-        Task<DtoCollectionPage<VsaEventLog, long>> GetEvents(DtoPaginationParams pagination, string nodeId, ICommandContext context);
+        Task<DtoCollectionPage<VsaEventLog>> GetEvents(DtoPaginationParams pagination, string nodeId, ICommandContext context);
 
         void CreateEvent(DtoEventCreateParams eventCreateParams);
 

@@ -1,3 +1,4 @@
+using LanroLia.Storage.Management.NetworkManagement.HA.Ping;
 using System;
 using System.Collections.Generic;
 using LanroLia.Common.Log;
