@@ -14,5 +14,6 @@ public enum MiverelHaNodeTypeModel
     Async = Sync<<1,
     Heartbeat = Async<<1,
     Witness = Heartbeat<<1,
-    SIS = Witness<<1
+    SIS = Witness<<1,
+    Ch = SIS<<1
 }

@@ -1,3 +1,5 @@
+using INetworkAdapterRoleProvider = LanroLia.Storage.Management.NetworkManagement.INetworkAdapterRoleProvider;
+using NetworkAdapterProvider = LanroLia.Storage.Management.NetworkManagement.NetworkAdapterProvider;
 using LanroLia.Common.DTO.Appliance.Network;
 using LanroLia.NetworkManager.Network;
 using LanroLia.Platform.Plugin.VSAManagement.VSA.NetworkManagement;

@@ -92,8 +92,9 @@ namespace LanroLia.Platform.Plugin.VSAManagement
             var commonUserControllerFactory = new CommonUserControllerFactory(localUserController, storageManager, partnerClientsCache);
 
             // Network
-            var networkAdapterProvider = storage.NetworkAdapterProvider;
-            var vsaNetworkManager = new VSANetworkManager(LanroLia.NetworkManager.Network.NetworkManager.Instance, networkAdapterProvider);
+            var networkManager = LanroLia.NetworkManager.Network.NetworkManager.Instance;
+            var networkAdapterProvider = new NetworkAdapterProviderFactory(networkManager).Create();
+            var vsaNetworkManager = new VSANetworkManager(networkManager, networkAdapterProvider);
             var availableVersionManager = new AvailableVersionManager(persistStorage);
             var vsaManagement = new VSAManagement(storageManager, mapper, availableVersionManager, new WidgetManager(storage.InfrastructureService));
             foreach (var appliance in storageManager.StorageAppliances.Values)

@@ -20,6 +20,7 @@ using LanroLia.Platform.Plugin.VSAManagement.VSA.Wizard;
 using LanroLia.PlatformPlugins.VSAManagement.Controllers;
 using LanroLia.PlatformPlugins.VSAManagement.Controllers.Interfaces;
 using LanroLia.Storage.Management;
+using DtoWipeDisksParams = LanroLia.Storage.Management.DTO.DtoWipeDisksParams;
 using LanroLia.Utils;
 using System.Linq;
 using MiveRel.Service.Client.Common;

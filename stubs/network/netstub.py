@@ -1,5 +1,5 @@
 # Stand-in for the host network tools that 004 (LanroLia.NetworkManager.Network) runs: nmcli,
-# ethtool, iface_params and hostname, and for the adapter-role scripts that 043's
+# ethtool, iface_params, hostname and arping (031's Arping), and for the adapter-role scripts that 043's
 # NetworkAdapterRoleProvider runs (get_/set_mgmt_ip, get_/set_iscsi_ip, get_/set_replica_ip). The scripts in bin/ are put on PATH by the start command;
 # adapters, connection profiles and the host name are kept in a JSON file in the state folder
 # named by LANROLIA_NETWORK_STATE (default: /tmp/lanrolia-network). On first use the state is
@@ -418,6 +418,33 @@ def hostname(args):
             st.save()
             return 0
     return _fail("hostname: option not supported by this stand-in", 1)
+
+
+# ---------------------------------------------------------------- arping
+
+def arping(args):
+    """arping [-D] -c N [-w S] [-i S] [-I IFACE] IP: each other host of the segment holding IP (the
+    state's "neighbours": {ip: [mac, ...]}) answers every probe; this host's own addresses never do."""
+    import getopt
+    opts, rest = getopt.getopt(args, "Dc:w:i:I:")
+    o = dict(opts)
+    if len(rest) != 1:
+        return _fail("Usage: arping [-D] -c count [-w deadline] [-I interface] destination", 2)
+    ip, count = rest[0], int(o.get("-c", "1"))
+    with State() as st:
+        state = st.data
+        iface = o.get("-I") or next((n for n, d in sorted(state["devices"].items())
+                                     if d["type"] != "loopback" and d["state"] == 100), "lo")
+        if iface not in state["devices"]:
+            return _fail("arping: Device %s not available." % iface, 2)
+        macs = state.get("neighbours", {}).get(ip, [])
+    print("ARPING %s from %s %s" % (ip, "0.0.0.0" if "-D" in o else "", iface))
+    for _ in range(count):
+        for mac in macs:
+            print("Unicast reply from %s [%s]  0.700ms" % (ip, mac.upper()))
+    print("Sent %d probes (%d broadcast(s))" % (count, count))
+    print("Received %d response(s)" % (count * len(macs)))
+    return (1 if macs else 0) if "-D" in o else (0 if macs else 1)
 
 
 # ---------------------------------------------------------------- adapter roles

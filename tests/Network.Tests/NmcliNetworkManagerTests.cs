@@ -8,11 +8,13 @@ namespace Network.Tests;
 /// Drives 004's NetworkManager on its nmcli backend (chosen by appsettings.json) against the
 /// nmcli/ethtool stand-ins in stubs/network, over a state folder written here.
 /// </summary>
+[Collection("host network")]
 public class NmcliNetworkManagerTests
 {
     private const string State = """
     {
       "hostname": "node-a",
+      "neighbours": { "10.0.1.77": ["52:54:00:00:00:77"] },
       "devices": {
         "lo":   { "type": "loopback", "mtu": 65536, "state": 100, "product": "", "mac": "00:00:00:00:00:00", "connection": "",
                   "ip4": { "addresses": ["127.0.0.1/8"], "gateway": "", "dns": [] },
@@ -26,13 +28,17 @@ public class NmcliNetworkManagerTests
                   "ethtool": { "port": "FIBRE", "duplex": "Half", "speed": 10000, "supported": [], "advertised": [] } },
         "ens3": { "type": "ethernet", "mtu": 1500, "state": 100, "product": "Virtio network device", "mac": "52:54:00:00:00:03", "connection": "repl",
                   "ip4": { "addresses": ["192.168.7.2/24"], "gateway": "", "dns": [] },
+                  "ethtool": { "port": "Twisted Pair", "duplex": "Full", "speed": 1000, "supported": [], "advertised": [] } },
+        "ens4": { "type": "ethernet", "mtu": 1500, "state": 100, "product": "Virtio network device", "mac": "52:54:00:00:00:04", "connection": "ha",
+                  "ip4": { "addresses": ["10.0.1.4/24"], "gateway": "", "dns": [] },
                   "ethtool": { "port": "Twisted Pair", "duplex": "Full", "speed": 1000, "supported": [], "advertised": [] } }
       },
       "connections": {
         "mgmt": { "type": "802-3-ethernet", "device": "ens1", "method": "manual", "addresses": ["10.0.0.5/24"], "gateway": "10.0.0.1",
                   "dns": ["10.0.0.53", "8.8.8.8"], "autoconnect": "yes", "mtu": "9000" },
         "data": { "type": "802-3-ethernet", "device": "ens2", "method": "auto", "addresses": [], "gateway": "", "dns": [], "autoconnect": "no", "mtu": "auto" },
-        "repl": { "type": "802-3-ethernet", "device": "ens3", "method": "manual", "addresses": ["192.168.7.2/24"], "gateway": "", "dns": [], "autoconnect": "yes", "mtu": "auto" }
+        "repl": { "type": "802-3-ethernet", "device": "ens3", "method": "manual", "addresses": ["192.168.7.2/24"], "gateway": "", "dns": [], "autoconnect": "yes", "mtu": "auto" },
+        "ha":   { "type": "802-3-ethernet", "device": "ens4", "method": "manual", "addresses": ["10.0.1.4/24"], "gateway": "", "dns": [], "autoconnect": "yes", "mtu": "auto" }
       }
     }
     """;

@@ -7,6 +7,7 @@ using LanroLia.Platform.Plugin.VSAManagement.DTO;
 using LanroLia.Platform.Plugin.VSAManagement.DTO.ServiceHost;
 using LanroLia.Platform.Plugin.VSAManagement.DTO.Storage;
 using LanroLia.Platform.Plugin.VSAManagement.DTO.SystemService;
+using LanroLia.Platform.InterfaceProvider.VSAManagement.WebService.Models;
 using LanroLia.Platform.InterfaceProvider.VSAManagement.WebService.Models.Params;
 using RENVITEC.InterfaceProvider.Rest.Api.Models;
 using RENVITEC.InterfaceProvider.Rest.Api.Models.Storage;

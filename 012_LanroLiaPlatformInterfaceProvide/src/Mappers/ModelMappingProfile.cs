@@ -49,6 +49,7 @@ using LanroLia.Platform.Plugin.VSAManagement.DTO.Version;
 using LanroLia.Common.DTO;
 using LanroLia.Common.DTO.Appliance;
 using LanroLia.Common.DTO.Appliance.Network;
+using DtoNetworkAdapterActionType = LanroLia.Common.DTO.Appliance.Network.DtoNetworkAdapterActionType;
 using LanroLia.Common.DTO.Events;
 using LanroLia.Platform.InterfaceProvider.VSAManagement.DataServices;
 
@@ -58,6 +59,8 @@ namespace LanroLia.Platform.InterfaceProvider.VSAManagement.Mappers
     {
         public ModelMappingProfile()
         {
+            // The repeated maps of ModelMappingProfile.5.cs go first, so the maps below replace them.
+            CreateProgressAndSystemServiceMappers();
             #region Common
             CreateMap<PaginationParams, DtoPaginationParams>();
                 
@@ -201,12 +204,10 @@ namespace LanroLia.Platform.InterfaceProvider.VSAManagement.Mappers
 
             CreateMap<DtoAvailabilityStatus, AvailabilityStatusType>();
 
-            // StatusInfo is built through its constructor; the availability status goes through
-            // the DtoAvailabilityStatus to AvailabilityStatusType map, so that map must stay
-            // registered.
+            // StatusInfo is built through its constructor from the availability status and message.
             CreateMap<DtoAvailabilityStatusInfo, StatusInfo>()
                 .ConstructUsing((source, context) =>
-                    new StatusInfo(context.Mapper.Map<AvailabilityStatusType>(source.AvailabilityStatus),source.Message));
+                    new StatusInfo(source.AvailabilityStatus, source.Message));
 
             CreateMap<DtoHardwareInfo, HardwareInfo>();
             // The model Id comes from the DTO's Uid, not its Id. Availability goes through the
@@ -551,7 +552,6 @@ namespace LanroLia.Platform.InterfaceProvider.VSAManagement.Mappers
             CreateFileSharesMappers();
             CreateVTLDevicesMapper();
             CreateApplianceConfigurationMappers();
-            CreateProgressAndSystemServiceMappers();
 
             CreateMap<SpdkSettings, DtoSpdkSettings>()
                 .IgnoreDtoBaseProperties()

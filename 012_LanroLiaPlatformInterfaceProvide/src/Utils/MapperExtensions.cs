@@ -18,6 +18,14 @@ namespace LanroLia.Platform.InterfaceProvider.VSAManagement.Utils
         }
 
         /// <summary>
+        /// Runs the action on the destination, the source and the context after the members are mapped.
+        /// </summary>
+        public static IMappingExpression<TSource, TDestination> MapMembers<TSource, TDestination>(this IMappingExpression<TSource, TDestination> expression, System.Action<TDestination, TSource, ResolutionContext> action)
+        {
+            return expression.AfterMap((source, destination, context) => action(destination, source, context));
+        }
+
+        /// <summary>
         /// Leaves ModelObject's Name unmapped.
         /// </summary>
         public static IMappingExpression<TSource, TDestination> IgnoreModelObjectNameProperty<TSource, TDestination>(this IMappingExpression<TSource, TDestination> expression)

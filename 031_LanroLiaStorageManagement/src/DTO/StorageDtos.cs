@@ -1,5 +1,7 @@
 using System;
 using System.Collections.Generic;
+using LanroLia.Storage.Management.Storage.VirtualVolume;
+using MiveRel.Service.Client.Common.Types;
 
 namespace LanroLia.Storage.Management.DTO
 {
@@ -8,21 +10,47 @@ namespace LanroLia.Storage.Management.DTO
     /// </summary>
     public class ApplianceStoragePool
     {
+        public string Id { get; set; }
         public string Name { get; set; }
         public string FriendlyName { get; set; }
+        public string Node { get; set; }
+        public PoolType PoolType { get; set; }
+        public long RawCapacity { get; set; }
+        public long UsableCapacity { get; set; }
+        public long FreeSpace { get; set; }
+        public int NumberOfGroups { get; set; }
+        public bool HasVolumes { get; set; }
+        public List<ApplianceStoragePoolDisk> Disks { get; set; } = new List<ApplianceStoragePoolDisk>();
+        public List<ApplianceStoragePoolDisk> HotSpareDisks { get; set; } = new List<ApplianceStoragePoolDisk>();
+        public List<StoragePhysicalDisk> FailedDisks { get; set; } = new List<StoragePhysicalDisk>();
     }
 
     public class DtoDeleteDisksParams
     {
-        public List<DtoDiskIdentity> Disks { get; set; } = new List<DtoDiskIdentity>();
+        public IEnumerable<DtoDiskIdentity> Disks { get; set; } = new List<DtoDiskIdentity>();
     }
 
     public class DtoPersistStoragePool
     {
+        public string Name { get; set; }
+        public List<DtoPersistStorageDisk> AllDiskWithInfo { get; set; } = new List<DtoPersistStorageDisk>();
+    }
+
+    public class ApplianceStoragePoolDisk
+    {
+        public string DiskId { get; set; }
+        public string Name { get; set; }
     }
 
     public class DtoPersistStorageDisk
     {
+        public string Id { get; set; }
+        public string PartitionUuid { get; set; }
+        public string Name { get; set; }
+        public string Serial { get; set; }
+        public MediaType MediaType { get; set; }
+        public long SizeBytes { get; set; }
+        public string SlotNumber { get; set; }
     }
 
     public class DtoPersistStorageVolume
@@ -70,34 +98,67 @@ namespace LanroLia.Storage.Management.DTO
 
     public class DtoActiveSyncInterface
     {
+        public string IpAddress { get; set; }
+        public string Port { get; set; }
+        public string SubnetMask { get; set; }
     }
 
     public class DtoAddHaPartnerParams
     {
+        public string NodeId { get; set; } = string.Empty;
+        public string DiskId { get; set; } = string.Empty;
+        public string SynchronizationJournalVolumeId { get; set; } = string.Empty;
+        public SynchronizationJournalType SynchronizationJournalType { get; set; }
+        public FailoverStrategyType FailoverStrategy { get; set; }
     }
 
     public class DtoAddPartnerResultInfo
     {
+        public string DeviceId { get; set; }
+        public string SerialId { get; set; }
     }
 
     public class DtoDeleteHaPartnerParams
     {
+        public bool Force { get; set; }
+        public bool RemoveData { get; set; }
+        public string[] PartnerTargetNames { get; set; } = Array.Empty<string>();
+        public string DiskId { get; set; } = string.Empty;
     }
 
     public class DtoEditHaSyncPriority
     {
+        public string NodeId { get; set; }
+        public string DiskId { get; set; }
+        public MiverelSyncPriority SyncPriority { get; set; }
     }
 
     public class DtoEditMaintenanceMode
     {
+        public string DiskId { get; set; }
+        public bool State { get; set; }
+        public string NodeId { get; set; }
+        public bool Force { get; set; }
     }
 
     public class DtoHaSynchronizationParams
     {
+        public string NodeId { get; set; }
+        public string DiskId { get; set; }
     }
 
     public class DtoStorageChangeSyncStrategyParams
     {
+        public string DiskId { get; set; } = string.Empty;
+        public string NodeId { get; set; } = string.Empty;
+        public SynchronizationJournalType NewType { get; set; }
+        public DtoNodeSyncJournal[] Nodes { get; set; } = Array.Empty<DtoNodeSyncJournal>();
+    }
+
+    public class DtoNodeSyncJournal
+    {
+        public string NodeId { get; set; } = string.Empty;
+        public string SynchronizationJournalVolumeId { get; set; } = string.Empty;
     }
 
     public class DtoDataPool
@@ -138,6 +199,8 @@ namespace LanroLia.Storage.Management.DTO
         public string VirtualDiskId { get; set; }
         public string IscsiLun { get; set; }
         public string VolumeName { get; set; }
+        public string SerialId { get; set; }
+        public ulong SizeBytes { get; set; }
 
         public VirtualDiskAppliance Clone()
         {

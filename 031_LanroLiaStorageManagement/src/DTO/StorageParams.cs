@@ -40,6 +40,14 @@ namespace LanroLia.Storage.Management.DTO
     public class CreationPoolParams
     {
         public DtoDataPool DataPool { get; set; }
+        public string NodeId { get; set; }
+        public PoolType PoolType { get; set; }
+        public int NumberOfGroups { get; set; }
+        public List<string> DisksId { get; set; } = new List<string>();
+        public List<string> HotSpareDisks { get; set; } = new List<string>();
+        public int StripSizeKb { get; set; }
+        public long? ClusterSizeBytes { get; set; }
+        public ClearMethod? ClearMethod { get; set; }
     }
 
     /// <summary>
@@ -47,6 +55,7 @@ namespace LanroLia.Storage.Management.DTO
     /// </summary>
     public class DeletePoolParams
     {
+        public string NodeId { get; set; }
         public string PoolId { get; set; }
     }
 
@@ -74,6 +83,7 @@ namespace LanroLia.Storage.Management.DTO
 
     public class DeleteStorageVolumeParams
     {
+        public string NodeId { get; set; }
         public int VolumeId { get; set; }
     }
 

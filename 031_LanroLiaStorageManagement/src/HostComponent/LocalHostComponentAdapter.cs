@@ -28,11 +28,11 @@ namespace LanroLia.Storage.Management.HostComponent
         {
             // The host component returns JSON, which is deserialized as is. Parse errors reach the
             // caller.
-            return JsonConvert.DeserializeObject<BlockDevices>(_hostComponent.GetPhysicalDisk());
+            return JsonConvert.DeserializeObject<BlockDevices>(_hostComponent.GetPhysicalDiskAsync().GetAwaiter().GetResult());
         }
         public NVMeDevices GetNVMeDisk()
         {
-            return JsonConvert.DeserializeObject<NVMeDevices>(_hostComponent.GetNVMeDisk());
+            return JsonConvert.DeserializeObject<NVMeDevices>(_hostComponent.GetNVMeDiskAsync().GetAwaiter().GetResult());
         }
         /// <summary>
         /// Never throws. On any error it logs the failure and returns the states collected so far,
@@ -45,7 +45,7 @@ namespace LanroLia.Storage.Management.HostComponent
             {
                 // Splits on "\n" only, so a trailing '\r' stays attached to the last field of each
                 // line.
-                var stateLines = _hostComponent.GetNVMeState().Split("\n")?.Where(entry => !string.IsNullOrEmpty(entry))?.ToArray();
+                var stateLines = _hostComponent.GetNVMeStateAsync().GetAwaiter().GetResult().Split("\n")?.Where(entry => !string.IsNullOrEmpty(entry))?.ToArray();
                 foreach (var line in stateLines)
                 {
                     var rawData = line.Split(" ")?.ToArray();
@@ -73,175 +73,175 @@ namespace LanroLia.Storage.Management.HostComponent
 
         public string GetMDPool()
         {
-            return _hostComponent.GetMDPool();
+            return _hostComponent.GetMDPoolAsync().GetAwaiter().GetResult();
 
         }
         public string GetMDPoolStatistics()
         {
-            return _hostComponent.GetMDPoolStatistics();
+            return _hostComponent.GetMDPoolStatisticsAsync().GetAwaiter().GetResult();
         }
         public string GetMdadmDetail(string device)
         {
-            return _hostComponent.GetMdadmDetail(device);
+            return _hostComponent.GetMdadmDetailAsync(device).GetAwaiter().GetResult();
         }
         public List<HardwareStorageDisk> GetHardwareStorageDisk()
         {
-            return HardwareConfigurationConverter.ConvertStorageDisks(_hostComponent.GetHardwareStorageDisk());
+            return HardwareConfigurationConverter.ConvertStorageDisks(_hostComponent.GetHardwareStorageDiskAsync().GetAwaiter().GetResult());
         }
         public List<SCSIDevice> GetSCSIDevices()
         {
-            return SCSIDeviceConverter.Convert(_hostComponent.GetSCSIDevices());
+            return SCSIDeviceConverter.Convert(_hostComponent.GetSCSIDevicesAsync().GetAwaiter().GetResult());
         }
 
         public string GetZFSpools()
         {
-            return _hostComponent.GetZFSpools();
+            return _hostComponent.GetZFSpoolsAsync().GetAwaiter().GetResult();
         }
 
         public string GetZpoolStatus()
         {
-            return _hostComponent.GetZpoolStatus();
+            return _hostComponent.GetZpoolStatusAsync().GetAwaiter().GetResult();
         }
 
         public void CreateHardwarePool(DtoCreationPool creationHardwarePool)
         {
-            _hostComponent.CreateHardwarePool(creationHardwarePool);
+            _hostComponent.CreateHardwarePoolAsync(creationHardwarePool).GetAwaiter().GetResult();
         }
 
         public void ExtendHardwarePool(string device, string mountPoint)
         {
-            _hostComponent.ExtendHardwarePool(device, mountPoint);
+            _hostComponent.ExtendHardwarePoolAsync(device, mountPoint).GetAwaiter().GetResult();
         }
 
         public void CreateMDPool(DtoCreationMDPool creationPool)
         {
-            _hostComponent.CreateMDPool(creationPool);
+            _hostComponent.CreateMDPoolAsync(creationPool).GetAwaiter().GetResult();
         }
 
         public void CreateZFSPool(CreateZFSPoolParams createZFSPoolParams)
         {
-            _hostComponent.CreateZFSPool(createZFSPoolParams);
+            _hostComponent.CreateZFSPoolAsync(createZFSPoolParams).GetAwaiter().GetResult();
         }
 
         public void DeleteHardwarePool(DeleteHardwarePoolParams deleteHardwarePoolParams)
         {
-            _hostComponent.DeleteHardwarePool(deleteHardwarePoolParams);
+            _hostComponent.DeleteHardwarePoolAsync(deleteHardwarePoolParams).GetAwaiter().GetResult();
         }
 
         public void DeleteMDPool(DeleteMDPoolParams deleteMDPoolParams)
         {
-            _hostComponent.DeleteMDPool(deleteMDPoolParams);
+            _hostComponent.DeleteMDPoolAsync(deleteMDPoolParams).GetAwaiter().GetResult();
         }
 
         public void DeleteMD0Pool(DeleteMDPoolParams deleteMDPoolParams)
         {
-            _hostComponent.DeleteMD0Pool(deleteMDPoolParams);
+            _hostComponent.DeleteMD0PoolAsync(deleteMDPoolParams).GetAwaiter().GetResult();
         }
 
         public void DeleteZFSPool(DeleteZFSPoolParams deleteZFSPoolParams)
         {
-            _hostComponent.DeleteZFSPool(deleteZFSPoolParams);
+            _hostComponent.DeleteZFSPoolAsync(deleteZFSPoolParams).GetAwaiter().GetResult();
         }
 
         public void ClearDevice(string deviceName)
         {
             // Calls the host component with false as its second argument in every case.
-            _hostComponent.ClearDevice(deviceName, false);
+            _hostComponent.ClearDeviceAsync(deviceName, false).GetAwaiter().GetResult();
         }
 
         public void AddSpareDiskToZfsPool(AddSpareDiskToZfsParams addSpareDiskToZfsParams)
         {
-            _hostComponent.AddSpareDiskToZfsPool(addSpareDiskToZfsParams);
+            _hostComponent.AddSpareDiskToZfsPoolAsync(addSpareDiskToZfsParams).GetAwaiter().GetResult();
         }
 
         public void AddDisksToZFSPool(string poolName, string poolType, List<string> disks)
         {
-            _hostComponent.AddDisksToZFSPool(poolName, poolType, disks);
+            _hostComponent.AddDisksToZFSPoolAsync(poolName, poolType, disks).GetAwaiter().GetResult();
         }
 
         public void AddSpareDiskToMdPool(AddSpareDiskToMdParams addSpareDiskToMdParams)
         {
-            _hostComponent.AddSpareDiskToMdPool(addSpareDiskToMdParams);
+            _hostComponent.AddSpareDiskToMdPoolAsync(addSpareDiskToMdParams).GetAwaiter().GetResult();
         }
   
         public void GrowMdPool(string poolName, int deviceCount)
         {
-            _hostComponent.GrowMdPool(poolName, deviceCount);
+            _hostComponent.GrowMdPoolAsync(poolName, deviceCount).GetAwaiter().GetResult();
         }
 
         public void GrowMdPoolWithDisks(string poolName, string raidLevel, int deviceCount, string disks)
         {
-            _hostComponent.GrowMdPoolWithDisks(poolName, raidLevel, deviceCount, disks);
+            _hostComponent.GrowMdPoolWithDisksAsync(poolName, raidLevel, deviceCount, disks).GetAwaiter().GetResult();
         }
 
         public void CreatePartition(string deviceName)
         {
-            _hostComponent.CreatePartition(deviceName);
+            _hostComponent.CreatePartitionAsync(deviceName).GetAwaiter().GetResult();
         }
 
         public void CreateSubPool(string poolFullName, string level, int raidDeviceCount, string disks)
         {
-            _hostComponent.CreateSubPool(poolFullName, level, raidDeviceCount, disks);
+            _hostComponent.CreateSubPoolAsync(poolFullName, level, raidDeviceCount, disks).GetAwaiter().GetResult();
         }
 
         public void AddSubPool(string poolFullName, string level, int raidDeviceCount, string subPoolFullName)
         {
-            _hostComponent.AddSubPool(poolFullName, level, raidDeviceCount, subPoolFullName);
+            _hostComponent.AddSubPoolAsync(poolFullName, level, raidDeviceCount, subPoolFullName).GetAwaiter().GetResult();
         }
 
         public void Umount(string mountPoint)
         {
-            _hostComponent.Umount(mountPoint);
+            _hostComponent.UmountAndRemoveAllByTargetAsync(mountPoint).GetAwaiter().GetResult();
         }
 
         public void StopPool(string poolFullName)
         {
-            _hostComponent.StopPool(poolFullName);
+            _hostComponent.StopPoolAsync(poolFullName).GetAwaiter().GetResult();
         }
 
         public void ZeroSuperblock(string device, bool logError = true)
         {
-            _hostComponent.ZeroSuperblock(device, logError);
+            _hostComponent.ZeroSuperblockAsync(device, logError).GetAwaiter().GetResult();
         }
 
         public void Partprobe()
         {
-            _hostComponent.Partprobe();
+            _hostComponent.PartprobeAsync(string.Empty).GetAwaiter().GetResult();
         }
 
         public void WipeFS(string partition, bool logError = true)
         {
-            _hostComponent.WipeFS(partition, logError);
+            _hostComponent.WipeFSAsync(partition, logError).GetAwaiter().GetResult();
         }
 
         public void SetVolSize(long megaBytes, string volume, bool logError = true)
         {
-            _hostComponent.SetVolSize(megaBytes, volume, logError);
+            _hostComponent.SetVolSizeAsync(megaBytes, volume, logError).GetAwaiter().GetResult();
         }
 
         public void GrowFS(string device)
         {
-            _hostComponent.GrowFS(device);
+            _hostComponent.GrowFSAsync(device).GetAwaiter().GetResult();
         }
 
         public void RescanPhysicalDisks()
         {
-            _hostComponent.RescanPhysicalDisks();
+            _hostComponent.RescanPhysicalDisksAsync().GetAwaiter().GetResult();
         }
 
         public void ManageMdadmDisk(string poolName, string operation, string device)
         {
-            _hostComponent.ManageMdadmDisk(poolName, operation, device);
+            _hostComponent.ManageMdadmDiskAsync(poolName, operation, device).GetAwaiter().GetResult();
         }
 
         public void ReplaceZfsDisk(string poolName, string diskId, string diskByPartitionUuid)
         {
-           _hostComponent.ReplaceZfsDisk(poolName, diskId, diskByPartitionUuid);
+           _hostComponent.ReplaceZfsDiskAsync(poolName, diskId, diskByPartitionUuid).GetAwaiter().GetResult();
         }
 
         public void DetachZfsDisk(string poolName, string diskPartitionUuid)
         {
-            _hostComponent.DetachZfsDisk(poolName, diskPartitionUuid);
+            _hostComponent.DetachZfsDiskAsync(poolName, diskPartitionUuid).GetAwaiter().GetResult();
         }
     }
 }

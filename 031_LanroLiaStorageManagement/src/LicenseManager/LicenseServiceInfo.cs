@@ -39,5 +39,7 @@ namespace LanroLia.Storage.Management.LicenseManager
     /// </summary>
     public class LicenseFileInfo
     {
+        public bool Valid { get; set; }
+        public string Message { get; set; }
     }
 }

@@ -5,7 +5,7 @@ namespace LanroLia.Storage.Management.NetworkManagement
     /// Keeps which adapters serve management, iSCSI and replication; an adapter is identified by IP
     /// and interface name.
     /// </summary>
-    interface INetworkAdapterRoleProvider
+    public interface INetworkAdapterRoleProvider
     {
         string GetManagementAdapterName();
         IEnumerable<string> GetIscsiAdaptersNames();

@@ -34,13 +34,13 @@ namespace LanroLia.Storage.Management.NetworkManagement
             // A service user is fetched on every call. Validation is done with that user's command
             // context, not with the original caller's rights.
             var serviceUser = await _partnerServiceUserProvider.GetServiceUserAsync();
-            return _haNetworkValidator.ValidateNetworkConfig(networksConfig, serviceUser.CreateCommandContext());
+            return await _haNetworkValidator.ValidateNetworkConfigAsync(networksConfig, serviceUser.CreateCommandContext());
         }
 
         public async Task<IEnumerable<DtoNetworkValidationResult>> ValidateAnyAvailableNetworkConfig(DtoHaNetworksConfig networksConfig)
         {
             var serviceUser = await _partnerServiceUserProvider.GetServiceUserAsync();
-            return _haNetworkValidator.ValidateAnyAvailableNetworkConfig(networksConfig, serviceUser.CreateCommandContext());
+            return await _haNetworkValidator.ValidateAnyAvailableNetworkConfigAsync(networksConfig, serviceUser.CreateCommandContext());
         }
     }
 }

@@ -6,9 +6,12 @@ using LanroLia.Common.Command;
 using LanroLia.Common.Data.Model.Mapper;
 using LanroLia.Common.DTO;
 using LanroLia.Storage.Management.DTO;
+using LanroLia.Storage.Management.DTO.ApplianceConfiguration;
+using MiveRel.Service.Client.Common.Types;
 using LanroLia.Storage.Management.Firewall;
 using LanroLia.Storage.Management.Interfaces;
 using LanroLia.Storage.Management.LicenseManager;
+using LanroLia.Storage.Management.OperationsMessages;
 using LanroLia.Storage.Management.SPDK.SpdkFactory;
 using LanroLia.Storage.Management.Storage;
 using LanroLia.Storage.Management.Storage.Host;
@@ -28,7 +31,10 @@ namespace LanroLia.Storage.Management.SPDK
     /// </summary>
     internal class SpdkHostStorage: IHostStorage
     {
-        private SpdkNvmfManagement _spdkNvmfManagement;
+        private const string PoolNamePrefix = "spdk";
+        private SpdkNvmfManagement _spdkNvmfManagementInstance;
+        private SpdkNvmfManagement _spdkNvmfManagement => _spdkNvmfManagementInstance ?? throw new InvalidOperationException(ErrorMessages.ERR_MSG_LICENSE_INAVLID);
+        private readonly SpdkSettingsProvider _spdkSettingsProvider;
         private ComponentsModelMapper _mapper;
         private IStorageAppliance _appliance;
         private ILicenseService _licenseService;
@@ -43,7 +49,13 @@ namespace LanroLia.Storage.Management.SPDK
         /// </summary>
         public List<StorageHostPhysicalDisk> PhysicalDisks => FillAdditionalData(_spdkNvmfManagement.GetPhysicalDisks());
         public List<HostStoragePool> Pools => _spdkNvmfManagement.GetPools().ToList();
+        public List<StorageVolume> Volumes => _mapper.MapItems<StorageVolume>(_spdkNvmfManagement.GetVolumes(), true).ToList();
         public List<LvDetails> Lvs => _mapper.MapItems<LvDetails>(_spdkNvmfManagement.GetVolumes(), true).ToList();
+        /// <summary>
+        /// SPDK pools stand on bdevs, not on LVM physical volumes, and need no reboot.
+        /// </summary>
+        public List<PvDetails> Pvs => new List<PvDetails>();
+        public bool NeedReboot => false;
         public List<StorageVirtualVolume> VirtualVolumes => _mapper.MapItems<StorageVirtualVolume>(_spdkNvmfManagement.GetVirtualVolumes(), true).ToList();
 
 		#endregion Properties
@@ -59,6 +71,9 @@ namespace LanroLia.Storage.Management.SPDK
                 cfg.AllowNullCollections = true;
             }));
             _configurationRoot = config;
+            // The settings file is read without the service; changing it restarts the service and
+            // goes through the management object.
+            _spdkSettingsProvider = new SpdkSettingsProvider(null, new SpdkNvmfManagementFactory(config).SettingsPath);
 
 
             _licenseService = licenseService;
@@ -94,23 +109,24 @@ namespace LanroLia.Storage.Management.SPDK
         /// <summary>
         /// Rescan disks state
         /// </summary>
-        public void UpdateStorageInfo()
-        { }
+        public Task UpdateStorageInfoAsync() => Task.CompletedTask;
 
         /// <summary>
         /// Re-discover drives
         /// </summary>
-        public DtoOperationResult RescanPhysicalDisks()
+        public Task<DtoOperationResult> RescanPhysicalDisksAsync()
         {
-            throw new NotImplementedException();
+            // SPDK lists its bdevs live, so a rescan is a new reading of them.
+            return Task.Run(() =>
+            {
+                _logger.Info($"SPDK physical disks: {string.Join(", ", PhysicalDisks.Select(p => p.Name))}");
+                return DtoOperationResult.Completed(null, true);
+            });
         }
 
-        /// <summary>
-        /// Check state of drive
-        /// </summary>
-        public DtoOperationResult CheckDiskState(string disk, ICommandContext cmdContext)
+        public Task<DtoOperationResult> WipeDiskAsync(string disk, ICommandContext cmdContext)
         {
-            throw new NotImplementedException();
+            throw new NotSupportedException($"SPDK not support wiping of the disk '{disk}'; a pool clear method clears its disks.");
         }
 
         /// <summary>
@@ -120,25 +136,38 @@ namespace LanroLia.Storage.Management.SPDK
         /// <returns></returns>
         public string GetVolumeLocation(string volumeId)
         {
-            throw new NotImplementedException();
+            // An lvol is addressed as <lvstore name>/<lvol name>.
+            SpdkVolume volume = _spdkNvmfManagement.GetVolumes().First(p => p.Id == volumeId || p.Name.StartsWith($"v{volumeId}_"));
+            return $"{Pools.First(p => p.Id == volume.PoolId).Name}/{volume.Name}";
         }
 
         /// <summary>
         /// Create pool on LUN from disks ("striped pool")
         /// </summary>
-        public OperationResult<PoolIdentity, OperationStatusCode> CreatePool(CreationPoolParams creationPoolParams, ICommandContext cmdContext)
+        public async Task<OperationResult<PoolIdentity, OperationStatusCode>> CreatePoolAsync(CreationPoolParams creationPoolParams, ICommandContext cmdContext)
         {
+            var names = Pools.Select(p => p.Name).ToHashSet();
+            int number = Enumerable.Range(1, names.Count + 1).First(n => !names.Contains(PoolNamePrefix + n));
             SpdkCreationPoolParams poolParams = new SpdkCreationPoolParams()
-            {                
+            {
+                PoolName = PoolNamePrefix + number,
                 RaidLevel = MapPoolTypeToSpdkPoolLevel(creationPoolParams.PoolType),
                 DiskNames = creationPoolParams.DisksId,
                 StripSizeKb = creationPoolParams.StripSizeKb,
                 ClusterSizeBytes = creationPoolParams.ClusterSizeBytes,
                 ClearMethod = MapClearMethodToSpdk(creationPoolParams.ClearMethod),
             };
-            var createdPool = _spdkNvmfManagement.CreatePool(poolParams);
-            // The pool id is the one SPDK returns, not one chosen by the caller.
-            return new OperationResult<PoolIdentity, OperationStatusCode>(true, new PoolIdentity(createdPool.Id, createdPool.Name, _appliance.Id));
+            _usedDiskListCache.AddToQueue(poolParams.DiskNames);
+            try
+            {
+                var createdPool = await _spdkNvmfManagement.CreatePoolAsync(poolParams);
+                // The pool id is the one SPDK returns, not one chosen by the caller.
+                return new OperationResult<PoolIdentity, OperationStatusCode>(true, new PoolIdentity(createdPool.Id, createdPool.Name, _appliance.Id), OperationStatusCode.Success, null);
+            }
+            finally
+            {
+                _usedDiskListCache.RemoveFromQueue(poolParams.DiskNames);
+            }
         }
 
         /// <summary>
@@ -160,7 +189,7 @@ namespace LanroLia.Storage.Management.SPDK
                 case ClearMethod.WriteZeroes:
                     return Spdk.Client.Models.Enums.LVStoreClearMethod.write_zeroes;
                 default:
-                    throw new NotImplementedException($"Unknown pool clear method: {clearMethod.Value.ToString()}.");
+                    throw new NotSupportedException($"Unknown pool clear method: {clearMethod.Value.ToString()}.");
             }
         }
 
@@ -182,29 +211,29 @@ namespace LanroLia.Storage.Management.SPDK
         /// <summary>
         /// Edit pool information
         /// </summary>
-        public DtoOperationResult EditPool(EditingPoolParams editingPoolParams, ICommandContext cmdContext)
+        public Task<DtoOperationResult> EditPoolAsync(EditingPoolParams editingPoolParams, ICommandContext cmdContext)
         {
-            throw new NotImplementedException();
+            throw new NotSupportedException($"SPDK not support editing of the pool '{editingPoolParams.PoolId}'.");
         }
 
         /// <summary>
         /// Rebuild storage pool
         /// </summary>
         /// <returns></returns>
-        public DtoOperationResult RebuildPool(RebuildPoolParams rebuildPoolParams)
+        public Task<DtoOperationResult> RebuildPoolAsync(RebuildPoolParams rebuildPoolParams)
         {
-            throw new NotImplementedException();
+            throw new NotSupportedException("SPDK not support rebuilding of RAID 0 and concatenated pools.");
         }
         /// <summary>
         /// Delete pool ("remove pool and drives" in UI)
         /// </summary>
-        public PoolIdentity DeletePool(DeletePoolParams deletePoolParams, ICommandContext cmdContext)
+        public async Task<PoolIdentity> DeletePoolAsync(DeletePoolParams deletePoolParams, ICommandContext cmdContext)
         {
             PoolDeleteParams poolModel = new PoolDeleteParams()
             {
                 PoolId = deletePoolParams.PoolId,
             };
-            _spdkNvmfManagement.RemovePool(poolModel);
+            await _spdkNvmfManagement.RemovePoolAsync(poolModel);
             // Name is left empty since only the id is known at deletion.
             return new PoolIdentity(deletePoolParams.PoolId, string.Empty, _appliance.Id);
         }
@@ -212,16 +241,16 @@ namespace LanroLia.Storage.Management.SPDK
         /// <summary>
         /// Create storage volume
         /// </summary>
-        public DtoOperationResult CreateStorageVolume(CreateStorageVolumeParams createStorageVolumeParams, ICommandContext cmdContext)
+        public async Task<DtoOperationResult> CreateStorageVolumeAsync(CreateStorageVolumeParams createStorageVolumeParams, ICommandContext cmdContext)
         {
             VolumeCreationParams volumeParams = new VolumeCreationParams()
             {
-                PoolId = createStorageVolumeParams.PoolId,
-                VolumeName = createStorageVolumeParams.VolumeName,
-                VolumeSizeBytes = createStorageVolumeParams.VolumeSizeBytes,
+                PoolId = GetPoolByName(PoolNamePrefix + createStorageVolumeParams.PoolId)?.Id,
+                VolumeName = $"v{createStorageVolumeParams.VolId}_{createStorageVolumeParams.VolName}",
+                VolumeSizeBytes = long.Parse(createStorageVolumeParams.Size),
             };
 
-            _spdkNvmfManagement.CreateVolume(volumeParams);
+            await _spdkNvmfManagement.CreateVolumeAsync(volumeParams);
 
             return DtoOperationResult.Completed(null, true);
         }
@@ -230,27 +259,26 @@ namespace LanroLia.Storage.Management.SPDK
         /// <summary>
         /// Edit storage volume
         /// </summary>
-        public DtoOperationResult EditStorageVolume(EditStorageVolumeParams editStorageVolumeParams, ICommandContext cmdContext)
+        public async Task<DtoOperationResult> EditStorageVolumeAsync(EditStorageVolumeParams editStorageVolumeParams, ICommandContext cmdContext)
         {
-            throw new NotImplementedException();
+            await Task.Run(() => _spdkNvmfManagement.ResizeVolume(editStorageVolumeParams.VolumeId, editStorageVolumeParams.NewSizeBytes));
+            return DtoOperationResult.Completed(null, true);
         }
 
         /// <summary>
         /// Delete storage volume
         /// </summary>
-        public DtoOperationResult DeleteStorageVolume(DeleteStorageVolumeParams deleteStorageVolumeParams, ICommandContext cmdContext)
+        public async Task<DtoOperationResult> DeleteStorageVolumeAsync(DeleteStorageVolumeParams deleteStorageVolumeParams, ICommandContext cmdContext)
         {
-            // Stops at the first failure; volumes already removed stay removed and later ones are
-            // not tried.
-            foreach (var volume in deleteStorageVolumeParams.Volumes)
+            var volume = deleteStorageVolumeParams;
             {
                 try
                 {
                     VolumeDeleteParams removingParams = new VolumeDeleteParams()
                     {
-                        VolumeId = volume.VolumeId,
+                        VolumeId = _spdkNvmfManagement.GetVolumes().First(p => p.Name.StartsWith($"v{volume.VolumeId}_")).Id,
                     };
-                    _spdkNvmfManagement.RemoveVolume(removingParams);
+                    await _spdkNvmfManagement.RemoveVolumeAsync(removingParams);
                 }
                 catch (Exception ex)
                 {
@@ -262,17 +290,20 @@ namespace LanroLia.Storage.Management.SPDK
             return DtoOperationResult.Completed(null, true);
         }
 
-        public async Task<string[]> GetStorageVolumesFolders(string volumeId)
+        /// <summary>
+        /// An lvol is a block device exported over NVMe-oF; it holds no file system folders.
+        /// </summary>
+        public Task<string[]> GetStorageVolumesFoldersAsync(string volumeId)
         {
-            throw new NotImplementedException();
+            return Task.FromResult(Array.Empty<string>());
         }
 
-        public MiverelOperationResult DeleteVirtualVolume(string nodeId, VirtualVolumeDeleteParams deleteParams, ICommandContext context)
+        public async Task<MiverelOperationResult> DeleteVirtualVolumeAsync(string nodeId, VirtualVolumeDeleteParams deleteParams, ICommandContext context)
         {
             try
             {
                 // Looked up by name; the first match wins if names repeat.
-                StorageVirtualVolume storageVirtualVolume = VirtualVolumes.FirstOrDefault(p => p.VolumeName == deleteParams.VirtualVolumeName);
+                SpdkHaVirtualVolume storageVirtualVolume = _spdkNvmfManagement.GetVirtualVolumes().FirstOrDefault(p => p.Name == deleteParams.VirtualVolumeName);
                 if (storageVirtualVolume == null)
                 {
                     return new MiverelOperationResult(false, EStatus.kStatusError, $"Virtual volume with name '{deleteParams.VirtualVolumeName}' not found.");
@@ -280,11 +311,11 @@ namespace LanroLia.Storage.Management.SPDK
 
                 LunDeleteParams removingParams = new LunDeleteParams()
                 {
-                    Nqn = storageVirtualVolume.IscsiLun,
+                    Nqn = storageVirtualVolume.VolumeNqn,
                 };
                 // LUN is removed before its port is closed; a port failure throws inside the try
                 // and returns an error even though the LUN is already gone.
-                _spdkNvmfManagement.RemoveLun(removingParams);
+                await _spdkNvmfManagement.RemoveLunAsync(removingParams, context);
 
                 ClosePortForVirtualVolume(storageVirtualVolume);
 
@@ -297,12 +328,17 @@ namespace LanroLia.Storage.Management.SPDK
                 return new MiverelOperationResult(false, EStatus.kStatusError, ex.Message);
             }
         }
-        public WCDevice CreateSimpleVirtualDisk(string nodeId, HAVirtualDiskCreationParams createParams, ICommandContext context)
+        public Task<StorageVirtualVolume> CreateSimpleVirtualDiskAsync(string nodeId, HAVirtualDiskCreationParams createParams, ICommandContext context)
         {
-            throw new NotImplementedException();
+            throw new NotSupportedException("SPDK storage serves NVMe-oF virtual disks; iSCSI virtual disks are served by the storage service.");
         }
 
-        public void CreateSimpleNvmfVirtualDisk(NvmfVirtualVolumeCreationParams creationParams, ICommandContext context)
+        public Task<StorageVirtualVolume> CreateHaVirtualDiskAsync(HAVirtualDiskCreationParams createParams, List<MiverelStorageNodeParam> targetNodes, ICommandContext context)
+        {
+            throw new NotSupportedException("SPDK storage serves NVMe-oF virtual disks; iSCSI virtual disks are served by the storage service.");
+        }
+
+        public async Task<StorageVirtualVolume> CreateSimpleNvmfVirtualDiskAsync(NvmfVirtualVolumeCreationParams creationParams, ICommandContext context)
         {
             LunCreationParams removingParams = new LunCreationParams()
             {
@@ -313,20 +349,106 @@ namespace LanroLia.Storage.Management.SPDK
                 TargetName = creationParams.Nodes.FirstOrDefault()?.TargetName,
             };
 
-            SpdkVirtualVolume createdVirtualVolume = _spdkNvmfManagement.CreateLun(removingParams);
+            SpdkVirtualVolume createdVirtualVolume = await _spdkNvmfManagement.CreateSimpleLunAsync(removingParams);
             // Port is opened only after the LUN exists; a port failure throws, and the LUN is not
             // removed.
             OpenPortForVirtualVolume(createdVirtualVolume);
+            return GetVirtualVolume(createdVirtualVolume.VolumeNqn);
         }
 
-        public SpdkSettings ChangeSpdkSettings(SpdkSettings settings)
+        /// <summary>
+        /// The first node is this one, the second the partner; the partner's device is created on
+        /// the partner node (CreateHaPartnerDeviceAsync there).
+        /// </summary>
+        public async Task<StorageVirtualVolume> CreateHaNvmfVirtualDisk(HaNvmfVirtualVolumeCreationParams creationParams, ICommandContext context)
         {
-            return _spdkNvmfManagement.ChangeSettings(settings);
+            NvmfVirtualVolumeNode local = creationParams.Nodes.First();
+            NvmfVirtualVolumeNode partner = creationParams.Nodes.Skip(1).First();
+            var lunParams = new HaLunCreationParams
+            {
+                VolumeId = local.VolumeId,
+                Name = creationParams.Name,
+                TargetName = creationParams.TargetName,
+                Ip = local.Ip,
+                Port = local.Port,
+                PartnerIp = partner.Ip,
+                LocalHaNodeId = 1,
+                PartnerHaNodeId = 2,
+            };
+
+            SpdkVirtualVolume createdVirtualVolume = await _spdkNvmfManagement.CreateHaLun(lunParams, () => Task.CompletedTask, context);
+            OpenPortForVirtualVolume(createdVirtualVolume);
+            return GetVirtualVolume(createdVirtualVolume.VolumeNqn);
         }
 
-        public SpdkSettings GetSpdkSettings()
+        public async Task<StorageVirtualVolume> CreateHaPartnerDeviceAsync(NvmfHaDeviceCreationParams haDeviceParams, ICommandContext context)
         {
-            return _spdkNvmfManagement.GetSettings();
+            var deviceParams = new HaDeviceCreationParams
+            {
+                SerialNumber = haDeviceParams.SerialNumber,
+                HaDeviceName = haDeviceParams.HaDeviceName,
+                DeviceId = haDeviceParams.DeviceId,
+                VolumeId = haDeviceParams.LocalCreationConfig.VolumeId,
+                TargetName = haDeviceParams.LocalCreationConfig.TargetName,
+                Name = haDeviceParams.HaDeviceName,
+                Ip = haDeviceParams.LocalCreationConfig.Ip,
+                Port = haDeviceParams.LocalCreationConfig.Port,
+                PartnerIp = haDeviceParams.PartnerCreationConfig?.Ip,
+                LocalHaNodeId = haDeviceParams.LocalHaNodeId,
+                PartnerHaNodeId = haDeviceParams.PartnerHaNodeId,
+            };
+
+            SpdkVirtualVolume createdVirtualVolume = await _spdkNvmfManagement.CreateHaPartnerDevice(deviceParams);
+            OpenPortForVirtualVolume(createdVirtualVolume);
+            return GetVirtualVolume(createdVirtualVolume.VolumeNqn);
+        }
+
+        public async Task RemoveHaNvmfPartnerDeviceAsync(NvmfHaPartnerDeletionParams partnerDeletionParams, ICommandContext context)
+        {
+            SpdkHaVirtualVolume removed = await _spdkNvmfManagement.RemoveLunAsync(new LunDeleteParams { Nqn = partnerDeletionParams.Nqn }, context);
+            if (removed != null)
+            {
+                ClosePortForVirtualVolume(removed);
+            }
+        }
+
+        public Task ChangeNvmfHaCommunicationChannelsAsync(HaCommunicationChannelsConfig haCommunicationChannelsConfig, ICommandContext context)
+        {
+            return _spdkNvmfManagement.ChangeHaCommunicationChannelsAsync(haCommunicationChannelsConfig, context);
+        }
+
+        public Task ChangePartnerHaChannelsAsync(PartnerHaCommunicationChannelsConfig haCommunicationChannelsConfig)
+        {
+            return _spdkNvmfManagement.ChangePartnerHaChannelsAsync(haCommunicationChannelsConfig);
+        }
+
+        public Task<SpdkSettings> ChangeSpdkSettingsAsync(SpdkSettings settings)
+        {
+            return _spdkNvmfManagement.ChangeSettingsAsync(settings);
+        }
+
+        public Task<SpdkSettings> GetSpdkSettings()
+        {
+            return _spdkSettingsProvider.GetSettingsAsync();
+        }
+
+        public Task PrepareSpdkEnvironmentAsync()
+        {
+            return _spdkNvmfManagement.PrepareEnvironmentAsync();
+        }
+
+        /// <summary>
+        /// The appliance configuration holds the storage service's settings; SPDK keeps its own in
+        /// its settings file.
+        /// </summary>
+        public Task<DtoApplianceConfiguration> GetApplianceConfiguration()
+        {
+            throw new NotSupportedException("SPDK storage keeps its configuration in the SPDK settings file.");
+        }
+
+        public void ImportApplianceConfiguration(DtoApplianceConfiguration configuration)
+        {
+            throw new NotSupportedException("SPDK storage keeps its configuration in the SPDK settings file.");
         }
 
         #endregion methods
@@ -344,9 +466,9 @@ namespace LanroLia.Storage.Management.SPDK
                 return;
             }
 
-            if (_spdkNvmfManagement == null)
+            if (_spdkNvmfManagementInstance == null)
             {
-				_spdkNvmfManagement = new SpdkNvmfManagementFactory(_configurationRoot).Create();
+				_spdkNvmfManagementInstance = new SpdkNvmfManagementFactory(_configurationRoot).Create(_appliance.Id);
 			}
 
             try
@@ -385,26 +507,31 @@ namespace LanroLia.Storage.Management.SPDK
             }
         }
 
-        private void ClosePortForVirtualVolume(StorageVirtualVolume virtualVolume)
+        private StorageVirtualVolume GetVirtualVolume(string nqn)
+        {
+            return VirtualVolumes.FirstOrDefault(p => p.IscsiLun == nqn);
+        }
+
+        private void ClosePortForVirtualVolume(SpdkHaVirtualVolume virtualVolume)
         {
             try
             {
                 if (!virtualVolume.Port.HasValue)
                 {
-                    _logger.Info($"The port for LUN {virtualVolume.VolumeName} cannot be closed. A virtual volume has no port value.");
+                    _logger.Info($"The port for LUN {virtualVolume.Name} cannot be closed. A virtual volume has no port value.");
                     return;
                 }
 
-                _logger.Info($"Close port {virtualVolume.Port} for '{virtualVolume.VolumeName}'");
+                _logger.Info($"Close port {virtualVolume.Port} for '{virtualVolume.Name}'");
 
                 _firewallService.DeleteRuleThatAllowsPort(virtualVolume.Port.Value);
             }
             catch (Exception ex)
             {
-                _logger.Error($"Error of the close port {virtualVolume.Port} for '{virtualVolume.VolumeName}': {ex.Message}");
+                _logger.Error($"Error of the close port {virtualVolume.Port} for '{virtualVolume.Name}': {ex.Message}");
                 _logger.Debug($"Stack trace: {ex.StackTrace}");
 
-                throw new Exception($"Error of the close port {virtualVolume.Port} for '{virtualVolume.VolumeName}'");
+                throw new Exception($"Error of the close port {virtualVolume.Port} for '{virtualVolume.Name}'");
             }
         }
 

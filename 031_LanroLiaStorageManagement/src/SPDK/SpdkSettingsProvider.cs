@@ -11,9 +11,9 @@ namespace LanroLia.Storage.Management.SPDK
     /// Reads the appliance's SPDK target settings file and rewrites it in place, then restarts the
     /// service through the client so the new values take effect.
     /// </summary>
-    internal class SpdkSettingsProvider : ISpdkSettingsProvider
+    internal class SpdkSettingsProvider : ISpdkSettingsProvider, SettingsManagement.ISpdkSettingsProvider
     {
-        const string _spdkSettingsPath = "/opt/miverel/miverel-nvmf-target/miverel-nvmf-target.conf";
+        private readonly string _spdkSettingsPath;
         private const string AllocatedMemoryMbKey = "HUGEMEM";
         private const string CpuMaskKey = "CPUMASK";
         private const string PollingMaskKey = "POLL_GROUPS_MASK";
@@ -24,10 +24,15 @@ namespace LanroLia.Storage.Management.SPDK
 
         private ILogger _logger = PlatformLogManager.GetDefaultLogger();
 
-        public SpdkSettingsProvider(SpdkClient spdkClient)
+        public SpdkSettingsProvider(SpdkClient spdkClient, string spdkSettingsPath)
         {
             _spdkClient = spdkClient;
+            _spdkSettingsPath = spdkSettingsPath;
         }
+
+        public Task<SpdkSettings> GetSettingsAsync() => Task.Run(GetSettings);
+
+        public Task<SpdkSettings> ChangeSettingsAsync(SpdkSettings settings) => Task.Run(() => ChangeSettings(settings));
 
         public SpdkSettings GetSettings()
         {

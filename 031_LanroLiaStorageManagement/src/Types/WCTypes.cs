@@ -17,6 +17,28 @@ namespace LanroLia.Storage.Management.Types
     /// </summary>
     public class WCSWVTLTarget
     {
+        public string NodeId { get; set; }
+        public string Id { get; set; }
+        public string Name { get; set; }
+        public string TargetName { get; set; }
+        public string TapesPath { get; set; }
+        public int SlotsStorage { get; set; }
+        public int SlotsAvailable { get; set; }
+        public List<WCSWVTLTape> Tapes { get; set; } = new List<WCSWVTLTape>();
+        public List<WCSWVTLTape> OfflineShelf { get; set; } = new List<WCSWVTLTape>();
+    }
+
+    /// <summary>
+    /// A tape of a VTL device, in a slot (Location) or on the offline shelf.
+    /// </summary>
+    public class WCSWVTLTape
+    {
+        public string Barcode { get; set; }
+        public string Location { get; set; }
+        public string Type { get; set; }
+        public string Size { get; set; }
+        public string Used { get; set; }
+        public bool WriteProtected { get; set; }
     }
 
     /// <summary>
@@ -24,6 +46,8 @@ namespace LanroLia.Storage.Management.Types
     /// </summary>
     public class SWDevice
     {
+        public string NodeId { get; set; }
+        public string Name { get; set; }
     }
 
     /// <summary>
@@ -31,6 +55,9 @@ namespace LanroLia.Storage.Management.Types
     /// </summary>
     public class StorageMonitorInfo
     {
+        public int CpuCount { get; set; }
+        public ulong RamTotalBytes { get; set; }
+        public ulong RamAvailableMb { get; set; }
     }
 
     /// <summary>
@@ -38,6 +65,13 @@ namespace LanroLia.Storage.Management.Types
     /// </summary>
     public class WCDevice : WCTypeBase
     {
+        public string NodeId { get; set; }
+        public string Id { get; set; }
+        public string Name { get; set; }
+        public string TargetName { get; set; }
+        public string SerialId { get; set; }
+        public ulong SizeBytes { get; set; }
+
         public override WCTypeBase DeserializeObject(string value)
         {
             return JsonConvert.DeserializeObject<WCDevice>(value);

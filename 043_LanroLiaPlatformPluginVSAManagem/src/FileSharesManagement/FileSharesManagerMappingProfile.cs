@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using System.Linq;
 using PluginPersist.Entities;
 using AutoMapper;
-using LanroLia.Platform.InterfaceProvider.VSAManagement.Mappers;
 using LanroLia.Platform.Plugin.VSAManagement.DTO.FileShares;
 using LanroLia.Platform.Plugin.VSAManagement.DTO.UserManagement;
 using LanroLia.Platform.Plugin.VSAManagement.DTO.UserManagement.AccessManagement;

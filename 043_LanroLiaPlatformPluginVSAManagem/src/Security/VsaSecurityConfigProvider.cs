@@ -1,3 +1,4 @@
+using LanroLia.Common.Security;
 using System;
 using System.IO;
 using Microsoft.Extensions.Configuration;

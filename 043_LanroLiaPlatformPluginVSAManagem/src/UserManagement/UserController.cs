@@ -223,6 +223,19 @@ namespace LanroLia.Platform.Plugin.VSAManagement.UserManagement
             return Task.CompletedTask;
         }
 
+        /// <summary>
+        /// Makes the user the owner of the volume's mount point (the storage's hardened repository
+        /// configuration: owner, 700 permissions, ports).
+        /// </summary>
+        public async Task AssignUserToVolumeAsync(LanroLia.Platform.Plugin.VSAManagement.DTO.Storage.DtoAssignUserToVolumeParams assignParams, ICommandContext cmdContext)
+        {
+            var volume = (await _localAppliance.GetStorageVolumesAsync(cmdContext)).FirstOrDefault(p => p.Id == assignParams.VolumeId)
+                ?? throw new ArgumentException($"Storage volume '{assignParams.VolumeId}' was not found.");
+            var result = await _localAppliance.ConfigureHardenedRepositoryAsync(volume.MountPoint, assignParams.UserName);
+            if (!result.IsSuccess())
+                throw new InvalidOperationException(result.Message);
+        }
+
         public void CreateGroup(DtoGroupCreationContext creationContext, ICommandContext commandContext)
         {
             _syncLocker.ExecuteInWriteLock(() => CreateGroupCommand(creationContext, commandContext));

@@ -72,7 +72,8 @@ namespace LanroLia.Platform.Plugin.VSAManagement.VSA
             => PerformanceManager.Instance.GetResourceStatistic(nodeId, resourceGroup, query);
 
         public IEnumerable<DtoWidget> GetWidgets(DtoWidgetQuery query)
-            => _widgetManager.GetWidgets().Select(p => _mapper.Map<DtoWidget>(p)).ToList();
+            => (query.FilterByContainerId ? _widgetManager.GetWidgetContainer(query.ContainerId) : _widgetManager.GetWidgets())
+                .Select(p => p.GetDto(query.IncludeData)).ToList();
 
         public async Task<DtoStorageNode[]> GetStorageNodes(string nodeId, bool includeNetworkAdapters, bool includeSshInfo, bool includeHardwareInfo,
             ICommandContext context)

@@ -212,7 +212,7 @@ namespace LanroLia.Platform.InterfaceProvider.VSAManagement.WebService.Controlle
         {
             try
             {
-                var pluginInfo = _vCenterPluginService.TryGetPluginInfo((int)EUserAuthenticationType.Password, (uint)PluginService.EPluginType.VMware);
+                var pluginInfo = _vCenterPluginService.TryGetPluginInfo();
                 if (!pluginInfo.PluginEnabled)
                     return PluginAuthContexValidationStatus.PluginServiceUnavailable;
 

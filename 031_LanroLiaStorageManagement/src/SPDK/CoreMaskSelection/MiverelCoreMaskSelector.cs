@@ -16,13 +16,13 @@ namespace LanroLia.Storage.Management.SPDK.CoreMaskSelection
     {
         private const int DefaultCpuCore = 0;
 
-        private ISpdkSettingsProvider _spdkSettingsProvider;
+        private SettingsManagement.ISpdkSettingsProvider _spdkSettingsProvider;
 
         private Func<Task<IEnumerable<DeviceCpuCoreInfo>>> _deviceCoreInfoGetterAsync;
 
         private readonly ILogger _logger = PlatformLogManager.GetDefaultLogger();
 
-        public MiverelCoreMaskSelector(ISpdkSettingsProvider spdkSettingsProvider,
+        public MiverelCoreMaskSelector(SettingsManagement.ISpdkSettingsProvider spdkSettingsProvider,
             Func<Task<IEnumerable<DeviceCpuCoreInfo>>> deviceCoreInfoGetterAsync)
         {
             _spdkSettingsProvider = spdkSettingsProvider;

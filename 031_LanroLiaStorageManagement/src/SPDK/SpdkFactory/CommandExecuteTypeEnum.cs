@@ -11,6 +11,8 @@ namespace LanroLia.Storage.Management.SPDK.SpdkFactory
         [EnumMember(Value = "ssh")]
         Ssh = 0,
         [EnumMember(Value = "local")]
-        Local = 1
+        Local = 1,
+        [EnumMember(Value = "http")]
+        Http = 2
     }
 }

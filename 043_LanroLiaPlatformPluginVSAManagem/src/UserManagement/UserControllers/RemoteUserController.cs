@@ -177,6 +177,26 @@ namespace LanroLia.Platform.Plugin.VSAManagement.UserManagement.UserControllers
             return _mapper.MapItems<AccessRole>(roles);
         }
 
+        // Groups, permissions, role checks and access registration are kept by the local node's access
+        // control: CommonUserController sends these calls to the local controller, and the partner's REST
+        // API has no route for them.
+        public IEnumerable<IAccessGroup> GetGroups() => throw NotOnPartner();
+
+        public void RegisterUser(string userName, string originSystem, IEnumerable<DtoRoleType> roleNames, IEnumerable<string> groupsIds)
+            => throw NotOnPartner();
+
+        public IEnumerable<Permissions> GetPermissions() => throw NotOnPartner();
+
+        public Task<bool> UserContainsAnyRole(DtoUserNodeIdentity user, IEnumerable<RoleType> roles) => throw NotOnPartner();
+
+        public void CreateGroup(DtoGroupCreationContext creationContext, ICommandContext commandContext) => throw NotOnPartner();
+
+        public void EditGroup(GroupEditContext editContext, ICommandContext commandContext) => throw NotOnPartner();
+
+        public void RemoveGroups(IEnumerable<DtoGroupIdentity> groups, ICommandContext commandContext) => throw NotOnPartner();
+
+        private NotSupportedException NotOnPartner() => new NotSupportedException($"Access control is managed on the local node, not on partner node {NodeId}.");
+
         private T JsonToObject<T>(Newtonsoft.Json.Linq.JObject json)
             where T : class
         {

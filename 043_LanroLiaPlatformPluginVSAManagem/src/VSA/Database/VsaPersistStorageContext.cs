@@ -6,10 +6,6 @@ using System.Collections.Generic;
 using System.Linq;
 using LanroLia.Common.DTO;
 using LanroLia.Common.Log;
-using PerformanceMetricRecord = LanroLia.Platform.Plugin.VSAManagement.VSA.Database.Entities.PerformanceMetricRecord;
-using PerformanceMetricRecordCapacity = LanroLia.Platform.Plugin.VSAManagement.VSA.InfrastructureMonitor.Telegraf.CustomMetric.Capacity.PerformanceMetricRecordCapacity;
-using PerformanceMetricRecordNet = LanroLia.Platform.Plugin.VSAManagement.VSA.InfrastructureMonitor.Telegraf.CustomMetric.Network.PerformanceMetricRecordNet;
-using PerformanceMetricRecordVolume = LanroLia.Platform.Plugin.VSAManagement.VSA.InfrastructureMonitor.Telegraf.CustomMetric.Volume.PerformanceMetricRecordVolume;
 
 namespace LanroLia.Platform.Plugin.VSAManagement.VSA.Database
 {

@@ -1,3 +1,4 @@
+using LanroLia.Storage.Management.NetworkManagement;
 using System;
 using System.Collections.Generic;
 using LanroLia.Common.DTO.Appliance.Network;

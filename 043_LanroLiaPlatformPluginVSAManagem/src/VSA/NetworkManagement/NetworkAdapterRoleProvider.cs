@@ -1,3 +1,4 @@
+using LanroLia.Storage.Management.NetworkManagement;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using NLog;

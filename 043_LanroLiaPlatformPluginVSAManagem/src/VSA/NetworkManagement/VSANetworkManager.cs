@@ -12,10 +12,9 @@ using System.Threading.Tasks;
 using RENVITEC.InterfaceProvider.Rest.Api.Models.Attributes;
 using DtoNetworkAdapterStatusDto = LanroLia.Common.DTO.Appliance.Network.NetworkAdapterStatusDto;
 using LanroLia.Storage.Management.NetworkManagement.RDMA;
-using LanroLia.Platform.Plugin.VSAManagement.VSA.NetworkManagement.Interfaces;
+using LanroLia.Storage.Management.NetworkManagement.Interfaces;
 using LanroLia.Platform.Plugin.VSAManagement.LocalizationResources;
 using LanroLia.Platform.Plugin.VSAManagement.DTO;
-using LanroLia.Platform.InterfaceProvider.VSAManagement.Adapters.VSAManagement;
 
 namespace LanroLia.Platform.Plugin.VSAManagement.VSA.NetworkManagement
 {

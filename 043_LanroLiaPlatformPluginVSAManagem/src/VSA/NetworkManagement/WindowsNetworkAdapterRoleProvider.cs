@@ -1,3 +1,4 @@
+using INetworkAdapterRoleProvider = LanroLia.Storage.Management.NetworkManagement.INetworkAdapterRoleProvider;
 using LanroLia.NetworkManager.Network;
 using LanroLia.Storage.Management;
 using System;

@@ -18,7 +18,7 @@ namespace LanroLia.Platform.InterfaceProvider.VSAManagement.WebService.Models.In
     public string VCenterIp { get; set; }
 
     [DataMember(Name = "vCenterAltIP")]
-    public string VCenterAltIP { get; set; }
+    public string[] VCenterAltIP { get; set; }
 
     [DataMember(Name = "vCenterFQDN")]
     public string VCenterFQDN { get; set; }

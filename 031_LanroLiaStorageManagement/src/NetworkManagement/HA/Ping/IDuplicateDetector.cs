@@ -6,7 +6,7 @@ namespace LanroLia.Storage.Management.NetworkManagement.HA.Ping
     /// Sends requestNumber probes from the named adapter, spaced by the given interval, to find
     /// other hosts answering for targetIp.
     /// </summary>
-    interface IDuplicateDetector
+    public interface IDuplicateDetector
     {
         /// <summary>
         /// Probes without a reply within timeoutForResponse count as unanswered.

@@ -6,7 +6,7 @@ namespace LanroLia.Storage.Management.NetworkManagement.HA.Ping
     /// Sends ICMP echo requests to a target and returns aggregate statistics; overloads differ in
     /// how much of the probe is controlled.
     /// </summary>
-    internal interface IPing { 
+    public interface IPing { 
         PingStatistics SystemPing(string targetIp, int requestNumber);
 
         /// <summary>

@@ -13,6 +13,7 @@ using System.Linq;
 using System.Threading.Tasks;
 using Microsoft.Extensions.Configuration;
 using LanroLia.Storage.Management.DataProviders.PoolProvider;
+using LanroLia.Common.Storage;
 
 namespace LanroLia.Storage.Management.Storage.Services.Disks
 {
@@ -24,12 +25,10 @@ namespace LanroLia.Storage.Management.Storage.Services.Disks
 
         private IDiskPersistProvider _physicalDiskPersist;
 
-        public DiskManagmentService(IApplianceProvider applianceProvider, IConfigurationRoot configurationRoot) : base(applianceProvider)
+        public DiskManagmentService(IApplianceProvider applianceProvider, IPersistStorage persistStorage) : base(applianceProvider)
         {
-            PoolCommandFactory commandFactory = new PoolCommandFactory(new DataStorageFactory(DefaultPluginStorageSettingsProvider.GetPluginStorageConnectionString(configurationRoot)));
-
-            _poolPersistProvider = new PoolPersistProvider(commandFactory);
-            _physicalDiskPersist = new DiskPersistProvider(configurationRoot);
+            _poolPersistProvider = new PoolPersistProvider(persistStorage);
+            _physicalDiskPersist = new DiskPersistProvider(persistStorage);
         }
 
         public async Task<List<StoragePhysicalDisk>> GetPhysicalDisksAsync(string nodeId, ICommandContext context)

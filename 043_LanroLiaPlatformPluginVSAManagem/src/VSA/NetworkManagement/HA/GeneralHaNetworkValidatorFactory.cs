@@ -2,7 +2,7 @@ using LanroLia.Storage.Management.Interfaces;
 using LanroLia.Common.Command;
 using LanroLia.Common.Security;
 using LanroLia.Storage.Management;
-using LanroLia.Platform.Plugin.VSAManagement.VSA.NetworkManagement.Interfaces;
+using LanroLia.Storage.Management.NetworkManagement.Interfaces;
 using LanroLia.Platform.Plugin.VSAManagement.VSA.NetworkManagement.HA.ConnectionValidators;
 
 namespace LanroLia.Platform.Plugin.VSAManagement.VSA.NetworkManagement.HA

@@ -4,7 +4,7 @@ using System.Linq;
 using Microsoft.Extensions.Configuration;
 using LanroLia.Common.Command;
 using LanroLia.Platform.Plugin.VSAManagement.VSA.NetworkManagement.HA.ConnectionValidators.Validators;
-using LanroLia.Platform.Plugin.VSAManagement.VSA.NetworkManagement.Interfaces;
+using LanroLia.Storage.Management.NetworkManagement.Interfaces;
 using LanroLia.Storage.Management;
 using LanroLia.Storage.Management.Interfaces;
 using LanroLia.Storage.Management.Storage.Services.Interfaces;

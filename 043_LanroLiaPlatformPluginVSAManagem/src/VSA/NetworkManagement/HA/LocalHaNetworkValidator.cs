@@ -7,7 +7,7 @@ using LanroLia.Common.Command;
 using LanroLia.Common.Log;
 using LanroLia.Platform.Plugin.VSAManagement.DTO.Network.HA;
 using LanroLia.Platform.Plugin.VSAManagement.LocalizationResources;
-using LanroLia.Platform.Plugin.VSAManagement.VSA.NetworkManagement.Interfaces;
+using LanroLia.Storage.Management.NetworkManagement.Interfaces;
 using LanroLia.Storage.Management.Interfaces;
 using LanroLia.Utils.Serialization;
 

@@ -120,7 +120,7 @@ namespace LanroLia.Storage.Management.NetworkManagement.HA.ConnectionValidators.
             _logger.Info($"Unstable network connection. Multiple pings failed: {sourceAdapter} -> {targetAdapter}.[Target IP: {targetNetwork.Ip}, Source Adapter: {sourceNetwork.AdapterName} Packet Loss: {packetLoss}]");
             var validationResult = DtoNetworkValidationResult.Misconfigured(
                DtoNetworkValidationState.UnstableNetworkConnection,
-               string.Format(Error.ERR_MSG_HA_NETWORK_UNSTABLE_CONNECTION, sourceAdapter, targetAdapter),
+               string.Format(Error.ERR_MSG_HA_NETWORK_UNSTABLE_CONNECTION, sourceAdapter, targetAdapter, sourceNetwork.Ip, targetNetwork.Ip),
                sourceNetwork,
                targetNetwork);
 
@@ -188,7 +188,7 @@ namespace LanroLia.Storage.Management.NetworkManagement.HA.ConnectionValidators.
          // NetworkMisconfigured state.
          return DtoNetworkValidationResult.Misconfigured(
             DtoNetworkValidationState.NetworkMisconfigured,
-            string.Format(Error.ERR_MSG_HA_NETWORK_UNSTABLE_CONNECTION, sourceAdapter, targetAdapter),
+            string.Format(Error.ERR_MSG_HA_NETWORK_UNSTABLE_CONNECTION, sourceAdapter, targetAdapter, sourceNetwork.Ip, targetNetwork.Ip),
             sourceNetwork,
             targetNetwork);
       }

@@ -4,6 +4,7 @@ using System;
 using System.Threading.Tasks;
 using LanroLia.Platform.Plugin.VSA.DTO.Widgets;
 using LanroLia.Utils;
+using WidgetState = LanroLia.Platform.Plugin.VSA.DTO.Widgets.EWidgetState;
 
 #endregion
 

@@ -1,0 +1,216 @@
+using LanroLia.Common.Command;
+using LanroLia.Common.DTO;
+using LanroLia.Common.DTO.Appliance.Network;
+using LanroLia.Storage.Management.DistributedLock;
+using LanroLia.Storage.Management.DTO;
+using LanroLia.Storage.Management.DTO.ApplianceConfiguration;
+using LanroLia.Storage.Management.HostComponent;
+using LanroLia.Storage.Management.Interfaces;
+using LanroLia.Storage.Management.LicenseManager;
+using LanroLia.Storage.Management.NetworkManagement;
+using LanroLia.Storage.Management.NetworkManagement.RDMA;
+using LanroLia.Storage.Management.SPDK;
+using LanroLia.Storage.Management.Storage.HardenedRepositoryStorageProfileConfiguration;
+using LanroLia.Storage.Management.Storage.Host;
+using LanroLia.Storage.Management.Storage.VirtualVolume;
+using MiveRel.Service.Client.Common.Types;
+
+namespace LanroLia.Storage.Management.Storage
+{
+    /// <summary>
+    /// The appliance this service runs on: its licence from the licence service, and its physical disks, pools and
+    /// volumes from the host storage. Virtual disks, VTL, SPDK, locks and the node network are served by the
+    /// engines of the storage service and the network manager; until those are attached the calls fail with
+    /// EngineNotAttached.
+    /// </summary>
+    internal class LocalStorageAppliance : IStorageAppliance
+    {
+        private const string EngineNotAttached = "This operation is served by an engine that is not attached to the local storage appliance.";
+
+        private readonly IHostStorage _hostStorage;
+        private readonly IHostComponent _hostComponent;
+        private readonly IHostSettingsProvider _hostSettingsProvider;
+        private readonly IHardenedRepositoryStorageProfileConfigurator _hardenedRepositoryConfigurator;
+
+        public LocalStorageAppliance(string id, IHostStorage hostStorage, IHostComponent hostComponent, IHostSettingsProvider hostSettingsProvider,
+            ILicenseService licenseService, IHardenedRepositoryStorageProfileConfigurator hardenedRepositoryConfigurator)
+        {
+            Id = id;
+            _hostStorage = hostStorage;
+            _hostComponent = hostComponent;
+            _hostSettingsProvider = hostSettingsProvider;
+            LicenseService = licenseService;
+            _hardenedRepositoryConfigurator = hardenedRepositoryConfigurator;
+        }
+
+        public string Id { get; }
+        public string Ip => _hostSettingsProvider.GetHostIpAddress();
+        public string HostName => _hostSettingsProvider.GetHostname();
+        public bool IsLocal => true;
+        public bool NeedReboot => _hostStorage.NeedReboot;
+        public string Version => _hostSettingsProvider.Version;
+        public string ApplianceVersion => _hostSettingsProvider.Version;
+        public ILicenseService LicenseService { get; }
+        public ApplianceStatusEnum Status => ApplianceStatusEnum.Online;
+        public bool IsServiceConfigured => true;
+        public string[] Partners => Array.Empty<string>();
+        public event UpdateStorageInfo UpdateStorageInfoEvent;
+
+        private DtoStorageNodeLicense License => ((LicenseService)LicenseService).GetNodeLicense();
+
+        public Task<bool> IsLicensedAsync() => Task.FromResult(!License.LicenseNotInstalled);
+        public Task<bool> IsHaLicensedAsync() => Task.FromResult(License.Flags.HaAllowed);
+        public Task<bool> IsNvmfHaLicensedAsync() => Task.FromResult(License.Flags.HaAllowed && License.Flags.SpdkNvmfAllowed);
+        public Task<string[]> GetLicensedPluginsAsync() => Task.FromResult((License.LicensedPlugins ?? string.Empty).Split(',', StringSplitOptions.RemoveEmptyEntries));
+        public Task<string> GetSshPublicKeyAsync() => _hostComponent.GetSSHPublicKeyAsync(Environment.UserName);
+        public LicenseActivateResult ActivateLicense(LicenseUpload licenseUpload, ICommandContext context) => LicenseService.ActivateLicense(licenseUpload);
+        public Task<DtoStorageNodeLicense> GetLicenseAsync(ICommandContext context) => Task.FromResult(License);
+
+        public async Task<DtoStorageNode> GetDtoStorageNodeAsync(bool includeNetworkAdapters, bool includeSshInfo, bool includeHardwareInfo, ICommandContext context)
+        {
+            return new DtoStorageNode { Uid = Id, Ip = Ip, NodeName = HostName, License = await GetLicenseAsync(context) };
+        }
+
+        public async Task<StorageUsage> GetStorageUsageAsync(ICommandContext context)
+        {
+            await _hostStorage.UpdateStorageInfoAsync();
+            return new StorageUsage { Used = _hostStorage.Volumes.Sum(v => v.SizeBytes) };
+        }
+
+        public async Task<List<StoragePhysicalDisk>> GetPhysicalDiskAsync(string nodeId, ICommandContext context)
+        {
+            await _hostStorage.UpdateStorageInfoAsync();
+            return _hostStorage.PhysicalDisks.Select(d => { d.NodeName = HostName; return (StoragePhysicalDisk)d; }).ToList();
+        }
+
+        public Task<DtoOperationResult> RescanPhysicalDisksAsync(string nodeId, ICommandContext context) => _hostStorage.RescanPhysicalDisksAsync();
+
+        /// <summary>
+        /// Wipes the disks one by one; the first that fails stops the rest.
+        /// </summary>
+        public async Task<DtoOperationResult> WipeDisksAsync(DtoWipeDisksParams dtoWipeDisksParams, ICommandContext context)
+        {
+            var result = new DtoOperationResult(true, string.Empty);
+            foreach (DtoDiskIdentity disk in dtoWipeDisksParams.Disks)
+            {
+                result = await _hostStorage.WipeDiskAsync(disk.DiskName, context);
+                if (!result.Successfully)
+                    break;
+            }
+            return result;
+        }
+
+        public Task<DtoOperationResult> DeleteDisksAsync(DtoDeleteDisksParams deleteDisksParams, ICommandContext cmdContext) => throw NotAttached();
+
+        public async Task<List<ApplianceStoragePool>> GetStoragePoolsAsync(ICommandContext context)
+        {
+            await _hostStorage.UpdateStorageInfoAsync();
+            return _hostStorage.Pools.Cast<ApplianceStoragePool>().ToList();
+        }
+
+        public async Task<List<StorageVolume>> GetStorageVolumesAsync(ICommandContext context)
+        {
+            await _hostStorage.UpdateStorageInfoAsync();
+            return _hostStorage.Volumes.Select(v => { v.NodeName = HostName; return v; }).ToList();
+        }
+
+        public Task<OperationResult<PoolIdentity, OperationStatusCode>> CreatePoolAsync(CreationPoolParams creationPool, ICommandContext cmdContext) =>
+            _hostStorage.CreatePoolAsync(creationPool, cmdContext);
+        public Task<DtoOperationResult> EditPoolAsync(EditingPoolParams editingPoolParams, ICommandContext cmdContext) => _hostStorage.EditPoolAsync(editingPoolParams, cmdContext);
+        public Task<DtoOperationResult> RebuildPoolAsync(RebuildPoolParams rebuildPoolParams, ICommandContext context) => _hostStorage.RebuildPoolAsync(rebuildPoolParams);
+
+        public async Task<OperationResult<PoolIdentity, OperationStatusCode>> DeletePoolAsync(DeletePoolParams deletePoolParams, ICommandContext cmdContext)
+        {
+            try
+            {
+                return new OperationResult<PoolIdentity, OperationStatusCode>(true, await _hostStorage.DeletePoolAsync(deletePoolParams, cmdContext), OperationStatusCode.Success, null);
+            }
+            catch (Exception ex) when (ex is InvalidOperationException || ex is ArgumentException || ex is LanroLia.Utils.Linux.ShellCommandException)
+            {
+                return new OperationResult<PoolIdentity, OperationStatusCode>(false, new PoolIdentity(deletePoolParams.PoolId, Id), OperationStatusCode.INTERNAL, ex.Message);
+            }
+        }
+
+        public Task<DtoOperationResult> CreateStorageVolumeAsync(CreateStorageVolumeParams createStorageVolumeParams, ICommandContext cmdContext) =>
+            _hostStorage.CreateStorageVolumeAsync(createStorageVolumeParams, cmdContext);
+        public Task<DtoOperationResult> EditStorageVolumeAsync(EditStorageVolumeParams editStorageVolumeParams, ICommandContext cmdContext) =>
+            _hostStorage.EditStorageVolumeAsync(editStorageVolumeParams, cmdContext);
+        public Task<DtoOperationResult> DeleteStorageVolumeAsync(DeleteStorageVolumeParams deleteStorageVolumeParams, ICommandContext cmdContext) =>
+            _hostStorage.DeleteStorageVolumeAsync(deleteStorageVolumeParams, cmdContext);
+
+        public async Task<List<DtoVolumeDetails>> GetStorageVolumeInfoAsync(string[] volumeIds, ICommandContext context)
+        {
+            await _hostStorage.UpdateStorageInfoAsync();
+            return _hostStorage.Volumes.Where(v => volumeIds.Contains(v.Id))
+                .Select(v => new DtoVolumeDetails { NodeId = Id, VolumeId = v.Id, VolumeName = v.VolumeName }).ToList();
+        }
+
+        public Task<DtoOperationResult> ConfigureHardenedRepositoryAsync(string mountPoint, string username) =>
+            Task.Run(() => _hardenedRepositoryConfigurator.ConfigureHardenedRepositoryStorageProfile(new StoragePoolInfo { MountPoint = mountPoint, OwnerName = username }));
+
+        public async Task UpdateInfoAsync(bool forceSync, ICommandContext context)
+        {
+            await _hostStorage.UpdateStorageInfoAsync();
+            UpdateStorageInfoEvent?.Invoke(forceSync);
+        }
+
+        public Task<DtoStorageVirtualDiskAvailabilityData> GetVirtualDiskAvailabilityDataAsync(ICommandContext context) =>
+            Task.FromResult(new DtoStorageVirtualDiskAvailabilityData());
+        public Task<List<StorageVirtualVolume>> GetVirtualVolumes(ICommandContext context) => GetVirtualVolumes(false, context);
+        public Task<List<StorageVirtualVolume>> GetVirtualVolumes(bool needCheckMissingLun, ICommandContext context) => Task.FromResult(_hostStorage.VirtualVolumes.ToList());
+
+        public void RemoveStorageNode(string nodeId, ICommandContext context) => throw NotAttached();
+        public Task<StorageVirtualVolume> CreateSimpleVirtualDiskAsync(string nodeId, HAVirtualDiskCreationParams createParams, ICommandContext context) =>
+            _hostStorage.CreateSimpleVirtualDiskAsync(nodeId, createParams, context);
+        public void SyncHaDevice(DtoHaSynchronizationParams syncParams, ICommandContext context) => throw NotAttached();
+        public void MarkSynchronized(DtoHaSynchronizationParams syncParams, ICommandContext context) => throw NotAttached();
+        public void EditHaSynchronizationPriority(DtoEditHaSyncPriority editParams) => throw NotAttached();
+        public Task CreateSimpleNvmfVirtualDiskAsync(NvmfVirtualVolumeCreationParams creationParams, ICommandContext context) =>
+            _hostStorage.CreateSimpleNvmfVirtualDiskAsync(creationParams, context);
+        public Task CreateHaNvmfVirtualDisk(HaNvmfVirtualVolumeCreationParams creationParams, ICommandContext context) => _hostStorage.CreateHaNvmfVirtualDisk(creationParams, context);
+        public Task CreateNvmfHaPartnerDeviceAsync(NvmfHaDeviceCreationParams haDeviceParams, ICommandContext context) => _hostStorage.CreateHaPartnerDeviceAsync(haDeviceParams, context);
+        public Task RemoveHaNvmfPartnerDeviceAsync(NvmfHaPartnerDeletionParams partnerDeletionParams, ICommandContext context) =>
+            _hostStorage.RemoveHaNvmfPartnerDeviceAsync(partnerDeletionParams, context);
+        public Task SwitchMaintenanceModeAsync(DtoEditMaintenanceMode editParams) => throw NotAttached();
+        public Task<DtoAddPartnerResultInfo> AddHaPartnerAsync(DtoAddHaPartnerParams addParams, MiverelStorageNodeParam[] targetNodes, StorageVirtualVolume device, ICommandContext context) => throw NotAttached();
+        public Task RemoveHaPartnerAsync(DtoDeleteHaPartnerParams deleteParams, StorageVirtualVolume virtualDisk, ICommandContext context) => throw NotAttached();
+        public Task CreateHaVirtualDiskAsync(HAVirtualDiskCreationParams createParams, List<MiverelStorageNodeParam> targetNodes, ICommandContext context) =>
+            _hostStorage.CreateHaVirtualDiskAsync(createParams, targetNodes, context);
+        public Task<MiverelOperationResult> DeleteVirtualVolumeAsync(string nodeId, VirtualVolumeDeleteParams deleteParams, ICommandContext context) =>
+            _hostStorage.DeleteVirtualVolumeAsync(nodeId, deleteParams, context);
+        public Task<bool> ChangeDiskSizeAsync(VirtualVolumeEditParams virtualVolumeEditParams, ICommandContext context) => throw NotAttached();
+        public Task ChangeHaCommunicationChannelsAsync(string virtualVolumeId, IEnumerable<IscsiHaCommunicationChannelsConfig> channelsConfigs, ICommandContext context) => throw NotAttached();
+        public Task ChangeNvmfHaCommunicationChannelsAsync(HaCommunicationChannelsConfig haCommunicationChannelsConfig, ICommandContext context) =>
+            _hostStorage.ChangeNvmfHaCommunicationChannelsAsync(haCommunicationChannelsConfig, context);
+        public Task ChangePartnerHaChannelsAsync(PartnerHaCommunicationChannelsConfig haCommunicationChannelsConfig, ICommandContext context) =>
+            _hostStorage.ChangePartnerHaChannelsAsync(haCommunicationChannelsConfig);
+        public Task<DtoOperationResult> ChangeAccessRightsAsync(ChangeAccessRightsParams changeAccessRightsParams, ICommandContext context) => throw NotAttached();
+        public Task<DtoOperationResult> ChangeHaSyncStrategyAsync(DtoStorageChangeSyncStrategyParams changeParams, ICommandContext context) => throw NotAttached();
+        public Task DeleteApplianceAsync(DtoDeleteAppliance data, ICommandContext context) => throw NotAttached();
+        public Task AddStorageApplianceAsync(DtoApplianceCredentials credentials, ICommandContext context) => throw NotAttached();
+        public Task ChangeSshServiceStateAsync(bool serviceState, ICommandContext context) => throw NotAttached();
+        public Task<SpdkSettings> GetSpdkSettingsAsync() => _hostStorage.GetSpdkSettings();
+        public Task<SpdkSettings> ChangeSpdkSettingsAsync(SpdkSettings settings) => _hostStorage.ChangeSpdkSettingsAsync(settings);
+        public Task PrepareSpdkEnvironmentAsync(ICommandContext context) => _hostStorage.PrepareSpdkEnvironmentAsync();
+        public Task<IEnumerable<DtoStorageAlert>> GetAlerts(ICommandContext context) => throw NotAttached();
+        public Task<List<DtoStorageVTLDevice>> GetVTLDevices(ICommandContext context) => throw NotAttached();
+        public Task AddVtlTapeAsync(string vtlId, DTO.VTL.DtoAddVTLTapeParams addVTLTapeParams, ICommandContext context) => throw NotAttached();
+        public Task CreateVTLDeviceAsync(DTO.VTL.DtoCreateVTLDeviceParams createVTLDeviceParams, ICommandContext context) => throw NotAttached();
+        public Task DeleteVTLDeviceAsync(DTO.VTL.DtoDeleteVTLDeviceParams deleteVTLDeviceParams, ICommandContext context) => throw NotAttached();
+        public Task WriteProtectOfTapesAsync(DTO.VTL.DtoStorageWriteProtectTapeParams writeProtectTapeParams, ICommandContext context) => throw NotAttached();
+        public Task MoveVTLTapesAsync(DTO.VTL.DtoStorageMoveVTLTapeParams moveVTLTapeParams, ICommandContext context) => throw NotAttached();
+        public Task DeleteVtlTapesAsync(DTO.VTL.DtoStorageDeleteVtlTapesParams deleteVtlTapesParams, ICommandContext context) => throw NotAttached();
+        public Task<DtoApplianceConfiguration> GetApplianceConfiguration() => _hostStorage.GetApplianceConfiguration();
+        public void ImportApplianceConfiguration(DtoApplianceConfiguration configuration) => _hostStorage.ImportApplianceConfiguration(configuration);
+        public Task<LockIdentity> AcquireLockAsync(LockDescriptor lockDescriptor, ICommandContext context = null) => throw NotAttached();
+        public Task ReleaseLockAsync(string lockId, ICommandContext context = null) => throw NotAttached();
+        public Task<IEnumerable<RdmaNodeSupportInfo>> GetRdmaSupportAsync() => throw NotAttached();
+        public Task<NodeNetwork> GetNodeNetworkAsync() => throw NotAttached();
+        public Task<DtoNetworkAdapter> GetManagementAdapter() => throw NotAttached();
+        public Task ChangeNodeNetworkAdapterSettingsAsync(NodeNetworkAdapterSettings settings, ICommandContext context) => throw NotAttached();
+        public void ChangeHostNetwokrSettings(string newHostName, ICommandContext context) => throw NotAttached();
+        public void ChangeAdapterRole(string adapterId, DtoNetworkAdapterRoleType role) => throw NotAttached();
+
+        private static InvalidOperationException NotAttached() => new InvalidOperationException(EngineNotAttached);
+    }
+}

@@ -1,0 +1,65 @@
+using LanroLia.Common.Command;
+using LanroLia.Common.DTO;
+using LanroLia.Storage.Management.DTO;
+using LanroLia.Storage.Management.Interfaces;
+using LanroLia.Storage.Management.LocalizationResources;
+using LanroLia.Storage.Management.Storage.Services.Interfaces;
+
+namespace LanroLia.Storage.Management.Storage.Services.Volumes
+{
+    /// <summary>
+    /// Storage volume requests, each run on the appliance its node id names (the local one when empty).
+    /// </summary>
+    public class VolumeManagementService : BaseManagmentService, IVolumeManagementService
+    {
+        public VolumeManagementService(IApplianceProvider applianceProvider) : base(applianceProvider)
+        {
+        }
+
+        public async Task<DtoVolumesInfo> GetVolumesInfoAsync(DtoGetVolumesInfo getVolumesInfo, ICommandContext context)
+        {
+            var info = new DtoVolumesInfo();
+            foreach (IStorageAppliance appliance in Appliances)
+            {
+                List<StorageVolume> volumes = await appliance.GetStorageVolumesAsync(context);
+                info.Volumes.AddRange(await appliance.GetStorageVolumeInfoAsync(volumes.Select(v => v.Id).ToArray(), context));
+            }
+            return info;
+        }
+
+        public Task<List<StorageVolume>> GetStorageVolumesAsync(string nodeId, ICommandContext context)
+        {
+            return (GetApplianceById(nodeId) ?? throw new ArgumentException(Error.ERR_MSG_NODE_NOT_FOUND)).GetStorageVolumesAsync(context);
+        }
+
+        /// <summary>
+        /// Creates the volumes one by one; the first that fails stops the rest.
+        /// </summary>
+        public async Task<DtoOperationResult> CreateStorageVolumeAsync(string nodeId, CreateStorageVolumesParams createStorageVolumesParams, ICommandContext cmdContext)
+        {
+            var result = new DtoOperationResult(false, Error.ERR_MSG_VOLUME_NOT_FOUND);
+            foreach (CreateStorageVolumesItem volume in createStorageVolumesParams.Volumes)
+            {
+                string volumeNodeId = volume.NodeId ?? nodeId;
+                result = await ExecuteCommandAsync(volumeNodeId, () => GetApplianceById(volumeNodeId).CreateStorageVolumeAsync(new CreateStorageVolumeParams
+                {
+                    VolName = volume.VolumeName, Size = volume.VolumeSizeBytes.ToString(), VolumeType = volume.VolumeType, PoolId = int.Parse(volume.PoolId)
+                }, cmdContext), cmdContext);
+                if (!result.Successfully)
+                    break;
+            }
+            return result;
+        }
+
+        public Task<DtoOperationResult> EditStorageVolumeAsync(string nodeId, EditStorageVolumeParams editStorageVolumeParams, ICommandContext cmdContext)
+        {
+            return ExecuteCommandAsync(nodeId, () => GetApplianceById(nodeId).EditStorageVolumeAsync(editStorageVolumeParams, cmdContext), cmdContext);
+        }
+
+        public Task<DtoOperationResult> DeleteStorageVolumeAsync(DeleteStorageVolumeParams deleteStorageVolumeParams, ICommandContext cmdContext)
+        {
+            return ExecuteCommandAsync(deleteStorageVolumeParams.NodeId,
+                () => GetApplianceById(deleteStorageVolumeParams.NodeId).DeleteStorageVolumeAsync(deleteStorageVolumeParams, cmdContext), cmdContext);
+        }
+    }
+}

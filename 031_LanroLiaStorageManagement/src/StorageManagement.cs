@@ -1,0 +1,100 @@
+using Microsoft.Extensions.Configuration;
+using LanroLia.Common.Command;
+using LanroLia.Common.Storage;
+using LanroLia.Storage.Management.DTO;
+using LanroLia.Storage.Management.HostComponent;
+using LanroLia.Storage.Management.Interfaces;
+using LanroLia.Storage.Management.LicenseManager;
+using LanroLia.Storage.Management.NetworkManagement;
+using LanroLia.Storage.Management.Pools;
+using LanroLia.Storage.Management.Storage;
+using LanroLia.Storage.Management.Storage.HardenedRepositoryStorageProfileConfiguration;
+using LanroLia.Storage.Management.Storage.HardenedRepositoryStorageProfileConfiguration.HostComponent;
+using LanroLia.Storage.Management.Storage.Host;
+using LanroLia.Storage.Management.Storage.Services.Disks;
+using LanroLia.Storage.Management.Storage.Services.Pools;
+using LanroLia.Storage.Management.Storage.Services.VirtualVolumes;
+using LanroLia.Storage.Management.Storage.Services.Volumes;
+
+namespace LanroLia.Storage.Management
+{
+    /// <summary>
+    /// The entry of the storage library: builds the engine of this node (host component, host storage, local
+    /// appliance) and the services over it. Settings: Storage:NodeId (default: the machine uuid file),
+    /// Storage:VolumesMountPath (where volumes are mounted), LicenseManager:Port, HardenedRepositorySSH.
+    /// </summary>
+    public static class StorageManagement
+    {
+        private const string MachineUuidFilename = "/etc/miverel/machine.uuid";
+        private const string DefaultVolumesMountPath = "/mnt/lanrolia";
+        private const int DefaultLicenseManagerPort = 8200;
+
+        public static StorageParts Create(IConfigurationRoot appConfig, IHostSettingsProvider hostSettings, IPersistStorage persistStorage)
+        {
+            string nodeId = appConfig["Storage:NodeId"] ?? File.ReadLines(MachineUuidFilename).First().Trim();
+            var hostComponent = new LocalHostComponent(appConfig["Storage:VolumesMountPath"] ?? DefaultVolumesMountPath);
+            var hostStorage = CreateHostStorage(appConfig, nodeId, hostComponent);
+            var licenseService = new LicenseService(new LicenseManagerFactory(appConfig.GetValue("LicenseManager:Port", DefaultLicenseManagerPort)).Create());
+            var localAppliance = new LocalStorageAppliance(nodeId, hostStorage, hostComponent, hostSettings, licenseService, CreateHardenedRepositoryConfigurator(appConfig));
+            var storageManager = new ApplianceStorageManager(localAppliance, new PoolLayouts(hostStorage), persistStorage);
+            return new StorageParts
+            {
+                StorageManager = storageManager,
+                VolumeManagementService = new VolumeManagementService(storageManager)
+            };
+        }
+
+        internal static HostStorage CreateHostStorage(IConfigurationRoot appConfig, string nodeId, IHostComponent hostComponent)
+        {
+            return new HostStorage(hostComponent, nodeId, appConfig["Storage:VolumesMountPath"] ?? DefaultVolumesMountPath);
+        }
+
+        internal static IHardenedRepositoryStorageProfileConfigurator CreateHardenedRepositoryConfigurator(IConfigurationRoot appConfig)
+        {
+            return new HardenedRepositoryStorageProfileConfigurator(new HardenedRepositoryHostComponentAdapter(new HardenedRepositoryHostComponent()), appConfig);
+        }
+    }
+
+    /// <summary>
+    /// The parts of the storage library that the VSA plugin works with.
+    /// </summary>
+    public class StorageParts
+    {
+        public IStorageManager StorageManager { get; set; }
+
+        public IVolumeManagementService VolumeManagementService { get; set; }
+    }
+
+    /// <summary>
+    /// The appliances this node knows (the local one first) and the services over them.
+    /// </summary>
+    internal class ApplianceStorageManager : IStorageManager
+    {
+        private readonly Dictionary<string, IStorageAppliance> _appliances = new Dictionary<string, IStorageAppliance>();
+
+        public ApplianceStorageManager(IStorageAppliance localAppliance, IStoragePoolsAvailableConfigurator poolsAvailableConfigurator, IPersistStorage persistStorage)
+        {
+            LocalStorageAppliance = localAppliance;
+            _appliances[localAppliance.Id] = localAppliance;
+            PoolManagementService = new PoolManagementService(this, poolsAvailableConfigurator);
+            NetworkManagementService = new NetworkManagementService(this);
+            DiskManagmentService = new DiskManagmentService(this, persistStorage);
+        }
+
+        public IReadOnlyDictionary<string, IStorageAppliance> StorageAppliances => _appliances;
+        public IStorageAppliance LocalStorageAppliance { get; }
+        public IPoolManagementService PoolManagementService { get; }
+        public IVirtualVolumeManagementService VirtualVolumeManagementService { get; }
+        public INetworkManagementService NetworkManagementService { get; }
+        public IDiskManagmentService DiskManagmentService { get; }
+
+        /// <summary>
+        /// A partner node is reached through the partner node client of the VSA plugin, which the local appliance
+        /// hands on to.
+        /// </summary>
+        public Task AddStorageApplianceAsync(DtoApplianceCredentials credentials, ICommandContext context)
+        {
+            return LocalStorageAppliance.AddStorageApplianceAsync(credentials, context);
+        }
+    }
+}
