@@ -12,5 +12,7 @@ public enum DtoOrderType
     /// <summary>
     /// Descending.
     /// </summary>
-    Descending = 1
+    Descending = 1,
+    Asc = Ascending,
+    Desc = Descending
 }

@@ -1,6 +1,7 @@
 using Microsoft.Extensions.Configuration;
 using LanroLia.Common.Command;
 using LanroLia.Common.Storage;
+using LanroLia.Storage.Management.DataProviders;
 using LanroLia.Storage.Management.DTO;
 using LanroLia.Storage.Management.HostComponent;
 using LanroLia.Storage.Management.Interfaces;
@@ -32,10 +33,9 @@ namespace LanroLia.Storage.Management
         public static StorageParts Create(IConfigurationRoot appConfig, IHostSettingsProvider hostSettings, IPersistStorage persistStorage)
         {
             string nodeId = appConfig["Storage:NodeId"] ?? File.ReadLines(MachineUuidFilename).First().Trim();
-            var hostComponent = new LocalHostComponent(appConfig["Storage:VolumesMountPath"] ?? DefaultVolumesMountPath);
-            var hostStorage = CreateHostStorage(appConfig, nodeId, hostComponent);
+            var hostStorage = CreateHostStorage(appConfig, nodeId, persistStorage);
             var licenseService = new LicenseService(new LicenseManagerFactory(appConfig.GetValue("LicenseManager:Port", DefaultLicenseManagerPort)).Create());
-            var localAppliance = new LocalStorageAppliance(nodeId, hostStorage, hostComponent, hostSettings, licenseService, CreateHardenedRepositoryConfigurator(appConfig));
+            var localAppliance = new LocalStorageAppliance(nodeId, hostStorage, hostStorage.HostComponent, hostSettings, licenseService, CreateHardenedRepositoryConfigurator(appConfig));
             var storageManager = new ApplianceStorageManager(localAppliance, new PoolLayouts(hostStorage), persistStorage);
             return new StorageParts
             {
@@ -44,9 +44,10 @@ namespace LanroLia.Storage.Management
             };
         }
 
-        internal static HostStorage CreateHostStorage(IConfigurationRoot appConfig, string nodeId, IHostComponent hostComponent)
+        internal static HostStorage CreateHostStorage(IConfigurationRoot appConfig, string nodeId, IPersistStorage persistStorage)
         {
-            return new HostStorage(hostComponent, nodeId, appConfig["Storage:VolumesMountPath"] ?? DefaultVolumesMountPath);
+            string mountPath = appConfig["Storage:VolumesMountPath"] ?? DefaultVolumesMountPath;
+            return new HostStorage(new LocalHostComponent(mountPath), nodeId, mountPath, new PoolPersistProvider(persistStorage));
         }
 
         internal static IHardenedRepositoryStorageProfileConfigurator CreateHardenedRepositoryConfigurator(IConfigurationRoot appConfig)

@@ -16,7 +16,9 @@ namespace LanroLia.Common.Data.Model.Platform
             ERR_NO_ACCESS_RIGHS,
             ERR_INSUFFICIENT_PERMISSIONS,
             ERR_NOT_EXIST_STATE,
-            ERR_NOT_IMPLEMENTED
+            ERR_NOT_IMPLEMENTED,
+            PluginNotInstalled,
+            PluginServiceUnavailable
         }
 
         public ErrorCodeEnum ErrorCode { get; set; }

@@ -96,7 +96,7 @@ namespace LanroLia.Platform.Plugin.VSAManagement
             var networkAdapterProvider = new NetworkAdapterProviderFactory(networkManager).Create();
             var vsaNetworkManager = new VSANetworkManager(networkManager, networkAdapterProvider);
             var availableVersionManager = new AvailableVersionManager(persistStorage);
-            var vsaManagement = new VSAManagement(storageManager, mapper, availableVersionManager, new WidgetManager(storage.InfrastructureService));
+            var vsaManagement = new VSAManagement(storageManager, mapper, availableVersionManager, new WidgetManager(new InfrastructureService(storageManager)));
             foreach (var appliance in storageManager.StorageAppliances.Values)
                 vsaManagement.AddApplianceToStorageHost(appliance);
 

@@ -1,6 +1,7 @@
 # Stand-in for the host storage tools that 031's host component (LanroLia.Storage.Management.HostComponent)
-# runs: lsblk, nvme, lsscsi, wipefs, partprobe, mdadm, zpool, zfs, pvcreate/pvremove/pvs/pvresize,
-# vgcreate/vgremove, lvcreate/lvremove/lvresize/lvchange/lvs, mkfs.xfs, xfs_growfs, mount, umount. The scripts in
+# runs: lsblk, nvme, lsscsi, wipefs, partprobe, rescan-scsi-bus.sh, mdadm, zpool, zfs, pvcreate/pvremove/pvs/pvresize,
+# vgcreate/vgremove/vgs, lvcreate/lvremove/lvresize/lvchange/lvs, mkfs.xfs, xfs_growfs, mount, umount, and ufw (rules
+# kept in the state, for the hardened repository). The scripts in
 # bin/ are put on PATH by the start command; disks, MD arrays, ZFS pools and volumes, LVM objects, file systems
 # and mounts are kept in a JSON file in the folder named by LANROLIA_HOSTTOOLS_STATE (default:
 # /tmp/lanrolia-hosttools). On first use the folder gets a system disk sda (mounted on /) and the data disks
@@ -56,7 +57,7 @@ def dev(name):
 def holder(s, path):
     """What uses a block device: an MD array, a ZFS pool or an LVM volume group, or None."""
     for md, a in s["md"].items():
-        if path in a["devices"] or path in a["spares"]:
+        if path in a["devices"] or path in a["spares"] or path in a.get("failed", []):
             return "md:" + md
     for p, z in s["zpools"].items():
         if path in z["devices"] or path in z["spares"]:
@@ -218,10 +219,21 @@ def mdadm(args):
             if "--add" in rest:
                 check_free(s, d)
                 a["spares"].append(d)
-            elif "--remove" in rest or "--fail" in rest:
+            elif "--fail" in rest:
+                if d not in a["devices"]:
+                    fail("mdadm: set device faulty failed for %s:  No such device" % d)
+                i = a["devices"].index(d)
+                a.setdefault("failed", []).append(d)
+                if a["spares"]:
+                    a["devices"][i] = a["spares"].pop(0)
+                else:
+                    a["devices"].pop(i)
+            elif "--remove" in rest:
                 if d in a["spares"]:
                     a["spares"].remove(d)
-                elif "--remove" in rest:
+                elif d in a.get("failed", []):
+                    a["failed"].remove(d)
+                else:
                     fail("mdadm: hot remove failed for %s: Device or resource busy" % d)
         save(s)
     elif "--grow" in rest or "-G" in rest:
@@ -243,7 +255,7 @@ VDEV = {"mirror", "raidz", "raidz1", "raidz2", "raidz3", "spare", "log", "cache"
 
 def zpool(args):
     s = load()
-    cmd, rest = args[0], [a for a in args[1:] if not a.startswith("-")]
+    cmd, rest = args[0], [a for i, a in enumerate(args[1:], 1) if not a.startswith("-") and args[i - 1] != "-o"]
     opts = [a for a in args[1:] if a.startswith("-")]
     if cmd == "create":
         rest = [r for i, r in enumerate(rest) if not (i > 0 and args[args.index(r) - 1] in ("-o", "-O", "-m"))]
@@ -430,6 +442,12 @@ def lvm(tool, args):
         if size - s["lvs"][lv]["size"] > vg_free(s, lv.split("/")[0]):
             fail("Insufficient free space")
         s["lvs"][lv]["size"] = size
+    elif tool == "vgs":
+        for vg in plain or sorted(s["vgs"]):
+            if vg not in s["vgs"]:
+                fail('Volume group "%s" not found' % vg, 5)
+            print("  %s %d" % (vg, len(s["vgs"][vg]["pvs"])))
+        return
     elif tool == "lvchange" or tool == "pvresize":
         pass
     elif tool == "lvs" and "--noheadings" in args:
@@ -488,7 +506,26 @@ def umount(args):
     save(s)
 
 
-TOOLS = {"lsblk": lsblk, "nvme": nvme, "lsscsi": lsscsi, "wipefs": wipefs, "partprobe": noop, "mdadm": mdadm,
+def ufw(args):
+    s = load()
+    rules = s.setdefault("ufw", [])
+    if args[:1] == ["allow"] and len(args) == 2:
+        port, _, proto = args[1].partition("/")
+        if not all(p.isdigit() and 0 < int(p) < 65536 for p in port.split(":")):
+            fail("ERROR: Bad port")
+        if args[1] not in rules:
+            rules.append(args[1])
+        print("Rule added")
+    elif args[:1] == ["status"]:
+        print("Status: active\n")
+        for r in rules:
+            print("%-27s ALLOW       Anywhere" % r)
+    else:
+        fail("ERROR: Invalid syntax")
+    save(s)
+
+
+TOOLS = {"ufw": ufw, "lsblk": lsblk, "nvme": nvme, "lsscsi": lsscsi, "wipefs": wipefs, "partprobe": noop, "rescan-scsi-bus.sh": noop, "mdadm": mdadm,
          "zpool": zpool, "zfs": zfs, "mount": mount, "umount": umount, "xfs_growfs": noop,
          "mkfs.xfs": lambda a: mkfs("xfs", a), "mkfs.ext4": lambda a: mkfs("ext4", a)}
 

@@ -51,7 +51,7 @@ def main(cmd, svc, *args):
     elif not state.get("running"):
         fail("SPDK target is not running")
     elif cmd == "transport":
-        transport = json.loads(args[0])
+        transport = args[0].strip("\"")
         if transport in state["transports"]:
             fail("Transport type %s already exists" % transport)
         state["transports"].append(transport)

@@ -1238,7 +1238,8 @@ out_:
 
 /* ---- VTL ---- */
 typedef struct { const char *name; int32_t drives, slots, impexp, driveType; } Pattern;
-static const Pattern patterns[] = { { "Generic LTO5 library", 1, 24, 4, 5 }, { "Generic LTO7 library", 2, 48, 8, 7 } };
+static const Pattern patterns[] = { { "Generic LTO5 library", 1, 24, 4, 5 }, { "Generic LTO7 library", 2, 48, 8, 7 },
+    { "Generic LTO8 library", 4, 96, 8, 8 } };
 #define NPATTERNS (int)(sizeof patterns / sizeof patterns[0])
 
 EXPORT int32_t SwListVtlPatterns(void *h, SwVtlPatterns **out)

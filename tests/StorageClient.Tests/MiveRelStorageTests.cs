@@ -89,6 +89,19 @@ public class MiveRelStorageTests : IDisposable
     }
 
     [Fact]
+    public void CacheBeyondTheNodesFreeMemoryIsRefused()
+    {
+        _iscsi.CreateSimpleVirtualDisk(_nodeId, new HAVirtualDiskCreationParams { Name = "plain", SizeBytes = GiB }, null).Wait();
+        _storage.CheckRAMForCache(_iscsi.VirtualDisks);
+
+        _iscsi.CreateSimpleVirtualDisk(_nodeId, new HAVirtualDiskCreationParams
+        {
+            Name = "cached", SizeBytes = GiB, CacheMode = LanroLia.Storage.Management.Storage.VirtualVolume.CacheMode.WB, CacheSizeMb = 1L << 30
+        }, null).Wait();
+        Assert.Throws<InvalidOperationException>(() => _storage.CheckRAMForCache(_iscsi.VirtualDisks));
+    }
+
+    [Fact]
     public void StorageServiceLicenceIsReportedAbsentAndFilesRefused()
     {
         var file = Path.GetTempFileName();

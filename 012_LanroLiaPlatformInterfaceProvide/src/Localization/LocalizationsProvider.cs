@@ -71,24 +71,24 @@ namespace LanroLia.Platform.InterfaceProvider.VSAManagement.Localization {
         }
         
         /// <summary>
-        /// Any language not listed here falls back to EN_US.
+        /// Any language not listed here falls back to EN.
         /// </summary>
         private LanguageUID MapToCommonLanguage(LanguageType localLanguage) {
             
-            var language = LanguageUID.EN_US;
+            var language = LanguageUID.EN;
             
             switch (localLanguage) {
                 
                 case LanguageType.DE:                
-                    language = LanguageUID.DE_DE;                
+                    language = LanguageUID.DE;                
                     break;
                 
                 case LanguageType.EN:                
-                    language = LanguageUID.EN_US;               
+                    language = LanguageUID.EN;               
                     break;
                 
                 case LanguageType.RU:                
-                    language = LanguageUID.RU_RU;               
+                    language = LanguageUID.RU;               
                     break;
             }
 

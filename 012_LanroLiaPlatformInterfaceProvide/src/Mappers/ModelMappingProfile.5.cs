@@ -82,10 +82,7 @@ namespace LanroLia.Platform.InterfaceProvider.VSAManagement.Mappers {
             // Declares the same type pair again, adding ignored members on top of the
             // constructor-based setup.
             CreateMap<DtoCollectionPage<DtoEvent>, CollectionPageContainer<EventModel>>()
-                .ForMember(e => e.MetaData, c => c.Ignore())
-                .ForMember(e => e.Entities, c => c.Ignore())
-                .ForMember(e => e.Id, c => c.Ignore())
-                .ForMember(e => e.Type, c => c.Ignore());
+                .ForMember(e => e.Id, c => c.Ignore());
 
             // The volume name serves as the API id of a storage volume.
             CreateMap<DtoStorageVolume, StorageVolume>()

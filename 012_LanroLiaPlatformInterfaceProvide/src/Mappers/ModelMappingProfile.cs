@@ -50,6 +50,10 @@ using LanroLia.Common.DTO;
 using LanroLia.Common.DTO.Appliance;
 using LanroLia.Common.DTO.Appliance.Network;
 using DtoNetworkAdapterActionType = LanroLia.Common.DTO.Appliance.Network.DtoNetworkAdapterActionType;
+using DtoWipeDisksParams = LanroLia.Storage.Management.DTO.DtoWipeDisksParams;
+using DtoVirtualVolumeRegisterParams = LanroLia.Storage.Management.DTO.DtoVirtualVolumeRegisterParams;
+using DtoVirtualVolumePartnerInfo = LanroLia.Storage.Management.DTO.DtoVirtualVolumePartnerInfo;
+using DtoVirtualVolumeCompletedParams = LanroLia.Storage.Management.DTO.DtoVirualVolumeCompletedParams;
 using LanroLia.Common.DTO.Events;
 using LanroLia.Platform.InterfaceProvider.VSAManagement.DataServices;
 
@@ -66,7 +70,7 @@ namespace LanroLia.Platform.InterfaceProvider.VSAManagement.Mappers
                 
             CreateMap<OrderType, DtoOrderType>();
 
-            CreateMap<DtoSaveZipLogs, SaveZipLogsModel>()
+            CreateMap<DtoSaveZipLogsSettings, SaveZipLogsModel>()
                 .ForMember(d => d.Id, c => c.Ignore())
                 .IgnoreModelObjectNameProperty();
 
@@ -404,6 +408,7 @@ namespace LanroLia.Platform.InterfaceProvider.VSAManagement.Mappers
             CreateMap<DeleteDiskParams, DtoDeleteDisksParams>()
                 .IgnoreDtoBaseProperties();
             CreateMap<DiskIdentity, DtoDiskIdentity>();
+            CreateMap<DiskIdentity, LanroLia.Storage.Management.DTO.DtoDiskIdentity>();
 
             CreateMap<FileUploadModel, DtoFileUpload>()
                 .IgnoreDtoBaseProperties();
@@ -412,18 +417,11 @@ namespace LanroLia.Platform.InterfaceProvider.VSAManagement.Mappers
                 .IgnoreModelObjectNameProperty();
             CreateMap<DtoDetailedResult, DetailedResult>();
 
-            // The time zone settings are built through the intermediate HostTimeZoneModelTemp,
-            // whose seconds-from-UTC and zone name feed the DtoTimeZoneSettings constructor. This
-            // needs a map to HostTimeZoneModelTemp to be registered, and all members are ignored
-            // afterwards so the constructed values are kept.
             CreateMap<HostTimeZoneConfig, DtoTimeZoneSettings>()
-                .ConstructUsing((src, ctx) =>
-                {
-                    var intermediateModel = ctx.Mapper.Map<HostTimeZoneModelTemp>(src);
-                    var dtoModel = new DtoTimeZoneSettings(intermediateModel.SecondsFromUtcTime, intermediateModel.TimeZone);
-                    return dtoModel;
-                })
-                .ForAllMembers(opt => opt.Ignore());
+                .ForMember(d => d.TimeZoneId, c => c.MapFrom(s => s.TimeZone))
+                .ForMember(d => d.DateTimeSynchronizationMode, c => c.MapFrom(s => s.TimeSyncMode))
+                .ForMember(d => d.NtpServers, c => c.MapFrom(s => s.NtpServersIp))
+                .IgnoreDtoBaseProperties();
 
             // HostName is lifted from the nested host network settings config; other members match
             // by name.
@@ -468,10 +466,10 @@ namespace LanroLia.Platform.InterfaceProvider.VSAManagement.Mappers
 
             CreateMap<AccessRightsAction, DtoAccessRightsAction>();
 
-            // This is the opposite direction of the inversion: LicenseNotInstalled is the negation
+            // This is the opposite direction of the inversion: LicenseEvalMode is the negation
             // of the source's LicenseInstalled.
             CreateMap<DtoLicenseInfo, StorageNodeLicense>()
-                .ForMember(d => d.LicenseNotInstalled,
+                .ForMember(d => d.LicenseEvalMode,
                     o => o.MapFrom(s => !s.LicenseInstalled));
             CreateMap<DtoLicenseType, GeneralLicenseType>();
 

@@ -16,6 +16,8 @@ namespace LanroLia.Utils.Communication
     {
         private static readonly HttpClient Client = new HttpClient();
 
+        public static void POST(string endpoint, string path) => POST(endpoint, path, null);
+
         public static void POST(string endpoint, string path, object body, NameValueCollection headers = null)
         {
             Send(HttpMethod.Post, endpoint, path, body, headers);
@@ -89,5 +91,7 @@ namespace LanroLia.Utils.Communication
         }
 
         public HttpStatusCode StatusCode { get; }
+
+        public HttpStatusCode ErrorCode => StatusCode;
     }
 }

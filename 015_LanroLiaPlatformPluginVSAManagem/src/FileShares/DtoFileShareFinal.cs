@@ -1,29 +1,44 @@
 namespace LanroLia.Platform.Plugin.VSAManagement.DTO.FileShares;
 
 /// <summary>
-/// Explicit numbers keep the wire values fixed. Add new codes at the end.
+/// Outcome of a file-share operation: the codes the file-service scripts' answers are mapped to.
 /// </summary>
 public enum DtoFileShareFinal
 {
-    Done = 0,
-    /// <summary>
-    /// Marks an operation still in progress rather than a final outcome.
-    /// </summary>
-    Pending = 1,
-    /// <summary>
-    /// True and False answer yes or no queries, as distinct from Done.
-    /// </summary>
-    True = 2,
-    False = 3,
-    ErrorGeneral = 4,
-    ErrorUnknownNode = 5,
-    ErrorUnknownFileShare = 6,
-    ErrorUnknownReserve = 7,
-    ErrorFileShareAlreadyExists = 8,
-    ErrorFileShareAlreadyDeleting = 9,
-    ErrorParametersConflict = 10,
-    ErrorExpiredReserve = 11,
-    ErrorAlreadyReserved = 12,
-    ErrorUnauthorised = 13,
-    ErrorHasNoRights = 14,
+    NO_ERROR,
+    Success,
+    True,
+    PENDING,
+    INTERNAL_ERROR,
+    INVALID_ARGUMENT,
+    NOT_FOUND,
+    NOT_SUPPORTED,
+    ALREADY_EXISTS,
+    ALREADY_RESERVED,
+    ORPHANED_RESOURCES,
+    IN_USE,
+    OBJECT_NOT_FOUND,
+    WRONG_SHARE_TYPE,
+    ERR_BAD_REQUEST,
+    ERR_HV,
+    ERR_NOT_ENOUGH_MEMORY,
+    ERR_OP_NOTALLOW,
+    ERR_RESERVATION_CONFLICT,
+    ERR_SHARE_HAS_RESERVATION,
+    ERR_SHARE_NOTFOUND,
+    ERR_UNAUTHORISED,
+    ERR_UNKNOWN_SMB_TYPE,
+    ERR_WRONG_NODE,
+    AlreadyExist,
+    BadRequest,
+    BaseComponentMissing,
+    Conflict,
+    InvalidPassword,
+    InvalidPath,
+    InvalidState,
+    InvalidUserName,
+    NameConflict,
+    NotFound,
+    NotFoundFileShare,
+    UnsupportedVersion,
 }

@@ -5,11 +5,10 @@ namespace LanroLia.Platform.Plugin.VSAManagement.DTO.SystemService;
 /// </summary>
 public enum DtoSystemServiceStatus
 {
-    Unknown = 0,
-    Running = 1,
-    Stopped = 2,
-    Stopping = 3,
-    Starting = 4,
-    Restarting = 5,
-    Misconfigured = 6,
+    UNKNOWN,
+    ONLINE,
+    OFFLINE,
+    STARTING,
+    DYING,
+    NOTFOUND
 }

@@ -110,6 +110,7 @@ namespace LanroLia.Storage.Management.DTO
         public string SynchronizationJournalVolumeId { get; set; } = string.Empty;
         public SynchronizationJournalType SynchronizationJournalType { get; set; }
         public FailoverStrategyType FailoverStrategy { get; set; }
+        public LanroLia.Storage.Management.Storage.PriorityParamsModel<string>[] Nodes { get; set; } = Array.Empty<LanroLia.Storage.Management.Storage.PriorityParamsModel<string>>();
     }
 
     public class DtoAddPartnerResultInfo

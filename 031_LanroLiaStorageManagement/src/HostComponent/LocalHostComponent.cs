@@ -135,8 +135,7 @@ internal class LocalHostComponent : IHostComponent
     public Task<string> SetVolSizeAsync(long megaBytes, string volume, bool logError = true) => RunAsync($"zfs set volsize={megaBytes}M {volume}", logError);
     public Task<string> GrowFSAsync(string device) => RunAsync($"xfs_growfs {device}");
     public Task<string> PvResizeAsync(string device) => RunAsync($"pvresize {Dev(device)}");
-    public Task<string> RescanPhysicalDisksAsync() =>
-        RunAsync("for h in /sys/class/scsi_host/host*/scan; do [ -w $h ] && echo '- - -' > $h; done; partprobe; true");
+    public Task<string> RescanPhysicalDisksAsync() => RunAsync("rescan-scsi-bus.sh && partprobe");
     public Task<string> GetMdadmDetailAsync(string device) => RunAsync($"mdadm --detail {Dev(device)}");
     public Task<string> ManageMdadmDiskAsync(string poolName, string operation, string device) => RunAsync($"mdadm --manage {Dev(poolName)} --{operation} {Dev(device)}");
     public Task<string> ReplaceZfsDiskAsync(string poolName, string diskId, string diskByPartitionUuid) =>

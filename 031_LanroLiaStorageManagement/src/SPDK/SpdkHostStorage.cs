@@ -357,8 +357,9 @@ namespace LanroLia.Storage.Management.SPDK
         }
 
         /// <summary>
-        /// The first node is this one, the second the partner; the partner's device is created on
-        /// the partner node (CreateHaPartnerDeviceAsync there).
+        /// The first node is this one, the second the partner; their HA node ids follow that order
+        /// (1, 2). The partner's device is created on the partner node (CreateHaPartnerDeviceAsync
+        /// there).
         /// </summary>
         public async Task<StorageVirtualVolume> CreateHaNvmfVirtualDisk(HaNvmfVirtualVolumeCreationParams creationParams, ICommandContext context)
         {

@@ -111,10 +111,10 @@ namespace LanroLia.Storage.Management.SPDK
 
         public HostStoragePool CreatePool(SpdkCreationPoolParams poolParams)
         {
-            string baseBdev = poolParams.DiskNames.Single();
+            // One disk carries the lvstore itself; several are joined in a raid bdev first.
+            string baseBdev = poolParams.DiskNames.Count == 1 ? poolParams.DiskNames[0] : poolParams.PoolName + "_raid";
             if (poolParams.DiskNames.Count > 1)
             {
-                baseBdev = poolParams.PoolName + "_raid";
                 Rpc("bdev_raid_create", "-n", baseBdev, "-r", poolParams.RaidLevel.ToString(), "-z",
                     poolParams.StripSizeKb.ToString(), "-b", string.Join(" ", poolParams.DiskNames));
             }

@@ -41,6 +41,9 @@ namespace LanroLia.Storage.Management.Storage
         {
             _hostSettingsProvider = hostSettingsProvider;
             _licenseService = new LicenseService(licenseManagerProvider);
+            _hostStorage = StorageManagement.CreateHostStorage(configurationRoot, HostName, persistStorage);
+            _poolsAvailableConfigurator = new Pools.PoolLayouts(_hostStorage);
+            _hardenedRepositoryConfigurator = StorageManagement.CreateHardenedRepositoryConfigurator(configurationRoot);
         }
 
         string IStorageNodeNameResolver.GetName() => HostName;

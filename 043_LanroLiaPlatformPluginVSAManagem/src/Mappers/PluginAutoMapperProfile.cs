@@ -16,7 +16,7 @@ using LanroLia.Storage.Management.Storage.Services.NodesValidation;
 using LanroLia.Storage.Management.Storage.VirtualVolume;
 using LanroLia.Utils.Extensions;
 using MiveRel.Service.Client.Common.Types;
-using NetworkMapperExtensions = LanroLia.Storage.Management.NetworkManagement.AutoMapperExtensions;
+using NetworkMapperExtensions = LanroLia.Platform.Plugin.VSAManagement.Mappers.AutoMapperExtensions;
 
 namespace LanroLia.Platform.Plugin.VSAManagement.Mappers {
     public partial class PluginAutoMapperProfile : Profile {

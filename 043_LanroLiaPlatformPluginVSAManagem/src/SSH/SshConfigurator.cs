@@ -1,3 +1,4 @@
+using LanroLia.Common.DTO.Events;
 using System;
 using System.Collections.Generic;
 using System.Threading.Tasks;

@@ -11,6 +11,7 @@ using RENVITEC.InterfaceProvider.Rest.Api.Models;
 using LanroLia.Platform.Plugin.VSAManagement.DTO.Storage;
 using LanroLia.Platform.InterfaceProvider.VSAManagement.Models;
 using LanroLia.Utils;
+using DtoWipeDisksParams = LanroLia.Storage.Management.DTO.DtoWipeDisksParams;
 
 namespace LanroLia.Platform.InterfaceProvider.VSAManagement.DataServices.Implementations
 {

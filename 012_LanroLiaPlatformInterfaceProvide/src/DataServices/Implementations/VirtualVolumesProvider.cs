@@ -18,6 +18,8 @@ using RENVITEC.InterfaceProvider.Rest.Api.Models.Storage;
 using RENVITEC.InterfaceProvider.Rest.Api.Models.Storage.VirtualDisk;
 using RENVITEC.InterfaceProvider.Rest.Api.Models.Storage.VirtualVolume;
 using VolumeModel = RENVITEC.InterfaceProvider.Rest.Api.Models.Volumes.VirtualVolume;
+using DtoVirtualVolumeRegisterParams = LanroLia.Storage.Management.DTO.DtoVirtualVolumeRegisterParams;
+using DtoVirtualVolumeCompletedParams = LanroLia.Storage.Management.DTO.DtoVirualVolumeCompletedParams;
 
 namespace LanroLia.Platform.InterfaceProvider.VSAManagement.DataServices.Implementations
 {

@@ -2,6 +2,7 @@ using System.Text.RegularExpressions;
 using Newtonsoft.Json.Linq;
 using LanroLia.Common.Command;
 using LanroLia.Common.DTO;
+using LanroLia.Storage.Management.DataProviders;
 using LanroLia.Storage.Management.DTO;
 using LanroLia.Storage.Management.DTO.ApplianceConfiguration;
 using LanroLia.Storage.Management.HostComponent;
@@ -31,15 +32,18 @@ namespace LanroLia.Storage.Management.Storage.Host
         private readonly IHostComponentAdapter _hostComponentAdapter;
         private readonly string _nodeId;
         private readonly string _mountPointBasePath;
+        private readonly IPoolPersistProvider _poolPersistProvider;
 
-        public HostStorage(IHostComponent hostComponent, string nodeId, string mountPointBasePath)
+        public HostStorage(IHostComponent hostComponent, string nodeId, string mountPointBasePath, IPoolPersistProvider poolPersistProvider)
         {
+            _poolPersistProvider = poolPersistProvider;
             _hostComponent = hostComponent;
             _hostComponentAdapter = new LocalHostComponentAdapter(hostComponent);
             _nodeId = nodeId;
             _mountPointBasePath = mountPointBasePath;
         }
 
+        public IHostComponent HostComponent => _hostComponent;
         public bool NeedReboot => _hostComponent.NeedReboot;
         public List<StorageHostPhysicalDisk> PhysicalDisks { get; private set; } = new List<StorageHostPhysicalDisk>();
         public List<HostStoragePool> Pools { get; private set; } = new List<HostStoragePool>();
@@ -178,6 +182,12 @@ namespace LanroLia.Storage.Management.Storage.Host
                     else
                         await _hostComponent.AddSpareDiskToZfsPoolAsync(new HostComponent.Types.AddSpareDiskToZfsParams { PoolName = name, Disk = spare });
                 }
+                await _poolPersistProvider.AddPool(new DtoPersistStoragePool
+                {
+                    Name = name,
+                    AllDiskWithInfo = PhysicalDisks.Where(d => creationPoolParams.DisksId.Concat(creationPoolParams.HotSpareDisks ?? new List<string>()).Contains(d.Id))
+                        .Select(d => new DtoPersistStorageDisk { Id = d.Id, Name = d.Name, Serial = d.Serial, SizeBytes = d.SizeBytes, MediaType = d.MediaType, SlotNumber = d.SlotNumber, PartitionUuid = d.PartitionUuid }).ToList()
+                });
                 await UpdateStorageInfoAsync();
                 return new OperationResult<PoolIdentity, OperationStatusCode>(true, new PoolIdentity(GetPoolByName(name).Id, name, _nodeId), OperationStatusCode.Success, null);
             }
@@ -262,6 +272,7 @@ namespace LanroLia.Storage.Management.Storage.Host
                 await _hostComponent.DeleteMDPoolAsync(new DeleteMDPoolParams { MdPoolFullName = pool.Name, PhysicalDevices = disks });
             else
                 await _hostComponent.DeleteZFSPoolAsync(new DeleteZFSPoolParams { ZfsPoolFullName = pool.Name, PhysicalDevices = disks });
+            await _poolPersistProvider.RemovePool(pool.Name);
             await UpdateStorageInfoAsync();
             return new PoolIdentity(pool.Id, pool.Name, _nodeId);
         }

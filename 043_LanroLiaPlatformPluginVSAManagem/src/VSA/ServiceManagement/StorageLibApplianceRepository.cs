@@ -3,7 +3,7 @@ using System.Linq;
 using LanroLia.Common.Data.Model.Mapper;
 using LanroLia.Common.Storage;
 using LanroLia.Storage.Management.Storage;
-using DtoAppliance = LanroLia.Storage.Management.DTO.DtoAppliance;
+using DtoAppliance = LanroLia.Storage.Management.DTO.DtoStorageAppliance;
 using PlatformDtoAppliance = LanroLia.Platform.Plugin.VSAManagement.DTO.Storage.Appliance.DtoAppliance;
 
 namespace LanroLia.Platform.Plugin.VSAManagement.VSA.ServiceManagement

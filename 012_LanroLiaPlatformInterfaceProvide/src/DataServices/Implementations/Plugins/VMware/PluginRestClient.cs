@@ -130,7 +130,7 @@ namespace LanroLia.Platform.InterfaceProvider.VSAManagement.DataServices.Impleme
                     useCert
                 },
             };
-            var restClient = new RestSharp.RestClient(clientOptions, configureSerialization: s => s.UseNewtonsoftJson());
+            var restClient = new RestSharp.RestClient(clientOptions).UseNewtonsoftJson();
             restClient.AddDefaultHeader("Accept", "application/json");    // VAPI on vCenter answers by default in XML format
 
             var response = restClient.Execute(request);

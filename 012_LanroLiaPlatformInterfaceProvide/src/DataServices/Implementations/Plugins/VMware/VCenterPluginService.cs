@@ -441,7 +441,7 @@ namespace LanroLia.Platform.InterfaceProvider.VSAManagement.DataServices.Impleme
 						IEnumerable<string> dataInterfaces = null;
 
 						// Inter-appliance communication interface(s) only (exlude management iterface even if it presents:)
-						if (volumeInstance.FailoverType == MiverelFailoverType.HighAvailability)
+						if (volumeInstance.FailoverType == FailoverStrategyType.NodeMajority)
 						{
 							// 'Sync' | 'Heartbeat'
 							// 'iSCSI'
@@ -449,7 +449,7 @@ namespace LanroLia.Platform.InterfaceProvider.VSAManagement.DataServices.Impleme
 										$"'{volumeInstance.NodeId} | {volumeInstance.NodeName}'");
 							dataInterfaces = volumeInstance.Interfaces?.Where(i =>
 								(
-									(i.Type == SyncInterfaceType.Sync || i.Type == SyncInterfaceType.SyncAndISCSI) &&
+									(i.Type == SyncInterfaceType.SYNC || i.Type == SyncInterfaceType.ISCSI) &&
 									(
 										anyInterface.Contains(i.Ip) && !mnInterface.Contains(i.Ip)
 									)
@@ -463,7 +463,7 @@ namespace LanroLia.Platform.InterfaceProvider.VSAManagement.DataServices.Impleme
 										$"'{volumeInstance.NodeId} | {volumeInstance.NodeName}'");
 							dataInterfaces = volumeInstance.Interfaces?.Where(i =>
 								(
-									(i.Type == SyncInterfaceType.Heartbeat || i.Type == SyncInterfaceType.SyncAndISCSI) &&
+									(i.Type == SyncInterfaceType.HEARTBEAT || i.Type == SyncInterfaceType.ISCSI) &&
 									(
 										anyInterface.Contains(i.Ip) && !mnInterface.Contains(i.Ip)
 									)

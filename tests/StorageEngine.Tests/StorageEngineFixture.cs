@@ -1,0 +1,69 @@
+using System.Linq.Expressions;
+using System.Runtime.CompilerServices;
+using Microsoft.Extensions.Configuration;
+using LanroLia.Common.Storage;
+using LanroLia.DTO;
+using LanroLia.Storage.Management;
+
+// The host tool stand-ins take their state folder from the environment, which all tests share.
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+namespace StorageEngine.Tests;
+
+/// <summary>
+/// A fresh host (the stubs/hosttools stand-ins on PATH, state in a new folder: system disk sda, data disks
+/// sdb..sde of 10 GiB) and the storage library built by its entry, as the VSA plugin builds it.
+/// </summary>
+public abstract class StorageEngineTestBase : IDisposable
+{
+    protected const string NodeId = "node-1";
+    protected const long GiB = 1024L * 1024 * 1024;
+    protected readonly string StateFolder = Path.Combine(Path.GetTempPath(), "lanrolia-hosttools-" + Guid.NewGuid().ToString("N"));
+    protected readonly StorageParts Storage;
+
+    protected StorageEngineTestBase()
+    {
+        string tools = Path.GetFullPath(Path.Combine(SourceFolder(), "../../stubs/hosttools/bin"));
+        string path = Environment.GetEnvironmentVariable("PATH");
+        if (!path.StartsWith(tools))
+            Environment.SetEnvironmentVariable("PATH", tools + ":" + path);
+        Environment.SetEnvironmentVariable("LANROLIA_HOSTTOOLS_STATE", StateFolder);
+        IConfigurationRoot config = new ConfigurationBuilder().AddInMemoryCollection(new Dictionary<string, string>
+        {
+            ["Storage:NodeId"] = NodeId,
+            ["Storage:VolumesMountPath"] = Path.Combine(StateFolder, "volumes"),
+            ["LicenseManager:Port"] = "1"
+        }).Build();
+        Storage = StorageManagement.Create(config, new HostSettings(), new MemoryPersistStorage());
+    }
+
+    public void Dispose()
+    {
+        if (Directory.Exists(StateFolder))
+            Directory.Delete(StateFolder, true);
+    }
+
+    private static string SourceFolder([CallerFilePath] string path = "") => Path.GetDirectoryName(path);
+
+    private class HostSettings : IHostSettingsProvider
+    {
+        public string Version => "1.0";
+        public string GetHostname() => "node1";
+        public string GetHostIpAddress() => "127.0.0.1";
+    }
+
+    /// <summary>
+    /// The platform's persist storage, in memory.
+    /// </summary>
+    private class MemoryPersistStorage : IPersistStorage
+    {
+        private readonly Dictionary<string, object> _objects = new Dictionary<string, object>();
+        public void SaveObject(DtoBase dtoObject) => _objects[dtoObject.Uid] = dtoObject;
+        public void UpdateObject(DtoBase dtoObject) => _objects[dtoObject.Uid] = dtoObject;
+        public T LoadObject<T>(string dtoUid) where T : DtoBase => _objects.TryGetValue(dtoUid, out object o) ? (T)o : null;
+        public List<T> LoadObjects<T>() where T : DtoBase => _objects.Values.OfType<T>().ToList();
+        public List<T> LoadObjects<T>(Expression<Func<T, bool>> whereFilter = null, Expression<Func<T, object>> orderByAscExpression = null,
+            Expression<Func<T, object>> orderByDescExpression = null, int take = 0, int skip = 0) where T : DtoBase => LoadObjects<T>();
+        public void RemoveObject<T>(string dtoUid) where T : DtoBase => _objects.Remove(dtoUid);
+    }
+}
