@@ -36,11 +36,21 @@ namespace LanroLia.Storage.Management
             var hostStorage = CreateHostStorage(appConfig, nodeId, persistStorage);
             var licenseService = new LicenseService(new LicenseManagerFactory(appConfig.GetValue("LicenseManager:Port", DefaultLicenseManagerPort)).Create());
             var localAppliance = new LocalStorageAppliance(nodeId, hostStorage, hostStorage.HostComponent, hostSettings, licenseService, CreateHardenedRepositoryConfigurator(appConfig));
+            var miverelStorage = new MiveRel.MiveRelStorage(new MiveRel.MiverelClientFactoryProvider());
+            miverelStorage.AddStorageNode(new DtoCreationStorageNode
+            {
+                Id = nodeId, Ip = appConfig["MiveRel:Ip"] ?? "127.0.0.1", Port = appConfig.GetValue("MiveRel:Port", 0),
+                Login = appConfig["MiveRel:Login"], Password = appConfig["MiveRel:Password"]
+            }, null, null);
+            localAppliance.Iscsi = new Storage.ISCSI.ISCSIManagment(miverelStorage);
+            localAppliance.Vtl = new MiveRel.MiverelVTLDevicesManagementService(miverelStorage);
+            localAppliance.NvmfStorage = new SPDK.SpdkHostStorage(localAppliance, appConfig, licenseService, new Firewall.FirewallService(), new SPDK.UsedDiskListCache());
             var storageManager = new ApplianceStorageManager(localAppliance, new PoolLayouts(hostStorage), persistStorage);
             return new StorageParts
             {
                 StorageManager = storageManager,
-                VolumeManagementService = new VolumeManagementService(storageManager)
+                VolumeManagementService = new VolumeManagementService(storageManager),
+                VTLDevicesManagementService = localAppliance.Vtl
             };
         }
 
@@ -64,6 +74,8 @@ namespace LanroLia.Storage.Management
         public IStorageManager StorageManager { get; set; }
 
         public IVolumeManagementService VolumeManagementService { get; set; }
+
+        public Storage.Services.VTL.IVTLDevicesManagementService VTLDevicesManagementService { get; set; }
     }
 
     /// <summary>

@@ -125,7 +125,7 @@ namespace LanroLia.Platform.Plugin.VSAManagement
                 // joins never leave an "appliance added" record. If writing the entry throws, the
                 // join has already happened on the controller side, but the caller still receives
                 // a failed result from the catch block below.
-                Singleton<EventLog.EventLog>.Instance.WriteEntry(EventLog.EEventCode.AddAppliance, ctx.Metadata, ELogEventSeverity.Information, string.Format(LocalizationResources.Info.ADD_APPLIANCE, applianceWhantsToJoin.Ip));
+                Singleton<EventLog.EventLog>.Instance.WriteEntry(EEventCode.AddAppliance, ctx.Metadata, ELogEventSeverity.Information, string.Format(LocalizationResources.Info.ADD_APPLIANCE, applianceWhantsToJoin.Ip));
 
                 // The controller's join result is mapped back to the plugin-side DtoAddAppliance,
                 // so callers get the same contract type they sent in.
@@ -354,7 +354,7 @@ namespace LanroLia.Platform.Plugin.VSAManagement
 
                 // This entry is written before the device is created, so it is recorded even when
                 // the creation call below fails.
-                Singleton<EventLog.EventLog>.Instance.WriteEntry(EventLog.EEventCode.CreateVirtualVolume, context.Metadata, ELogEventSeverity.Information,
+                Singleton<EventLog.EventLog>.Instance.WriteEntry(EEventCode.CreateVirtualVolume, context.Metadata, ELogEventSeverity.Information,
                     LocalizationResources.Info.CREATE_VIRTUAL_DISK);
 
                 // The controller already returns a DtoOperationResult, so it is passed through

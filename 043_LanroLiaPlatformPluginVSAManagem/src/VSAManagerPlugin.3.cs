@@ -37,11 +37,11 @@ namespace LanroLia.Platform.Plugin.VSAManagement
 			ICommandContext commandContext = GetCommandContext(context);
 			try
 			{
-				// String.Join runs inside the try, so a null PartnerIdentifiers ends up as a
+				// String.Join runs inside the try, so a null PartnerTargetNames ends up as a
 				// failed result, not an unhandled exception.
 				Logger.DebugMethodStarted(
 					$"Remove HA partner. " +
-					$"[nodeIds: {String.Join(",", dtoDeleteHaPartnerParams.PartnerIdentifiers)}, " +
+					$"[nodeIds: {String.Join(",", dtoDeleteHaPartnerParams.PartnerTargetNames)}, " +
 					$"diskId: {dtoDeleteHaPartnerParams.DiskId}, " +
 					$"force flag: {dtoDeleteHaPartnerParams.Force}]");
 

@@ -20,6 +20,7 @@ using LanroLia.Utils;
 using LanroLia.Platform.Plugin.VSA.DTO.Widgets;
 using LanroLia.Platform.Plugin.VSAManagement.DTO.Network.Ha;
 using LanroLia.Platform.Plugin.VSAManagement.DTO.Performance;
+using DtoNodeNetwork = LanroLia.Platform.Plugin.VSAManagement.DTO.DtoNodeNetwork;
 using LocalizationResources = LanroLia.Platform.Plugin.VSAManagement.LocalizationResources;
 
 
@@ -530,7 +531,7 @@ public partial class VSAManagerPlugin : PlatformPlugin, IVSAManager
             // Power off and restart differ only in the power action they send.
             var dtoPowerState = new DtoPowerStateSettings
             {
-                PowerAction = DtoPowerAction.Shutdown
+                PowerAction = DtoPowerAction.Off
             };
 
             // Any failure to power off must surface as an exception, because no result from
@@ -562,7 +563,7 @@ public partial class VSAManagerPlugin : PlatformPlugin, IVSAManager
         {
             var dtoPowerState = new DtoPowerStateSettings
             {
-                PowerAction = DtoPowerAction.Reboot
+                PowerAction = DtoPowerAction.Reset
             };
 
             _frontController.ChangePowerState(hostId, dtoPowerState, commandContext);

@@ -130,7 +130,7 @@ namespace LanroLia.Platform.Plugin.VSAManagement
                 // The event-log entry is written before the user is created. The entry is
                 // therefore recorded even when CreateUserAsync fails and the handler returns an
                 // unsuccessful result.
-                Singleton<EventLog.EventLog>.Instance.WriteEntry(EventLog.EEventCode.CreateUser, context.Metadata, ELogEventSeverity.Info, Info.CREATE_USER);
+                Singleton<EventLog.EventLog>.Instance.WriteEntry(EEventCode.CreateUser, context.Metadata, ELogEventSeverity.Info, LocalizationResources.Info.CREATE_USER);
                 var userIdentity = _frontController.CreateUserAsync(creationContext, operationContext).GetAwaiter().GetResult();
                 // This handler returns through Complete and passes only the identity, not
                 // GetReturnReferenceValue(context.Metadata). Its success result differs in shape
@@ -249,7 +249,7 @@ namespace LanroLia.Platform.Plugin.VSAManagement
         {
             // Only the caller may edit their own account. An edit aimed at any other user id is
             // rejected before a command context is built and before anything is logged.
-            if (context.Metadata.CallerID.User.Id != editContext.UserIdentity.Id)
+            if (context.Metadata.CallerID.ToString() != editContext.UserIdentity.Id)
             {
                 // This rejection returns a localized permissions message rather than an exception
                 // message. Nothing is logged on this path.

@@ -634,7 +634,7 @@ namespace LanroLia.Platform.Plugin.VSAManagement
                                         // With this setting, a null source collection maps to null
                                         // rather than to an empty collection.
                                         cfg.AllowNullCollections = true;
-                                    }, NullLoggerFactory.Instance));
+                                    }));
         }
 
         private bool GetReturnReferenceValue(ICommandMetadata commandMetadata)

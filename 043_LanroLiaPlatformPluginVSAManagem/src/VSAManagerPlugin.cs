@@ -315,7 +315,7 @@ namespace LanroLia.Platform.Plugin.VSAManagement
                 // The event-log entry is written before the edit runs, so it is recorded even when
                 // the edit then fails.
                 Singleton<Plugin.VSAManagement.EventLog.EventLog>.Instance.WriteEntry(EEventCode.EditPool, context.Metadata, ELogEventSeverity.Info,
-                    Info.EDIT_POOL);
+                    LocalizationResources.Info.EDIT_POOL);
 
                 var opResult = _frontController.EditPoolAsync(_componentsModelMapper.Map<Storage.Management.DTO.EditingPoolParams>(dtoEditingPoolParams), commandContext).GetAwaiter();
                 return opResult.GetResult();
@@ -341,7 +341,7 @@ namespace LanroLia.Platform.Plugin.VSAManagement
 
                 // As in EditPool, the entry is logged before the rebuild starts, whatever its
                 // outcome.
-                Singleton<Plugin.VSAManagement.EventLog.EventLog>.Instance.WriteEntry(EEventCode.EditPool, context.Metadata, ELogEventSeverity.Info, Info.REBUILD_POOL);
+                Singleton<Plugin.VSAManagement.EventLog.EventLog>.Instance.WriteEntry(EEventCode.EditPool, context.Metadata, ELogEventSeverity.Info, LocalizationResources.Info.REBUILD_POOL);
 
                 var opResult = _frontController.RebuildPoolAsync(_componentsModelMapper.Map<Storage.Management.DTO.RebuildPoolParams>(dtoRebuildPoolParams), commandContext).GetAwaiter();
                 return opResult.GetResult();
@@ -569,7 +569,7 @@ namespace LanroLia.Platform.Plugin.VSAManagement
                     // entity_name is replaced on each pass so the entry names the right appliance.
                     // After the loop the metadata keeps the last IP.
                     commandContext.Metadata.TryChangeData("entity_name", addedHostsIp);
-                    Singleton<Plugin.VSAManagement.EventLog.EventLog>.Instance.WriteEntry(EEventCode.AddAppliance, commandContext.Metadata, ELogEventSeverity.Info, string.Format(Info.ADD_APPLIANCE, addedHostsIp));
+                    Singleton<Plugin.VSAManagement.EventLog.EventLog>.Instance.WriteEntry(EEventCode.AddAppliance, commandContext.Metadata, ELogEventSeverity.Info, string.Format(LocalizationResources.Info.ADD_APPLIANCE, addedHostsIp));
                 }
                 Logger.DebugMethodFinished("AddStorageAppliance");
                 // Success carries no payload. The added IPs are reported only through the event

@@ -1,7 +1,9 @@
 using System.Text;
-using LanroLia.Storage.Management.DTO;
-using LanroLia.Storage.Management.Firewall;
-using LanroLia.Storage.Management.LicenseManager;
+using System.Linq.Expressions;
+using LanroLia.Common.Storage;
+using LanroLia.DTO;
+using LanroLia.Storage.Management;
+using LanroLia.Storage.Management.Interfaces;
 using LanroLia.Storage.Management.NetworkManagement.RDMA;
 using LanroLia.Storage.Management.SPDK;
 using LanroLia.Storage.Management.Storage;
@@ -12,7 +14,7 @@ using Xunit;
 namespace Spdk.Tests;
 
 /// <summary>
-/// The NVMe-oF jobs of the SPDK host storage, as the storage appliance calls them, with the licence
+/// The NVMe-oF jobs of the local appliance as the storage library builds it, with the licence
 /// service stand-in (which refuses every licence) and the SPDK settings file and RDMA script stand-ins.
 /// </summary>
 public class SpdkJobsTests
@@ -28,12 +30,18 @@ public class SpdkJobsTests
         return path;
     }
 
-    private static SpdkHostStorage CreateHostStorage(string settingsPath, LicenseService licenseService)
+    /// <summary>
+    /// The local appliance as the storage library's entry builds it for the VSA plugin.
+    /// </summary>
+    private static IStorageAppliance CreateAppliance(string settingsPath)
     {
-        var config = new ConfigurationBuilder()
-            .AddInMemoryCollection(new Dictionary<string, string> { ["NvmfTarget:SettingsPath"] = settingsPath })
-            .Build();
-        return new SpdkHostStorage(null, config, licenseService, new FirewallService(), new UsedDiskListCache());
+        var config = new ConfigurationBuilder().AddInMemoryCollection(new Dictionary<string, string>
+        {
+            ["Storage:NodeId"] = "node-1",
+            ["LicenseManager:Port"] = LicensePort.ToString(),
+            ["NvmfTarget:SettingsPath"] = settingsPath
+        }).Build();
+        return StorageManagement.Create(config, new HostSettings(), new MemoryPersistStorage()).StorageManager.LocalStorageAppliance;
     }
 
     [Fact]
@@ -41,10 +49,9 @@ public class SpdkJobsTests
     {
         var licenseServer = LicenseServiceStandIn.Program.Build(LicensePort);
         await licenseServer.StartAsync();
-        var licenseService = new LicenseService(new LicenseManagerProvider(LicensePort));
-        var storage = CreateHostStorage(CopySettingsFile(), licenseService);
+        var storage = CreateAppliance(CopySettingsFile());
 
-        var activation = licenseService.ActivateLicense(new LicenseUpload { Body = new MemoryStream(Encoding.UTF8.GetBytes("licence")) });
+        var activation = storage.ActivateLicense(new LicenseUpload { Body = new MemoryStream(Encoding.UTF8.GetBytes("licence")) }, null);
         await licenseServer.StopAsync();
 
         Assert.False(activation.Success);
@@ -52,11 +59,11 @@ public class SpdkJobsTests
         {
             () => storage.CreateSimpleNvmfVirtualDiskAsync(new NvmfVirtualVolumeCreationParams { VolumeId = "lvs/v1", Name = "disk1", Ip = "127.0.0.1", Port = 4420 }, null),
             () => storage.CreateHaNvmfVirtualDisk(new HaNvmfVirtualVolumeCreationParams { Name = "ha1", Nodes = { new NvmfVirtualVolumeNode(), new NvmfVirtualVolumeNode() } }, null),
-            () => storage.CreateHaPartnerDeviceAsync(new NvmfHaDeviceCreationParams { LocalCreationConfig = new NvmfVirtualVolumeNode() }, null),
+            () => storage.CreateNvmfHaPartnerDeviceAsync(new NvmfHaDeviceCreationParams { LocalCreationConfig = new NvmfVirtualVolumeNode() }, null),
             () => storage.RemoveHaNvmfPartnerDeviceAsync(new NvmfHaPartnerDeletionParams { Nqn = "nqn.2016-06.io.spdk:ha1" }, null),
             () => storage.ChangeNvmfHaCommunicationChannelsAsync(new HaCommunicationChannelsConfig(), null),
             () => storage.ChangeSpdkSettingsAsync(new SpdkSettings()),
-            () => storage.PrepareSpdkEnvironmentAsync(),
+            () => storage.PrepareSpdkEnvironmentAsync(null),
         };
         foreach (var job in jobs)
         {
@@ -68,9 +75,9 @@ public class SpdkJobsTests
     [Fact]
     public async Task GetSpdkSettings_AnswersFromTheSettingsFile()
     {
-        var storage = CreateHostStorage(CopySettingsFile(), new LicenseService(new LicenseManagerProvider(LicensePort)));
+        var storage = CreateAppliance(CopySettingsFile());
 
-        SpdkSettings settings = await storage.GetSpdkSettings();
+        SpdkSettings settings = await storage.GetSpdkSettingsAsync();
 
         Assert.Equal(2048, settings.AllocatedMemoryMb);
         Assert.Equal("0xF", settings.CpuMask);
@@ -98,5 +105,24 @@ public class SpdkJobsTests
         var error = await Assert.ThrowsAsync<InvalidOperationException>(provider.GetRdmaSupportAsync);
         Assert.Contains("missing", error.Message);
         Environment.SetEnvironmentVariable("LANROLIA_SYSFS_NET", null);
+    }
+
+    private class HostSettings : IHostSettingsProvider
+    {
+        public string Version => "1.0";
+        public string GetHostname() => "node1";
+        public string GetHostIpAddress() => "127.0.0.1";
+    }
+
+    private class MemoryPersistStorage : IPersistStorage
+    {
+        private readonly Dictionary<string, object> _objects = new Dictionary<string, object>();
+        public void SaveObject(DtoBase dtoObject) => _objects[dtoObject.Uid] = dtoObject;
+        public void UpdateObject(DtoBase dtoObject) => _objects[dtoObject.Uid] = dtoObject;
+        public T LoadObject<T>(string dtoUid) where T : DtoBase => _objects.TryGetValue(dtoUid, out object o) ? (T)o : null;
+        public List<T> LoadObjects<T>() where T : DtoBase => _objects.Values.OfType<T>().ToList();
+        public List<T> LoadObjects<T>(Expression<Func<T, bool>> whereFilter = null, Expression<Func<T, object>> orderByAscExpression = null,
+            Expression<Func<T, object>> orderByDescExpression = null, int take = 0, int skip = 0) where T : DtoBase => LoadObjects<T>();
+        public void RemoveObject<T>(string dtoUid) where T : DtoBase => _objects.Remove(dtoUid);
     }
 }

@@ -32,7 +32,9 @@ public abstract class StorageEngineTestBase : IDisposable
         {
             ["Storage:NodeId"] = NodeId,
             ["Storage:VolumesMountPath"] = Path.Combine(StateFolder, "volumes"),
-            ["LicenseManager:Port"] = "1"
+            ["LicenseManager:Port"] = "1",
+            ["MiveRel:Login"] = "root",
+            ["MiveRel:Password"] = "pw"
         }).Build();
         Storage = StorageManagement.Create(config, new HostSettings(), new MemoryPersistStorage());
     }

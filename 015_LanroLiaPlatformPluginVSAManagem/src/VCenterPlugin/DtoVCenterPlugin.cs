@@ -36,12 +36,14 @@ namespace LanroLia.Platform.Plugin.VSAManagement.DTO.VCenterPlugin
 
         public string VCenterFQDN { get; set; }
 
+        public string[] VCenterAltIP { get; set; }
+
         public bool VCenterPreferFqdn { get; set; }
 
         public string VCenterPluginUrl { get; set; }
     }
 
-    public class DtoVCenterPluginIntegrationInfo
+    public class DtoVCenterPluginIntegrationInfo : DtoBase
     {
         public bool PluginEnabled { get; set; }
 
@@ -56,7 +58,7 @@ namespace LanroLia.Platform.Plugin.VSAManagement.DTO.VCenterPlugin
         public DtoVCenterPluginInfo PluginInfo { get; set; }
     }
 
-    public class DtoVCenterPluginResponse
+    public class DtoVCenterPluginResponse : DtoBase
     {
         public HttpStatusCode StatusCode { get; set; }
 
@@ -172,7 +174,7 @@ namespace LanroLia.Platform.Plugin.VSAManagement.DTO.VCenterPlugin
     /// <summary>
     /// Result of the VMFS acceptance test; Status 0 is success (values as DatastoreCreateValidationStatus).
     /// </summary>
-    public class DtoDatastoreCreateValidation
+    public class DtoDatastoreCreateValidation : DtoBase
     {
         public int Status { get; set; }
 

@@ -55,7 +55,7 @@ internal class LocalHostComponent : IHostComponent
     public async Task<string[]> GetLoggedUsersInDirectoryAsync(string directoryPath) =>
         (await RunAsync($"lsof -t +D '{directoryPath}' 2>/dev/null | xargs -r ps -o user= -p | sort -u || true")).Split('\n', StringSplitOptions.RemoveEmptyEntries);
 
-    public Task<string> GetPhysicalDiskAsync() => RunAsync("lsblk -J -b -O");
+    public Task<string> GetPhysicalDiskAsync() => RunAsync("lsblk -J -b -o NAME,KNAME,MAJ:MIN,FSTYPE,PATH,MOUNTPOINT,LABEL,UUID,RO,RM,MODEL,SERIAL,SIZE,STATE,OWNER,GROUP,MODE,HCTL,TYPE,TRAN,ROTA,PARTUUID");
     public Task<string> GetNVMeDiskAsync() => RunAsync("nvme list -o json");
     public Task<string> GetNVMeStateAsync() => RunAsync("nvme list-subsys 2>/dev/null | grep -o '[^ ]*nvme[0-9]*n[0-9]* [a-z]*$' | sed 's/^/- - /' || true");
     public Task<string> GetMDPoolAsync() => RunAsync("mdadm --detail --scan");

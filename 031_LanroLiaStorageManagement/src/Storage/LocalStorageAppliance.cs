@@ -7,6 +7,7 @@ using LanroLia.Storage.Management.DTO.ApplianceConfiguration;
 using LanroLia.Storage.Management.HostComponent;
 using LanroLia.Storage.Management.Interfaces;
 using LanroLia.Storage.Management.LicenseManager;
+using LanroLia.Storage.Management.LocalizationResources;
 using LanroLia.Storage.Management.NetworkManagement;
 using LanroLia.Storage.Management.NetworkManagement.RDMA;
 using LanroLia.Storage.Management.SPDK;
@@ -18,10 +19,10 @@ using MiveRel.Service.Client.Common.Types;
 namespace LanroLia.Storage.Management.Storage
 {
     /// <summary>
-    /// The appliance this service runs on: its licence from the licence service, and its physical disks, pools and
-    /// volumes from the host storage. Virtual disks, VTL, SPDK, locks and the node network are served by the
-    /// engines of the storage service and the network manager; until those are attached the calls fail with
-    /// EngineNotAttached.
+    /// The appliance this service runs on: its licence from the licence service, its physical disks, pools and
+    /// volumes from the host storage, iSCSI/HA virtual disks and VTL from the storage service engine and NVMe-oF
+    /// from the SPDK engine (both set by the entry). Partner nodes, locks, alerts and the node network belong to
+    /// the VSA plugin and the network manager; those calls fail with EngineNotAttached.
     /// </summary>
     internal class LocalStorageAppliance : IStorageAppliance
     {
@@ -157,49 +158,94 @@ namespace LanroLia.Storage.Management.Storage
         public Task<DtoStorageVirtualDiskAvailabilityData> GetVirtualDiskAvailabilityDataAsync(ICommandContext context) =>
             Task.FromResult(new DtoStorageVirtualDiskAvailabilityData());
         public Task<List<StorageVirtualVolume>> GetVirtualVolumes(ICommandContext context) => GetVirtualVolumes(false, context);
-        public Task<List<StorageVirtualVolume>> GetVirtualVolumes(bool needCheckMissingLun, ICommandContext context) => Task.FromResult(_hostStorage.VirtualVolumes.ToList());
+        public Task<List<StorageVirtualVolume>> GetVirtualVolumes(bool needCheckMissingLun, ICommandContext context) => Task.Run(() =>
+        {
+            var volumes = _hostStorage.VirtualVolumes.ToList();
+            if (Iscsi != null)
+            {
+                Iscsi.MiverelStorage.UpdateStorageInfo(context?.CancelToken ?? default);
+                volumes.AddRange(Iscsi.VirtualDisks.SelectMany(d => d.Appliances.Where(a => a.ApplianceId == Id).Select(a => new StorageVirtualVolume
+                {
+                    NodeId = Id, NodeName = HostName, Id = a.VirtualDiskId, VolumeName = a.VolumeName, IscsiLun = a.IscsiLun,
+                    Capacity = (long)a.SizeBytes, SerialId = a.SerialId, Appliances = d.Appliances,
+                    Availability = d.Appliances.Count > 1 ? AvailabilityType.HighlyAvailable : AvailabilityType.Simple
+                })));
+            }
+
+            return volumes;
+        });
 
         public void RemoveStorageNode(string nodeId, ICommandContext context) => throw NotAttached();
         public Task<StorageVirtualVolume> CreateSimpleVirtualDiskAsync(string nodeId, HAVirtualDiskCreationParams createParams, ICommandContext context) =>
-            _hostStorage.CreateSimpleVirtualDiskAsync(nodeId, createParams, context);
-        public void SyncHaDevice(DtoHaSynchronizationParams syncParams, ICommandContext context) => throw NotAttached();
-        public void MarkSynchronized(DtoHaSynchronizationParams syncParams, ICommandContext context) => throw NotAttached();
-        public void EditHaSynchronizationPriority(DtoEditHaSyncPriority editParams) => throw NotAttached();
+            ISCSI.CreateSimpleVirtualDisk(nodeId, createParams, context);
+        public void SyncHaDevice(DtoHaSynchronizationParams syncParams, ICommandContext context) => ISCSI.SyncHaDevice(syncParams, context);
+        public void MarkSynchronized(DtoHaSynchronizationParams syncParams, ICommandContext context) => ISCSI.MarkSynchronized(syncParams, context);
+        public void EditHaSynchronizationPriority(DtoEditHaSyncPriority editParams) => ISCSI.EditHaSynchronizationPriority(editParams);
         public Task CreateSimpleNvmfVirtualDiskAsync(NvmfVirtualVolumeCreationParams creationParams, ICommandContext context) =>
-            _hostStorage.CreateSimpleNvmfVirtualDiskAsync(creationParams, context);
-        public Task CreateHaNvmfVirtualDisk(HaNvmfVirtualVolumeCreationParams creationParams, ICommandContext context) => _hostStorage.CreateHaNvmfVirtualDisk(creationParams, context);
-        public Task CreateNvmfHaPartnerDeviceAsync(NvmfHaDeviceCreationParams haDeviceParams, ICommandContext context) => _hostStorage.CreateHaPartnerDeviceAsync(haDeviceParams, context);
+            Nvmf.CreateSimpleNvmfVirtualDiskAsync(creationParams, context);
+        public Task CreateHaNvmfVirtualDisk(HaNvmfVirtualVolumeCreationParams creationParams, ICommandContext context) => Nvmf.CreateHaNvmfVirtualDisk(creationParams, context);
+        public Task CreateNvmfHaPartnerDeviceAsync(NvmfHaDeviceCreationParams haDeviceParams, ICommandContext context) => Nvmf.CreateHaPartnerDeviceAsync(haDeviceParams, context);
         public Task RemoveHaNvmfPartnerDeviceAsync(NvmfHaPartnerDeletionParams partnerDeletionParams, ICommandContext context) =>
-            _hostStorage.RemoveHaNvmfPartnerDeviceAsync(partnerDeletionParams, context);
-        public Task SwitchMaintenanceModeAsync(DtoEditMaintenanceMode editParams) => throw NotAttached();
-        public Task<DtoAddPartnerResultInfo> AddHaPartnerAsync(DtoAddHaPartnerParams addParams, MiverelStorageNodeParam[] targetNodes, StorageVirtualVolume device, ICommandContext context) => throw NotAttached();
-        public Task RemoveHaPartnerAsync(DtoDeleteHaPartnerParams deleteParams, StorageVirtualVolume virtualDisk, ICommandContext context) => throw NotAttached();
-        public Task CreateHaVirtualDiskAsync(HAVirtualDiskCreationParams createParams, List<MiverelStorageNodeParam> targetNodes, ICommandContext context) =>
-            _hostStorage.CreateHaVirtualDiskAsync(createParams, targetNodes, context);
+            Nvmf.RemoveHaNvmfPartnerDeviceAsync(partnerDeletionParams, context);
+        public Task SwitchMaintenanceModeAsync(DtoEditMaintenanceMode editParams) => ISCSI.SwitchMaintenanceModeAsync(editParams);
+
+        public async Task<DtoAddPartnerResultInfo> AddHaPartnerAsync(DtoAddHaPartnerParams addParams, MiverelStorageNodeParam[] targetNodes, StorageVirtualVolume device, ICommandContext context)
+        {
+            await CheckHaLicenseAsync();
+            return await ISCSI.AddHaPartnerAsync(addParams, targetNodes, device, context);
+        }
+
+        public Task RemoveHaPartnerAsync(DtoDeleteHaPartnerParams deleteParams, StorageVirtualVolume virtualDisk, ICommandContext context) =>
+            ISCSI.RemoveHaPartnerAsync(deleteParams, virtualDisk, context);
+
+        public async Task CreateHaVirtualDiskAsync(HAVirtualDiskCreationParams createParams, List<MiverelStorageNodeParam> targetNodes, ICommandContext context)
+        {
+            await CheckHaLicenseAsync();
+            await ISCSI.CreateHaVirtualDiskAsync(createParams, targetNodes, context);
+        }
+
+        private async Task CheckHaLicenseAsync()
+        {
+            if (!await IsHaLicensedAsync())
+                throw new InvalidOperationException(string.Format(Error.ERR_MSG_LICENSE_HAVENOT_HA_FLAG, HostName));
+        }
+
         public Task<MiverelOperationResult> DeleteVirtualVolumeAsync(string nodeId, VirtualVolumeDeleteParams deleteParams, ICommandContext context) =>
-            _hostStorage.DeleteVirtualVolumeAsync(nodeId, deleteParams, context);
-        public Task<bool> ChangeDiskSizeAsync(VirtualVolumeEditParams virtualVolumeEditParams, ICommandContext context) => throw NotAttached();
+            ISCSI.DeleteVirtualVolume(nodeId, deleteParams, context);
+        public Task<bool> ChangeDiskSizeAsync(VirtualVolumeEditParams virtualVolumeEditParams, ICommandContext context) => ISCSI.ChangeDiskSizeAsync(virtualVolumeEditParams, context);
         public Task ChangeHaCommunicationChannelsAsync(string virtualVolumeId, IEnumerable<IscsiHaCommunicationChannelsConfig> channelsConfigs, ICommandContext context) => throw NotAttached();
         public Task ChangeNvmfHaCommunicationChannelsAsync(HaCommunicationChannelsConfig haCommunicationChannelsConfig, ICommandContext context) =>
-            _hostStorage.ChangeNvmfHaCommunicationChannelsAsync(haCommunicationChannelsConfig, context);
+            Nvmf.ChangeNvmfHaCommunicationChannelsAsync(haCommunicationChannelsConfig, context);
         public Task ChangePartnerHaChannelsAsync(PartnerHaCommunicationChannelsConfig haCommunicationChannelsConfig, ICommandContext context) =>
-            _hostStorage.ChangePartnerHaChannelsAsync(haCommunicationChannelsConfig);
-        public Task<DtoOperationResult> ChangeAccessRightsAsync(ChangeAccessRightsParams changeAccessRightsParams, ICommandContext context) => throw NotAttached();
+            Nvmf.ChangePartnerHaChannelsAsync(haCommunicationChannelsConfig);
+
+        public Task<DtoOperationResult> ChangeAccessRightsAsync(ChangeAccessRightsParams changeAccessRightsParams, ICommandContext context)
+        {
+            ISCSI.ChangeAccessRightsAsync(changeAccessRightsParams, context);
+            return Task.FromResult(new DtoOperationResult(true, string.Empty));
+        }
         public Task<DtoOperationResult> ChangeHaSyncStrategyAsync(DtoStorageChangeSyncStrategyParams changeParams, ICommandContext context) => throw NotAttached();
         public Task DeleteApplianceAsync(DtoDeleteAppliance data, ICommandContext context) => throw NotAttached();
         public Task AddStorageApplianceAsync(DtoApplianceCredentials credentials, ICommandContext context) => throw NotAttached();
         public Task ChangeSshServiceStateAsync(bool serviceState, ICommandContext context) => throw NotAttached();
-        public Task<SpdkSettings> GetSpdkSettingsAsync() => _hostStorage.GetSpdkSettings();
-        public Task<SpdkSettings> ChangeSpdkSettingsAsync(SpdkSettings settings) => _hostStorage.ChangeSpdkSettingsAsync(settings);
-        public Task PrepareSpdkEnvironmentAsync(ICommandContext context) => _hostStorage.PrepareSpdkEnvironmentAsync();
+        public Task<SpdkSettings> GetSpdkSettingsAsync() => Nvmf.GetSpdkSettings();
+        public Task<SpdkSettings> ChangeSpdkSettingsAsync(SpdkSettings settings) => Nvmf.ChangeSpdkSettingsAsync(settings);
+        public Task PrepareSpdkEnvironmentAsync(ICommandContext context) => Nvmf.PrepareSpdkEnvironmentAsync();
         public Task<IEnumerable<DtoStorageAlert>> GetAlerts(ICommandContext context) => throw NotAttached();
-        public Task<List<DtoStorageVTLDevice>> GetVTLDevices(ICommandContext context) => throw NotAttached();
-        public Task AddVtlTapeAsync(string vtlId, DTO.VTL.DtoAddVTLTapeParams addVTLTapeParams, ICommandContext context) => throw NotAttached();
-        public Task CreateVTLDeviceAsync(DTO.VTL.DtoCreateVTLDeviceParams createVTLDeviceParams, ICommandContext context) => throw NotAttached();
-        public Task DeleteVTLDeviceAsync(DTO.VTL.DtoDeleteVTLDeviceParams deleteVTLDeviceParams, ICommandContext context) => throw NotAttached();
-        public Task WriteProtectOfTapesAsync(DTO.VTL.DtoStorageWriteProtectTapeParams writeProtectTapeParams, ICommandContext context) => throw NotAttached();
-        public Task MoveVTLTapesAsync(DTO.VTL.DtoStorageMoveVTLTapeParams moveVTLTapeParams, ICommandContext context) => throw NotAttached();
-        public Task DeleteVtlTapesAsync(DTO.VTL.DtoStorageDeleteVtlTapesParams deleteVtlTapesParams, ICommandContext context) => throw NotAttached();
+        public async Task<List<DtoStorageVTLDevice>> GetVTLDevices(ICommandContext context) => await (await LicensedVtl()).GetVTLDevicesAsync(Id, context);
+        public async Task AddVtlTapeAsync(string vtlId, DTO.VTL.DtoAddVTLTapeParams addVTLTapeParams, ICommandContext context) => await (await LicensedVtl()).AddVtlTapeAsync(vtlId, Id, addVTLTapeParams, context);
+        public async Task CreateVTLDeviceAsync(DTO.VTL.DtoCreateVTLDeviceParams createVTLDeviceParams, ICommandContext context) => await (await LicensedVtl()).CreateVTLDeviceAsync(createVTLDeviceParams, context);
+        public async Task DeleteVTLDeviceAsync(DTO.VTL.DtoDeleteVTLDeviceParams deleteVTLDeviceParams, ICommandContext context) => await (await LicensedVtl()).DeleteVTLDeviceAsync(deleteVTLDeviceParams, context);
+        public async Task WriteProtectOfTapesAsync(DTO.VTL.DtoStorageWriteProtectTapeParams writeProtectTapeParams, ICommandContext context) => await (await LicensedVtl()).WriteProtectOfTapesAsync(writeProtectTapeParams, context);
+        public async Task MoveVTLTapesAsync(DTO.VTL.DtoStorageMoveVTLTapeParams moveVTLTapeParams, ICommandContext context) => await (await LicensedVtl()).MoveVTLTapesAsync(moveVTLTapeParams, context);
+        public async Task DeleteVtlTapesAsync(DTO.VTL.DtoStorageDeleteVtlTapesParams deleteVtlTapesParams, ICommandContext context) => await (await LicensedVtl()).DeleteVtlTapesAsync(deleteVtlTapesParams, context);
+
+        private async Task<Storage.Services.VTL.IVTLDevicesManagementService> LicensedVtl()
+        {
+            if (!await IsLicensedAsync())
+                throw new InvalidOperationException(Error.ERR_MSG_LICENSE_IS_NOT_INSTALLED);
+            return Vtl ?? throw NotAttached();
+        }
         public Task<DtoApplianceConfiguration> GetApplianceConfiguration() => _hostStorage.GetApplianceConfiguration();
         public void ImportApplianceConfiguration(DtoApplianceConfiguration configuration) => _hostStorage.ImportApplianceConfiguration(configuration);
         public Task<LockIdentity> AcquireLockAsync(LockDescriptor lockDescriptor, ICommandContext context = null) => throw NotAttached();
@@ -210,6 +256,15 @@ namespace LanroLia.Storage.Management.Storage
         public Task ChangeNodeNetworkAdapterSettingsAsync(NodeNetworkAdapterSettings settings, ICommandContext context) => throw NotAttached();
         public void ChangeHostNetwokrSettings(string newHostName, ICommandContext context) => throw NotAttached();
         public void ChangeAdapterRole(string adapterId, DtoNetworkAdapterRoleType role) => throw NotAttached();
+
+        /// <summary>
+        /// The engines of the storage service (iSCSI and HA devices, VTL) and of NVMe-oF (SPDK), set by the entry.
+        /// </summary>
+        internal ISCSI.IISCSIManagment Iscsi { get; set; }
+        internal Storage.Services.VTL.IVTLDevicesManagementService Vtl { get; set; }
+        internal IHostStorage NvmfStorage { get; set; }
+        private ISCSI.IISCSIManagment ISCSI => Iscsi ?? throw NotAttached();
+        private IHostStorage Nvmf => NvmfStorage ?? throw NotAttached();
 
         private static InvalidOperationException NotAttached() => new InvalidOperationException(EngineNotAttached);
     }

@@ -51,5 +51,6 @@ namespace LanroLia.Platform.Plugin.VSAManagement
         FileSharesSMBUserRemovingFailed,
         FileSharesSMBUserChanged,
         FileSharesSMBUserChangeFailed,
+        EditVirtualVolume,
     }
 }

@@ -17,12 +17,14 @@ using LanroLia.Platform.Plugin.VSAManagement.UserManagement.AccessManagement.Int
 using LanroLia.Platform.Plugin.VSAManagement.VSA.NetworkManagement;
 using LanroLia.Storage.Management;
 using LanroLia.Utils;
+using LanroLia.Utils.Linux;
 using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Runtime.Serialization;
 using System.Threading.Tasks;
 using VSAFileShareModels = RENVITEC.InterfaceProvider.Rest.Api.Models.FileServices;
+using HostnameChangedArgs = LanroLia.Storage.Management.NetworkManagement.Interfaces.HostnameChangedArgs;
 
 namespace LanroLia.Platform.Plugin.VSAManagement.FileSharesManagement
 {
@@ -642,7 +644,7 @@ namespace LanroLia.Platform.Plugin.VSAManagement.FileSharesManagement
                          ?? throw new FileShareManagerException(DtoFileShareFinal.INTERNAL_ERROR, ERR_NO_VALID_OUTPUT);
             // Any status other than COMPLETED is treated as failure even if the process exit code
             // was zero; the script's JSON status, not the exit code, decides the outcome.
-            if (status.Status != ShellStatus.COMPLETED)
+            if (status.Status != ShellStatus.Completed)
             { //get error info
                 try
                 {
@@ -1293,7 +1295,7 @@ namespace LanroLia.Platform.Plugin.VSAManagement.FileSharesManagement
                 }
                 else
                 {
-                    //local shares to DtoFileShareInfo with DtoFileShareState.UNKNOWN
+                    //local shares to DtoFileShareInfo with DtoFileShareState.Unmanaged
                     localSharesCache.Locals.ForEach(local =>
                     {
                         DtoFileShareInfo info = null;
@@ -1309,7 +1311,7 @@ namespace LanroLia.Platform.Plugin.VSAManagement.FileSharesManagement
                         if (info == null)
                             return;
 
-                        info.FileShareState = DtoFileShareState.UNKNOWN;
+                        info.FileShareState = DtoFileShareState.Unmanaged;
                         cachedInfo.Add(info);
                     });
                 }
@@ -1384,7 +1386,7 @@ namespace LanroLia.Platform.Plugin.VSAManagement.FileSharesManagement
                     if (persisted.State == PluginPersist.Entities.DtoPersistFileShareState.RESERVED ||
                         persisted.State == PluginPersist.Entities.DtoPersistFileShareState.CREATING)
                     {
-                        info.FileShareState = DtoFileShareState.MISSING;
+                        info.FileShareState = DtoFileShareState.Missing;
                     }
 
                     info.NodeId = _storageManager.LocalStorageAppliance.Id;

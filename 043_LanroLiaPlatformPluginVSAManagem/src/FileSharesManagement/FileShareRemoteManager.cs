@@ -371,7 +371,7 @@ namespace LanroLia.Platform.Plugin.VSAManagement.FileSharesManagement
             // and turned into null. The caller then reports it as an unknown node.
             try
             {
-                var node = _storageManager[_remoteId];
+                var node = _storageManager.StorageAppliances[_remoteId];
 
                 var clientContext = context.GetUserContext();
 

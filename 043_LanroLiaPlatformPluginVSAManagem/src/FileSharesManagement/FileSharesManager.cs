@@ -69,7 +69,7 @@ namespace LanroLia.Platform.Plugin.VSAManagement.FileSharesManagement {
             _mapper = new ComponentsModelMapper().BindAutoMappers(new MapperConfiguration(cfg => {
                 cfg.AddProfile<FileSharesManagerMappingProfile>();
                 cfg.AllowNullCollections = true;
-            }, NullLoggerFactory.Instance));
+            }));
 
             // The local node's manager is created here so its add/remove events are forwarded for
             // the lifetime of this object; GetNodeManager throws if the local appliance id is not

@@ -656,5 +656,204 @@ namespace LanroLia.Platform.Plugin.VSAManagement.LocalizationResources {
                 return ResourceManager.GetString("ERR_MSG_VOLUME_NOT_MOUNT", resourceCulture);
             }
         }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to The hardware platform does not match..
+        /// </summary>
+        internal static string ERR_MSG_HARDWARE_NODES_MISTMATCH {
+            get {
+                return ResourceManager.GetString("ERR_MSG_HARDWARE_NODES_MISTMATCH", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Network adapter(s) {0} and {1} have the same IP address..
+        /// </summary>
+        internal static string ERR_MSG_HA_ADAPTERS_HAVE_SAME_IP {
+            get {
+                return ResourceManager.GetString("ERR_MSG_HA_ADAPTERS_HAVE_SAME_IP", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Address {0} already used for local HA channel..
+        /// </summary>
+        internal static string ERR_MSG_HA_ADAPTER_IP_IN_USE {
+            get {
+                return ResourceManager.GetString("ERR_MSG_HA_ADAPTER_IP_IN_USE", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to High replication network latency. The NIC {0} detected ping on replication partner address {2} is {0} ms..
+        /// </summary>
+        internal static string ERR_MSG_HA_HIGH_REPLICATION_NETWORK_LATENCY {
+            get {
+                return ResourceManager.GetString("ERR_MSG_HA_HIGH_REPLICATION_NETWORK_LATENCY", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Network adapters (NICs) {0} and {1} have differend link speeds..
+        /// </summary>
+        internal static string ERR_MSG_HA_NETWORK_DIFFERENT_BANDWIDTHS {
+            get {
+                return ResourceManager.GetString("ERR_MSG_HA_NETWORK_DIFFERENT_BANDWIDTHS", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Data network adapters {0} and {1} have different MTU sizes.
+        ///For optimized network performance please configure the same MTU on all data interconnect NICs..
+        /// </summary>
+        internal static string ERR_MSG_HA_NETWORK_DIFFERENT_MTU {
+            get {
+                return ResourceManager.GetString("ERR_MSG_HA_NETWORK_DIFFERENT_MTU", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Replica adapter(s) {0} and {1} have different netmasks..
+        /// </summary>
+        internal static string ERR_MSG_HA_NETWORK_DIFFERENT_SUBNETS {
+            get {
+                return ResourceManager.GetString("ERR_MSG_HA_NETWORK_DIFFERENT_SUBNETS", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Cannot validate the server. Check data interconnect NIC configuration and cross firewall rules..
+        /// </summary>
+        internal static string ERR_MSG_HA_NETWORK_GET_PARTNER_DATA_ERROR {
+            get {
+                return ResourceManager.GetString("ERR_MSG_HA_NETWORK_GET_PARTNER_DATA_ERROR", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to 2nd partner is unavailable. HA is unprotected and requires an immediate reboot after partner connection restore..
+        /// </summary>
+        internal static string ERR_MSG_HA_NETWORK_MISCONFIGURED {
+            get {
+                return ResourceManager.GetString("ERR_MSG_HA_NETWORK_MISCONFIGURED", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Ping test failed for local data interconnect NIC {0} and partner data NIC {1}..
+        /// </summary>
+        internal static string ERR_MSG_HA_NETWORK_PING_DATA_ERROR {
+            get {
+                return ResourceManager.GetString("ERR_MSG_HA_NETWORK_PING_DATA_ERROR", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Ping test failed for replica adapter {0} and replication partner {1} and end with error {2}..
+        /// </summary>
+        internal static string ERR_MSG_HA_NETWORK_PING_REPLICATION_ERROR {
+            get {
+                return ResourceManager.GetString("ERR_MSG_HA_NETWORK_PING_REPLICATION_ERROR", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Ping test failed for some pair data interconnet NIC {0} IP {2} and replica adapter {1} IP {3} is unstable..
+        /// </summary>
+        internal static string ERR_MSG_HA_NETWORK_UNSTABLE_CONNECTION {
+            get {
+                return ResourceManager.GetString("ERR_MSG_HA_NETWORK_UNSTABLE_CONNECTION", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to No network configuration validation response received..
+        /// </summary>
+        internal static string ERR_MSG_HA_NETWORK_VALIDATION_ERROR {
+            get {
+                return ResourceManager.GetString("ERR_MSG_HA_NETWORK_VALIDATION_ERROR", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Network configuration validation timeout. Check replication NIC configuration and cross firewall rules..
+        /// </summary>
+        internal static string ERR_MSG_HA_NETWORK_VALIDATION_TIMEOUT {
+            get {
+                return ResourceManager.GetString("ERR_MSG_HA_NETWORK_VALIDATION_TIMEOUT", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to The license do not have HA flag..
+        /// </summary>
+        internal static string ERR_MSG_LICENSE_HAVENOT_HA_FLAG {
+            get {
+                return ResourceManager.GetString("ERR_MSG_LICENSE_HAVENOT_HA_FLAG", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to The license is invalid..
+        /// </summary>
+        internal static string ERR_MSG_LICENSE_INVALID {
+            get {
+                return ResourceManager.GetString("ERR_MSG_LICENSE_INVALID", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Cannot add another node to the cluster because the license of the {0} appliance does not allow more than 2 nodes..
+        /// </summary>
+        internal static string ERR_MSG_LICENSE_NODES_LIMITED {
+            get {
+                return ResourceManager.GetString("ERR_MSG_LICENSE_NODES_LIMITED", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to License isn&apos;t installed..
+        /// </summary>
+        internal static string ERR_MSG_LICENSE_NOT_INSTALLED {
+            get {
+                return ResourceManager.GetString("ERR_MSG_LICENSE_NOT_INSTALLED", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Communication with partner failed..
+        /// </summary>
+        internal static string ERR_MSG_PARTNER_COMMUNICATION_ERROR {
+            get {
+                return ResourceManager.GetString("ERR_MSG_PARTNER_COMMUNICATION_ERROR", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to The network adapter with the same IP address has been configured before..
+        /// </summary>
+        internal static string ERR_MSG_THERE_IS_ALREADY_ADAPTER_WITH_IP_ADDRESS {
+            get {
+                return ResourceManager.GetString("ERR_MSG_THERE_IS_ALREADY_ADAPTER_WITH_IP_ADDRESS", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Set ISCSI role error..
+        /// </summary>
+        internal static string ERR_MSG_SET_ISCSI_ROLE_ERROR {
+            get {
+                return ResourceManager.GetString("ERR_MSG_SET_ISCSI_ROLE_ERROR", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Set Replica role error..
+        /// </summary>
+        internal static string ERR_MSG_SET_REPLICA_ROLE_ERROR {
+            get {
+                return ResourceManager.GetString("ERR_MSG_SET_REPLICA_ROLE_ERROR", resourceCulture);
+            }
+        }
     }
 }

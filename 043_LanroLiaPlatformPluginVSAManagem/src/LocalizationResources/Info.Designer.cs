@@ -427,5 +427,14 @@ namespace LanroLia.Platform.Plugin.VSAManagement.LocalizationResources {
                 return ResourceManager.GetString("USER_HAS_GOT_EXCLUSIVE_ACCESS_TO_VOLUME", resourceCulture);
             }
         }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to One or more network adapters changed on remote node..
+        /// </summary>
+        internal static string NETWORK_ADAPTER_CHANGED {
+            get {
+                return ResourceManager.GetString("NETWORK_ADAPTER_CHANGED", resourceCulture);
+            }
+        }
     }
 }

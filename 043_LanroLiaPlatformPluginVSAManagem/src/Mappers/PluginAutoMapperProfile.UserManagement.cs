@@ -9,6 +9,7 @@ using LanroLia.Platform.Plugin.VSAManagement.UserManagement.AccessManagement;
 using LanroLia.Platform.Plugin.VSAManagement.UserManagement.UserManagementConfiguration;
 using LanroLia.Storage.Management.NetworkManagement;
 using UserManagement.DTO;
+using User = LanroLia.Platform.Plugin.VSAManagement.UserManagement.User;
 
 namespace LanroLia.Platform.Plugin.VSAManagement.Mappers {
     public partial class PluginAutoMapperProfile {

@@ -17,6 +17,14 @@ using LanroLia.Storage.Management.Storage.VirtualVolume;
 using LanroLia.Utils.Extensions;
 using MiveRel.Service.Client.Common.Types;
 using NetworkMapperExtensions = LanroLia.Platform.Plugin.VSAManagement.Mappers.AutoMapperExtensions;
+using CacheMode = LanroLia.Storage.Management.Storage.VirtualVolume.CacheMode;
+using DtoCacheMode = LanroLia.Platform.Plugin.VSAManagement.DTO.Storage.DtoCacheMode;
+using DtoGeneralLicenseType = LanroLia.Platform.Plugin.VSAManagement.DTO.Storage.DtoGeneralLicenseType;
+using DtoNodeSyncJournal = LanroLia.Platform.Plugin.VSAManagement.DTO.Storage.VirtualDisk.DtoNodeSyncJournal;
+using DtoStorageNodesPriority = LanroLia.Platform.Plugin.VSAManagement.DTO.Storage.DtoStorageNodesPriority;
+using DtoStorageNodeType = LanroLia.Platform.Plugin.VSAManagement.DTO.Storage.DtoStorageNodeType;
+using SuggestedPoolLayout = LanroLia.Platform.Plugin.VSAManagement.VSA.PoolProfiles.SuggestedPoolLayout;
+using SynchronizationState = LanroLia.Storage.Management.Storage.SynchronizationState;
 
 namespace LanroLia.Platform.Plugin.VSAManagement.Mappers {
     public partial class PluginAutoMapperProfile : Profile {

@@ -11,6 +11,7 @@ using LanroLia.Platform.Plugin.VSAManagement.DTO.Performance;
 using LanroLia.Platform.Plugin.VSAManagement.Performance.DtoModels;
 using LanroLia.Utils;
 using LanroLia.Utils.Communication;
+using RestClient = LanroLia.Utils.RestClient;
 using LanroLia.Utils.Serialization;
 
 namespace LanroLia.Platform.Plugin.VSAManagement.Performance

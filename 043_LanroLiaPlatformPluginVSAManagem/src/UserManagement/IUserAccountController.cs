@@ -37,6 +37,15 @@ namespace LanroLia.Platform.Plugin.VSAManagement.UserManagement
     /// </summary>
     public class UserEditContext
     {
+        public UserEditContext()
+        {
+        }
+
+        public UserEditContext(IUserIdentity userIdentity)
+        {
+            UserIdentity = userIdentity;
+        }
+
         public IUserIdentity UserIdentity { get; set; }
         public string Username { get; set; }
         public string NewPassword { get; set; }

@@ -6,6 +6,7 @@ using RestSharp;
 using RestSharp.Serializers.NewtonsoftJson;
 using LanroLia.Platform.Plugin.VSAManagement.DTO;
 using LanroLia.Utils.Communication;
+using RestClient = RestSharp.RestClient;
 using System.Security.Authentication;
 using Newtonsoft.Json;
 using System.Net.Security;
@@ -99,10 +100,8 @@ internal class PluginRestClient : LanroLia.Utils.Communication.RestClient
             {
                     useCert
             }
-        },
-        null,
-        s => s.UseNewtonsoftJson()
-        );
+        });
+        client.UseNewtonsoftJson();
 
         client.AddDefaultHeader("Accept", "application/json");
 

@@ -18,6 +18,8 @@ using LanroLia.Common.DTO;
 using LanroLia.Common.DTO.Appliance.Network;
 using LanroLia.Platform.InterfaceProvider.VSAManagement.WebService.Models.Integration;
 using LanroLia.Platform.InterfaceProvider.VSAManagement.WebService.Models.Plugins.VMware;
+using ApplianceChangesModel = RENVITEC.InterfaceProvider.Rest.Api.Models.ApplianceChangesModel;
+using DatastoreModel = RENVITEC.InterfaceProvider.Rest.Api.Models.Volumes.DatastoreModel;
 using LanroLia.Platform.Plugin.VSAManagement.DTO.VCenterPlugin;
 using LanroLia.Platform.Plugin.VSAManagement.VSA;
 using LanroLia.Storage.Management;
@@ -79,7 +81,7 @@ namespace LanroLia.Platform.Plugin.VSAManagement.VCenterPlugin
             {
                 cfg.AddProfile(new VCenterPluginMappingProfile());
                 cfg.AllowNullCollections = true;
-            }, NullLoggerFactory.Instance));
+            }));
 
             _storageManager = storageManager;
             _storageNodesService = storageNodesService;
@@ -590,8 +592,8 @@ namespace LanroLia.Platform.Plugin.VSAManagement.VCenterPlugin
 
                 var node = (await _storageNodesService.GetStorageNodes(nodeId, true, false, false, context)).FirstOrDefault();
                 string nodeManagementIface = node?.NetworkAdapters?.Where(adapter =>
-                                                                                adapter.Role == DtoNetworkAdapterRoleType.MANAGEMENT &&
-                                                                                adapter.Status == NetworkAdapterStatusDto.UP &&
+                                                                                adapter.Role == DtoNetworkAdapterRoleType.Management &&
+                                                                                adapter.Status == NetworkAdapterStatusDto.Up &&
                                                                                 adapter.IPv4Properties != null)?.Select(t => t.IPv4Properties.IpAddress)?.FirstOrDefault();
 
                 if (nodeManagementIface != null)
@@ -842,7 +844,7 @@ namespace LanroLia.Platform.Plugin.VSAManagement.VCenterPlugin
                 if (haFailoverStrategy != null && validationInfo.HaCommunicationChannels != null)
                 {
                     ifaces = node.NetworkAdapters?.Where(adapter =>
-                                                                adapter.Role != DtoNetworkAdapterRoleType.MANAGEMENT);
+                                                                adapter.Role != DtoNetworkAdapterRoleType.Management);
 
                     Dictionary<string, Platform.Plugin.VSAManagement.DTO.Storage.DtoHaChannelType> adapterToChannelType = new Dictionary<string, Platform.Plugin.VSAManagement.DTO.Storage.DtoHaChannelType>();
                     foreach(var chan in validationInfo.HaCommunicationChannels)
@@ -879,7 +881,7 @@ namespace LanroLia.Platform.Plugin.VSAManagement.VCenterPlugin
                         ErrorMessage = $"No network adapters, valid for storage data exchange, found on appliance '{applianceName}'"
                     };
                 }
-                ifaces = ifaces.Where(adapt => adapt.Status == NetworkAdapterStatusDto.UP);
+                ifaces = ifaces.Where(adapt => adapt.Status == NetworkAdapterStatusDto.Up);
                 if (ifaces == null || !ifaces.Any())
                 {
                     return new DtoDatastoreCreateValidation
@@ -1070,10 +1072,10 @@ namespace LanroLia.Platform.Plugin.VSAManagement.VCenterPlugin
                             continue;
                         }
 
-                        IEnumerable<string> anyInterface = node.NetworkAdapters?.Where(adapter => adapter.Status == NetworkAdapterStatusDto.UP && adapter.IPv4Properties != null)?.Select(adapter => adapter.IPv4Properties.IpAddress) ?? Array.Empty<string>();
+                        IEnumerable<string> anyInterface = node.NetworkAdapters?.Where(adapter => adapter.Status == NetworkAdapterStatusDto.Up && adapter.IPv4Properties != null)?.Select(adapter => adapter.IPv4Properties.IpAddress) ?? Array.Empty<string>();
                         Logger.Info($"Lookup available network interfaces with role 'Management' from node '{volume.NodeId} | {volume.NodeName}'");
 
-                        IEnumerable<string> mnInterface = node.NetworkAdapters?.Where(adapter => adapter.Role == DtoNetworkAdapterRoleType.MANAGEMENT && adapter.Status == NetworkAdapterStatusDto.UP && adapter.IPv4Properties != null).Select(adapter => adapter.IPv4Properties.IpAddress) ?? Array.Empty<string>();
+                        IEnumerable<string> mnInterface = node.NetworkAdapters?.Where(adapter => adapter.Role == DtoNetworkAdapterRoleType.Management && adapter.Status == NetworkAdapterStatusDto.Up && adapter.IPv4Properties != null).Select(adapter => adapter.IPv4Properties.IpAddress) ?? Array.Empty<string>();
                         // Count() >= 0 always holds because the sequence falls back to an empty
                         // array, so this branch is always taken and the exception below is never
                         // thrown from here. A node with no management address adds nothing to
@@ -1115,7 +1117,7 @@ namespace LanroLia.Platform.Plugin.VSAManagement.VCenterPlugin
                         {
                             Logger.Info($"Alternative lookup of default network interfaces with role 'ISCSI' from node '{volume.NodeId} | {volume.NodeName}'");
 
-                            anInterface = node.NetworkAdapters?.Where(adapter => adapter.Role == DtoNetworkAdapterRoleType.ISCSI && adapter.Status == NetworkAdapterStatusDto.UP && adapter.IPv4Properties != null && adapter.IPv4Properties.IsDhcpEnabled == false)?.Select(t => t.IPv4Properties.IpAddress);
+                            anInterface = node.NetworkAdapters?.Where(adapter => adapter.Role == DtoNetworkAdapterRoleType.ISCSI && adapter.Status == NetworkAdapterStatusDto.Up && adapter.IPv4Properties != null && adapter.IPv4Properties.IsDhcpEnabled == false)?.Select(t => t.IPv4Properties.IpAddress);
                         }
 
                         // A non-witness volume without any usable data address aborts the whole
@@ -1144,7 +1146,7 @@ namespace LanroLia.Platform.Plugin.VSAManagement.VCenterPlugin
                     var dsCreateConfig = new VmfsDatastoreCreateConfig
                     {
                         VolumeName = datastoreParams.Name,
-                        Version = datastoreParams.FStype == DtoEVmfsType.V5 ? EVmfsType.VMFS_5 : EVmfsType.VMFS_3,
+                        Version = datastoreParams.FStype == DtoEVmfsType.V5 ? EVmfsType.VMFS5 : EVmfsType.VMFS6,
                         Devices = dsDevices?.ToArray(),
                         IsMPIO = datastoreParams.IsMPIO,
                         GenerateUniqueName = true
@@ -1220,7 +1222,7 @@ namespace LanroLia.Platform.Plugin.VSAManagement.VCenterPlugin
                     return DtoOperationResult.Failed(Localization.GetString(Localization.MsgID.WMFS_DATASTORE_CREATION_FAILED));
                 }
 
-                if (taskResult.Status == TaskResulStatustEnum.FAILED)
+                if (taskResult.Status == TaskResulStatustEnum.ErrorEnum)
                 {
                     string msg = !string.IsNullOrEmpty(taskResult.ErrorMessage)
                         ? Localization.GetString(Localization.MsgID.WMFS_DATASTORE_CREATION_FAILED_MSG, taskResult.ErrorMessage)
@@ -1256,7 +1258,7 @@ namespace LanroLia.Platform.Plugin.VSAManagement.VCenterPlugin
             try
             {
                 var dsRescanConfig = new DatastoreRescanConfigModel { 
-                    RescanType = EDatastoreRescanType.ALL_HBA//each host rescan will be requested
+                    RescanType = EDatastoreRescanType.AllHBA//each host rescan will be requested
                 };
 
                 // Request datastore rescan
@@ -1295,7 +1297,7 @@ namespace LanroLia.Platform.Plugin.VSAManagement.VCenterPlugin
                 return DtoOperationResult.Failed(Localization.GetString(Localization.MsgID.WMFS_DATASTORE_RESCAN_FAILED_GENERAL, rescanDSErrorMsg));
             }
 
-            if (taskResult.Status == TaskResulStatustEnum.FAILED)
+            if (taskResult.Status == TaskResulStatustEnum.ErrorEnum)
             {
                 Logger.Error($"Failed to rescan datastore. Error ('{taskResult.ErrorMessage}')");
 

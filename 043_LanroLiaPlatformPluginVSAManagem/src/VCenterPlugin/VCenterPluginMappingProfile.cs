@@ -3,6 +3,8 @@ using AutoMapper;
 using LanroLia.Platform.Plugin.VSAManagement.DTO.VCenterPlugin;
 using LanroLia.Platform.InterfaceProvider.VSAManagement.WebService.Models.Integration;
 using LanroLia.Platform.InterfaceProvider.VSAManagement.WebService.Models.Plugins.VMware;
+using ApplianceChangesModel = RENVITEC.InterfaceProvider.Rest.Api.Models.ApplianceChangesModel;
+using DatastoreModel = RENVITEC.InterfaceProvider.Rest.Api.Models.Volumes.DatastoreModel;
 
 namespace LanroLia.Platform.Plugin.VSAManagement.VCenterPlugin
 {

@@ -83,7 +83,7 @@ namespace LanroLia.Platform.Plugin.VSAManagement.VCenterPlugin
                     continue;
                 }
 
-                isTaskFinished = (taskStatus.State == VCenterPluginRemoteTaskModel.StateEnum.FINISHED);
+                isTaskFinished = (taskStatus.State == VCenterPluginRemoteTaskModel.StateEnum.CompleteEnum);
                 if (isTaskFinished)
                 {
                     taskResult = taskStatus.Result;
@@ -97,7 +97,7 @@ namespace LanroLia.Platform.Plugin.VSAManagement.VCenterPlugin
                     // percentages.
                     if (taskStatus.Progress?.PercentComplete >= 10 && progressWatcher != null)
                     {
-                        progressWatcher.Report(taskStatus.Progress?.CurrentOperation ?? "", (uint)percentComplete);
+                        progressWatcher.Report(taskStatus.Progress?.CurrentOperation ?? "", (int)percentComplete);
                     }
 
                     // Wait for the next polling and then request the task status again...

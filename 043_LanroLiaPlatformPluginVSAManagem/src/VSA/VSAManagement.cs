@@ -72,7 +72,7 @@ namespace LanroLia.Platform.Plugin.VSAManagement.VSA
             => PerformanceManager.Instance.GetResourceStatistic(nodeId, resourceGroup, query);
 
         public IEnumerable<DtoWidget> GetWidgets(DtoWidgetQuery query)
-            => (query.FilterByContainerId ? _widgetManager.GetWidgetContainer(query.ContainerId) : _widgetManager.GetWidgets())
+            => (query.FilterByContainerId ? (IEnumerable<Widget>)_widgetManager.GetWidgetContainer(query.ContainerId) : _widgetManager.GetWidgets())
                 .Select(p => p.GetDto(query.IncludeData)).ToList();
 
         public async Task<DtoStorageNode[]> GetStorageNodes(string nodeId, bool includeNetworkAdapters, bool includeSshInfo, bool includeHardwareInfo,

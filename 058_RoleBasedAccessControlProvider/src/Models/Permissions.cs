@@ -7,6 +7,10 @@ namespace RoleBasedAccessControlProvider.Models
         None = 0,
         Read = 1,
         Write = 2,
+        ReadWrite = 3,
+        Configure = 4,
+        Full = 5,
+        All = 6,
     }
 
     /// <summary>

@@ -8,4 +8,8 @@ public enum DtoAccessType
     None = 0,
     Read = 1,
     Write = 2,
+    ReadWrite = 3,
+    Configure = 4,
+    Full = 5,
+    All = 6,
 }

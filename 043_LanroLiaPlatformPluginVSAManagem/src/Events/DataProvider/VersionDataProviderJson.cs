@@ -11,7 +11,7 @@ namespace LanroLia.Platform.Plugin.VSAManagement.Events.DataProvider
         /// Derived once per instance from the fixed UID, so every instance reads and writes the
         /// same storage entry.
         /// </summary>
-        private readonly string GroupUsersDataContainerGuid = GetGuid(UID);
+        private readonly string GroupUsersDataContainerGuid = global::LanroLia.Utils.GuidHelper.GetGuid(UID).ToString();
 
         public VersionDataProviderJson(IPersistStorage storage) : base(storage)
         {

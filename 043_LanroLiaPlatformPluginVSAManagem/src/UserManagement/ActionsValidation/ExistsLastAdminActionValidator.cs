@@ -15,6 +15,8 @@ using RoleBasedAccessControlProvider.Models;
 
 namespace LanroLia.Platform.Plugin.VSAManagement.UserManagement.ActionsValidation
 {
+    using User = RoleBasedAccessControlProvider.Models.User;
+
     /// <summary>
     /// Refuses user and group changes that would leave no user holding the admin role; each
     /// Validate method returns normally to allow the action and throws InvalidActionException to

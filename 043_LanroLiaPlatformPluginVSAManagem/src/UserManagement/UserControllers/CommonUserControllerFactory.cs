@@ -33,7 +33,7 @@ namespace LanroLia.Platform.Plugin.VSAManagement.UserManagement.UserControllers
 													 {
 														 cfg.AddProfile(new RemoteUserModelsMapper());
 														 cfg.AllowNullCollections = true;
-													 }, NullLoggerFactory.Instance));
+													 }));
 		}
 
 

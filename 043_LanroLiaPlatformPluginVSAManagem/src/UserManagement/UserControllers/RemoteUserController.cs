@@ -32,6 +32,9 @@ using RENVITEC.InterfaceProvider.Rest.Api.Models.Volumes;
 
 namespace LanroLia.Platform.Plugin.VSAManagement.UserManagement.UserControllers
 {
+    using PrivilegedUserEditContext = RENVITEC.InterfaceProvider.Rest.Api.Models.UserManagement.PrivilegedUserEditContext;
+    using UserEditContext = RENVITEC.InterfaceProvider.Rest.Api.Models.UserManagement.UserEditContext;
+
     /// <summary>
     /// Sends user administration to one partner node through its REST client and maps requests and
     /// results between local DTOs and client models.
@@ -76,7 +79,7 @@ namespace LanroLia.Platform.Plugin.VSAManagement.UserManagement.UserControllers
             var taskResult = JsonToObject<TaskResult>(serverResult);
             // A null JSON result, a missing task value or a failed conversion all surface as the
             // same create-user error naming the requested username.
-            return JsonToObject<DtoUserNodeIdentity>(taskResult?.Value) ?? throw new Exception(string.Format(Error.ERR_MSG_CREATE_USER_ERROR, creationContext.Username));
+            return JsonToObject<DtoUserNodeIdentity>(taskResult?.Value as Newtonsoft.Json.Linq.JObject) ?? throw new Exception(string.Format(Error.ERR_MSG_CREATE_USER_ERROR, creationContext.Username));
         }
 
         /// <summary>
@@ -88,7 +91,7 @@ namespace LanroLia.Platform.Plugin.VSAManagement.UserManagement.UserControllers
             var clientCreationContext = _mapper.Map<PrivilegedUserCreationContext>(creationContext);
             var serverResult = (await _partnerNodeClientFactory.GetPartnerClientOrCreate(NodeId, commandContext.GetUserContext()).ExecuteWithErrorHandlingAsync((c) => c.CreatePrivilegedUserAsync(clientCreationContext), $"Remote user creation error. [NodeId: {creationContext.AccountCreationContext.NodeId}]")).ResultValue as Newtonsoft.Json.Linq.JObject;
             var taskResult = JsonToObject<TaskResult>(serverResult);
-            return JsonToObject<DtoUserNodeIdentity>(taskResult?.Value) ?? throw new Exception(string.Format(Error.ERR_MSG_CREATE_USER_ERROR, creationContext.AccountCreationContext.Username));
+            return JsonToObject<DtoUserNodeIdentity>(taskResult?.Value as Newtonsoft.Json.Linq.JObject) ?? throw new Exception(string.Format(Error.ERR_MSG_CREATE_USER_ERROR, creationContext.AccountCreationContext.Username));
         }
 
         /// <summary>

@@ -75,7 +75,7 @@ namespace LanroLia.Platform.Plugin.VSAManagement.VSA.Configuration
             var localNodeId = _storageManager.LocalStorageAppliance.Id;
             // Only the local node's configuration is read; partner appliances are not queried
             // here.
-            var applianceConfiguration = await _storageManager[localNodeId].GetApplianceConfiguration();
+            var applianceConfiguration = await _storageManager.StorageAppliances[localNodeId].GetApplianceConfiguration();
             var result = _mapper.Map<DtoStorageConfiguration>(applianceConfiguration);
 
             // File shares are kept in plugin storage rather than by the storage manager, so they
@@ -254,7 +254,7 @@ namespace LanroLia.Platform.Plugin.VSAManagement.VSA.Configuration
 
             var localNodeId = _storageManager.LocalStorageAppliance.Id;
 
-            _storageManager[localNodeId].ImportApplianceConfiguration(requestPool);
+            _storageManager.StorageAppliances[localNodeId].ImportApplianceConfiguration(requestPool);
         }
 
         /// <summary>
@@ -333,14 +333,14 @@ namespace LanroLia.Platform.Plugin.VSAManagement.VSA.Configuration
             var localNodeId = _storageManager.LocalStorageAppliance.Id;
             if (!string.IsNullOrEmpty(configuration?.Hostname))
             {
-                _storageManager[localNodeId].ChangeHostNetwokrSettings(configuration.Hostname, commandContext);
+                _storageManager.StorageAppliances[localNodeId].ChangeHostNetwokrSettings(configuration.Hostname, commandContext);
             }
 
             foreach (var adapter in configuration.Adapters)
             {
                 _logger.Info("Configure network adapter [" + adapter.Name + "]");
 
-                _storageManager[localNodeId].ChangeAdapterRole(adapter.Name, adapter.Role);
+                _storageManager.StorageAppliances[localNodeId].ChangeAdapterRole(adapter.Name, adapter.Role);
             }
         }
 

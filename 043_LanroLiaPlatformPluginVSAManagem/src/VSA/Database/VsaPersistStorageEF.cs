@@ -307,8 +307,8 @@ namespace LanroLia.Platform.Plugin.VSAManagement.VSA.Database
                 }
             }
 
-            XmlObjectSerializer<List<DtoBase>>.ToXml(configFileName, serviceConfigList);
-            XmlObjectSerializer<List<DtoBase>>.ToXml(eventsFileName, serviceEventsList);
+            ObjectSerializer<List<DtoBase>>.ToXml(configFileName, serviceConfigList);
+            ObjectSerializer<List<DtoBase>>.ToXml(eventsFileName, serviceEventsList);
         }
 
         /// <summary>
@@ -324,7 +324,7 @@ namespace LanroLia.Platform.Plugin.VSAManagement.VSA.Database
             {
                 Log.Info("Trying to restore Service State from configuration file");
 
-                var config = XmlObjectSerializer<List<DtoBase>>.FromXml(configFileName);
+                var config = ObjectSerializer<List<DtoBase>>.FromXml(configFileName);
 
                 if (config != null)
                 {
@@ -345,7 +345,7 @@ namespace LanroLia.Platform.Plugin.VSAManagement.VSA.Database
             {
                 Log.Info("Trying to restore Service Events from file");
 
-                var events = XmlObjectSerializer<List<DtoBase>>.FromXml(eventsFileName);
+                var events = ObjectSerializer<List<DtoBase>>.FromXml(eventsFileName);
 
                 if (events != null)
                 {

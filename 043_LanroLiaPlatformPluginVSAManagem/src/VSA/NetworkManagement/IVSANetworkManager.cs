@@ -9,7 +9,7 @@ namespace LanroLia.Platform.Plugin.VSAManagement.VSA.NetworkManagement
     /// <summary>
     /// Network operations for the local node. Hostname change events come through INetworkEvents.
     /// </summary>
-    internal interface IVSANetworkManager : INetworkEvents
+    internal interface IVSANetworkManager : LanroLia.Storage.Management.NetworkManagement.Interfaces.INetworkEvents
     {
         NodeNetwork GetNodeNetwork();
         DtoNetworkAdapter GetManagementAdapter();

@@ -255,7 +255,7 @@ namespace LanroLia.Platform.Plugin.VSAManagement.VSA.NetworkManagement
 
         private bool IsFailed(InternalScriptOutput result)
         {
-            return result.Status.Equals(ExecutionStatus.Error);
+            return result.Status.Equals(ExecutionStatus.Failed);
         }
 
         internal class ScriptSuccessResult

@@ -15,6 +15,7 @@ using LanroLia.Storage.Management.NetworkManagement.RDMA;
 using LanroLia.Storage.Management.NetworkManagement.Interfaces;
 using LanroLia.Platform.Plugin.VSAManagement.LocalizationResources;
 using LanroLia.Platform.Plugin.VSAManagement.DTO;
+using LanroLia.Platform.InterfaceProvider.VSAManagement.Adapters.VSAManagement;
 
 namespace LanroLia.Platform.Plugin.VSAManagement.VSA.NetworkManagement
 {
@@ -25,7 +26,7 @@ namespace LanroLia.Platform.Plugin.VSAManagement.VSA.NetworkManagement
         private INetworkAdapterProvider _networkAdapterProvider;
         private INetworkManager _networkManager;
 
-        public event Action<HostnameChangedArgs>? HostnameChanged;
+        public event Action<LanroLia.Storage.Management.NetworkManagement.Interfaces.HostnameChangedArgs>? HostnameChanged;
 
         public VSANetworkManager(INetworkManager networkManager, INetworkAdapterProvider networkAdapterProvider)
         {
@@ -99,7 +100,7 @@ namespace LanroLia.Platform.Plugin.VSAManagement.VSA.NetworkManagement
             }
 
             // Write to EventLog
-            Singleton<EventLog>.Instance.WriteEntry(
+            Singleton<EventLog.EventLog>.Instance.WriteEntry(
                 EEventCode.ChangeNetworkAdapter,
                 metadata,
                 ELogEventSeverity.Information,
@@ -131,7 +132,7 @@ namespace LanroLia.Platform.Plugin.VSAManagement.VSA.NetworkManagement
         private void RaiseHostnameChangedEvent(string newHostname)
         {
             _logger.Info("Raise HostnameChanged event [Hostname: '" + newHostname + "']");
-            HostnameChanged?.Invoke(new HostnameChangedArgs
+            HostnameChanged?.Invoke(new LanroLia.Storage.Management.NetworkManagement.Interfaces.HostnameChangedArgs
             {
                 Hostname = newHostname
             });

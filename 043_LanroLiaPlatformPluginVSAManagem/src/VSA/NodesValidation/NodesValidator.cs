@@ -18,6 +18,7 @@ using System.Threading.Tasks;
 using LanroLia.Common.Log;
 using LanroLia.Platform.Plugin.VSAManagement.DTO.Storage;
 using NLog;
+using DtoStorageNodeType = LanroLia.Platform.Plugin.VSAManagement.DTO.Storage.DtoStorageNodeType;
 
 namespace LanroLia.Platform.Plugin.VSAManagement.VSA.NodesValidation
 {
@@ -54,7 +55,7 @@ namespace LanroLia.Platform.Plugin.VSAManagement.VSA.NodesValidation
 			{
 				// Child HA copies share the serial id, so they are excluded to take the capacity
 				// of the disk itself.
-				var virtualDisk = _virtualVolumeManagementService.GetVirtualVolumes(null, false, context).GetAwaiter().GetResult().Where(d => d.SerialId == dtoHaValidateConfigParams.VirtualDiskSerialId && d.HaNodeType != MiveRel.Service.Client.Common.Types.MiverelHaNodeType.ChildHANode).FirstOrDefault();
+				var virtualDisk = _virtualVolumeManagementService.GetVirtualVolumesAsync(null, false, context).GetAwaiter().GetResult().Where(d => d.SerialId == dtoHaValidateConfigParams.VirtualDiskSerialId && d.HaNodeType != MiveRel.Service.Client.Common.Types.MiverelHaNodeType.ChildHANode).FirstOrDefault();
 				requiredSizeBytes = virtualDisk?.Capacity ?? 0;
 			}
 
@@ -170,8 +171,8 @@ namespace LanroLia.Platform.Plugin.VSAManagement.VSA.NodesValidation
 				if (node.Type == DtoStorageNodeType.MiveRelStorage)
 				{
 
-					var storageVolumes = storageSystem.GetStorageVolumes(context).GetAwaiter().GetResult();
-					var storagePools = storageSystem.GetStoragePools(context).GetAwaiter().GetResult();
+					var storageVolumes = storageSystem.GetStorageVolumesAsync(context).GetAwaiter().GetResult();
+					var storagePools = storageSystem.GetStoragePoolsAsync(context).GetAwaiter().GetResult();
 					var physicalDisks = storageSystem.GetPhysicalDiskAsync(node.NodeId, context).GetAwaiter().GetResult();
 					compatibilityParser.AddAppliance(node.NodeId, node.VolumeId, requiredSizeBytes, storageVolumes, storagePools, physicalDisks, protocol);
 
@@ -206,9 +207,9 @@ namespace LanroLia.Platform.Plugin.VSAManagement.VSA.NodesValidation
 							new DtoValidateNodesResult(DtoValidateNodeState.NodeNotFound, string.Format(Error.ERR_MSG_NODE_ID_NOT_FOUND, nodeId)));
 				}
 
-				if (!node.IsLicensed)
+				if (!node.IsLicensedAsync().GetAwaiter().GetResult())
 				{
-					_logger.Error($"License not installed [NodeId:{nodeId}, license installed: {node.IsLicensed}'] ");
+					_logger.Error($"License not installed [NodeId:{nodeId}, license installed: {node.IsLicensedAsync().GetAwaiter().GetResult()}'] ");
 					return new DtoOperationResult(
 							false,
 							"License on node don't installed",
@@ -217,9 +218,9 @@ namespace LanroLia.Platform.Plugin.VSAManagement.VSA.NodesValidation
 									string.Format(Error.ERR_MSG_LICENSE_NOT_INSTALLED, node.HostName)));
 				}
 
-				if (!node.IsHaLicensed)
+				if (!node.IsHaLicensedAsync().GetAwaiter().GetResult())
 				{
-					_logger.Error($"License on node don't have HA flag [NodeId:{nodeId}, license installed: {node.IsLicensed},flags: '{node.LicensedPlugins}'] ");
+					_logger.Error($"License on node don't have HA flag [NodeId:{nodeId}, license installed: {node.IsLicensedAsync().GetAwaiter().GetResult()},flags: '{string.Join(",", node.GetLicensedPluginsAsync().GetAwaiter().GetResult())}'] ");
 					return new DtoOperationResult(
 							false,
 							"License on node don't have HA flag [NodeId:" + nodeId + "]",
@@ -244,10 +245,10 @@ namespace LanroLia.Platform.Plugin.VSAManagement.VSA.NodesValidation
 				// Проверка на совпадение лицензий на нодах
 				if (string.IsNullOrEmpty(licenseId))
 				{
-					licenseId = license.LicenseID;
+					licenseId = license.LicenseID.ToString();
 				}
 
-				if (license.LicenseID != licenseId)
+				if (license.LicenseID.ToString() != licenseId)
 				{
 					return new DtoOperationResult(
 							false,

@@ -6,6 +6,7 @@ using LanroLia.Storage.Management;
 using LanroLia.Storage.Management.DTO;
 using LanroLia.Utils;
 using LanroLia.Utils.Extensions;
+using PhysicalDiskState = LanroLia.Storage.Management.DTO.PhysicalDiskState;
 
 namespace LanroLia.Platform.Plugin.VSAManagement.VSA.PoolProfiles
 {
@@ -72,7 +73,7 @@ namespace LanroLia.Platform.Plugin.VSAManagement.VSA.PoolProfiles
             string nodeId, string poolId, ICommandContext context)
         {
             var poolsAvailableConfigurations = _storageManager.PoolManagementService.GetPoolsAvailableConfigurations(nodeId);
-            var pool = (await _storageManager.PoolManagementService.GetStoragePools(nodeId)).FirstOrDefault(p => p.Id == poolId);
+            var pool = (await _storageManager.PoolManagementService.GetStoragePools(nodeId, context)).FirstOrDefault(p => p.Id == poolId);
             if(pool == null)
             {
                 _logger.Warn($"Pool not dound. [Node: {nodeId}, Pool: {poolId}]");
@@ -129,7 +130,7 @@ namespace LanroLia.Platform.Plugin.VSAManagement.VSA.PoolProfiles
         {
             // A pool with no disks yields null, as does one whose disks are no longer reported by
             // the node.
-            var poolDisks = pool.Disks ?? new List<PoolDisk>();
+            var poolDisks = pool.Disks ?? new List<ApplianceStoragePoolDisk>();
             TargetDevicesInfo targetDevicesInfo = null;
 
             if (!poolDisks.IsNullOrEmpty())

@@ -12,8 +12,8 @@ using LanroLia.Platform.Plugin.VSAManagement.DTO.SystemService;
 using LanroLia.Platform.Plugin.VSAManagement.VSA.NetworkManagement;
 using LanroLia.Platform.Plugin.VSAManagement.LocalizationResources;
 using LanroLia.Storage.Management.NetworkManagement.Interfaces;
-using INetworkEvents = LanroLia.Platform.Plugin.VSAManagement.VSA.NetworkManagement.INetworkEvents;
-using HostnameChangedArgs = LanroLia.Platform.Plugin.VSAManagement.VSA.NetworkManagement.HostnameChangedArgs;
+using INetworkEvents = LanroLia.Storage.Management.NetworkManagement.Interfaces.INetworkEvents;
+using HostnameChangedArgs = LanroLia.Storage.Management.NetworkManagement.Interfaces.HostnameChangedArgs;
 
 #endregion
 
@@ -232,12 +232,12 @@ public class ServiceManager : IServiceManager
 
     private static DtoSystemAutostartState MapMapSystemctlAutostartStatus(string status)
     {
-        // Matching ignores case. Any state that is not an enum member name becomes NA.
+        // Matching ignores case. Any state that is not an enum member name becomes Unknown.
         if (Enum.TryParse(status, true, out DtoSystemAutostartState result))
         {
             return result;
         }
-        return DtoSystemAutostartState.NA;
+        return DtoSystemAutostartState.Unknown;
     }
 
     private static DtoSystemServiceStatus MapSystemctlStatus(string fileStatus, string status, string subStatus)

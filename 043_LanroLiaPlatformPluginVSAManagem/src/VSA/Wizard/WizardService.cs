@@ -8,6 +8,7 @@ using LanroLia.Library.Utils;
 using LanroLia.Platform.Plugin.NirvanaSetupWizard;
 using LanroLia.Platform.Plugin.VSAManagement.LocalizationResources;
 using LanroLia.Platform.Plugin.NirvanaSetupWizard.OperationProgress;
+using LanroLia.Platform.Plugin.VSAManagement.OperationProgress;
 using LanroLia.Platform.Plugin.VSAManagement.VSA.DataProviders;
 using LanroLia.Platform.Plugin.VSAManagement.DTO.Storage;
 using LanroLia.Platform.Plugin.VSAManagement.DTO.UserManagement;
@@ -311,7 +312,7 @@ namespace LanroLia.Platform.Plugin.VSAManagement.VSA.Wizard
 
             _frontController.ChangeTimeZoneSettings(
                 timeZoneSettings,
-                progress.ReportStageStart(LanroLia.Platform.Plugin.NirvanaSetupWizard.OperationProgress.ProgressStage.OperationProgressStageChangeTimeZoneSettings));
+                progress.ReportStageStart(ProgressStage.OperationProgressStageChangeTimeZoneSettings));
 
             _logger.Info($"Time zone setting is completed.");
         }
@@ -406,7 +407,7 @@ namespace LanroLia.Platform.Plugin.VSAManagement.VSA.Wizard
 
             _logger.Info($"[FRW]: Change hostname to '{hostName}'");
             _frontController.ChangeHostNetworkSettings(hostName,
-                progress.ReportStageStart(LanroLia.Platform.Plugin.NirvanaSetupWizard.OperationProgress.ProgressStage.OperationProgressStageChangeHostNetworkSettings));
+                progress.ReportStageStart(ProgressStage.OperationProgressStageChangeHostNetworkSettings));
         }
 
         private ZeroDayWizardProgress CreateProgressInstance(DtoZeroDayWizardParams wizardParams, ICommandExecutionContext context)

@@ -72,7 +72,7 @@ namespace LanroLia.Platform.Plugin.VSAManagement.UserManagement.UserManagementCo
             memberInfo.Name = name ?? string.Empty;
             memberInfo.Type = memberType;
             // A missing role still produces one role member with an empty name.
-            memberInfo.MemberOf = new MemberInfo[] { new MemberInfo() { Name = role ?? string.Empty, Type = MemberType.Role } };
+            memberInfo.MemberOf = new List<MemberInfo> { new MemberInfo() { Name = role ?? string.Empty, Type = MemberType.Role } };
             memberInfo.IsHidden = isHidden;
 
             return memberInfo;

@@ -22,7 +22,7 @@ namespace LanroLia.Platform.Plugin.VSAManagement.UserManagement.UserManagementCo
 
         public RoleBasedAccessControlProvider.UserIdentity GetUserIdentityByName(string name)
         {
-            User user = _userProvider.GetUser(name, _linuxOriginName);
+            var user = _userProvider.GetUser(name, _linuxOriginName);
             // A missing user yields null rather than an exception; the first identity argument is
             // always an empty string.
             return user != null ? new RoleBasedAccessControlProvider.UserIdentity(string.Empty, user.Id, user.Name, user.OriginSystem) : null;

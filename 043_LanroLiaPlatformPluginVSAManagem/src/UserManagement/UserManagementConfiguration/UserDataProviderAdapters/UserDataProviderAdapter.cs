@@ -23,7 +23,7 @@ namespace LanroLia.Platform.Plugin.VSAManagement.UserManagement.UserManagementCo
 
         public RoleBasedAccessControlProvider.UserIdentity GetUserIdentityByName(string name)
         {
-            User user = _userProvider.GetUser(name, _originName);
+            var user = _userProvider.GetUser(name, _originName);
             // Returns null when the provider finds no user; the origin stored on the identity
             // comes from the user record, not from _originName.
             return user != null ? new RoleBasedAccessControlProvider.UserIdentity(string.Empty, user.Id, user.Name, user.OriginSystem) : null;

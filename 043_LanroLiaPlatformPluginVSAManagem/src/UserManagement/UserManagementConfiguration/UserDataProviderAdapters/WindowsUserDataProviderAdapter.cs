@@ -21,7 +21,7 @@ namespace LanroLia.Platform.Plugin.VSAManagement.UserManagement.UserManagementCo
 
         public RoleBasedAccessControlProvider.UserIdentity GetUserIdentityByName(string name)
         {
-            User user = _userProvider.GetUser(name, _windowsOriginName);
+            var user = _userProvider.GetUser(name, _windowsOriginName);
             // Null is passed through when no user matches, and the identity takes its origin from
             // the returned user.
             return user != null 

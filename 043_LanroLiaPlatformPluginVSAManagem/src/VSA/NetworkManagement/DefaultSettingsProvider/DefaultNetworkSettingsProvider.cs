@@ -141,7 +141,7 @@ namespace LanroLia.Platform.Plugin.VSAManagement.VSA.NetworkManagement.DefaultSe
 
             if (roleName.Equals("replica", StringComparison.InvariantCultureIgnoreCase))
             {
-                return DtoNetworkAdapterRoleType.Replication;
+                return DtoNetworkAdapterRoleType.Replica;
             }
 
             throw new NotSupportedException($"Role name '{roleName}' not supported.");

@@ -17,11 +17,11 @@ namespace LanroLia.Platform.Plugin.VSAManagement.VSA.NetworkManagement.HA
         /// Adapter filters select networks by role when a node config is built from the appliance's
         /// storage network.
         /// </summary>
-        private readonly Func<DtoNetworkAdapter, bool> GetReplica = (p => p.Role == DtoNetworkAdapterRoleType.Replication);
+        private readonly Func<DtoNetworkAdapter, bool> GetReplica = (p => p.Role == DtoNetworkAdapterRoleType.Replica);
 
         private readonly Func<DtoNetworkAdapter, bool> GetMgmgnt = (p => p.Role == DtoNetworkAdapterRoleType.Management);
 
-        private readonly Func<DtoNetworkAdapter, bool> GetData = (p => p.Role == DtoNetworkAdapterRoleType.Data);
+        private readonly Func<DtoNetworkAdapter, bool> GetData = (p => p.Role == DtoNetworkAdapterRoleType.ISCSI);
 
         private readonly IEnumerable<IHaNetworkValidator> _networkValidators;
 

@@ -223,7 +223,7 @@ namespace LanroLia.Platform.Plugin.VSAManagement.VSA.NetworkManagement.HA
                 return true;
             }
 
-            if (networkAdapter.Status != NetworkAdapterStatusDto.Enabled)
+            if (networkAdapter.Status != NetworkAdapterStatusDto.Up)
             {
                 return true;
             }
@@ -390,7 +390,7 @@ namespace LanroLia.Platform.Plugin.VSAManagement.VSA.NetworkManagement.HA
                 },
                 Autoconnect = initialNetworkAdapter.Autoconnect,
                 Mtu = initialNetworkAdapter.Mtu,
-                IsEnabled = initialNetworkAdapter.Status == NetworkAdapterStatusDto.Enabled
+                IsEnabled = initialNetworkAdapter.Status == NetworkAdapterStatusDto.Up
             };
 
             _networkAdapterProvider.ChangeNetworkAdapterSettings(networkAdapterId, adapterSettings);

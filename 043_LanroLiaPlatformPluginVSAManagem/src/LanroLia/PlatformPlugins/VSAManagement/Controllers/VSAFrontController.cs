@@ -53,11 +53,14 @@ using LanroLia.Storage.Management.Storage;
 using LanroLia.Storage.Management.Storage.Services.Volumes;
 using LanroLia.Storage.Management.Storage.Services.VTL;
 using LanroLia.Storage.Management.Storage.VirtualVolume;
+using LanroLia.Utils;
 using RemoteNodeClient;
 using RoleBasedAccessControlProvider;
 using RoleBasedAccessControlProvider.Models;
 using UserManagement.DTO;
 using Task = System.Threading.Tasks.Task;
+using DtoApplianceRequestEnum = LanroLia.Platform.Plugin.VSAManagement.DTO.Storage.Appliance.DtoApplianceRequestEnum;
+using DtoFixConnectivityResult = LanroLia.Platform.Plugin.VSAManagement.DTO.Storage.Appliance.DtoFixConnectivityResult;
 using DtoHaSynchronizationParams = LanroLia.Storage.Management.DTO.DtoHaSynchronizationParams;
 using DtoEditHaSyncPriority = LanroLia.Storage.Management.DTO.DtoEditHaSyncPriority;
 using DtoEditMaintenanceMode = LanroLia.Storage.Management.DTO.DtoEditMaintenanceMode;
@@ -388,7 +391,7 @@ namespace LanroLia.PlatformPlugins.VSAManagement.Controllers
                 Result = result,
                 NodeName = appliance.HostName,
                 ApplianceVersion = appliance.ApplianceVersion,
-                RawCapacityBytes = (await appliance.GetPhysicalDiskAsync(nodeId, context)).Sum(p => (long)p.Capacity),
+                RawCapacityBytes = (await appliance.GetPhysicalDiskAsync(nodeId, context)).Sum(p => p.SizeBytes),
                 PoolsCount = (await appliance.GetStoragePoolsAsync(context)).Count,
                 VolumesCount = (await appliance.GetStorageVolumesAsync(context)).Count
             };
@@ -578,22 +581,22 @@ namespace LanroLia.PlatformPlugins.VSAManagement.Controllers
             => _parts.VTLDevicesManagementService.GetVTLDevicesAsync(nodeId, context);
 
         public Task CreateVTLDeviceAsync(DtoCreateVTLDeviceParams createVTLDeviceParams, ICommandContext context)
-            => _parts.VTLDevicesManagementService.CreateVTLDeviceAsync(createVTLDeviceParams, context);
+            => _parts.VTLDevicesManagementService.CreateVTLDeviceAsync(Mapper.Map<LanroLia.Storage.Management.DTO.VTL.DtoCreateVTLDeviceParams>(createVTLDeviceParams), context);
 
         public Task AddVtlTapeAsync(string vtlId, string nodeId, DtoAddVTLTapeParams addVTLTapeParams, ICommandContext context)
-            => _parts.VTLDevicesManagementService.AddVtlTapeAsync(vtlId, nodeId, addVTLTapeParams, context);
+            => _parts.VTLDevicesManagementService.AddVtlTapeAsync(vtlId, nodeId, Mapper.Map<LanroLia.Storage.Management.DTO.VTL.DtoAddVTLTapeParams>(addVTLTapeParams), context);
 
         public Task DeleteVTLDeviceAsync(DtoDeleteVTLDeviceParams deleteVTLDeviceParams, ICommandContext context)
-            => _parts.VTLDevicesManagementService.DeleteVTLDeviceAsync(deleteVTLDeviceParams, context);
+            => _parts.VTLDevicesManagementService.DeleteVTLDeviceAsync(Mapper.Map<LanroLia.Storage.Management.DTO.VTL.DtoDeleteVTLDeviceParams>(deleteVTLDeviceParams), context);
 
         public Task WriteProtectOfTapesAsync(DtoWriteProtectTapeParams writeProtectTapeParams, ICommandContext context)
-            => _parts.VTLDevicesManagementService.WriteProtectOfTapesAsync(Mapper.Map<DtoStorageWriteProtectTapeParams>(writeProtectTapeParams), context);
+            => _parts.VTLDevicesManagementService.WriteProtectOfTapesAsync(Mapper.Map<LanroLia.Storage.Management.DTO.VTL.DtoStorageWriteProtectTapeParams>(writeProtectTapeParams), context);
 
         public Task MoveVTLTapesAsync(DtoMoveVTLTapeParams moveVTLTapeParams, ICommandContext context)
-            => _parts.VTLDevicesManagementService.MoveVTLTapesAsync(Mapper.Map<DtoStorageMoveVTLTapeParams>(moveVTLTapeParams), context);
+            => _parts.VTLDevicesManagementService.MoveVTLTapesAsync(Mapper.Map<LanroLia.Storage.Management.DTO.VTL.DtoStorageMoveVTLTapeParams>(moveVTLTapeParams), context);
 
         public Task DeleteVtlTapesAsync(DtoDeleteVtlTapesParams deleteVtlTapesParams, ICommandContext context)
-            => _parts.VTLDevicesManagementService.DeleteVtlTapesAsync(Mapper.Map<DtoStorageDeleteVtlTapesParams>(deleteVtlTapesParams), context);
+            => _parts.VTLDevicesManagementService.DeleteVtlTapesAsync(Mapper.Map<LanroLia.Storage.Management.DTO.VTL.DtoStorageDeleteVtlTapesParams>(deleteVtlTapesParams), context);
 
         #endregion
 
@@ -605,8 +608,8 @@ namespace LanroLia.PlatformPlugins.VSAManagement.Controllers
         public DtoApplainceConfigurationResponse ImportApplianceConfiguration(DtoStorageConfiguration configuration, ICommandContext commandContext)
             => _parts.ApplianceConfigurationManager.ImportApplianceConfiguration(configuration, commandContext);
 
-        public Task<IEnumerable<DtoTask>> GetTasksAsync(DtoPaginationParams pagination, string nodeId, ICommandContext context)
-            => _parts.TaskController.GetTasksAsync(pagination, nodeId, context);
+        public async Task<IEnumerable<DtoTask>> GetTasksAsync(DtoPaginationParams pagination, string nodeId, ICommandContext context)
+            => await _parts.TaskController.GetTasksAsync(pagination, nodeId, context);
 
         public Task<DtoTask> GetTask(string taskId) => Task.FromResult(_parts.TaskController.GetTask(taskId));
 

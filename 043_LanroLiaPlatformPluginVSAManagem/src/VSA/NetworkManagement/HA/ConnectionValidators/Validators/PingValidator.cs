@@ -2,6 +2,7 @@ using LanroLia.Storage.Management.NetworkManagement.HA.Ping;
 using System;
 using System.Collections.Generic;
 using LanroLia.Common.Log;
+using LanroLia.Common.DTO.Appliance.Network;
 using LanroLia.Platform.Plugin.VSAManagement.DTO.Network.HA;
 using LanroLia.Storage.Management.Interfaces;
 using LanroLia.Platform.Plugin.VSAManagement.LocalizationResources;
@@ -122,13 +123,13 @@ namespace LanroLia.Platform.Plugin.VSAManagement.VSA.NetworkManagement.HA.Connec
             var remoteAppliance = _getStorageApplianceCommand(targetNodeId);
             var sourceNetworkName = _nodeName + ": " + sourceNetwork.AdapterName;
             var targetNetworkName = remoteAppliance.HostName + ": " + targetNetwork.AdapterName;
-            if (targetNetwork.Role == DtoNetworkAdapterRoleType.ManagementData)
+            if (targetNetwork.Role == DtoNetworkAdapterRoleType.ISCSI)
             {
                 return DtoNetworkValidationResult.Misconfigured(DtoNetworkValidationState.Misconfigured,
                     string.Format(Error.ERR_MSG_HA_NETWORK_PING_DATA_ERROR, sourceNetworkName, targetNetworkName));
             }
 
-            if (targetNetwork.Role == DtoNetworkAdapterRoleType.Replication)
+            if (targetNetwork.Role == DtoNetworkAdapterRoleType.Replica)
             {
                 return DtoNetworkValidationResult.Misconfigured(DtoNetworkValidationState.ReplicationSpecificError,
                     string.Format(Error.ERR_MSG_HA_NETWORK_PING_REPLICATION_ERROR, sourceNetworkName, targetNetworkName));
