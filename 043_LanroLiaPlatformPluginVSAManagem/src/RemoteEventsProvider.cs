@@ -185,7 +185,7 @@ internal class RemoteEventsProvider : IRemoteEventsProvider
             var node = _storageManager.StorageAppliances[nodeId];
             // Offline nodes return an empty container, which has no items, instead of being
             // called.
-            if (node.Status == ApplianceStatusEnum.OFFLINE)
+            if (node.Status == ApplianceStatusEnum.Offline)
             {
                 _logger.Warn(
                     $"Skip loading events from the remote node '{node.HostName}'. The node is offline. [NodeId: {node.Id}]");

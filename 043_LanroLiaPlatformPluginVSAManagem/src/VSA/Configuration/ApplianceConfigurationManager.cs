@@ -340,7 +340,7 @@ namespace LanroLia.Platform.Plugin.VSAManagement.VSA.Configuration
             {
                 _logger.Info("Configure network adapter [" + adapter.Name + "]");
 
-                _storageManager.StorageAppliances[localNodeId].ChangeAdapterRole(adapter.Name, adapter.Role);
+                _storageManager.StorageAppliances[localNodeId].ChangeAdapterRole(adapter.Name, (LanroLia.Common.DTO.Appliance.Network.DtoNetworkAdapterRoleType)adapter.Role);
             }
         }
 
