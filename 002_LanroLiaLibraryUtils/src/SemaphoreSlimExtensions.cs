@@ -60,5 +60,23 @@ namespace LanroLia.Library.Utils
                 semaphore.Release();
             }
         }
+
+        /// <summary>
+        /// Runs the action only when the semaphore is free at once; false when it was taken.
+        /// </summary>
+        public static async Task<bool> ExecuteIfNotLockedAsync(this SemaphoreSlim semaphore, Func<Task> action)
+        {
+            if (!await semaphore.WaitAsync(0))
+                return false;
+            try
+            {
+                await action();
+                return true;
+            }
+            finally
+            {
+                semaphore.Release();
+            }
+        }
     }
 }

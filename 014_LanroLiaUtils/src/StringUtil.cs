@@ -13,4 +13,12 @@ public static class StringUtil
     {
         return values == null ? string.Empty : string.Join(separator, values.Where(v => !string.IsNullOrEmpty(v)));
     }
+
+    /// <summary>
+    /// Joins the values' text kept by the filter (not null or empty when no filter is given).
+    /// </summary>
+    public static string JoinFilter<T>(string separator, IEnumerable<T> values, Func<string, bool> filter = null)
+    {
+        return values == null ? string.Empty : string.Join(separator, values.Select(v => v?.ToString()).Where(filter ?? (v => !string.IsNullOrEmpty(v))));
+    }
 }

@@ -107,6 +107,8 @@ namespace RENVITEC.InterfaceProvider.Rest.Api.Models
             EventObjectType = dtoEventInfo.Event.Parameters?.FirstOrDefault(p => p.Name.Equals("type_info"))?.Value;
             EntityName = dtoEventInfo.Event.Parameters?.FirstOrDefault(p => p.Name.Equals("entity_name"))?.Value;
             EventSource = dtoEventInfo.Event.Parameters?.FirstOrDefault(p => p.Name.Equals("SourceType"))?.Value;
+            NodeId = dtoEventInfo.Event.Parameters?.FirstOrDefault(p => p.Name.Equals("node_id"))?.Value;
+            NodeName = dtoEventInfo.Event.Parameters?.FirstOrDefault(p => p.Name.Equals("node_name"))?.Value;
         }
 
 
@@ -204,5 +206,11 @@ namespace RENVITEC.InterfaceProvider.Rest.Api.Models
 
         [DataMember(Name = "event_type")]
         public EventType EventType { get; set; }
+
+        [DataMember(Name = "node_id")]
+        public string NodeId { get; set; }
+
+        [DataMember(Name = "node_name")]
+        public string NodeName { get; set; }
     }
 }

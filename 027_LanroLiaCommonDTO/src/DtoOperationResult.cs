@@ -13,9 +13,11 @@ public class DtoOperationResult : DtoOperationResultBase<string>
     public DtoOperationResult()
     {}
 
-    public DtoOperationResult(bool resIsOK, string resTxt, bool refValue = true, bool outputInLogs = true)
+    public DtoOperationResult(bool resIsOK, string resTxt, bool refValue = true, bool outputInLogs = true, bool isOnlineFault = false)
         : base(resIsOK, resTxt, refValue, outputInLogs)
-    {}
+    {
+        IsOnlineFault = isOnlineFault;
+    }
 
     public DtoOperationResult(string message, DtoBase<string> value, bool reportFullPercents = true)
         : base(message, value, reportFullPercents)
@@ -25,13 +27,38 @@ public class DtoOperationResult : DtoOperationResultBase<string>
         : base(statusCode, message, value, reportFullPercents)
     {}
 
-    public DtoOperationResult(bool successfully, string message, string detailedMessage, bool returnReference = true, bool reportFullPercents = true)
+    public DtoOperationResult(bool successfully, string message, string detailedMessage, bool returnReference = true, bool reportFullPercents = true, bool consoleLaunched = false, bool localize = false)
         : base(successfully, message, detailedMessage, returnReference, reportFullPercents)
-    {}
+    {
+        ConsoleLaunched = consoleLaunched;
+        Localize = localize;
+    }
 
     public DtoOperationResult(bool successfully, string message, DtoBase<string> value, bool returnReference = true, bool reportFullPercents = true)
         : base(successfully, message, value, returnReference, reportFullPercents)
     {}
+
+    public DtoOperationResult(bool success, string message, DtoBase payload, bool showInfo, bool onlyToast)
+        : base(success, message, payload)
+    {
+        ShowInfo = showInfo;
+        OnlyToast = onlyToast;
+    }
+
+    /// <summary>The fault came from a running (online) operation.</summary>
+    public bool IsOnlineFault { get; }
+
+    /// <summary>The failed step was launched in a console (shell).</summary>
+    public bool ConsoleLaunched { get; }
+
+    /// <summary>The message is to be localized.</summary>
+    public bool Localize { get; }
+
+    /// <summary>The message is shown to the user also on success.</summary>
+    public bool ShowInfo { get; }
+
+    /// <summary>The message is shown only as a toast.</summary>
+    public bool OnlyToast { get; }
 
     protected DtoOperationResult(SerializationInfo info, StreamingContext context) : base(info, context)
     {}

@@ -50,7 +50,7 @@ namespace LanroLia.Storage.Management
             {
                 StorageManager = storageManager,
                 VolumeManagementService = new VolumeManagementService(storageManager),
-                VTLDevicesManagementService = localAppliance.Vtl
+                VTLDevicesManagementService = new LocalStorageAppliance.LicensedVtlService(localAppliance)
             };
         }
 

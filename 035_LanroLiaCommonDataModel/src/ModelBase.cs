@@ -36,6 +36,24 @@ namespace LanroLia.Common.Data.Model
 
         [DataMember(Name = "description", EmitDefaultValue = false)]
         public string Description { get; set; }
+
+        [DataMember(Name = "@odata.context", EmitDefaultValue = false)]
+        public string ODataContext { get; set; }
+
+        [DataMember(Name = "@odata.type", EmitDefaultValue = false)]
+        public string ODataType { get; set; }
+
+        [DataMember(Name = "@odata.id", EmitDefaultValue = false)]
+        public string CustomODataId { get; set; }
+
+        [DataMember(Name = "copyright", EmitDefaultValue = false)]
+        public string Copyright { get; set; }
+
+        [DataMember(Name = "parent", EmitDefaultValue = false)]
+        public ModelObjectReference ParentObject { get; set; }
+
+        [DataMember(Name = "children", EmitDefaultValue = false)]
+        public System.Collections.Generic.List<ModelObjectReference> ChildrenObject { get; set; }
     }
 
     /// <summary>

@@ -9,7 +9,7 @@ namespace LanroLia.Utils.Serialization;
 /// The New methods use Newtonsoft.Json. The others use DataContractJsonSerializer, which needs data
 /// contract attributes and honors DataMember names.
 /// </summary>
-public class JsonSerializationHelper
+public static class JsonSerializationHelper
 {
     /// <summary>
     /// NEW
@@ -23,7 +23,7 @@ public class JsonSerializationHelper
     /// <summary>
     /// NEW
     /// </summary>
-    public static string ToJsonNew(object o)
+    public static string ToJsonNew(this object o)
     {
         return JsonConvert.SerializeObject(o);
     }

@@ -1,4 +1,5 @@
 using System.Runtime.Serialization;
+using LanroLia.Common.Data.Model;
 
 namespace RENVITEC.InterfaceProvider.Rest.Api.Models.FileServices;
 
@@ -6,7 +7,7 @@ namespace RENVITEC.InterfaceProvider.Rest.Api.Models.FileServices;
 /// REST form of DtoFileShareDeleteParams.
 /// </summary>
 [DataContract, Serializable]
-public class FileShareDeleteParams
+public class FileShareDeleteParams : ModelObject
 {
     [DataMember(Name = "objectType")]
     public string ObjectType { get; set; }

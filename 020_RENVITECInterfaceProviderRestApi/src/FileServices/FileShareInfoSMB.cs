@@ -8,6 +8,8 @@ namespace RENVITEC.InterfaceProvider.Rest.Api.Models.FileServices;
 [DataContract, Serializable]
 public class FileShareInfoSMB : FileShareInfo
 {
+    public const string CurrentObjectType = "file_share_info_smb.1.0";
+
     [DataMember(Name = "accessSettings")]
     public FileShareAccessSettingsSMB? AccessSettings { get; set; }
 }

@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using LanroLia.Common.DTO.Events;
 
 namespace LanroLia.Common.EventLog
 {
@@ -47,7 +48,24 @@ namespace LanroLia.Common.EventLog
             SourceIdentity = sourceIdentity;
         }
 
+        /// <summary>
+        /// A stored event; a null DTO gives an event with no source.
+        /// </summary>
+        public EventInfo(DtoEvent dtoEvent)
+            : this(dtoEvent?.SourceIdentity == null ? null : new EventSourceIdentity(dtoEvent.SourceIdentity.Uid, dtoEvent.SourceIdentity.Name))
+        {
+            _dtoEvent = dtoEvent;
+        }
+
+        private readonly DtoEvent _dtoEvent;
+
         public EventSourceIdentity SourceIdentity { get; }
+
+        public string RecordId => _dtoEvent?.Uid;
+
+        public ulong? Code => _dtoEvent?.EventCode;
+
+        public DtoEvent GetDto() => _dtoEvent;
     }
 
     /// <summary>

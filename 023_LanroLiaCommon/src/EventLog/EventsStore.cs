@@ -24,10 +24,10 @@ public class EventsStore : IEventReader, IEventWriter
     public DtoCollectionPage<DtoEvent> GetEvents(bool sortByAsc, int pageSize, int pageNumber)
     {
         // Получение общего количества записей в базе.
-        var totalItemsInDb = _persistStorage.Count<DtoEvent, string>();
+        var totalItemsInDb = _persistStorage.LoadObjects<DtoEvent>().Count;
 
         // Получение записей событий с их обьектами ([DtoEventSourceIdentity]) для типа DtoEvent.
-        var results = _persistStorage.LoadObjectsAsNoTracking<DtoEvent>(
+        var results = _persistStorage.LoadObjects<DtoEvent>(
             null,
             sortByAsc ? x => x.DateUtc : null,
             sortByAsc ? null : x => x.DateUtc,

@@ -14,4 +14,14 @@ public interface ILogService : IPlatformService
     /// Packs the logs into a zip file; the result's value holds the file path.
     /// </summary>
     DtoOperationResult ZipAndSaveLogs(DtoSaveZipLogsSettings parameters, ICommandExecutionContext context);
+
+    /// <summary>
+    /// The current log level.
+    /// </summary>
+    int GetLogSettings();
+
+    /// <summary>
+    /// Sets the log level.
+    /// </summary>
+    DtoOperationResult SetLogSettingsInternal(DtoLogSettings settings);
 }

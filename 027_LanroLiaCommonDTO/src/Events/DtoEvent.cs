@@ -36,7 +36,7 @@ namespace LanroLia.Common.DTO.Events
     /// <summary>
     /// The component that wrote an event.
     /// </summary>
-    public class DtoEventSourceIdentity
+    public class DtoEventSourceIdentity : DtoBase
     {
         public DtoEventSourceIdentity()
         {
@@ -47,8 +47,6 @@ namespace LanroLia.Common.DTO.Events
             Uid = uid;
             Name = name;
         }
-
-        public string Uid { get; set; }
 
         public string Name { get; set; }
     }

@@ -90,10 +90,24 @@ namespace LanroLia.Storage.Management.DTO
 
     public class DtoApplianceCredentials
     {
+        public string Ip { get; set; }
+        public string Username { get; set; }
+        public string Password { get; set; }
+        public bool JoinPartners { get; set; }
+        public string Certificate { get; set; }
+        public string SShPublicKey { get; set; }
     }
 
     public class DtoDeleteAppliance
     {
+        public string ApplianceId { get; set; }
+        public bool ForceRemove { get; set; }
+        public bool MutualRemove { get; set; }
+    }
+
+    public class UpdateDataConfig
+    {
+        public string NodeId { get; set; }
     }
 
     public class DtoActiveSyncInterface

@@ -14,6 +14,8 @@ namespace LanroLia.Storage.Management.DTO
         public DtoStorageNodeLicense License { get; set; }
         public DtoAvailabilityStatusInfo AvailabilityStatusInfo { get; set; }
         public List<DtoSyncInterface> SyncInterfaces { get; set; } = new List<DtoSyncInterface>();
+        public bool IsLocal { get; set; }
+        public LanroLia.Common.DTO.Appliance.Network.DtoNetworkAdapter[] NetworkAdapters { get; set; }
     }
 
     /// <summary>

@@ -69,7 +69,7 @@ namespace LanroLia.Storage.Management.Storage
 
         public async Task<DtoStorageNode> GetDtoStorageNodeAsync(bool includeNetworkAdapters, bool includeSshInfo, bool includeHardwareInfo, ICommandContext context)
         {
-            return new DtoStorageNode { Uid = Id, Ip = Ip, NodeName = HostName, License = await GetLicenseAsync(context) };
+            return new DtoStorageNode { Uid = Id, Ip = Ip, NodeName = HostName, License = await GetLicenseAsync(context), IsLocal = IsLocal };
         }
 
         public async Task<StorageUsage> GetStorageUsageAsync(ICommandContext context)
@@ -245,6 +245,24 @@ namespace LanroLia.Storage.Management.Storage
             if (!await IsLicensedAsync())
                 throw new InvalidOperationException(Error.ERR_MSG_LICENSE_IS_NOT_INSTALLED);
             return Vtl ?? throw NotAttached();
+        }
+
+        /// <summary>
+        /// The appliance's VTL service as the entry hands it out: every call goes through the appliance's licence check.
+        /// </summary>
+        internal class LicensedVtlService : Storage.Services.VTL.IVTLDevicesManagementService
+        {
+            private readonly LocalStorageAppliance _appliance;
+
+            public LicensedVtlService(LocalStorageAppliance appliance) => _appliance = appliance;
+
+            public async Task<List<DtoStorageVTLDevice>> GetVTLDevicesAsync(string nodeId, ICommandContext context) => await (await _appliance.LicensedVtl()).GetVTLDevicesAsync(nodeId, context);
+            public async Task CreateVTLDeviceAsync(DTO.VTL.DtoCreateVTLDeviceParams createVTLDeviceParams, ICommandContext context) => await (await _appliance.LicensedVtl()).CreateVTLDeviceAsync(createVTLDeviceParams, context);
+            public async Task AddVtlTapeAsync(string vtlId, string nodeId, DTO.VTL.DtoAddVTLTapeParams addVTLTapeParams, ICommandContext context) => await (await _appliance.LicensedVtl()).AddVtlTapeAsync(vtlId, nodeId, addVTLTapeParams, context);
+            public async Task DeleteVTLDeviceAsync(DTO.VTL.DtoDeleteVTLDeviceParams deleteVTLDeviceParams, ICommandContext context) => await (await _appliance.LicensedVtl()).DeleteVTLDeviceAsync(deleteVTLDeviceParams, context);
+            public async Task WriteProtectOfTapesAsync(DTO.VTL.DtoStorageWriteProtectTapeParams writeProtectTapeParams, ICommandContext context) => await (await _appliance.LicensedVtl()).WriteProtectOfTapesAsync(writeProtectTapeParams, context);
+            public async Task MoveVTLTapesAsync(DTO.VTL.DtoStorageMoveVTLTapeParams moveVTLTapeParams, ICommandContext context) => await (await _appliance.LicensedVtl()).MoveVTLTapesAsync(moveVTLTapeParams, context);
+            public async Task DeleteVtlTapesAsync(DTO.VTL.DtoStorageDeleteVtlTapesParams deleteVtlTapesParams, ICommandContext context) => await (await _appliance.LicensedVtl()).DeleteVtlTapesAsync(deleteVtlTapesParams, context);
         }
         public Task<DtoApplianceConfiguration> GetApplianceConfiguration() => _hostStorage.GetApplianceConfiguration();
         public void ImportApplianceConfiguration(DtoApplianceConfiguration configuration) => _hostStorage.ImportApplianceConfiguration(configuration);

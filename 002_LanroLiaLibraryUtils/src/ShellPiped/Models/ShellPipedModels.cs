@@ -51,4 +51,20 @@ namespace LanroLia.Library.Utils.ShellPiped.Models
         [DataMember(Name = "result")]
         public IEnumerable<T> Result { get; set; }
     }
+
+    /// <summary>
+    /// The error a script writes as the result of a failed status.
+    /// </summary>
+    [DataContract]
+    public class ShellErrorInfo
+    {
+        [DataMember(Name = "code")]
+        public int Code { get; set; }
+
+        [DataMember(Name = "message")]
+        public string Message { get; set; }
+
+        [DataMember(Name = "customData")]
+        public string CustomData { get; set; }
+    }
 }

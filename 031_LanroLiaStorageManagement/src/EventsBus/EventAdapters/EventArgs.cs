@@ -4,10 +4,12 @@ namespace LanroLia.Storage.Management.EventsBus.EventAdapters
 {
     public class ApplianceAddedEventArgs : EventArgs
     {
+        public Interfaces.IStorageApplianceIdentity Appliance { get; set; }
     }
 
     public class ApplianceRemovedEventArgs : EventArgs
     {
+        public Interfaces.IStorageApplianceIdentity Appliance { get; set; }
     }
 
     public class StorageDataUpdateEventArgs : EventArgs

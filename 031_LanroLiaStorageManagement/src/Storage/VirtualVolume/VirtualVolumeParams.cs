@@ -25,6 +25,13 @@ namespace LanroLia.Storage.Management.Storage.VirtualVolume
         public string SynchronizationJournalPath { get; set; }
     }
 
+    public class NvmfHaSetHeartbeatPolicyParams
+    {
+        public string NodeId { get; set; }
+        public string HaDeviceName { get; set; }
+        public FailoverStrategyType FailoverStrategy { get; set; }
+    }
+
     public class HaCommunicationChannel
     {
         public string Ip { get; set; }

@@ -1,0 +1,23 @@
+using System.Runtime.Serialization;
+using LanroLia.Common.Data.Model;
+
+namespace RENVITEC.InterfaceProvider.Rest.Api.Models.FileServices;
+
+/// <summary>
+/// REST form of DtoFileShareUserRemoveParams: removes a file-share user.
+/// </summary>
+[DataContract, Serializable]
+public class FileShareUserRemoveParams : ModelObject
+{
+    [DataMember(Name = "objectType")]
+    public string ObjectType { get; set; }
+
+    [DataMember(Name = "nodeId")]
+    public string NodeId { get; set; }
+
+    [DataMember(Name = "userName")]
+    public string UserName { get; set; }
+
+    [DataMember(Name = "cleanGroup")]
+    public bool CleanGroup { get; set; }
+}

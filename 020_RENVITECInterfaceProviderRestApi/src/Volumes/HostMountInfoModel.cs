@@ -1,0 +1,11 @@
+using System.Runtime.Serialization;
+
+namespace RENVITEC.InterfaceProvider.Rest.Api.Models.Volumes;
+
+/// <summary>
+/// REST form of DtoHostMountInfo.
+/// </summary>
+[DataContract, Serializable]
+public class HostMountInfoModel
+{
+}
