@@ -45,5 +45,7 @@ public class IscsiJobsTests : StorageEngineTestBase
         var ex = await Assert.ThrowsAsync<InvalidOperationException>(() => Storage.StorageManager.LocalStorageAppliance.CreateVTLDeviceAsync(
             new DtoCreateVTLDeviceParams { NodeId = NodeId, VtlDeviceName = _name, LibraryType = DtoStorageVTLLibraryType.IBM_TS03584_LTO7 }, null));
         Assert.Equal(Error.ERR_MSG_LICENSE_IS_NOT_INSTALLED, ex.Message);
+        ex = await Assert.ThrowsAsync<InvalidOperationException>(() => Storage.VTLDevicesManagementService.GetVTLDevicesAsync(NodeId, null));
+        Assert.Equal(Error.ERR_MSG_LICENSE_IS_NOT_INSTALLED, ex.Message);
     }
 }
