@@ -5,6 +5,8 @@ namespace SshManagement
     /// </summary>
     public class SshManagerFactory
     {
+        public const string DefaultSshConfigFolder = LinuxSshConfigurator.DefaultSshConfigFolder;
+
         private ISshConfigurator _sshConfigurator;
 
         /// <param name="sshConfigFolder">SSH config folder (setting; default /etc/ssh).</param>

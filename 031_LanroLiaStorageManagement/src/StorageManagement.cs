@@ -3,6 +3,8 @@ using LanroLia.Common.Command;
 using LanroLia.Common.Storage;
 using LanroLia.Storage.Management.DataProviders;
 using LanroLia.Storage.Management.DTO;
+using LanroLia.Storage.Management.EventsBus;
+using LanroLia.Storage.Management.EventsBus.EventAdapters;
 using LanroLia.Storage.Management.HostComponent;
 using LanroLia.Storage.Management.Interfaces;
 using LanroLia.Storage.Management.LicenseManager;
@@ -46,11 +48,18 @@ namespace LanroLia.Storage.Management
             localAppliance.Vtl = new MiveRel.MiverelVTLDevicesManagementService(miverelStorage);
             localAppliance.NvmfStorage = new SPDK.SpdkHostStorage(localAppliance, appConfig, licenseService, new Firewall.FirewallService(), new SPDK.UsedDiskListCache());
             var storageManager = new ApplianceStorageManager(localAppliance, new PoolLayouts(hostStorage), persistStorage);
+            var eventBus = new TemplatedEventBus<EventMessage>();
+            var eventMessenger = new EventMessenger(eventBus, nodeId);
             return new StorageParts
             {
                 StorageManager = storageManager,
                 VolumeManagementService = new VolumeManagementService(storageManager),
-                VTLDevicesManagementService = new LocalStorageAppliance.LicensedVtlService(localAppliance)
+                VTLDevicesManagementService = new LocalStorageAppliance.LicensedVtlService(localAppliance),
+                EventBus = eventBus,
+                EventMessenger = eventMessenger,
+                EventReceiver = new EventReceiver(eventBus),
+                ApplianceChangedNotifier = new ApplianceChangedEventMessenger(eventMessenger),
+                LunChangedNotifier = new LunChangedEventMessenger(eventMessenger)
             };
         }
 
@@ -76,6 +85,22 @@ namespace LanroLia.Storage.Management
         public IVolumeManagementService VolumeManagementService { get; set; }
 
         public Storage.Services.VTL.IVTLDevicesManagementService VTLDevicesManagementService { get; set; }
+
+        /// <summary>
+        /// The event bus of this node; the messenger publishes on it with this node as the source.
+        /// </summary>
+        public ITemplatedEventBus<EventMessage> EventBus { get; set; }
+
+        public EventMessenger EventMessenger { get; set; }
+
+        /// <summary>
+        /// Takes the events of the partner nodes onto the bus.
+        /// </summary>
+        public IEventReceiver EventReceiver { get; set; }
+
+        public IApplianceChangedNotifier ApplianceChangedNotifier { get; set; }
+
+        public ILunChangedNotifier LunChangedNotifier { get; set; }
     }
 
     /// <summary>

@@ -50,7 +50,7 @@ namespace LanroLia.Platform.Plugin.VSAManagement
         }
 
         /// <summary>
-        /// Always returns exactly one entry: Remove for an adapter that is Up, None for any other
+        /// Always returns exactly one entry: Disable for an adapter that is Up, Enable for any other
         /// status.
         /// </summary>
         private IReadOnlyList<DtoNetworkAdapterActionType> GetAvailableActions(DtoNetworkAdapter adapter)
@@ -58,8 +58,8 @@ namespace LanroLia.Platform.Plugin.VSAManagement
             return new List<DtoNetworkAdapterActionType>
             {
                 adapter.Status == NetworkAdapterStatusDto.Up
-                    ? DtoNetworkAdapterActionType.Remove
-                    : DtoNetworkAdapterActionType.None
+                    ? DtoNetworkAdapterActionType.Disable
+                    : DtoNetworkAdapterActionType.Enable
             };
 
         }

@@ -11,6 +11,7 @@ using LanroLia.Platform.Plugin.VSAManagement.FileSharesManagement;
 using LanroLia.Platform.Plugin.VSAManagement.SSH;
 using LanroLia.Platform.Plugin.VSAManagement.UserManagement;
 using LanroLia.Platform.Plugin.VSAManagement.UserManagement.AccessManagement;
+using LanroLia.Platform.Plugin.VSAManagement.UserManagement.AccountManagement;
 using LanroLia.Platform.Plugin.VSAManagement.UserManagement.ActionsValidation;
 using LanroLia.Platform.Plugin.VSAManagement.UserManagement.UserControllers;
 using LanroLia.Platform.Plugin.VSAManagement.UserManagement.UserEnvironmentManagement;
@@ -69,7 +70,8 @@ namespace LanroLia.Platform.Plugin.VSAManagement
             // it can answer once the user controller below is set.
             var partnerServiceUserProvider = new PartnerServiceUserProvider(PartnerConnectionConfigProvider.Current);
             var storage = StorageManagement.Create(appConfig,
-                platform.Services.GetService<IPlatformApplianceManagementService>(), persistStorage, partnerServiceUserProvider);
+                platform.Services.GetService<IPlatformApplianceManagementService>(), persistStorage);
+            var partnerServiceContextProvider = new PartnerServiceContextProvider(partnerServiceUserProvider);
             var storageManager = storage.StorageManager;
             var localAppliance = storageManager.LocalStorageAppliance;
 
@@ -77,8 +79,9 @@ namespace LanroLia.Platform.Plugin.VSAManagement
             var partnerNodeClientFactory = new PartnerNodeClientFactory(securityProvider);
 
             // Users, groups and roles
-            var sshConfigurator = new SshConfigurator(new SshManagerFactory(appConfig["SshManagement:ConfigFolder"] ?? LinuxSshConfigurator.DefaultSshConfigFolder).Create());
-            var userManagement = UserManagementBuilder.CreateInstance(appConfig, persistStorage, new HostDataProvider());
+            var sshConfigurator = new SshConfigurator(new SshManagerFactory(appConfig["SshManagement:ConfigFolder"] ?? SshManagerFactory.DefaultSshConfigFolder).Create());
+            // Made by the start with the platform's authorization provider, which the plugin's access rules reach first.
+            var userManagement = UserManagementBuilder.GetInstance();
             var accessControlManager = new UserAccessControlManager(userManagement.AccessControlProvider);
             var userAccountController = new UserAccountController(userManagement.AccountsController,
                 new UserChangeHandler(sshConfigurator), new UserAdditionalDataService(new UserAdditionalDataProvider(persistStorage)));
@@ -96,7 +99,7 @@ namespace LanroLia.Platform.Plugin.VSAManagement
             var networkAdapterProvider = new NetworkAdapterProviderFactory(networkManager).Create();
             var vsaNetworkManager = new VSANetworkManager(networkManager, networkAdapterProvider);
             var availableVersionManager = new AvailableVersionManager(persistStorage);
-            var vsaManagement = new VSAManagement(storageManager, mapper, availableVersionManager, new WidgetManager(new InfrastructureService(storageManager)));
+            var vsaManagement = new VSA.VSAManagement(storageManager, mapper, availableVersionManager, new WidgetManager(new InfrastructureService(storageManager)));
             foreach (var appliance in storageManager.StorageAppliances.Values)
                 vsaManagement.AddApplianceToStorageHost(appliance);
 
@@ -107,7 +110,8 @@ namespace LanroLia.Platform.Plugin.VSAManagement
             // Events
             Singleton<EventLog.EventLog>.Instance.Initialize(platform.Services.GetService<ILogEventsService>(),
                 new RemoteEventsProvider(partnerClientsCache, storageManager), () => storageManager.LocalStorageAppliance,
-                storage.EventLogChangedEventMessenger);
+                new EventLog.EventLogChangedEventMessenger(storage.EventMessenger));
+            new EventLog.EventLogCreator(storage.LunChangedNotifier, localAppliance);
 
             _parts.StorageManager = storageManager;
             _parts.VolumeManagementService = storage.VolumeManagementService;
@@ -125,9 +129,9 @@ namespace LanroLia.Platform.Plugin.VSAManagement
                 new NetworkTransactionCoordinator(), new MultiNodesNetworkManagement(vsaManagement), networkAdapterProvider);
             _parts.ServiceManager = new ServiceManager(new ServiceManagerConfiguration(appConfig), vsaNetworkManager);
             _parts.ApplianceConfigurationManager = new ApplianceConfigurationManager(storageManager, fileSharesManager, mapper, pluginStorage,
-                persistStorage, commonUserControllerFactory, storage.PartnerServiceContextProvider);
-            _parts.TaskController = new CommonTasksCache(storage.TaskChangedNotifier, storage.PartnerServiceContextProvider, storage.TaskController,
-                storage.ApplianceChangedNotifier, storageManager);
+                persistStorage, commonUserControllerFactory, partnerServiceContextProvider);
+            _parts.TaskController = new CommonTasksCache(new TaskChangedNotifier(storage.EventMessenger), partnerServiceContextProvider,
+                new NodeTaskController(platform.GetTaskManager(), localAppliance), storage.ApplianceChangedNotifier, storageManager);
             _parts.NodesValidator = new MultinodeNodesValidator(storageManager, partnerClientsCache, mapper);
             var localPoolConfigurationProvider = new PoolConfigurationProvider(storageManager,
                 new PoolProfilesConfiguratorFactory(localAppliance.LicenseService), new PoolProfileAvailabilityFactory());

@@ -75,7 +75,7 @@ namespace LanroLia.Platform.Plugin.VSAManagement
 
         #region ServiceHost
         [PluginCommandHandler("GetPagedEvents", new[] { "console" }, false)]
-        public DtoOperationResultBase<long> GetPagedEvents(DtoPaginationParams pagination, string nodeId, ICommandExecutionContext context)
+        public DtoOperationResultBase<string> GetPagedEvents(DtoPaginationParams pagination, string nodeId, ICommandExecutionContext context)
         {
             // Unlike the other handlers, this one has no try/catch, so a failure while fetching
             // events propagates to the caller instead of coming back as an unsuccessful result.
@@ -84,7 +84,7 @@ namespace LanroLia.Platform.Plugin.VSAManagement
             // null pagination fails here, before the front controller is ever called.
             Logger.Debug($"Get Events [Order Direction {pagination.Order.ToString()}, Page Size {pagination.PageSize}, Page Number {pagination.PageNumber}].");
             var events = _frontController.GetEvents(pagination, nodeId, commandContext).GetAwaiter().GetResult();
-            return DtoOperationResultBase<long>.Completed(events, GetReturnReferenceValue(context.Metadata));
+            return DtoOperationResultBase<string>.Completed(events, GetReturnReferenceValue(context.Metadata));
         }
 
         /// <summary>

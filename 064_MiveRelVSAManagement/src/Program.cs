@@ -8,9 +8,11 @@ using LanroLia.Common.Configuration;
 using LanroLia.Common.Security;
 using LanroLia.Common.Services;
 using LanroLia.Core;
+using LanroLia.Core.Common.Authorization;
 using LanroLia.Core.WindowsService;
 using LanroLia.Platform.InterfaceProvider.VSAManagement;
 using LanroLia.Platform.Plugin.VSAManagement;
+using LanroLia.Platform.Plugin.VSAManagement.UserManagement.UserManagementConfiguration;
 
 namespace MiveRel.VSAManagement
 {
@@ -53,6 +55,10 @@ namespace MiveRel.VSAManagement
             cfg.UsePamAccountAuthentication<LinuxAccountProvider>();
             cfg.RegisterService<IAuthorizationService>(cfgInst => new AuthorizationService(
                 cfgInst.GetServiceInstance<IAccountManager>(), cfgInst.GetServiceInstance<IPlatformUserStore>()));
+
+            cfg.RegisterService<ILogEventsService>(cfgInst => new LogEventsService(cfgInst.GetServiceInstance<IPersistService>().Storage));
+            cfg.RegisterService<IAuthorizationProvider>(cfgInst => UserManagementBuilder.CreateInstance(cfgInst.PlatformParameters.AppConfig,
+                cfgInst.GetServiceInstance<IPersistService>().Storage, new HostDataProvider()).AccessControlProvider);
 
             cfg.PlatformComponents.Bind<VSAManagerPlugin>();
             cfg.PlatformComponents.Bind<VSAManagmentRestProvider>();

@@ -12,7 +12,8 @@ def load():
         with open(STATE) as f:
             return json.load(f)
     except FileNotFoundError:
-        return {}
+        # A host always has root (lslogins -u lists it).
+        return {"root": {"uid": 0, "gid": 0, "home": "/root", "shell": "/bin/bash", "gecos": "root", "hash": "!"}}
 
 
 def save(users):

@@ -57,9 +57,9 @@ public class SpdkJobsTests
         Assert.False(activation.Success);
         var jobs = new Func<Task>[]
         {
-            () => storage.CreateSimpleNvmfVirtualDiskAsync(new NvmfVirtualVolumeCreationParams { VolumeId = "lvs/v1", Name = "disk1", Ip = "127.0.0.1", Port = 4420 }, null),
-            () => storage.CreateHaNvmfVirtualDisk(new HaNvmfVirtualVolumeCreationParams { Name = "ha1", Nodes = { new NvmfVirtualVolumeNode(), new NvmfVirtualVolumeNode() } }, null),
-            () => storage.CreateNvmfHaPartnerDeviceAsync(new NvmfHaDeviceCreationParams { LocalCreationConfig = new NvmfVirtualVolumeNode() }, null),
+            () => storage.CreateSimpleNvmfVirtualDiskAsync(new NvmfVirtualVolumeCreationParams { VolumeId = "lvs/v1", Name = "disk1", NodeConfig = new VirtualVolumeNode { TargetAddresses = new[] { new TargetAddress { Ip = "127.0.0.1", Port = 4420 } } } }, null),
+            () => storage.CreateHaNvmfVirtualDisk(new HaNvmfVirtualVolumeCreationParams { Name = "ha1", Nodes = new[] { new NvmfHaPartnerConfig(), new NvmfHaPartnerConfig() } }, null),
+            () => storage.CreateNvmfHaPartnerDeviceAsync(new NvmfHaDeviceCreationParams { LocalCreationConfig = new HaNvmfPartnerCreationConfig() }, null),
             () => storage.RemoveHaNvmfPartnerDeviceAsync(new NvmfHaPartnerDeletionParams { Nqn = "nqn.2016-06.io.spdk:ha1" }, null),
             () => storage.ChangeNvmfHaCommunicationChannelsAsync(new HaCommunicationChannelsConfig(), null),
             () => storage.ChangeSpdkSettingsAsync(new SpdkSettings()),

@@ -39,6 +39,13 @@ namespace LanroLia.Platform.Plugin.VSAManagement.DTO.Performance
     public class DtoPerformanceDataQuery : DtoBase
     {
         public DtoTimePeriod Period;
+
+        public string[] CounterNames;
+        public DateTime FromTimeUtc;
+        public DateTime ToTimeUtc;
+        public string ResourceName;
+        public int SamplingFactor = 1;
+        public string SamplingRange;
     }
 
     public class DtoPerformanceValuesRange

@@ -14,5 +14,7 @@ public enum DtoTimePeriod
     Day,
     Week,
     Month,
-    Year
+    Year,
+    FortyMinutes,
+    Real
 }

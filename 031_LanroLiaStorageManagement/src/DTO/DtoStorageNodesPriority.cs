@@ -7,5 +7,6 @@ namespace LanroLia.Storage.Management.DTO
     {
         public string NodeId { get; set; }
         public int Priority { get; set; }
+        public string Path { get; set; }
     }
 }

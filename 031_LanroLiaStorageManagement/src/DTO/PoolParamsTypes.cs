@@ -15,6 +15,7 @@ namespace LanroLia.Storage.Management.DTO
 
     public class DtoGetVolumesInfo
     {
+        public List<DtoGetVolumeInfoParam> Volumes { get; set; }
     }
 
     public class CreateStorageVolumesParams

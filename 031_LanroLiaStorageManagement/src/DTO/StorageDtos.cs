@@ -19,6 +19,7 @@ namespace LanroLia.Storage.Management.DTO
         public long UsableCapacity { get; set; }
         public long FreeSpace { get; set; }
         public int NumberOfGroups { get; set; }
+        public long ChunkSize { get; set; }
         public bool HasVolumes { get; set; }
         public List<ApplianceStoragePoolDisk> Disks { get; set; } = new List<ApplianceStoragePoolDisk>();
         public List<ApplianceStoragePoolDisk> HotSpareDisks { get; set; } = new List<ApplianceStoragePoolDisk>();
@@ -86,6 +87,14 @@ namespace LanroLia.Storage.Management.DTO
 
     public class DtoStorageAppliance
     {
+        public string Uid { get; set; }
+        public string Ip { get; set; }
+        public string Username { get; set; }
+        public string Version { get; set; }
+        public string NodeName { get; set; }
+        public long Capacity { get; set; }
+        public string SShPublicKey { get; set; }
+        public DtoApplianceTypeEnum Type { get; set; }
     }
 
     public class DtoApplianceCredentials
@@ -174,6 +183,8 @@ namespace LanroLia.Storage.Management.DTO
     {
         public string NodeId { get; set; } = string.Empty;
         public string SynchronizationJournalVolumeId { get; set; } = string.Empty;
+        public string Path { get; set; }
+        public int Priority { get; set; }
     }
 
     public class DtoDataPool

@@ -16,6 +16,7 @@ namespace LanroLia.Storage.Management.DTO
         public List<DtoSyncInterface> SyncInterfaces { get; set; } = new List<DtoSyncInterface>();
         public bool IsLocal { get; set; }
         public LanroLia.Common.DTO.Appliance.Network.DtoNetworkAdapter[] NetworkAdapters { get; set; }
+        public DtoHardwareInfo Hardware { get; set; }
     }
 
     /// <summary>

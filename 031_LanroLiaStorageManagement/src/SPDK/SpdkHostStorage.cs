@@ -344,9 +344,9 @@ namespace LanroLia.Storage.Management.SPDK
             {
                 VolumeId = creationParams.VolumeId,
                 Name = creationParams.Name,
-                Ip = creationParams.Ip,
-                Port = creationParams.Port,
-                TargetName = creationParams.Nodes.FirstOrDefault()?.TargetName,
+                Ip = creationParams.NodeConfig?.TargetAddresses?.FirstOrDefault()?.Ip,
+                Port = creationParams.NodeConfig?.TargetAddresses?.FirstOrDefault()?.Port,
+                TargetName = creationParams.TargetName,
             };
 
             SpdkVirtualVolume createdVirtualVolume = await _spdkNvmfManagement.CreateSimpleLunAsync(removingParams);
@@ -363,16 +363,16 @@ namespace LanroLia.Storage.Management.SPDK
         /// </summary>
         public async Task<StorageVirtualVolume> CreateHaNvmfVirtualDisk(HaNvmfVirtualVolumeCreationParams creationParams, ICommandContext context)
         {
-            NvmfVirtualVolumeNode local = creationParams.Nodes.First();
-            NvmfVirtualVolumeNode partner = creationParams.Nodes.Skip(1).First();
+            NvmfHaPartnerConfig local = creationParams.Nodes.First();
+            NvmfHaPartnerConfig partner = creationParams.Nodes.Skip(1).First();
             var lunParams = new HaLunCreationParams
             {
                 VolumeId = local.VolumeId,
                 Name = creationParams.Name,
                 TargetName = creationParams.TargetName,
-                Ip = local.Ip,
-                Port = local.Port,
-                PartnerIp = partner.Ip,
+                Ip = local.TargetAddresses?.FirstOrDefault()?.Ip,
+                Port = local.TargetAddresses?.FirstOrDefault()?.Port,
+                PartnerIp = partner.TargetAddresses?.FirstOrDefault()?.Ip,
                 LocalHaNodeId = 1,
                 PartnerHaNodeId = 2,
             };
@@ -388,13 +388,13 @@ namespace LanroLia.Storage.Management.SPDK
             {
                 SerialNumber = haDeviceParams.SerialNumber,
                 HaDeviceName = haDeviceParams.HaDeviceName,
-                DeviceId = haDeviceParams.DeviceId,
+                DeviceId = haDeviceParams.DeviceIdentity?.DeviceId ?? 0,
                 VolumeId = haDeviceParams.LocalCreationConfig.VolumeId,
                 TargetName = haDeviceParams.LocalCreationConfig.TargetName,
                 Name = haDeviceParams.HaDeviceName,
-                Ip = haDeviceParams.LocalCreationConfig.Ip,
-                Port = haDeviceParams.LocalCreationConfig.Port,
-                PartnerIp = haDeviceParams.PartnerCreationConfig?.Ip,
+                Ip = haDeviceParams.LocalCreationConfig.TargetAddresses?.FirstOrDefault()?.Ip,
+                Port = haDeviceParams.LocalCreationConfig.TargetAddresses?.FirstOrDefault()?.Port,
+                PartnerIp = haDeviceParams.PartnerCreationConfig?.TargetAddresses?.FirstOrDefault()?.Ip,
                 LocalHaNodeId = haDeviceParams.LocalHaNodeId,
                 PartnerHaNodeId = haDeviceParams.PartnerHaNodeId,
             };

@@ -255,7 +255,10 @@ namespace LanroLia.Storage.Management.SPDK
 
         public Task ChangePartnerHaChannelsAsync(PartnerHaCommunicationChannelsConfig haCommunicationChannelsConfig)
         {
-            return Task.Run(() => SetListeners(haCommunicationChannelsConfig.VirtualDiskId, haCommunicationChannelsConfig.PartnersCommunicationChannels));
+            // Each partner channel names the node it listens on.
+            var nodesChannels = haCommunicationChannelsConfig.PartnersCommunicationChannels.SelectMany(p => p.HaCommunicationChannels)
+                .Select(c => new IscsiHaCommunicationChannelsConfig { NodeId = c.NodeId, HaCommunicationChannels = new[] { new HaCommunicationChannel { Ip = c.Ip, Port = c.Port, Type = c.Type } } });
+            return Task.Run(() => SetListeners(haCommunicationChannelsConfig.VirtualDiskId, nodesChannels));
         }
 
         Task<SpdkSettings> ISpdkNvmfChanger.GetSettings() => _settingsProvider.GetSettingsAsync();

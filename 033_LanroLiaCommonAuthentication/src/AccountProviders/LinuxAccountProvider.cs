@@ -137,8 +137,9 @@ namespace LanroLia.Common.Authentication.AccountProviders
                 return null;
             }
 
-            // Only the name and id are mapped; the password hash is left empty.
-            return new DtoUser() { Name = userInfo.Username, Id = userInfo.UserID.ToString() };
+            // Only the name, id and origin ("linux", the OriginSystem of Linux accounts) are mapped;
+            // the password hash is left empty.
+            return new DtoUser() { Name = userInfo.Username, Id = userInfo.UserID.ToString(), AuthenticationType = "linux" };
         }
     }
 }

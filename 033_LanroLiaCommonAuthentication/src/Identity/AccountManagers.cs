@@ -87,6 +87,7 @@ namespace LanroLia.Common.Authentication.Identity
             {
                 return DtoStatus.GeneralError($"Failed to register user '{sysUser.UserName}'");
             }
+            userInfo.AuthenticationType = sysUser.AuthenticationType;
 
             // Every login creates a new session, so one user can hold several sessions at once.
             var session = _sessionManager.CreateNewSession(userInfo.Uid);

@@ -3,6 +3,7 @@ using System.IO;
 using Microsoft.EntityFrameworkCore;
 using Microsoft.Extensions.Configuration;
 using LanroLia.Common.DTO;
+using LanroLia.Common.DTO.Events;
 using LanroLia.Common.Services;
 using LanroLia.Common.Storage;
 using LanroLia.Common.Storage.EF;
@@ -10,7 +11,7 @@ using LanroLia.Common.Storage.EF;
 namespace LanroLia.Core.Services
 {
     /// <summary>
-    /// The platform's persistent storage: the data containers of the components in a SQLite file, named by
+    /// The platform's persistent storage: the data containers of the components and the event log in a SQLite file, named by
     /// PersistStorageSettings:DataBaseFileName (relative to the application folder) or "platform.db".
     /// </summary>
     internal class PersistService : IPersistService
@@ -61,6 +62,14 @@ namespace LanroLia.Core.Services
         protected override void OnModelCreating(ModelBuilder modelBuilder)
         {
             modelBuilder.Entity<DtoVSADataContainer>().HasKey(d => d.Uid);
+            modelBuilder.Entity<DtoEventSourceIdentity>().HasKey(d => d.Uid);
+            modelBuilder.Entity<DtoEvent>(e =>
+            {
+                e.HasKey(d => d.Uid);
+                e.HasOne(d => d.SourceIdentity).WithMany();
+                e.OwnsOne(d => d.Message);
+                e.OwnsMany(d => d.Parameters);
+            });
         }
     }
 }

@@ -437,7 +437,7 @@ namespace LanroLia.Platform.Plugin.VSAManagement.FileSharesManagement
             {
                 // Errors reading users are logged and an empty list is returned instead of
                 // throwing.
-                users = _localUserController.GetUsersAccessDataAsync(_storageManager.LocalStorageAppliance.Id).GetAwaiter().GetResult()
+                users = _localUserController.GetUsersAccessDataAsync(_storageManager.LocalStorageAppliance.Id, context).GetAwaiter().GetResult()
                    ?.Where(u => IsAllowedUseerSMB(u)); //leave only allowed to be used ones
             }
             catch (Exception e)
@@ -827,12 +827,12 @@ namespace LanroLia.Platform.Plugin.VSAManagement.FileSharesManagement
         }
 
         /// <summary>
-        /// Only users with GLOBAL access modifiers and a GlobalAdmin or GlobalUser role qualify; a
+        /// Only users with Regular access modifiers and a GlobalAdmin or GlobalUser role qualify; a
         /// null role list means not allowed.
         /// </summary>
         private bool IsAllowedUseerSMB(DtoUserAccessData userInfo)
         {
-            if (userInfo.ModifiersType != DtoAccessModifiersType.GLOBAL)
+            if (userInfo.ModifiersType != DtoAccessModifiersType.Regular)
             {
                 return false;
             }
@@ -856,7 +856,7 @@ namespace LanroLia.Platform.Plugin.VSAManagement.FileSharesManagement
                     Name = user.Name,
                     NodeId = nodeId,
                     OriginSystem = user.OriginSystem
-                }).GetAwaiter();
+                }, null).GetAwaiter();
                 return udata.GetResult();
             }
             catch (Exception e)
@@ -1144,7 +1144,7 @@ namespace LanroLia.Platform.Plugin.VSAManagement.FileSharesManagement
                 //get file share infos
                 var infos = ExecuteScriptRequest(GET_LOCAL_SHARES, WAIT_SCRIPT_DEFAULT_MSEC, MAP_COMMON);
                 var localInfo = ParseLocalShareInfos(infos);
-                var volumes = _storageManager.LocalStorageAppliance.GetStorageVolumesAsync().GetAwaiter().GetResult();
+                var volumes = _storageManager.LocalStorageAppliance.GetStorageVolumesAsync(null).GetAwaiter().GetResult();
 
                 //get local shares
                 foreach (var share in localInfo)

@@ -10,7 +10,7 @@ namespace LanroLia.Platform.Plugin.VSAManagement.FileSharesManagement
     /// <summary>
     /// The file shares of one node (the local scripts, or a partner node through its REST service).
     /// </summary>
-    public interface IFileSharesManager
+    public interface IFileSharesManager : IFileSharesEventPublisher
     {
         IEnumerable<DtoUserInfoSMB> GetAvailableUsersSMB(string nodeId, ICommandContext context);
         DtoFileShareDefaults GetFileShareDefaults(string nodeId, ICommandContext context);

@@ -23,6 +23,7 @@ namespace LanroLia.Platform.Plugin.VSAManagement.Mappers {
                 .IgnoreMember(p => p.GroupsToInclude);
 
             CreateMap<IUserIdentity, DtoUserIdentity>();
+            CreateMap<IUserIdentity, DtoUserNodeIdentity>();
             // ConstructUsing returns the source itself, since the DTO is used directly as the
             // IUserIdentity without building a copy.
             CreateMap<DtoUserIdentity, IUserIdentity>().ConstructUsing(p => p);

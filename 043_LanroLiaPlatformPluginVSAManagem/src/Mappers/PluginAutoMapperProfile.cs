@@ -25,6 +25,10 @@ using DtoStorageNodesPriority = LanroLia.Platform.Plugin.VSAManagement.DTO.Stora
 using DtoStorageNodeType = LanroLia.Platform.Plugin.VSAManagement.DTO.Storage.DtoStorageNodeType;
 using SuggestedPoolLayout = LanroLia.Platform.Plugin.VSAManagement.VSA.PoolProfiles.SuggestedPoolLayout;
 using SynchronizationState = LanroLia.Storage.Management.Storage.SynchronizationState;
+using ValidateNodesResult = RENVITEC.InterfaceProvider.Rest.Api.Models.Storage.ValidateNodesResult;
+using CompatibleVolumes = RENVITEC.InterfaceProvider.Rest.Api.Models.Storage.CompatibleVolumes;
+using HaValidateConfigParams = RENVITEC.InterfaceProvider.Rest.Api.Models.Storage.HaValidateConfigParams;
+using NodeInfo = RENVITEC.InterfaceProvider.Rest.Api.Models.Storage.NodeInfo;
 
 namespace LanroLia.Platform.Plugin.VSAManagement.Mappers {
     public partial class PluginAutoMapperProfile : Profile {
@@ -115,11 +119,11 @@ namespace LanroLia.Platform.Plugin.VSAManagement.Mappers {
 
             // Path and Priority are ignored, so a journal mapped from the request never carries
             // them.
-            CreateMap<DtoNodeSyncJournal, LanroLia.Storage.Management.DTO.DtoStorageNodeSyncJournal>()
+            CreateMap<DtoNodeSyncJournal, LanroLia.Storage.Management.DTO.DtoNodeSyncJournal>()
                 .ForMember(d => d.Path, c => c.Ignore())
                 .ForMember(d => d.Priority, c => c.Ignore());
 
-            CreateMap<DtoStorageNodesPriority, StorageNodesPriority>()
+            CreateMap<DtoStorageNodesPriority, LanroLia.Storage.Management.DTO.DtoStorageNodesPriority>()
                 .ForMember(d => d.Path, c => c.Ignore());
 
             CreateMap<DtoHaCommunicationChannel, HaCommunicationChannel>();
@@ -128,7 +132,7 @@ namespace LanroLia.Platform.Plugin.VSAManagement.Mappers {
 
             // VirtualDiskId is not part of the request's channel set, so it is left unset by the
             // map.
-            CreateMap<DtoHaPartnerCommunicationChannels, HaPartnerCommunicationChannels>()
+            CreateMap<DtoHaPartnerCommunicationChannels, IscsiHaCommunicationChannelsConfig>()
                 .IgnoreMember(d => d.VirtualDiskId);
 
             CreateMap<DtoPartnerHaCommunicationChannelsConfig, PartnerHaCommunicationChannelsConfig>();
@@ -153,6 +157,8 @@ namespace LanroLia.Platform.Plugin.VSAManagement.Mappers {
             CreateMap<DtoNetworkAdapterIPv4Properties, NetworkAdapterIPv4Properties>();
             CreateMap<DtoNetworkAdapterActionType, NetworkAdapterActionType>();
             CreateMap<DtoNetworkAdapterRoleType, NetworkAdapterRoleType>();
+            CreateMap<DTO.Network.DtoNodesNetworkAdapterSettings, LanroLia.Storage.Management.NetworkManagement.NodesNetworkAdapterSettings>();
+            CreateMap<DTO.Network.DtoNodeNetworkAdapterSettings, LanroLia.Storage.Management.NetworkManagement.NodeNetworkAdapterSettings>();
 
             CreateMap<DtoVirtualVolumeDeleteParams, LanroLia.Storage.Management.Storage.VirtualVolumeDeleteParams>();
 
@@ -189,8 +195,8 @@ namespace LanroLia.Platform.Plugin.VSAManagement.Mappers {
 
             // Two separate CreateMap calls are used instead of ReverseMap. The effect is the same,
             // a map in each direction.
-            CreateMap<DtoMiverelInterface, CommunicationInterface>();
-            CreateMap<CommunicationInterface, DtoMiverelInterface>();
+            CreateMap<DtoMiverelInterface, MiverelInterface>();
+            CreateMap<MiverelInterface, DtoMiverelInterface>();
 
             CreateMap<StorageVirtualVolume, DtoVirtualVolume>()
                 .ForMember(d => d.Uid, c => c.Ignore());
@@ -271,7 +277,7 @@ namespace LanroLia.Platform.Plugin.VSAManagement.Mappers {
 
             CreateMap<LanroLia.Platform.Plugin.VSAManagement.DTO.Storage.Appliance.DtoApplianceRequestEnum,
                 DtoApplianceRequestEnum>().ReverseMap();
-            CreateMap<LanroLia.Storage.Management.DTO.DtoAlertEntityType, DTO.Storage.DtoAlertEntityType>().ReverseMap();
+            CreateMap<LanroLia.Storage.Management.DTO.DtoAlertType, DTO.Storage.DtoAlertType>().ReverseMap();
 
             CreateMap<LanroLia.Platform.Plugin.VSAManagement.DTO.SystemService.DtoSystemServiceStatus,
                     DtoSystemServiceStatus>()

@@ -7,7 +7,7 @@ using MiveRel.MetricsStore.Performance.Client.DTO;
 using LanroLia.Common.Log;
 using LanroLia.Utils;
 
-using LanroLiaV2.PerformanceManagement;
+using LanroLia.Performance.Client.DTO;
 using LanroLia.Platform.Plugin.VSAManagement.DTO.Performance;
 using System.Text.Json;
 

@@ -5,6 +5,7 @@ using LanroLia.Platform.InterfaceProvider.VSAManagement.WebService.Models.Integr
 using LanroLia.Platform.InterfaceProvider.VSAManagement.WebService.Models.Plugins.VMware;
 using ApplianceChangesModel = RENVITEC.InterfaceProvider.Rest.Api.Models.ApplianceChangesModel;
 using DatastoreModel = RENVITEC.InterfaceProvider.Rest.Api.Models.Volumes.DatastoreModel;
+using HostMountInfoModel = RENVITEC.InterfaceProvider.Rest.Api.Models.Volumes.HostMountInfoModel;
 
 namespace LanroLia.Platform.Plugin.VSAManagement.VCenterPlugin
 {

@@ -14,6 +14,14 @@ namespace LanroLia.Storage.Management.DTO.VTL
         public string VolumeId { get; set; } = string.Empty;
     }
 
+    public class DtoCreateVTLTapeParams
+    {
+        public string NodeId { get; set; } = string.Empty;
+        public string VtlId { get; set; } = string.Empty;
+        public DtoVTLTapeType Type { get; set; }
+        public int NumberOfTapes { get; set; }
+    }
+
     public class DtoDeleteVTLDeviceParams
     {
         public string NodeId { get; set; } = string.Empty;

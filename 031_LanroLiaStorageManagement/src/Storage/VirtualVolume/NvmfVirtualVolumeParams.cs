@@ -5,21 +5,11 @@ namespace LanroLia.Storage.Management.Storage.VirtualVolume
     /// </summary>
     public partial class NvmfVirtualVolumeCreationParams
     {
-        public string VolumeId { get; set; }
         public string Name { get; set; }
-        public string Ip { get; set; }
-        public int? Port { get; set; }
-        public TransportType Transport { get; set; }
-        public List<NvmfVirtualVolumeNode> Nodes { get; set; } = new List<NvmfVirtualVolumeNode>();
-    }
-
-    public class NvmfVirtualVolumeNode
-    {
-        public string NodeId { get; set; }
-        public string VolumeId { get; set; }
         public string TargetName { get; set; }
-        public string Ip { get; set; }
-        public int? Port { get; set; }
+        public string VolumeId { get; set; }
+        public TransportType Transport { get; set; }
+        public VirtualVolumeNode NodeConfig { get; set; }
     }
 
     /// <summary>
@@ -30,7 +20,7 @@ namespace LanroLia.Storage.Management.Storage.VirtualVolume
         public string Name { get; set; }
         public string TargetName { get; set; }
         public TransportType TransportType { get; set; }
-        public List<NvmfVirtualVolumeNode> Nodes { get; set; } = new List<NvmfVirtualVolumeNode>();
+        public NvmfHaPartnerConfig[] Nodes { get; set; }
     }
 
     /// <summary>
@@ -39,12 +29,13 @@ namespace LanroLia.Storage.Management.Storage.VirtualVolume
     public partial class NvmfHaDeviceCreationParams
     {
         public string SerialNumber { get; set; }
+        public string BDevAioName { get; set; }
         public string HaDeviceName { get; set; }
-        public ushort DeviceId { get; set; }
         public int LocalHaNodeId { get; set; }
         public int PartnerHaNodeId { get; set; }
-        public NvmfVirtualVolumeNode LocalCreationConfig { get; set; }
-        public NvmfVirtualVolumeNode PartnerCreationConfig { get; set; }
+        public NvmfHaDeviceIdentity DeviceIdentity { get; set; }
+        public HaNvmfPartnerCreationConfig LocalCreationConfig { get; set; }
+        public HaNvmfPartnerCreationConfig PartnerCreationConfig { get; set; }
     }
 
     public partial class NvmfHaPartnerDeletionParams

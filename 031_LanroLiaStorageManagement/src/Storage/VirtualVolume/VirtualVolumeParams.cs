@@ -47,6 +47,7 @@ namespace LanroLia.Storage.Management.Storage.VirtualVolume
 
     public class IscsiHaCommunicationChannelsConfig : IHaCommunicationConfig
     {
+        public string VirtualDiskId { get; set; }
         public string NodeId { get; set; }
         public IEnumerable<HaCommunicationChannel> HaCommunicationChannels { get; set; } = new List<HaCommunicationChannel>();
     }
@@ -70,7 +71,7 @@ namespace LanroLia.Storage.Management.Storage.VirtualVolume
     public class PartnerHaCommunicationChannelsConfig
     {
         public string VirtualDiskId { get; set; } = string.Empty;
-        public IEnumerable<IscsiHaCommunicationChannelsConfig> PartnersCommunicationChannels { get; set; } = new List<IscsiHaCommunicationChannelsConfig>();
+        public IEnumerable<PartnerCommunicationChannels> PartnersCommunicationChannels { get; set; } = new List<PartnerCommunicationChannels>();
     }
 
     public class DtoStorageLUN
@@ -88,6 +89,9 @@ namespace LanroLia.Storage.Management.Storage.VirtualVolume
 
     public class TargetAddress
     {
+        public string Ip { get; set; }
+        public int? Port { get; set; }
+
         public TargetAddress Clone()
         {
             return (TargetAddress)MemberwiseClone();

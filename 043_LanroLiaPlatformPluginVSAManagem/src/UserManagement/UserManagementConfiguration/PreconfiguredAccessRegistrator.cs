@@ -78,7 +78,7 @@ namespace LanroLia.Platform.Plugin.VSAManagement.UserManagement.UserManagementCo
 
             var groups = groupsMember
                 .Select(group => this.GetGroupIdByName(group.Name));
-            _accessControlManager.RegisterUser(userName, originSystem, roles, groups, isEditable);
+            _accessControlManager.RegisterUser(userName, originSystem, roles, groups, isEditable, AccessModifiersType.None);
         }
 
         private IEnumerable<MemberInfo> FilterMembers(IEnumerable<MemberInfo> members, MemberType targetType)

@@ -360,7 +360,7 @@ namespace LanroLia.Platform.Plugin.VSAManagement.VSA.Configuration
 
                 // Each partner is added synchronously, with JoinPartners set to true. The first
                 // failure stops the loop, and earlier partners stay joined.
-                _storageManager.AddStorageApplianceAsync(applianceCreds, commandContext, true, false).GetAwaiter().GetResult();
+                _storageManager.AddStorageApplianceAsync(applianceCreds, commandContext).GetAwaiter().GetResult();
             }
         }
     }

@@ -102,16 +102,16 @@ namespace LanroLia.Platform.Plugin.VSAManagement.VSA.HA
 
             foreach (StorageVolume volume in volumes)
             {
-                // The protocol selects the one volume type that is accepted. Any protocol other
-                // than ISCSI means ISCSI_NVMeOF.
-                var type = protocol == DtoHaValidateProtocol.ISCSI ? VolumeType.ISCSI : VolumeType.ISCSI_NVMeOF;
+                // The protocol selects the one volume type that is accepted. iSCSI disks are image
+                // files on standard volumes; any other protocol (NVMe-oF) takes raw volumes.
+                var type = protocol == DtoHaValidateProtocol.ISCSI ? VolumeType.Standard : VolumeType.Raw;
                 // Volumes in use are always skipped. When volumeId is given, only that exact
                 // volume passes and the size checks are skipped. Otherwise a volume needs at least
                 // requiredSizeBytes (when that is positive) and at least 1 GiB of free space. A
                 // FreeSpaceBytes of -1 or below bypasses the 1 GiB limit, but not a positive
                 // requiredSizeBytes.
                 if (volume.Type != type ||
-                    volume.State == VolumeState.InUse ||
+                    volume.State == VolumeState.Claimed ||
                     (!string.IsNullOrEmpty(volumeId) && volume.Id != volumeId ||
                      string.IsNullOrEmpty(volumeId) && (requiredSizeBytes > 0 && volume.FreeSpaceBytes < requiredSizeBytes ||
                                                        volume.FreeSpaceBytes > -1 && volume.FreeSpaceBytes < 1024 * 1024 * 1024)))

@@ -43,13 +43,13 @@ namespace LanroLia.Platform.Plugin.VSAManagement.VSA.NetworkManagement
                 Status = NodeNetworkStatusDto.Ok
             };
 
-            // Error takes precedence: any adapter in Error gives Error, otherwise any adapter that
-            // is Off gives Warning, and otherwise the status stays Ok.
-            if (network.Adapters.Any(i => i.Status == DtoNetworkAdapterStatusDto.Error))
+            // Critical takes precedence: an adapter in Unknown state gives Critical, otherwise any adapter that
+            // is Down gives Warning, and otherwise the status stays Ok.
+            if (network.Adapters.Any(i => i.Status == DtoNetworkAdapterStatusDto.Unknown))
             {
-                network.Status = NodeNetworkStatusDto.Error;
+                network.Status = NodeNetworkStatusDto.Critical;
             }
-            else if (network.Adapters.Any(i => i.Status == DtoNetworkAdapterStatusDto.Off))
+            else if (network.Adapters.Any(i => i.Status == DtoNetworkAdapterStatusDto.Down))
             {
                 network.Status = NodeNetworkStatusDto.Warning;
             }
@@ -123,7 +123,7 @@ namespace LanroLia.Platform.Plugin.VSAManagement.VSA.NetworkManagement
 
         public async Task<IEnumerable<RdmaSupportInfo>> GetRdmaSupportAsync()
         {
-            var commandExecutor = new BashCommandExecutorAdapter();
+            var commandExecutor = new global::CommandExecutor.Bash.BashCommandExecutorAdapter();
             var rdmaSupportProvider = new SpdkRdmaSupportInfoProvider(commandExecutor);
 
             return await rdmaSupportProvider.GetRdmaSupportAsync();

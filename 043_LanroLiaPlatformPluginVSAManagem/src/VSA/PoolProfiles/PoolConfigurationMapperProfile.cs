@@ -52,7 +52,7 @@ namespace LanroLia.Platform.Plugin.VSAManagement.VSA.PoolProfiles
 
             CreateMap<VsaProfiles.SuggestedRules, SuggestedRules>();
 
-            CreateMap<VsaProfiles.AvailablePoolLayout, LanroLia.Storage.Management.DTO.AvailablePoolLayout>();
+            CreateMap<RENVITEC.InterfaceProvider.Rest.Api.Models.Storage.AvailablePoolLayout, LanroLia.Storage.Management.DTO.AvailablePoolLayout>();
 
             CreateMap<GroupsSettings, LanroLia.Storage.Management.DTO.GroupsSettings>();
 

@@ -48,7 +48,7 @@ namespace LanroLia.Platform.Plugin.VSAManagement.VSA.PoolProfiles
             var poolsAvailableConfigurations = _storageManager.PoolManagementService.GetPoolsAvailableConfigurations(NodeId);
 
             // Throws if any requested disk is missing, already used or not initialized.
-            var sourceDisks = await GetStoragePhysicalDisksAsync(NodeId, disks.ToList());
+            var sourceDisks = await GetStoragePhysicalDisksAsync(NodeId, disks.ToList(), context);
             var sourceDisksGroups = GroupByDeviceTypes(sourceDisks).ToList();
 
             // Throws unless the selected disks form exactly one group; the loop below therefore
@@ -83,7 +83,7 @@ namespace LanroLia.Platform.Plugin.VSAManagement.VSA.PoolProfiles
             var availableConfigurationsForPool = SelectAvailableConfigurationsForPool(pool, poolsAvailableConfigurations);
 
             return await GetPoolAvailableConfigurationAsync(
-                pool, nodeId, availableConfigurationsForPool);
+                pool, nodeId, availableConfigurationsForPool, context);
         }
 
         private IEnumerable<AvailablePoolLayout> SelectAvailableConfigurationsForPool(
@@ -91,7 +91,7 @@ namespace LanroLia.Platform.Plugin.VSAManagement.VSA.PoolProfiles
         {
             // Hardware RAID pools are looked up as the Unknown layout, not by their reported pool
             // type.
-            var currentPoolLayout = pool.Type == LanroLia.Storage.Management.DTO.StorageType.HardwareRaid ? LanroLia.Storage.Management.DTO.PoolType.Unknown : pool.PoolType;
+            var currentPoolLayout = StorageTypeByPoolTypeGetter.StorageTypeByPool(pool.PoolType) == LanroLia.Storage.Management.DTO.StorageType.Hardware ? LanroLia.Storage.Management.DTO.PoolType.UNKNOWN : pool.PoolType;
             var currentPoolConfiguration = poolsAvailableConfigurations
                 .AvailablePoolLayouts
                 .FirstOrDefault(p => p.Type == currentPoolLayout);
@@ -126,7 +126,7 @@ namespace LanroLia.Platform.Plugin.VSAManagement.VSA.PoolProfiles
         }
 
         private async Task<PoolAvailableConfiguration> GetPoolAvailableConfigurationAsync(ApplianceStoragePool pool, string nodeId,
-            IEnumerable<AvailablePoolLayout> poolsAvailableConfigurations)
+            IEnumerable<AvailablePoolLayout> poolsAvailableConfigurations, ICommandContext context)
         {
             // A pool with no disks yields null, as does one whose disks are no longer reported by
             // the node.
@@ -135,7 +135,7 @@ namespace LanroLia.Platform.Plugin.VSAManagement.VSA.PoolProfiles
 
             if (!poolDisks.IsNullOrEmpty())
             {
-                var poolAvailableDisks = (await GetAllDisksAsync(nodeId))
+                var poolAvailableDisks = (await GetAllDisksAsync(nodeId, context))
                     .Where(physicalDisk => poolDisks.Any(p => p.DiskId == physicalDisk.Id));
                 // Only the first device group is used; mixed pool disks fall back to whichever
                 // group comes first.
@@ -144,7 +144,7 @@ namespace LanroLia.Platform.Plugin.VSAManagement.VSA.PoolProfiles
 
             if (targetDevicesInfo == null) return null;
 
-            var availableTargetDeviceInfo = await GetAvailableTargetDeviceInfoAsync(targetDevicesInfo, nodeId);
+            var availableTargetDeviceInfo = await GetAvailableTargetDeviceInfoAsync(targetDevicesInfo, nodeId, context);
 
             return new PoolAvailableConfiguration
             {
@@ -159,9 +159,9 @@ namespace LanroLia.Platform.Plugin.VSAManagement.VSA.PoolProfiles
         /// Candidate disks must be free, close in size, on the same bus protocol, on the same
         /// controller where that applies, and of the same media type as the pool disks.
         /// </summary>
-        private async Task<TargetDevicesInfo> GetAvailableTargetDeviceInfoAsync(TargetDevicesInfo poolTargetDevicesInfo, string nodeId)
+        private async Task<TargetDevicesInfo> GetAvailableTargetDeviceInfoAsync(TargetDevicesInfo poolTargetDevicesInfo, string nodeId, ICommandContext context)
         {
-            var availableDisks = (await GetAvailableDisksAsync(nodeId))
+            var availableDisks = (await GetAvailableDisksAsync(nodeId, context))
                 .Where(p => IsDiskSizeValid(poolTargetDevicesInfo, p)
                             && p.BusProtocol == poolTargetDevicesInfo.Disks?.FirstOrDefault()?.BusProtocol
                             && IsOnSameController(poolTargetDevicesInfo, p)
@@ -194,11 +194,11 @@ namespace LanroLia.Platform.Plugin.VSAManagement.VSA.PoolProfiles
         }
 
         private async Task<IReadOnlyCollection<StoragePhysicalDisk>> GetStoragePhysicalDisksAsync(
-            string nodeId, IReadOnlyCollection<DtoPhysicalDiskIdentity> disks)
+            string nodeId, IReadOnlyCollection<DtoPhysicalDiskIdentity> disks, ICommandContext context)
         {
             // Disks are matched by name ignoring case; a requested disk without a name never
             // matches.
-            var availableDisks = (await GetAvailableDisksAsync(nodeId))
+            var availableDisks = (await GetAvailableDisksAsync(nodeId, context))
                 .Where(disk => disks.Any(p => p.Name?.Equals(disk.Name,
                     StringComparison.InvariantCultureIgnoreCase) ?? false)).ToList();
             _logger.Debug($"Disks for profiles: {StringUtil.JoinFilter(", ", availableDisks.Select(p => p.Name))}");
@@ -212,16 +212,16 @@ namespace LanroLia.Platform.Plugin.VSAManagement.VSA.PoolProfiles
             return availableDisks;
         }
 
-        private async Task<IEnumerable<StoragePhysicalDisk>> GetAllDisksAsync(string nodeId)
+        private async Task<IEnumerable<StoragePhysicalDisk>> GetAllDisksAsync(string nodeId, ICommandContext context)
         {
-            return await _storageManager.DiskManagmentService.GetPhysicalDisksAsync(nodeId);
+            return await _storageManager.DiskManagmentService.GetPhysicalDisksAsync(nodeId, context);
         }
 
-        private async Task<IEnumerable<StoragePhysicalDisk>> GetAvailableDisksAsync(string nodeId)
+        private async Task<IEnumerable<StoragePhysicalDisk>> GetAvailableDisksAsync(string nodeId, ICommandContext context)
         {
-            var allDisks = await GetAllDisksAsync(nodeId);
+            var allDisks = await GetAllDisksAsync(nodeId, context);
             // A null disk list from the service is treated as empty.
-            return allDisks?.Where(x => !x.Used && x.State == PhysicalDiskState.Initialized)
+            return allDisks?.Where(x => !x.Used && x.State == PhysicalDiskState.Ready)
                    ?? Enumerable.Empty<StoragePhysicalDisk>();
         }
 

@@ -42,7 +42,7 @@ namespace LanroLia.Platform.Plugin.VSAManagement.VSA.RemoteClients
            
             var serviceUsername = _partnerConnectionConfigProvider.SystemUsername;
 
-            var users = await _userController.GetUsersAccessData(string.Empty);
+            var users = await _userController.GetUsersAccessDataAsync(string.Empty, null);
             // Name match is exact and case-sensitive; the first match wins if names repeat.
             var serviceUser = users.FirstOrDefault(p => p.User.Name.Equals(serviceUsername));
             if (serviceUser == null)

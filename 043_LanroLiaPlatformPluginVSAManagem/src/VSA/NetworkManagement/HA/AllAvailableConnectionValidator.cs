@@ -1,7 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using LanroLia.Platform.Plugin.VSAManagement.DTO.Network.HA;
+using LanroLia.Platform.Plugin.VSAManagement.DTO.Network.Ha;
 using LanroLia.Common.Log;
 using LanroLia.Platform.Plugin.VSAManagement.VSA.NetworkManagement.HA.ConnectionValidators.Validators;
 using LanroLia.Platform.Plugin.VSAManagement.LocalizationResources;
@@ -47,7 +47,7 @@ namespace LanroLia.Platform.Plugin.VSAManagement.VSA.NetworkManagement.HA
 
                     // If no remote adapter matches, the validators are not run, because they would
                     // be handed an empty remote network list.
-                    if (subnetValidationResults.Any(p => p.Result == DtoNetworkValidationState.Error))
+                    if (subnetValidationResults.Any(p => p.Result == DtoNetworkValidationState.DifferentSubnets))
                     {
                         _logger.Info($"All specified network adapters are on different subnets. [" +
                                      $"{Environment.NewLine}Local network: {localNetworkConfig.ToJsonNew()}]");
@@ -67,7 +67,7 @@ namespace LanroLia.Platform.Plugin.VSAManagement.VSA.NetworkManagement.HA
             catch (Exception exception)
             {
                 _logger.Info($"HA network validation not completed. Unknown error: {exception.Message}");
-                validationResults.Add(new DtoNetworkValidationResult { Result = DtoNetworkValidationState.Error, 
+                validationResults.Add(new DtoNetworkValidationResult { Result = DtoNetworkValidationState.NetworkMisconfigured, 
                     Message = Error.ERR_MSG_HA_NETWORK_VALIDATION_ERROR} );
             }
 
@@ -89,7 +89,7 @@ namespace LanroLia.Platform.Plugin.VSAManagement.VSA.NetworkManagement.HA
 
             _logger.Info("All specified network adapters are on different subnets.");
             validationResults.Add(DtoNetworkValidationResult.Misconfigured(
-                DtoNetworkValidationState.Error, Error.ERR_MSG_HA_NETWORK_DIFFERENT_SUBNETS));
+                DtoNetworkValidationState.DifferentSubnets, Error.ERR_MSG_HA_NETWORK_DIFFERENT_SUBNETS));
             return validationResults;
         }
         

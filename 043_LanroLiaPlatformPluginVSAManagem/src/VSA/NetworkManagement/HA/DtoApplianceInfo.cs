@@ -10,5 +10,11 @@ namespace LanroLia.Platform.Plugin.VSAManagement.VSA.NetworkManagement.HA
     {
         public IStorageAppliance Appliance { get; set; }    
         public DtoStorageNodeType Type { get; set; }
+
+        public DtoApplianceInfo(IStorageAppliance appliance, DtoStorageNodeType type)
+        {
+            Appliance = appliance;
+            Type = type;
+        }
     }
 }

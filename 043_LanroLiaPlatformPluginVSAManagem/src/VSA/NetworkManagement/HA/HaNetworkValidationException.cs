@@ -1,5 +1,5 @@
 using System;
-using LanroLia.Platform.Plugin.VSAManagement.DTO.Network.HA;
+using LanroLia.Platform.Plugin.VSAManagement.DTO.Network.Ha;
 
 namespace LanroLia.Platform.Plugin.VSAManagement.VSA.NetworkManagement.HA
 {

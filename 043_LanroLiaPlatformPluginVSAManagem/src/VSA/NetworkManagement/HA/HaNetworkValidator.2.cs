@@ -2,7 +2,7 @@ using System.Collections.Generic;
 using System.Net.NetworkInformation;
 using LanroLia.Common.Command;
 using LanroLia.Common.DTO.Appliance.Network;
-using LanroLia.Platform.Plugin.VSAManagement.DTO.Network.HA;
+using LanroLia.Platform.Plugin.VSAManagement.DTO.Network.Ha;
 using LanroLia.Storage.Management.Interfaces;
 using LanroLia.Utils;
 

@@ -2,7 +2,7 @@ using NLog;
 using LanroLia.Common.Command;
 using LanroLia.Common.DTO.Appliance.Network;
 using LanroLia.Common.Log;
-using LanroLia.Platform.Plugin.VSAManagement.DTO.Network.HA;
+using LanroLia.Platform.Plugin.VSAManagement.DTO.Network.Ha;
 using LanroLia.Platform.Plugin.VSAManagement.LocalizationResources;
 using LanroLia.Storage.Management;
 using LanroLia.Storage.Management.Interfaces;
@@ -51,7 +51,7 @@ namespace LanroLia.Platform.Plugin.VSAManagement.VSA.NetworkManagement.HA
             List<DtoNetworkValidationResult> validationResults = new List<DtoNetworkValidationResult>();
 
             List<DtoNetworkValidationResult> lazyValidationResults = DoLazyValidation(networksConfig);
-            // Only the Error state stops the run before active validation. Other non-Valid lazy
+            // Only the AdaptersHaveSameIp state stops the run before active validation. Other non-Valid lazy
             // results still allow preparing and active checks, and they are merged into the final
             // result.
             if (ContainsStoppingError(lazyValidationResults))
@@ -173,7 +173,7 @@ namespace LanroLia.Platform.Plugin.VSAManagement.VSA.NetworkManagement.HA
             Func<DtoNetworkAdapter, bool> networksFilter)
         {
             IEnumerable<DtoNetworkAdapter> networkAdapters =
-                _vsaManagement.GetStorageNetwork(appliance.Id).FirstOrDefault()?.Adapters?.Where(networksFilter)
+                _vsaManagement.GetStorageNetwork(appliance.Id).Result.FirstOrDefault()?.Adapters?.Where(networksFilter)
                     ?.ToList() ?? Enumerable.Empty<DtoNetworkAdapter>();
 
             _logger.Info($"Storage communication networks: {JsonSerializationHelper.ToJsonNew(networkAdapters)}");
@@ -275,7 +275,7 @@ namespace LanroLia.Platform.Plugin.VSAManagement.VSA.NetworkManagement.HA
                         _logger.Info(
                             $"HA network config isn't valid. It contains networks with the same IP addresses: {sourceNetwork.AdapterName}, {sourceNodeNetworkConfig.NodeId} - {network.Value.nodeId}, {network.Value.network.AdapterName}");
 
-                        return DtoNetworkValidationResult.Misconfigured(DtoNetworkValidationState.Error,
+                        return DtoNetworkValidationResult.Misconfigured(DtoNetworkValidationState.AdaptersHaveSameIp,
                             string.Format(
                                 Error.ERR_MSG_HA_ADAPTERS_HAVE_SAME_IP,
                                 sourceNetwork.AdapterName,
@@ -403,7 +403,7 @@ namespace LanroLia.Platform.Plugin.VSAManagement.VSA.NetworkManagement.HA
 
         private bool ContainsStoppingError(List<DtoNetworkValidationResult> validationResults)
         {
-            return validationResults.Any(p => p.Result == DtoNetworkValidationState.Error);
+            return validationResults.Any(p => p.Result == DtoNetworkValidationState.AdaptersHaveSameIp);
         }
 
         /// <summary>

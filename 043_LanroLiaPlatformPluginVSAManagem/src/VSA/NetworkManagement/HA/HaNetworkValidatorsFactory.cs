@@ -9,6 +9,7 @@ using LanroLia.Storage.Management;
 using LanroLia.Storage.Management.Interfaces;
 using LanroLia.Storage.Management.Storage.Services.Interfaces;
 using LanroLia.Common.Security;
+using LanroLia.Storage.Management.NetworkManagement.HA.Ping;
 using RemoteNodeClient;
 
 namespace LanroLia.Platform.Plugin.VSAManagement.VSA.NetworkManagement.HA

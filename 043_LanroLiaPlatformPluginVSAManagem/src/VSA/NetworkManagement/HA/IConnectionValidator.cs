@@ -1,6 +1,6 @@
 using System.Collections.Generic;
 using LanroLia.Platform.Plugin.VSAManagement.VSA.NetworkManagement.HA.ConnectionValidators.Validators;
-using LanroLia.Platform.Plugin.VSAManagement.DTO.Network.HA;
+using LanroLia.Platform.Plugin.VSAManagement.DTO.Network.Ha;
 using LanroLia.Common.Log;
 using NLog;
 

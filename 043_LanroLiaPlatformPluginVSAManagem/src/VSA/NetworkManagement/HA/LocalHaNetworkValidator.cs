@@ -5,7 +5,7 @@ using NLog;
 using LanroLia.Common.DTO.Appliance.Network;
 using LanroLia.Common.Command;
 using LanroLia.Common.Log;
-using LanroLia.Platform.Plugin.VSAManagement.DTO.Network.HA;
+using LanroLia.Platform.Plugin.VSAManagement.DTO.Network.Ha;
 using LanroLia.Platform.Plugin.VSAManagement.LocalizationResources;
 using LanroLia.Storage.Management.NetworkManagement.Interfaces;
 using LanroLia.Storage.Management.Interfaces;
@@ -79,7 +79,7 @@ namespace LanroLia.Platform.Plugin.VSAManagement.VSA.NetworkManagement.HA
             {
                 _logger.Error($"Unable to create transaction: {ex.Message}");
                 _logger.Debug($"Stack trace: {ex.StackTrace}");
-                var validationError = DtoNetworkValidationResult.Misconfigured(DtoNetworkValidationState.Misconfigured, Error.ERR_MSG_HA_NETWORK_MISCONFIGURED);
+                var validationError = DtoNetworkValidationResult.Misconfigured(DtoNetworkValidationState.NetworkMisconfigured, Error.ERR_MSG_HA_NETWORK_MISCONFIGURED);
                 // No transaction exists, so an empty Id is returned to keep rollback from looking
                 // one up.
                 return new DtoNetworkValidationPreparingResult(validationError, NodeId, string.Empty);
@@ -95,7 +95,7 @@ namespace LanroLia.Platform.Plugin.VSAManagement.VSA.NetworkManagement.HA
             {
                 _logger.Error($"Prepare local network error: {ex.Message}");
                 _logger.Debug($"Stack trace: {ex.StackTrace}");
-                var validationError = DtoNetworkValidationResult.Misconfigured(DtoNetworkValidationState.Misconfigured, Error.ERR_MSG_HA_NETWORK_MISCONFIGURED);
+                var validationError = DtoNetworkValidationResult.Misconfigured(DtoNetworkValidationState.NetworkMisconfigured, Error.ERR_MSG_HA_NETWORK_MISCONFIGURED);
                 return new DtoNetworkValidationPreparingResult(validationError, NodeId, transaction.Id);
             }
 

@@ -6,12 +6,12 @@ using RemoteNodeClient;
 using LanroLia.Common.Command;
 using LanroLia.Common.Log;
 using LanroLia.Common.Log.Extenssions;
-using LanroLia.Platform.Plugin.VSAManagement.DTO.Network.HA;
+using LanroLia.Platform.Plugin.VSAManagement.DTO.Network.Ha;
 using LanroLia.Utils.Serialization;
 using RENVITEC.InterfaceProvider.Rest.Api.Models.Network.HA;
 using HaNetworksConfig = RENVITEC.InterfaceProvider.Rest.Api.Models.Network.HA.HaNetworksConfig;
 using Resources = LanroLia.Platform.Plugin.VSAManagement.LocalizationResources;
-using Transaction = LanroLia.Platform.Plugin.VSAManagement.DTO.Network.HA.DtoTransaction;
+using Transaction = LanroLia.Platform.Plugin.VSAManagement.DTO.Network.Ha.DtoTransaction;
 
 namespace LanroLia.Platform.Plugin.VSAManagement.VSA.NetworkManagement.HA
 {
@@ -47,7 +47,7 @@ namespace LanroLia.Platform.Plugin.VSAManagement.VSA.NetworkManagement.HA
                 return new DtoNetworkValidationPreparingResult(DtoNetworkValidationResult.Valid(), NodeId);
             }
 
-            // Errors are turned into an Error result rather than thrown, so the caller always gets
+            // Errors are turned into a NetworkMisconfigured result rather than thrown, so the caller always gets
             // a result tagged with this node id.
             try
             {
@@ -57,7 +57,7 @@ namespace LanroLia.Platform.Plugin.VSAManagement.VSA.NetworkManagement.HA
             {
                 _logger.ErrorContext(e, $"Remote network preparing timeout error. NodeId: {NodeId}");
                 return DtoNetworkValidationPreparingResult.Misconfigured(
-                    DtoNetworkValidationState.Error, 
+                    DtoNetworkValidationState.NetworkMisconfigured, 
                     Resources.Error.ERR_MSG_HA_NETWORK_VALIDATION_TIMEOUT,
                     NodeId);
             }
@@ -66,7 +66,7 @@ namespace LanroLia.Platform.Plugin.VSAManagement.VSA.NetworkManagement.HA
                 _logger.Error($"Remote network preparing error: {e.Message}");
                 _logger.Debug($"Stack trace: {e.StackTrace}");
                 return DtoNetworkValidationPreparingResult.Misconfigured(
-                    DtoNetworkValidationState.Error,
+                    DtoNetworkValidationState.NetworkMisconfigured,
                     Resources.Error.ERR_MSG_HA_NETWORK_MISCONFIGURED,
                     NodeId);
             }
@@ -93,7 +93,7 @@ namespace LanroLia.Platform.Plugin.VSAManagement.VSA.NetworkManagement.HA
                 return new[]
                 {
                     DtoNetworkValidationResult.Misconfigured(
-                        DtoNetworkValidationState.Error, 
+                        DtoNetworkValidationState.NetworkMisconfigured, 
                         Resources.Error.ERR_MSG_HA_NETWORK_VALIDATION_TIMEOUT)
                 };
             }
@@ -104,7 +104,7 @@ namespace LanroLia.Platform.Plugin.VSAManagement.VSA.NetworkManagement.HA
                 return new[]
                 {
                     DtoNetworkValidationResult.Misconfigured(
-                        DtoNetworkValidationState.Error,
+                        DtoNetworkValidationState.NetworkMisconfigured,
                         Resources.Error.ERR_MSG_HA_NETWORK_MISCONFIGURED)
                 };
             }
@@ -163,7 +163,7 @@ namespace LanroLia.Platform.Plugin.VSAManagement.VSA.NetworkManagement.HA
                 new DtoNetworkValidationResult
                 {
                     Message = clientPreparingValidationResult.ValidationResult.Message,
-                    Result = clientPreparingValidationResult.ValidationResult.Result
+                    Result = Enum.Parse<DtoNetworkValidationState>(clientPreparingValidationResult.ValidationResult.Result.ToString())
                 },
                 clientPreparingValidationResult.NodeId,
                 clientPreparingValidationResult.TransactionId);
@@ -177,7 +177,7 @@ namespace LanroLia.Platform.Plugin.VSAManagement.VSA.NetworkManagement.HA
             LogRemoteValidationResult(clientValidationResult);
             // One remote result maps to one DTO, in the partner's order; an empty remote list
             // yields an empty list.
-            return clientValidationResult.Select(p => new DtoNetworkValidationResult{Result = p.Result, Message = p.Message}).ToList();
+            return clientValidationResult.Select(p => new DtoNetworkValidationResult{Result = Enum.Parse<DtoNetworkValidationState>(p.Result.ToString()), Message = p.Message}).ToList();
         }
 
         private HaNetworksConfig ConvertToClientNetworksConfig(DtoHaNetworksConfig networksConfig)
@@ -194,7 +194,7 @@ namespace LanroLia.Platform.Plugin.VSAManagement.VSA.NetworkManagement.HA
                         Ip = network.Ip,
                         Mask = network.Mask,
                         AdapterName = network.AdapterName,
-                        Role = network.Role,
+                        Role = (RENVITEC.InterfaceProvider.Rest.Api.Models.Network.NetworkAdapterRoleType)network.Role,
                         Mtu = network.Mtu
                     })
                 })

@@ -59,8 +59,8 @@ using RoleBasedAccessControlProvider;
 using RoleBasedAccessControlProvider.Models;
 using UserManagement.DTO;
 using Task = System.Threading.Tasks.Task;
-using DtoApplianceRequestEnum = LanroLia.Platform.Plugin.VSAManagement.DTO.Storage.Appliance.DtoApplianceRequestEnum;
-using DtoFixConnectivityResult = LanroLia.Platform.Plugin.VSAManagement.DTO.Storage.Appliance.DtoFixConnectivityResult;
+using DtoApplianceRequestEnum = LanroLia.Storage.Management.DTO.DtoApplianceRequestEnum;
+using DtoFixConnectivityResult = LanroLia.Storage.Management.DTO.DtoFixConnectivityResult;
 using DtoHaSynchronizationParams = LanroLia.Storage.Management.DTO.DtoHaSynchronizationParams;
 using DtoEditHaSyncPriority = LanroLia.Storage.Management.DTO.DtoEditHaSyncPriority;
 using DtoEditMaintenanceMode = LanroLia.Storage.Management.DTO.DtoEditMaintenanceMode;
@@ -76,6 +76,16 @@ using DtoDeleteAppliance = LanroLia.Storage.Management.DTO.DtoDeleteAppliance;
 using DtoSystemService = LanroLia.Platform.Plugin.VSAManagement.DTO.SystemService.DtoSystemService;
 using DtoNodeNetwork = LanroLia.Platform.Plugin.VSAManagement.DTO.DtoNodeNetwork;
 using DtoEventMessage = LanroLia.Platform.Plugin.VSAManagement.DTO.EventBus.DtoEventMessage;
+using DtoWipeDisksParams = LanroLia.Storage.Management.DTO.DtoWipeDisksParams;
+using DtoRemoveOrphanedDevice = LanroLia.Storage.Management.DTO.DtoRemoveOrphanedDevice;
+using DtoActionableStorageAlert = LanroLia.Storage.Management.DTO.DtoActionableStorageAlert;
+using DtoApplianceCompability = LanroLia.Storage.Management.DTO.DtoApplianceCompability;
+using DtoGetJoinPartnerToken = LanroLia.Storage.Management.DTO.DtoGetJoinPartnerToken;
+using DtoJoinPartnerToken = LanroLia.Storage.Management.DTO.DtoJoinPartnerToken;
+using DtoFixConnectivityData = LanroLia.Storage.Management.DTO.DtoFixConnectivityData;
+using DtoFixConnectivityInfo = LanroLia.Storage.Management.DTO.DtoFixConnectivityInfo;
+using DtoAddAppliance = LanroLia.Storage.Management.DTO.DtoAddAppliance;
+using DtoAddApplianceInfo = LanroLia.Storage.Management.DTO.DtoAddApplianceInfo;
 
 namespace LanroLia.PlatformPlugins.VSAManagement.Controllers
 {
@@ -328,7 +338,8 @@ namespace LanroLia.PlatformPlugins.VSAManagement.Controllers
             var appliances = string.IsNullOrEmpty(nodeId) ? Appliances.Values : new[] { GetAppliance(nodeId) };
             var alerts = new List<DtoActionableStorageAlert>();
             foreach (var appliance in appliances)
-                alerts.AddRange((await appliance.GetAlerts(context)).Select(p => Mapper.Map<DtoActionableStorageAlert>(p)));
+                alerts.AddRange((await appliance.GetAlerts(context)).Select(p => new DtoActionableStorageAlert
+                    { NodeId = p.NodeId, NodeName = p.NodeName, Entity = p.Entity, EntityName = p.EntityName, Description = p.Description }));
             return alerts;
         }
 
@@ -450,25 +461,31 @@ namespace LanroLia.PlatformPlugins.VSAManagement.Controllers
         public Task<DtoNetworkAdapter> GetManagementAdapter() => Storage.NetworkManagementService.GetManagementAdapter();
 
         public Task UpdateNodesNetworkAdapterSettingsAsync(DtoNodesNetworkAdapterSettings settings, ICommandContext context)
-            => Storage.NetworkManagementService.ChangeNodesNetworkAdapterSettingsAsync(Mapper.Map<NodesNetworkAdapterSettings>(settings), context);
+            => Storage.NetworkManagementService.ChangeNodesNetworkAdapterSettingsAsync(Mapper.Map<global::LanroLia.Storage.Management.NetworkManagement.NodesNetworkAdapterSettings>(settings), context);
 
         public void ChangeHostNetworkSettings(string newHostName, ICommandContext context)
             => Storage.NetworkManagementService.ChangeHostNetworkSettings(newHostName, context);
 
         private HaNetworkValidator CreateHaNetworkValidator(ConnectionValidatorType validatorType, ICommandContext context)
-            => new HaNetworkValidator(_parts.HaNetworkValidatorsFactory.Create(validatorType, context), Storage);
+            => new HaNetworkValidator(_parts.HaNetworkValidatorsFactory.Create(validatorType, context), Storage,
+                id => Storage.StorageAppliances[id], _parts.VSAManagement);
+
+        // The DTO flags name the checks to run; ConnectionValidatorType names the ones to skip.
+        private static ConnectionValidatorType ToValidatorType(DtoConnectionValidationType type)
+            => (type.HasFlag(DtoConnectionValidationType.IpDuplicate) ? ConnectionValidatorType.AllAvailable : ConnectionValidatorType.IgnoreDuplicates)
+               | (type.HasFlag(DtoConnectionValidationType.Bandwidth) ? ConnectionValidatorType.AllAvailable : ConnectionValidatorType.IgnoreBandwidth);
 
         public Task<IEnumerable<DtoNetworkValidationResult>> ValidateNetworkConfigAsync(DtoHaNetworksConfig networksConfig, ICommandContext context)
-            => Task.Run(() => CreateHaNetworkValidator(ConnectionValidatorType.Ping, context).Validate(networksConfig, context));
+            => Task.Run(() => CreateHaNetworkValidator(ConnectionValidatorType.AllAvailable, context).Validate(networksConfig, context));
 
         public Task<DtoNetworkValidationPreparingResult> PrepareLocalNetworksAsync(DtoHaNetworksConfig networksConfig, ICommandContext context)
-            => Task.Run(() => CreateHaNetworkValidator(ConnectionValidatorType.Ping, context).PrepareLocalNetworks(networksConfig, context));
+            => Task.Run(() => CreateHaNetworkValidator(ConnectionValidatorType.AllAvailable, context).PrepareLocalNetworks(networksConfig, context));
 
         public Task<IEnumerable<DtoNetworkValidationResult>> ValidateLocalNodeNetworkAsync(DtoHaNetworksValidationConfig networksConfig, ICommandContext context)
-            => Task.Run(() => CreateHaNetworkValidator(networksConfig.ValidationType, context).ValidateLocalNode(networksConfig, context));
+            => Task.Run(() => CreateHaNetworkValidator(ToValidatorType(networksConfig.ValidationType), context).ValidateLocalNode(networksConfig, context));
 
         public Task RollbackLocalNetworkAsync(IEnumerable<DtoTransaction> transactions, ICommandContext context)
-            => Task.Run(() => CreateHaNetworkValidator(ConnectionValidatorType.Ping, context).RollbackLocalNetworks(transactions, context));
+            => Task.Run(() => CreateHaNetworkValidator(ConnectionValidatorType.AllAvailable, context).RollbackLocalNetworks(transactions, context));
 
         #endregion
 

@@ -49,6 +49,16 @@ using DtoApplianceCredentials = LanroLia.Storage.Management.DTO.DtoApplianceCred
 using DtoDeleteAppliance = LanroLia.Storage.Management.DTO.DtoDeleteAppliance;
 using DtoSystemService = LanroLia.Platform.Plugin.VSAManagement.DTO.SystemService.DtoSystemService;
 using DtoNodeNetwork = LanroLia.Platform.Plugin.VSAManagement.DTO.DtoNodeNetwork;
+using DtoWipeDisksParams = LanroLia.Storage.Management.DTO.DtoWipeDisksParams;
+using DtoRemoveOrphanedDevice = LanroLia.Storage.Management.DTO.DtoRemoveOrphanedDevice;
+using DtoActionableStorageAlert = LanroLia.Storage.Management.DTO.DtoActionableStorageAlert;
+using DtoApplianceCompability = LanroLia.Storage.Management.DTO.DtoApplianceCompability;
+using DtoGetJoinPartnerToken = LanroLia.Storage.Management.DTO.DtoGetJoinPartnerToken;
+using DtoJoinPartnerToken = LanroLia.Storage.Management.DTO.DtoJoinPartnerToken;
+using DtoFixConnectivityData = LanroLia.Storage.Management.DTO.DtoFixConnectivityData;
+using DtoFixConnectivityInfo = LanroLia.Storage.Management.DTO.DtoFixConnectivityInfo;
+using DtoAddAppliance = LanroLia.Storage.Management.DTO.DtoAddAppliance;
+using DtoAddApplianceInfo = LanroLia.Storage.Management.DTO.DtoAddApplianceInfo;
 
 namespace LanroLia.PlatformPlugins.VSAManagement.Controllers.Interfaces
 {

@@ -5,7 +5,7 @@ using NLog;
 using LanroLia.Common.DTO.Appliance.Network;
 using LanroLia.Common.Log;
 using LanroLia.Platform.Plugin.VSAManagement.DTO;
-using LanroLia.Platform.Plugin.VSAManagement.DTO.Network.HA;
+using LanroLia.Platform.Plugin.VSAManagement.DTO.Network.Ha;
 using LanroLia.Storage.Management.Interfaces;
 using LanroLia.Utils.Serialization;
 using Resources = LanroLia.Platform.Plugin.VSAManagement.LocalizationResources;
@@ -61,7 +61,7 @@ namespace LanroLia.Platform.Plugin.VSAManagement.VSA.NetworkManagement.HA.Connec
                             $"Adapters within the same network have different bandwidths ('{sourceNetwork.AdapterName}' on '{_nodeName}', '{remoteNetwork.AdapterName}' on '{remoteAppliance.HostName}'). The network performance will be limited by the least performing adapter.");
                         result.Add(
                             DtoNetworkValidationResult.Misconfigured(
-                                DtoNetworkValidationState.Warning,
+                                DtoNetworkValidationState.DifferentBandwidths,
                                 string.Format(
                                     Resources.Error.ERR_MSG_HA_NETWORK_DIFFERENT_BANDWIDTHS,
                                     sourceNetwork.AdapterName,
@@ -75,7 +75,7 @@ namespace LanroLia.Platform.Plugin.VSAManagement.VSA.NetworkManagement.HA.Connec
                 catch (ArgumentException)
                 {
                     result.Add(DtoNetworkValidationResult.Misconfigured(
-                        DtoNetworkValidationState.Error,
+                        DtoNetworkValidationState.NetworkMisconfigured,
                         string.Format(
                             Resources.Error.ERR_MSG_HA_NETWORK_GET_PARTNER_DATA_ERROR,
                             remoteAppliance.HostName)));
@@ -92,7 +92,7 @@ namespace LanroLia.Platform.Plugin.VSAManagement.VSA.NetworkManagement.HA.Connec
             // Only the first network entry returned for the node is searched; adapter names are
             // compared exactly, case-sensitive.
             var adapters = _nodesNetworkManagement
-                .GetNodeNetworks(nodeId)
+                .GetNodeNetworks(nodeId).Result
                 ?.FirstOrDefault()
                 ?.Adapters;
 

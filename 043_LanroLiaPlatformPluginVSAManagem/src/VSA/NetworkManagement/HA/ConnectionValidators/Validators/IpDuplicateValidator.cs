@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using LanroLia.Common.Log;
-using LanroLia.Platform.Plugin.VSAManagement.DTO.Network.HA;
+using LanroLia.Platform.Plugin.VSAManagement.DTO.Network.Ha;
 using LanroLia.Storage.Management.Interfaces;
 using LanroLia.Platform.Plugin.VSAManagement.LocalizationResources;
 
@@ -19,14 +19,14 @@ namespace LanroLia.Platform.Plugin.VSAManagement.VSA.NetworkManagement.HA.Connec
         /// seconds per network.
         /// </summary>
         private const int PingRequestNumber = 4;
-        private readonly IDuplicateDetector _duplicateDetector;
+        private readonly global::LanroLia.Storage.Management.NetworkManagement.HA.Ping.IDuplicateDetector _duplicateDetector;
         private readonly NLog.ILogger _logger = PlatformLogManager.GetDefaultLogger();
         private readonly IVSANetworkManager _vsaNetworkManager;
         private readonly IStorageAppliance _localAppliance;
         private readonly TimeSpan IntervalBetweenEachPacket = TimeSpan.FromSeconds(0.5);
         private readonly TimeSpan TimeoutForResponse = TimeSpan.FromSeconds(2);
 
-        public IpDuplicateValidator(IDuplicateDetector duplicateDetector,
+        public IpDuplicateValidator(global::LanroLia.Storage.Management.NetworkManagement.HA.Ping.IDuplicateDetector duplicateDetector,
             IVSANetworkManager vsaNetworkManager,
             IStorageAppliance localAppliance)
         {
@@ -69,7 +69,7 @@ namespace LanroLia.Platform.Plugin.VSAManagement.VSA.NetworkManagement.HA.Connec
                 _logger.Warn($"IP address '{network.Ip}' has duplicates on the current machine. [NetworkAdapter: {network.AdapterName}]");
                 return new DtoNetworkValidationResult()
                 {
-                    Result = DtoNetworkValidationState.Conflict,
+                    Result = DtoNetworkValidationState.AdaptersHaveSameIp,
                     Message = string.Format(Error.ERR_MSG_HA_ADAPTER_IP_IN_USE, network.Ip)
                 };
             }
@@ -96,7 +96,7 @@ namespace LanroLia.Platform.Plugin.VSAManagement.VSA.NetworkManagement.HA.Connec
                 _logger.Warn($"IP address '{network.Ip}' has duplicates on another machines. [NetworkAdapter: {network.AdapterName}]");
                 return new DtoNetworkValidationResult()
                 {
-                    Result = DtoNetworkValidationState.Conflict,
+                    Result = DtoNetworkValidationState.IpAlreadyInUse,
                     Message = string.Format(Error.ERR_MSG_HA_ADAPTER_IP_IN_USE, network.Ip)
                 };
             }

@@ -1,6 +1,6 @@
 using System.Collections.Generic;
 using LanroLia.Common.Log;
-using LanroLia.Platform.Plugin.VSAManagement.DTO.Network.HA;
+using LanroLia.Platform.Plugin.VSAManagement.DTO.Network.Ha;
 using LanroLia.Storage.Management.Interfaces;
 using LanroLia.Platform.Plugin.VSAManagement.LocalizationResources;
 
@@ -48,7 +48,7 @@ namespace LanroLia.Platform.Plugin.VSAManagement.VSA.NetworkManagement.HA.Connec
                 // with two networks at different MTUs always yields at least one mismatch.
                 if (networkConfig.Mtu != sourceNetwork.Mtu)
                 {
-                    result.Add(DtoNetworkValidationResult.Misconfigured(DtoNetworkValidationState.MtuMismatch,
+                    result.Add(DtoNetworkValidationResult.Misconfigured(DtoNetworkValidationState.MtuSizeInconsistencyDetected,
                         string.Format(Error.ERR_MSG_HA_NETWORK_DIFFERENT_MTU, sourceNetwork.AdapterName, _nodeName,
                             networkConfig.AdapterName, remoteAppliance.HostName, sourceNetwork.Mtu)));
                 }

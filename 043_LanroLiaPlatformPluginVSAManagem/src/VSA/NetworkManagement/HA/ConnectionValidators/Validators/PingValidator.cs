@@ -3,7 +3,7 @@ using System;
 using System.Collections.Generic;
 using LanroLia.Common.Log;
 using LanroLia.Common.DTO.Appliance.Network;
-using LanroLia.Platform.Plugin.VSAManagement.DTO.Network.HA;
+using LanroLia.Platform.Plugin.VSAManagement.DTO.Network.Ha;
 using LanroLia.Storage.Management.Interfaces;
 using LanroLia.Platform.Plugin.VSAManagement.LocalizationResources;
 
@@ -18,7 +18,7 @@ namespace LanroLia.Platform.Plugin.VSAManagement.VSA.NetworkManagement.HA.Connec
         private const int PingRequestNumber = 4;
         private readonly IStorageAppliance _appliance;
         private readonly GetStorageAppliance _getStorageApplianceCommand;
-        private readonly IPing _pingHelper;
+        private readonly global::LanroLia.Storage.Management.NetworkManagement.HA.Ping.IPing _pingHelper;
 
         private string _nodeName => _appliance.HostName;
 
@@ -27,7 +27,7 @@ namespace LanroLia.Platform.Plugin.VSAManagement.VSA.NetworkManagement.HA.Connec
 
         private readonly NLog.ILogger _logger = PlatformLogManager.GetDefaultLogger();
 
-        public PingValidator(IStorageAppliance appliance, GetStorageAppliance getStorageApplianceCommand, IPing pingHelper)
+        public PingValidator(IStorageAppliance appliance, GetStorageAppliance getStorageApplianceCommand, global::LanroLia.Storage.Management.NetworkManagement.HA.Ping.IPing pingHelper)
         {
             _appliance = appliance;
             _getStorageApplianceCommand = getStorageApplianceCommand;
@@ -97,8 +97,8 @@ namespace LanroLia.Platform.Plugin.VSAManagement.VSA.NetworkManagement.HA.Connec
                 var sourceNetworkName = _nodeName + ": " + sourceNetwork.AdapterName;
                 var targetNetworkName = remoteAppliance.HostName + ": " + targetNetwork.AdapterName;
                 _logger.Info($"Unstable network connection. Multiple pings failed: {sourceNetworkName} -> {targetNetworkName}.[Target IP: {targetNetwork.Ip}, Source Adapter: {sourceNetwork.AdapterName} Packet Loss: {packetLoss}]");
-                results.Add(DtoNetworkValidationResult.Misconfigured(DtoNetworkValidationState.Network,
-                    string.Format(Error.ERR_MSG_HA_NETWORK_UNSTABLE_CONNECTION, sourceNetworkName, targetNetworkName)));
+                results.Add(DtoNetworkValidationResult.Misconfigured(DtoNetworkValidationState.UnstableNetworkConnection,
+                    string.Format(Error.ERR_MSG_HA_NETWORK_UNSTABLE_CONNECTION, sourceNetworkName, targetNetworkName, sourceNetwork.Ip, targetNetwork.Ip)));
             }
 
             // Latency is checked independently of loss, so one target can yield both an unstable
@@ -106,8 +106,8 @@ namespace LanroLia.Platform.Plugin.VSAManagement.VSA.NetworkManagement.HA.Connec
             if (pingResult.AvgRoundtripTimeMs > 1000)
             {
                 _logger.Info($"Replication network latency is very high: {pingResult.AvgRoundtripTimeMs}. [Target IP: {targetNetwork.Ip}, Source Adapter: {sourceNetwork.AdapterName} Packet Loss: {packetLoss}]");
-                results.Add(DtoNetworkValidationResult.Misconfigured(DtoNetworkValidationState.HighNetworkLatency,
-                    string.Format(Error.ERR_MSG_HA_HIGH_REPLICATION_NETWORK_LATENCY)));
+                results.Add(DtoNetworkValidationResult.Misconfigured(DtoNetworkValidationState.HighReplicationNetworkLatency,
+                    string.Format(Error.ERR_MSG_HA_HIGH_REPLICATION_NETWORK_LATENCY, sourceNetwork.AdapterName, pingResult.AvgRoundtripTimeMs, targetNetwork.Ip)));
             }
             
             return results;
@@ -125,18 +125,18 @@ namespace LanroLia.Platform.Plugin.VSAManagement.VSA.NetworkManagement.HA.Connec
             var targetNetworkName = remoteAppliance.HostName + ": " + targetNetwork.AdapterName;
             if (targetNetwork.Role == DtoNetworkAdapterRoleType.ISCSI)
             {
-                return DtoNetworkValidationResult.Misconfigured(DtoNetworkValidationState.Misconfigured,
+                return DtoNetworkValidationResult.Misconfigured(DtoNetworkValidationState.UnablePingDataNetwork,
                     string.Format(Error.ERR_MSG_HA_NETWORK_PING_DATA_ERROR, sourceNetworkName, targetNetworkName));
             }
 
             if (targetNetwork.Role == DtoNetworkAdapterRoleType.Replica)
             {
-                return DtoNetworkValidationResult.Misconfigured(DtoNetworkValidationState.ReplicationSpecificError,
-                    string.Format(Error.ERR_MSG_HA_NETWORK_PING_REPLICATION_ERROR, sourceNetworkName, targetNetworkName));
+                return DtoNetworkValidationResult.Misconfigured(DtoNetworkValidationState.UnablePingReplicationNetwork,
+                    string.Format(Error.ERR_MSG_HA_NETWORK_PING_REPLICATION_ERROR, sourceNetworkName, targetNetworkName, targetNetwork.Ip));
             }
 
-            return DtoNetworkValidationResult.Misconfigured(DtoNetworkValidationState.UnstableConnection,
-                string.Format(Error.ERR_MSG_HA_NETWORK_UNSTABLE_CONNECTION, sourceNetworkName, targetNetworkName));
+            return DtoNetworkValidationResult.Misconfigured(DtoNetworkValidationState.NetworkMisconfigured,
+                string.Format(Error.ERR_MSG_HA_NETWORK_UNSTABLE_CONNECTION, sourceNetworkName, targetNetworkName, sourceNetwork.Ip, targetNetwork.Ip));
         }
 
         private PingStatistics Ping(string targetIp, string sourceAdapterName, int mtu)

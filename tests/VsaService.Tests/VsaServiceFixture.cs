@@ -1,0 +1,145 @@
+using System;
+using System.Collections.Generic;
+using System.Diagnostics;
+using System.IO;
+using System.Net.Http;
+using System.Net.Http.Headers;
+using System.Runtime.CompilerServices;
+using System.Text;
+using Newtonsoft.Json.Linq;
+using Tests.Shared;
+using Xunit;
+
+namespace VsaService.Tests;
+
+/// <summary>
+/// The VSA management service started as its README says (064 with the licence service stand-in and the host
+/// stand-ins of stubs/ on PATH), its state in a new folder, and a client logged in as an administrator.
+/// </summary>
+public sealed class VsaServiceFixture : IDisposable
+{
+    /// <summary>The service's port: 18380, or VSA_TESTS_PORT where several runs share the machine.</summary>
+    public static readonly int Port = int.Parse(System.Environment.GetEnvironmentVariable("VSA_TESTS_PORT") ?? "18380");
+    public static readonly int LicensePort = Port + 2;
+    public const string AdminName = "admin";
+    public const string AdminPassword = "secret1";
+
+    public readonly string State = Path.Combine(Path.GetTempPath(), "vsa-tests-" + Guid.NewGuid().ToString("N"));
+    public readonly string Root = Path.GetFullPath(Path.Combine(SourceDirectory(), "..", ".."));
+    public readonly Dictionary<string, string> Environment;
+    private readonly ServiceProcess _license;
+    private readonly ServiceProcess _service;
+
+    public VsaServiceFixture()
+    {
+        Directory.CreateDirectory(State);
+        Environment = new Dictionary<string, string>
+        {
+            ["PATH"] = string.Join(":", Stub("accounts/bin"), Stub("network/bin"), Stub("hosttools/bin"), System.Environment.GetEnvironmentVariable("PATH")),
+            ["TMPDIR"] = State,
+            ["LANROLIA_ACCOUNTS_STATE"] = Path.Combine(State, "accounts"),
+            ["LANROLIA_NETWORK_STATE"] = Path.Combine(State, "network"),
+            ["LANROLIA_HOSTTOOLS_STATE"] = Path.Combine(State, "hosttools"),
+            ["SWAPI_STATE_DIR"] = Path.Combine(State, "swapi"),
+        };
+        WriteSettings(new Dictionary<string, object>
+        {
+            ["SiteSettings:NetworkSettings:API_port"] = Port,
+            ["SiteSettings:NetworkSettings:API_SSL_port"] = Port + 1,
+            ["LicenseManager:Port"] = LicensePort,
+            ["PersistStorageSettings:DataBaseFileName"] = Path.Combine(State, "platform.db"),
+            ["PersistStorageSettings:PluginDataBaseFileName"] = Path.Combine(State, "plugin.db"),
+            ["Storage:VolumesMountPath"] = Path.Combine(State, "volumes"),
+            ["GeneralOptions:HostsFile"] = Path.Combine(State, "hosts"),
+            ["SshManagement:ConfigFolder"] = Path.Combine(State, "ssh"),
+            ["NvmfTarget:SettingsPath"] = Path.Combine(State, "miverel-nvmf-target.conf"),
+        });
+        Run("useradd", "-p", Crypt(AdminPassword), AdminName);
+
+        _license = new ServiceProcess(Path.Combine(AppContext.BaseDirectory, "LicenseService.dll"), Environment, "--port", LicensePort.ToString());
+        _service = new ServiceProcess(Path.Combine(AppContext.BaseDirectory, "MiveRel.VSAManagement.dll"), Environment);
+        _service.WaitForPort(Port, 120);
+        Client = new HttpClient { BaseAddress = new Uri($"http://127.0.0.1:{Port}/"), Timeout = TimeSpan.FromMinutes(2) };
+        var token = Login(AdminName, AdminPassword)["accessToken"].ToString();
+        Client.DefaultRequestHeaders.Authorization = AuthenticationHeaderValue.Parse(token);
+    }
+
+    public HttpClient Client { get; }
+
+    public string Output => _service.Output;
+
+    /// <summary>POST api/v1/account/login without the fixture's token; the answer's JSON.</summary>
+    public JObject Login(string name, string password)
+    {
+        using var client = new HttpClient { BaseAddress = Client?.BaseAddress ?? new Uri($"http://127.0.0.1:{Port}/") };
+        var response = client.PostAsync("api/v1/account/login", Json(new { username = name, password })).Result;
+        return JObject.Parse(response.Content.ReadAsStringAsync().Result);
+    }
+
+    /// <summary>Calls the service; the status code and the body's JSON (null when the body is empty or no JSON).</summary>
+    public (int Status, JToken Body) Call(HttpMethod method, string path, object body = null)
+    {
+        var request = new HttpRequestMessage(method, path) { Content = body == null ? null : Json(body) };
+        var response = Client.SendAsync(request).Result;
+        var text = response.Content.ReadAsStringAsync().Result;
+        JToken json = null;
+        try { json = string.IsNullOrWhiteSpace(text) ? null : JToken.Parse(text); } catch (Newtonsoft.Json.JsonReaderException) { json = text; }
+        return ((int)response.StatusCode, json);
+    }
+
+    public static StringContent Json(object body) => new(Newtonsoft.Json.JsonConvert.SerializeObject(body), Encoding.UTF8, "application/json");
+
+    /// <summary>Runs a stand-in tool of the run (on the fixture's PATH and state); its standard output.</summary>
+    public string Run(string tool, params string[] args)
+    {
+        var info = new ProcessStartInfo(tool) { RedirectStandardOutput = true, UseShellExecute = false };
+        foreach (var arg in args) info.ArgumentList.Add(arg);
+        foreach (var (key, value) in Environment) info.Environment[key] = value;
+        info.FileName = Path.Combine(Root, "stubs", "accounts", "bin", tool);
+        using var process = Process.Start(info);
+        var output = process.StandardOutput.ReadToEnd();
+        process.WaitForExit();
+        return output;
+    }
+
+    private static string Crypt(string password)
+    {
+        var info = new ProcessStartInfo("openssl", "passwd -6 -stdin") { RedirectStandardInput = true, RedirectStandardOutput = true };
+        using var process = Process.Start(info);
+        process.StandardInput.Write(password);
+        process.StandardInput.Close();
+        return process.StandardOutput.ReadToEnd().Trim();
+    }
+
+    /// <summary>The service reads only its appsettings.json: the start's own file with the run's values.</summary>
+    private void WriteSettings(Dictionary<string, object> values)
+    {
+        var settings = JObject.Parse(File.ReadAllText(Path.Combine(Root, "064_MiveRelVSAManagement", "appsettings.json")));
+        foreach (var (key, value) in values)
+        {
+            var parts = key.Split(':');
+            var section = settings;
+            foreach (var part in parts[..^1])
+                section = (JObject)(section[part] ??= new JObject());
+            section[parts[^1]] = JToken.FromObject(value);
+        }
+        File.WriteAllText(Path.Combine(AppContext.BaseDirectory, "appsettings.json"), settings.ToString());
+    }
+
+    private string Stub(string folder) => Path.Combine(Root, "stubs", folder);
+
+    private static string SourceDirectory([CallerFilePath] string path = "") => Path.GetDirectoryName(path);
+
+    public void Dispose()
+    {
+        Client.Dispose();
+        _service.Dispose();
+        _license.Dispose();
+    }
+}
+
+[CollectionDefinition(Name)]
+public class VsaServiceCollection : ICollectionFixture<VsaServiceFixture>
+{
+    public const string Name = "VSA service";
+}
