@@ -3,6 +3,7 @@ using Microsoft.AspNetCore.Builder;
 using Microsoft.AspNetCore.Http;
 using Microsoft.AspNetCore.Mvc;
 using Microsoft.AspNetCore.Mvc.Filters;
+using Microsoft.AspNetCore.Mvc.Razor;
 using Microsoft.Extensions.Configuration;
 using Microsoft.Extensions.DependencyInjection;
 using LanroLia.Common.Data.Model.Mapper;
@@ -83,6 +84,7 @@ namespace LanroLia.Platform.InterfaceProvider.VSAManagement
             services.AddScoped<IZeroDayWizardProvider, ZeroDayWizardProvider>();
             services.AddScoped<ISpdkService, SpdkService>();
             services.AddScoped<IFileSharesService, FileSharesService>();
+            services.AddScoped<ITaskServiceProvider, TaskServiceProvider>();
 
             services.AddApiVersioning(options =>
             {
@@ -117,6 +119,7 @@ namespace LanroLia.Platform.InterfaceProvider.VSAManagement
                         options.Filters.Add((IFilterMetadata)new RequireHttpsAttribute());
                     }
                 }).AddNewtonsoftJson();
+            services.Configure<RazorViewEngineOptions>(options => options.ViewLocationExpanders.Add(new ViewsLocator()));
         }
 
         /// <summary>

@@ -45,7 +45,8 @@ namespace LanroLia.Storage.Management
                 Login = appConfig["MiveRel:Login"], Password = appConfig["MiveRel:Password"]
             }, null, null);
             localAppliance.Iscsi = new Storage.ISCSI.ISCSIManagment(miverelStorage);
-            localAppliance.Vtl = new MiveRel.MiverelVTLDevicesManagementService(miverelStorage);
+            var vtl = new MiveRel.MiverelVTLDevicesManagementService(miverelStorage);
+            localAppliance.Vtl = vtl;
             localAppliance.NvmfStorage = new SPDK.SpdkHostStorage(localAppliance, appConfig, licenseService, new Firewall.FirewallService(), new SPDK.UsedDiskListCache());
             var storageManager = new ApplianceStorageManager(localAppliance, new PoolLayouts(hostStorage), persistStorage);
             var eventBus = new TemplatedEventBus<EventMessage>();
@@ -54,12 +55,13 @@ namespace LanroLia.Storage.Management
             {
                 StorageManager = storageManager,
                 VolumeManagementService = new VolumeManagementService(storageManager),
-                VTLDevicesManagementService = new LocalStorageAppliance.LicensedVtlService(localAppliance),
+                VTLDevicesManagementService = vtl,
                 EventBus = eventBus,
                 EventMessenger = eventMessenger,
                 EventReceiver = new EventReceiver(eventBus),
                 ApplianceChangedNotifier = new ApplianceChangedEventMessenger(eventMessenger),
-                LunChangedNotifier = new LunChangedEventMessenger(eventMessenger)
+                LunChangedNotifier = new LunChangedEventMessenger(eventMessenger),
+                LocalAppliance = localAppliance
             };
         }
 
@@ -101,6 +103,16 @@ namespace LanroLia.Storage.Management
         public IApplianceChangedNotifier ApplianceChangedNotifier { get; set; }
 
         public ILunChangedNotifier LunChangedNotifier { get; set; }
+
+        internal LocalStorageAppliance LocalAppliance { get; set; }
+
+        /// <summary>
+        /// The local appliance's node network is served by the network manager of the host program.
+        /// </summary>
+        public void AttachLocalNetworkManager(NetworkManagement.Interfaces.ILocalNetworkManager localNetworkManager)
+        {
+            LocalAppliance.Network = new LocalApplianceNetworkManagement(LocalAppliance.Id, localNetworkManager);
+        }
     }
 
     /// <summary>
@@ -116,6 +128,7 @@ namespace LanroLia.Storage.Management
             _appliances[localAppliance.Id] = localAppliance;
             PoolManagementService = new PoolManagementService(this, poolsAvailableConfigurator);
             NetworkManagementService = new NetworkManagementService(this);
+            VirtualVolumeManagementService = new Storage.Services.VirtualVolumes.VirtualVolumeManagementService(this);
             DiskManagmentService = new DiskManagmentService(this, persistStorage);
         }
 

@@ -125,7 +125,7 @@ namespace LanroLia.Core
         /// </summary>
         private void RegisterDefaultServices(PlatformConfiguration cfg)
         {
-            cfg.RegisterService<IPluginsService>(c => new PluginsService());
+            cfg.RegisterService<IPluginsService>(c => new PluginsService(() => c.GetServiceInstance<IPermissionAuthorizationService>()));
             cfg.RegisterService<ITaskService>(c => TaskService.CreateInstance(c));
             cfg.RegisterService<IObjectStoreService>(c => ObjectStoreService.CreateInstance());
             cfg.RegisterService<IPermissionAuthorizationService>(c => PermissionAuthorizationService.CreateInstance(c));

@@ -45,14 +45,14 @@ namespace LanroLia.Platform.Plugin.VSAManagement
             return task == null ? null : ToVsaTask(task);
         }
 
-        /// <summary>
-        /// The platform's task manager runs a task to its end; none can be cancelled.
-        /// </summary>
-        public bool CancelTask(string taskId) => false;
+        public bool CancelTask(string taskId) => _taskManager.CancelTask(taskId);
 
         private VsaTask ToVsaTask(IAsyncTask<object> task) => new VsaTask
         {
             Uid = task.Id,
+            Name = task.Name,
+            StartTime = task.StartTime,
+            FinishTime = task.FinishTime,
             Status = task.Status.ToString(),
             Result = task.Result,
             NodeId = _localNode.Id

@@ -98,6 +98,7 @@ namespace LanroLia.Platform.Plugin.VSAManagement
             var networkManager = LanroLia.NetworkManager.Network.NetworkManager.Instance;
             var networkAdapterProvider = new NetworkAdapterProviderFactory(networkManager).Create();
             var vsaNetworkManager = new VSANetworkManager(networkManager, networkAdapterProvider);
+            storage.AttachLocalNetworkManager(vsaNetworkManager);
             var availableVersionManager = new AvailableVersionManager(persistStorage);
             var vsaManagement = new VSA.VSAManagement(storageManager, mapper, availableVersionManager, new WidgetManager(new InfrastructureService(storageManager)));
             foreach (var appliance in storageManager.StorageAppliances.Values)
@@ -105,7 +106,7 @@ namespace LanroLia.Platform.Plugin.VSAManagement
 
             // File shares
             var fileSharesManager = new FileSharesManager(storageManager,
-                new NodeFileShareManagerFactory(partnerNodeClientFactory, localUserController, vsaNetworkManager, pluginStorage));
+                new NodeFileShareManagerFactory(partnerNodeClientFactory, localUserController, vsaNetworkManager, pluginStorage, appConfig["FileServices:ScriptsPath"]));
 
             // Events
             Singleton<EventLog.EventLog>.Instance.Initialize(platform.Services.GetService<ILogEventsService>(),

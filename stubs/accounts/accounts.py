@@ -73,7 +73,7 @@ def usermod(args):
     users, name = load(), rest[-1]
     if name not in users:
         fail(6, f"usermod: user '{name}' does not exist")
-    if "-l" in opts:
+    if "-l" in opts and opts["-l"] != name:
         if opts["-l"] in users:
             fail(9, f"usermod: user '{opts['-l']}' already exists")
         users[opts["-l"]] = users.pop(name)

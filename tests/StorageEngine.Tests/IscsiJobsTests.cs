@@ -40,12 +40,22 @@ public class IscsiJobsTests : StorageEngineTestBase
     }
 
     [Fact]
-    public async Task VtlDeviceStopsAtTheLicenceCheck()
+    public async Task VtlTapesAreAddedWriteProtectedMovedAndDeletedThroughTheAppliance()
     {
-        var ex = await Assert.ThrowsAsync<InvalidOperationException>(() => Storage.StorageManager.LocalStorageAppliance.CreateVTLDeviceAsync(
-            new DtoCreateVTLDeviceParams { NodeId = NodeId, VtlDeviceName = _name, LibraryType = DtoStorageVTLLibraryType.IBM_TS03584_LTO7 }, null));
-        Assert.Equal(Error.ERR_MSG_LICENSE_IS_NOT_INSTALLED, ex.Message);
-        ex = await Assert.ThrowsAsync<InvalidOperationException>(() => Storage.VTLDevicesManagementService.GetVTLDevicesAsync(NodeId, null));
-        Assert.Equal(Error.ERR_MSG_LICENSE_IS_NOT_INSTALLED, ex.Message);
+        var appliance = Storage.StorageManager.LocalStorageAppliance;
+        await appliance.CreateVTLDeviceAsync(new DtoCreateVTLDeviceParams { NodeId = NodeId, VtlDeviceName = _name, LibraryType = DtoStorageVTLLibraryType.IBM_TS03584_LTO7 }, null);
+        string id = (await appliance.GetVTLDevices(null)).Single(d => d.Name == _name).Id;
+        await appliance.AddVtlTapeAsync(id, new DtoAddVTLTapeParams { LTOGeneration = 7, NumberOfTapes = 2 }, null);
+        var barcode = (await appliance.GetVTLDevices(null)).Single(d => d.Id == id).TapesInfo.First().Barcode;
+
+        await Storage.VTLDevicesManagementService.WriteProtectOfTapesAsync(new DtoStorageWriteProtectTapeParams { NodeId = NodeId, VtlId = id, Barcodes = { barcode }, Status = DtoStorageWriteProtectTapeEnum.On }, null);
+        await appliance.MoveVTLTapesAsync(new DtoStorageMoveVTLTapeParams { NodeId = NodeId, VtlId = id, Barcodes = { barcode }, Destination = DtoStorageVtlTapeShelfTypeEnum.offline }, null);
+        var device = (await appliance.GetVTLDevices(null)).Single(d => d.Id == id);
+        Assert.True(device.OfflineShelves.Single(t => t.Barcode == barcode).WriteProtected);
+
+        await appliance.DeleteVtlTapesAsync(new DtoStorageDeleteVtlTapesParams { NodeId = NodeId, VtlId = id, Barcodes = { barcode } }, null);
+        Assert.Equal(1, (await appliance.GetVTLDevices(null)).Single(d => d.Id == id).Tapes);
+        await appliance.DeleteVTLDeviceAsync(new DtoDeleteVTLDeviceParams { NodeId = NodeId, VtlId = id, RemoveData = true }, null);
+        Assert.DoesNotContain(await appliance.GetVTLDevices(null), d => d.Id == id);
     }
 }

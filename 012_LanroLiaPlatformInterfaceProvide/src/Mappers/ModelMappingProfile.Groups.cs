@@ -25,6 +25,7 @@ namespace LanroLia.Platform.InterfaceProvider.VSAManagement.Mappers
             CreateMap<SetUserSshParams, DtoSetUserSshParams>();
             CreateMap<DtoUserIdentity, UserIdentity>().ReverseMap();
             CreateMap<DtoUserNodeIdentity, UserNodeIdentity>().ReverseMap();
+            CreateMap<UserIdentity, DtoUserNodeIdentity>();
             CreateMap<DtoUserNode, User>();
             CreateMap<DtoUserAccessData, UserAccessData>();
             CreateMap<DtoAccessRole, AccessRole>().ReverseMap();

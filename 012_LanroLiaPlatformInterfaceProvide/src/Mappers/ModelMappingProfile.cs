@@ -185,7 +185,6 @@ namespace LanroLia.Platform.InterfaceProvider.VSAManagement.Mappers
             
             CreateMap<DtoNodeHaNetworkConfig, NodeHaNetworkConfig>();
 
-            CreateMap<DtoNetworkValidationState, NetworkValidationState>();
             CreateMap<DtoNetworkValidationPreparingResult, NetworkValidationPreparingResult>();
             CreateMap<DtoTransaction, Transaction>().ReverseMap();
             CreateMap<DtoRdmaSupportInfo, RdmaSupportInfo>();
@@ -510,9 +509,11 @@ namespace LanroLia.Platform.InterfaceProvider.VSAManagement.Mappers
                 .ForMember(d => d.ElementsCount, c => c.Ignore());
 
             CreateMap<DtoStorageVolume, StorageVolume>()
-                .ForMember(d => d.Name, o => o.MapFrom(s => s.VolumeName));
+                .ForMember(d => d.Name, o => o.MapFrom(s => s.VolumeName))
+                .ForMember(d => d.UsableCapacityBytes, o => o.MapFrom(s => s.SizeBytes));
 
             CreateMap<CreateVolumeParams, DtoCreateVolumeParams>()
+                .ForMember(d => d.PoolId, o => o.MapFrom(s => s.PoolIds.FirstOrDefault()))
                 .IgnoreDtoBaseProperties();
             CreateMap<CreateVolumesParams, DtoCreateVolumesParams>()
                 .IgnoreDtoBaseProperties();

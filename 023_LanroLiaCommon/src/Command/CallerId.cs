@@ -18,7 +18,13 @@ namespace LanroLia.Common.Command
         public CallerId(IUserIdentity user)
         {
             _id = user?.Id ?? Guid.NewGuid().ToString();
+            User = user;
         }
+
+        /// <summary>
+        /// The user the caller is, when it is one; the dispatch checks the user's access to each command.
+        /// </summary>
+        public IUserIdentity User { get; }
 
         public override string ToString()
         {

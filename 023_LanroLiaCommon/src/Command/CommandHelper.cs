@@ -6,11 +6,15 @@ namespace LanroLia.Common.Command
     public static class CommandHelper
     {
         /// <summary>
-        /// The value of the operation result a command returned; null when there is none or it is not a T.
+        /// The value of the operation result a command returned; null when there is none or it is not a T. A failed
+        /// result throws <see cref="CommandExecutionException"/> with its message.
         /// </summary>
         public static T GetOperationResultValue<T>(CommandResponse response) where T : class
         {
-            return response?.GetResult<DtoOperationResult>()?.Value as T;
+            var result = response?.GetResult<DtoOperationResultBase<string>>();
+            if (result != null && !result.IsSuccess())
+                throw result is DtoOperationResult operationResult ? new CommandExecutionException(operationResult) : new CommandExecutionException(result.Message);
+            return result?.Value as T;
         }
 
         /// <summary>
@@ -18,7 +22,7 @@ namespace LanroLia.Common.Command
         /// </summary>
         public static T GetOperationResultValueWithoutValidation<T>(CommandResponse response) where T : class
         {
-            return GetOperationResultValue<T>(response);
+            return response?.GetResult<DtoOperationResultBase<string>>()?.Value as T;
         }
 
         public static DtoContainer GetOperationResultContainer(CommandResponse response)

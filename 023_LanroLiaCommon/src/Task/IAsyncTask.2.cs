@@ -9,6 +9,12 @@ namespace LanroLia.Common.Task
     {
         string Id { get; }
 
+        string Name { get; }
+
+        DateTime StartTime { get; }
+
+        DateTime FinishTime { get; }
+
         System.Threading.Tasks.TaskStatus Status { get; }
 
         /// <summary>
@@ -30,6 +36,12 @@ namespace LanroLia.Common.Task
         IAsyncTask<object> GetTask(string taskId);
 
         IEnumerable<IAsyncTask<object>> GetTasks();
+
+        /// <summary>
+        /// Asks a running task to stop (its command sees the cancellation token); false when there is no such
+        /// task or it has finished.
+        /// </summary>
+        bool CancelTask(string taskId);
     }
 
     public enum TaskType

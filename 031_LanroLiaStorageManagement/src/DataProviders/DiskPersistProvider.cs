@@ -31,7 +31,6 @@ namespace LanroLia.Storage.Management.DataProviders
                     Id = p.Id, Name = p.Name, Serial = p.Serial, SizeBytes = p.SizeBytes, SlotNumber = p.SlotNumber,
                     BusProtocol = p.BusProtocol, MediaType = p.MediaType, IsHotSpare = p.HotSpare
                 }));
-                _persistStorage.RemoveObject<DtoVSADataContainer>(UID);
                 _persistStorage.SaveObject(new DtoVSADataContainer(UID, JsonConvert.SerializeObject(disks)));
             }
         }

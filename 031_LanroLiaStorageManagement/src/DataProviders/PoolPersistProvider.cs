@@ -35,7 +35,6 @@ namespace LanroLia.Storage.Management.DataProviders
             {
                 List<DtoPersistStoragePool> pools = _pools.GetObject() ?? new List<DtoPersistStoragePool>();
                 change(pools);
-                _pools.RemoveObject(pools);
                 _pools.SetObject(pools);
             }
             return Task.CompletedTask;

@@ -481,7 +481,8 @@ namespace LanroLia.Storage.Management.MiveRel
             }).ToList(),
             OfflineShelf = device.offlineshelf.Select(t => new WCSWVTLTape
             {
-                Barcode = t.barcode, Location = t.path, Type = t.type, Size = t.size, Used = t.used
+                Barcode = t.barcode, Location = t.path, Type = t.type, Size = t.size, Used = t.used,
+                WriteProtected = ((swapi.OfflineShelfState)t.state & swapi.OfflineShelfState.READONLY_PROTECTED) != 0
             }).ToList()
         };
 

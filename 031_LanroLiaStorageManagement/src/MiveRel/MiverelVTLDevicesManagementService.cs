@@ -35,8 +35,8 @@ namespace LanroLia.Storage.Management.MiveRel
             return Task.Run(() =>
             {
                 _miverelStorage.UpdateStorageInfo(context?.CancelToken ?? CancellationToken.None);
-                string id = _miverelStorage.GetNode(nodeId).Id;
-                return _miverelStorage.VTLTargets.Where(t => t.NodeId == id).Select(ToDto).ToList();
+                string id = string.IsNullOrEmpty(nodeId) ? null : _miverelStorage.GetNode(nodeId).Id;
+                return _miverelStorage.VTLTargets.Where(t => id == null || t.NodeId == id).Select(ToDto).ToList();
             });
         }
 

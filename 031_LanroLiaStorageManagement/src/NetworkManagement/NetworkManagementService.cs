@@ -61,6 +61,8 @@ namespace LanroLia.Storage.Management.NetworkManagement
 
         private IStorageAppliance GetAppliance(string nodeId)
         {
+            if (string.IsNullOrEmpty(nodeId))
+                return _applianceProvider.LocalStorageAppliance;
             return _applianceProvider.StorageAppliances.TryGetValue(nodeId, out var appliance)
                 ? appliance
                 : throw new ArgumentException($"Node '{nodeId}' not found");

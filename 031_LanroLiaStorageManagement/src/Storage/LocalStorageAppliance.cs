@@ -232,48 +232,31 @@ namespace LanroLia.Storage.Management.Storage
         public Task<SpdkSettings> ChangeSpdkSettingsAsync(SpdkSettings settings) => Nvmf.ChangeSpdkSettingsAsync(settings);
         public Task PrepareSpdkEnvironmentAsync(ICommandContext context) => Nvmf.PrepareSpdkEnvironmentAsync();
         public Task<IEnumerable<DtoStorageAlert>> GetAlerts(ICommandContext context) => throw NotAttached();
-        public async Task<List<DtoStorageVTLDevice>> GetVTLDevices(ICommandContext context) => await (await LicensedVtl()).GetVTLDevicesAsync(Id, context);
-        public async Task AddVtlTapeAsync(string vtlId, DTO.VTL.DtoAddVTLTapeParams addVTLTapeParams, ICommandContext context) => await (await LicensedVtl()).AddVtlTapeAsync(vtlId, Id, addVTLTapeParams, context);
-        public async Task CreateVTLDeviceAsync(DTO.VTL.DtoCreateVTLDeviceParams createVTLDeviceParams, ICommandContext context) => await (await LicensedVtl()).CreateVTLDeviceAsync(createVTLDeviceParams, context);
-        public async Task DeleteVTLDeviceAsync(DTO.VTL.DtoDeleteVTLDeviceParams deleteVTLDeviceParams, ICommandContext context) => await (await LicensedVtl()).DeleteVTLDeviceAsync(deleteVTLDeviceParams, context);
-        public async Task WriteProtectOfTapesAsync(DTO.VTL.DtoStorageWriteProtectTapeParams writeProtectTapeParams, ICommandContext context) => await (await LicensedVtl()).WriteProtectOfTapesAsync(writeProtectTapeParams, context);
-        public async Task MoveVTLTapesAsync(DTO.VTL.DtoStorageMoveVTLTapeParams moveVTLTapeParams, ICommandContext context) => await (await LicensedVtl()).MoveVTLTapesAsync(moveVTLTapeParams, context);
-        public async Task DeleteVtlTapesAsync(DTO.VTL.DtoStorageDeleteVtlTapesParams deleteVtlTapesParams, ICommandContext context) => await (await LicensedVtl()).DeleteVtlTapesAsync(deleteVtlTapesParams, context);
+        public Task<List<DtoStorageVTLDevice>> GetVTLDevices(ICommandContext context) => VtlService.GetVTLDevicesAsync(Id, context);
+        public Task AddVtlTapeAsync(string vtlId, DTO.VTL.DtoAddVTLTapeParams addVTLTapeParams, ICommandContext context) => VtlService.AddVtlTapeAsync(vtlId, Id, addVTLTapeParams, context);
+        public Task CreateVTLDeviceAsync(DTO.VTL.DtoCreateVTLDeviceParams createVTLDeviceParams, ICommandContext context) => VtlService.CreateVTLDeviceAsync(createVTLDeviceParams, context);
+        public Task DeleteVTLDeviceAsync(DTO.VTL.DtoDeleteVTLDeviceParams deleteVTLDeviceParams, ICommandContext context) => VtlService.DeleteVTLDeviceAsync(deleteVTLDeviceParams, context);
+        public Task WriteProtectOfTapesAsync(DTO.VTL.DtoStorageWriteProtectTapeParams writeProtectTapeParams, ICommandContext context) => VtlService.WriteProtectOfTapesAsync(writeProtectTapeParams, context);
+        public Task MoveVTLTapesAsync(DTO.VTL.DtoStorageMoveVTLTapeParams moveVTLTapeParams, ICommandContext context) => VtlService.MoveVTLTapesAsync(moveVTLTapeParams, context);
+        public Task DeleteVtlTapesAsync(DTO.VTL.DtoStorageDeleteVtlTapesParams deleteVtlTapesParams, ICommandContext context) => VtlService.DeleteVtlTapesAsync(deleteVtlTapesParams, context);
 
-        private async Task<Storage.Services.VTL.IVTLDevicesManagementService> LicensedVtl()
-        {
-            if (!await IsLicensedAsync())
-                throw new InvalidOperationException(Error.ERR_MSG_LICENSE_IS_NOT_INSTALLED);
-            return Vtl ?? throw NotAttached();
-        }
-
-        /// <summary>
-        /// The appliance's VTL service as the entry hands it out: every call goes through the appliance's licence check.
-        /// </summary>
-        internal class LicensedVtlService : Storage.Services.VTL.IVTLDevicesManagementService
-        {
-            private readonly LocalStorageAppliance _appliance;
-
-            public LicensedVtlService(LocalStorageAppliance appliance) => _appliance = appliance;
-
-            public async Task<List<DtoStorageVTLDevice>> GetVTLDevicesAsync(string nodeId, ICommandContext context) => await (await _appliance.LicensedVtl()).GetVTLDevicesAsync(nodeId, context);
-            public async Task CreateVTLDeviceAsync(DTO.VTL.DtoCreateVTLDeviceParams createVTLDeviceParams, ICommandContext context) => await (await _appliance.LicensedVtl()).CreateVTLDeviceAsync(createVTLDeviceParams, context);
-            public async Task AddVtlTapeAsync(string vtlId, string nodeId, DTO.VTL.DtoAddVTLTapeParams addVTLTapeParams, ICommandContext context) => await (await _appliance.LicensedVtl()).AddVtlTapeAsync(vtlId, nodeId, addVTLTapeParams, context);
-            public async Task DeleteVTLDeviceAsync(DTO.VTL.DtoDeleteVTLDeviceParams deleteVTLDeviceParams, ICommandContext context) => await (await _appliance.LicensedVtl()).DeleteVTLDeviceAsync(deleteVTLDeviceParams, context);
-            public async Task WriteProtectOfTapesAsync(DTO.VTL.DtoStorageWriteProtectTapeParams writeProtectTapeParams, ICommandContext context) => await (await _appliance.LicensedVtl()).WriteProtectOfTapesAsync(writeProtectTapeParams, context);
-            public async Task MoveVTLTapesAsync(DTO.VTL.DtoStorageMoveVTLTapeParams moveVTLTapeParams, ICommandContext context) => await (await _appliance.LicensedVtl()).MoveVTLTapesAsync(moveVTLTapeParams, context);
-            public async Task DeleteVtlTapesAsync(DTO.VTL.DtoStorageDeleteVtlTapesParams deleteVtlTapesParams, ICommandContext context) => await (await _appliance.LicensedVtl()).DeleteVtlTapesAsync(deleteVtlTapesParams, context);
-        }
+        private Storage.Services.VTL.IVTLDevicesManagementService VtlService => Vtl ?? throw NotAttached();
         public Task<DtoApplianceConfiguration> GetApplianceConfiguration() => _hostStorage.GetApplianceConfiguration();
         public void ImportApplianceConfiguration(DtoApplianceConfiguration configuration) => _hostStorage.ImportApplianceConfiguration(configuration);
         public Task<LockIdentity> AcquireLockAsync(LockDescriptor lockDescriptor, ICommandContext context = null) => throw NotAttached();
         public Task ReleaseLockAsync(string lockId, ICommandContext context = null) => throw NotAttached();
-        public Task<IEnumerable<RdmaNodeSupportInfo>> GetRdmaSupportAsync() => throw NotAttached();
-        public Task<NodeNetwork> GetNodeNetworkAsync() => throw NotAttached();
-        public Task<DtoNetworkAdapter> GetManagementAdapter() => throw NotAttached();
-        public Task ChangeNodeNetworkAdapterSettingsAsync(NodeNetworkAdapterSettings settings, ICommandContext context) => throw NotAttached();
-        public void ChangeHostNetwokrSettings(string newHostName, ICommandContext context) => throw NotAttached();
-        public void ChangeAdapterRole(string adapterId, DtoNetworkAdapterRoleType role) => throw NotAttached();
+        public Task<IEnumerable<RdmaNodeSupportInfo>> GetRdmaSupportAsync() => NetworkManagement.GetRdmaSupportAsync();
+        public Task<NodeNetwork> GetNodeNetworkAsync() => NetworkManagement.GetNodeNetworkAsync();
+        public Task<DtoNetworkAdapter> GetManagementAdapter() => NetworkManagement.GetManagementAdapter();
+        public Task ChangeNodeNetworkAdapterSettingsAsync(NodeNetworkAdapterSettings settings, ICommandContext context) => NetworkManagement.ChangeNodeNetworkAdapterSettingsAsync(settings, context);
+        public void ChangeHostNetwokrSettings(string newHostName, ICommandContext context) => NetworkManagement.ChangeHostNetwokrSettings(newHostName, context);
+        public void ChangeAdapterRole(string adapterId, DtoNetworkAdapterRoleType role) => NetworkManagement.ChangeAdapterRole(adapterId, role);
+
+        /// <summary>
+        /// The node network, served by the local network manager of the VSA plugin (attached through StorageParts).
+        /// </summary>
+        internal IApplianceNetworkManagement Network { get; set; }
+        private IApplianceNetworkManagement NetworkManagement => Network ?? throw NotAttached();
 
         /// <summary>
         /// The engines of the storage service (iSCSI and HA devices, VTL) and of NVMe-oF (SPDK), set by the entry.

@@ -1,6 +1,10 @@
 using System;
 using System.IO;
+using System.Collections.Generic;
+using System.Linq;
 using Microsoft.EntityFrameworkCore;
+using Microsoft.EntityFrameworkCore.ChangeTracking;
+using Newtonsoft.Json;
 using Microsoft.Extensions.Configuration;
 using LanroLia.Common.DTO;
 using LanroLia.Common.DTO.Events;
@@ -68,7 +72,12 @@ namespace LanroLia.Core.Services
                 e.HasKey(d => d.Uid);
                 e.HasOne(d => d.SourceIdentity).WithMany();
                 e.OwnsOne(d => d.Message);
-                e.OwnsMany(d => d.Parameters);
+                // The named values of an event are kept with it, as JSON.
+                e.Property(d => d.Parameters).HasConversion(
+                    v => JsonConvert.SerializeObject(v),
+                    v => JsonConvert.DeserializeObject<List<DtoEventParameter>>(v) ?? new List<DtoEventParameter>(),
+                    new ValueComparer<List<DtoEventParameter>>((a, b) => JsonConvert.SerializeObject(a) == JsonConvert.SerializeObject(b),
+                        v => JsonConvert.SerializeObject(v).GetHashCode(), v => v.ToList()));
             });
         }
     }

@@ -19,6 +19,12 @@ namespace LanroLia.Core.Services
     internal class PluginsService : IPluginsService
     {
         private readonly List<IPlatformPlugin> _plugins = new List<IPlatformPlugin>();
+        private readonly Func<IPermissionAuthorizationService> _authorization;
+
+        public PluginsService(Func<IPermissionAuthorizationService> authorization)
+        {
+            _authorization = authorization;
+        }
 
         internal void RegisterPlugin(IPlatformPlugin plugin)
         {
@@ -34,7 +40,7 @@ namespace LanroLia.Core.Services
 
         /// <summary>
         /// Serial (one at a time per plugin) and synchronous commands run at once and return the handler's result;
-        /// asynchronous ones run as a task and return its id. An unknown plugin or command, or a handler that throws, gives a failed response.
+        /// asynchronous ones run as a task and return its id. An unknown plugin or command, a user without access to it, or a handler that throws, gives a failed response.
         /// </summary>
         public CommandResponse ExecuteCommand(ComponentUid pluginUid, string commandName, CommandParameters parameters)
         {
@@ -48,6 +54,11 @@ namespace LanroLia.Core.Services
             var handler = FindHandler(handlersProvider, commandName);
             if (handler == null)
                 return CommandResponse.CreateFailResponse(new InvalidOperationException($"Command '{commandName}' is not supported by plugin '{plugin.Info.Name}'."));
+
+            // A user's command runs when the user's roles give access to it (the rules the plugin registered).
+            var caller = parameters?.Metadata?.CallerID?.User;
+            if (caller != null && _authorization()?.Authorize(caller, plugin.Info.Uid.ToString(), commandName) == false)
+                return CommandResponse.CreateFailResponse(new UnauthorizedAccessException($"User '{caller.Name}' has no access to the command '{commandName}'."));
 
             Func<ICommandExecutionContext, CommandResponse> func = ctx => InvokeHandler(handlersProvider, handler, parameters?.Args, ctx);
             if (parameters?.ExecutionType == CommandExecutionType.Asynchronous)

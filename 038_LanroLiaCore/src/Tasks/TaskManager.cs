@@ -83,9 +83,15 @@ namespace LanroLia.Core.Tasks
             return _tasks.Values.OrderBy(t => t.Info.StartTime).ToList();
         }
 
+        public bool CancelTask(string taskId)
+        {
+            return taskId != null && _tasks.TryGetValue(taskId, out var task) && task.Cancel();
+        }
+
         private sealed class AsyncTask : IAsyncTask<object>
         {
             private readonly Func<ICommandExecutionContext, CommandResponse> _func;
+            private readonly CancellationTokenSource _cancellation = new CancellationTokenSource();
             private System.Threading.Tasks.Task _task;
 
             public AsyncTask(TaskInfo info, Func<ICommandExecutionContext, CommandResponse> func)
@@ -97,6 +103,12 @@ namespace LanroLia.Core.Tasks
             public TaskInfo Info { get; }
 
             public string Id => Info.Id.Id;
+
+            public string Name => Info.Name;
+
+            public DateTime StartTime => Info.StartTime;
+
+            public DateTime FinishTime => Info.FinishTime;
 
             public System.Threading.Tasks.TaskStatus Status => (System.Threading.Tasks.TaskStatus)(int)Info.Status;
 
@@ -111,6 +123,14 @@ namespace LanroLia.Core.Tasks
                 _task = System.Threading.Tasks.Task.Run(Execute);
             }
 
+            public bool Cancel()
+            {
+                if (_task == null || _task.IsCompleted)
+                    return false;
+                _cancellation.Cancel();
+                return true;
+            }
+
             public bool WaitForComplete()
             {
                 _task.Wait();
@@ -122,7 +142,7 @@ namespace LanroLia.Core.Tasks
                 Info.Status = TaskStatus.Running;
                 try
                 {
-                    Info.Result = _func(new CommandExecutorContext(Info.CommandMetadata, CancellationToken.None, null));
+                    Info.Result = _func(new CommandExecutorContext(Info.CommandMetadata, _cancellation.Token, null));
                     Info.Status = Info.Result?.IsFailed() == true ? TaskStatus.Faulted : TaskStatus.RanToCompletion;
                 }
                 catch (Exception ex)

@@ -189,6 +189,11 @@ namespace LanroLia.Platform.Plugin.VSAManagement.FileSharesManagement
         /// </summary>
         private LanroLia.Common.Storage.IPersistStorage _pluginPersistStorage;
 
+        /// <summary>
+        /// Folder the scripts are run from (setting FileServices:ScriptsPath, BASE_SCRIPT_PATH by default).
+        /// </summary>
+        private readonly string _scriptsPath;
+
         #region Helper wrappers
         private abstract class FailableInfo
         {
@@ -213,9 +218,11 @@ namespace LanroLia.Platform.Plugin.VSAManagement.FileSharesManagement
             IModelsMapper mapper,
             ILocalUserController localUserController,
             LanroLia.Storage.Management.NetworkManagement.Interfaces.INetworkEvents networkEvents,
-            LanroLia.Common.Storage.IPersistStorage pluginPersistStorage
+            LanroLia.Common.Storage.IPersistStorage pluginPersistStorage,
+            string scriptsPath = null
             )
         {
+            _scriptsPath = scriptsPath ?? BASE_SCRIPT_PATH;
             _userEventSynch = new object();
             _storageManager = storageManager;
             _mapper = mapper;
@@ -619,6 +626,7 @@ namespace LanroLia.Platform.Plugin.VSAManagement.FileSharesManagement
             // The trailing newline submits the script path to the bash session; the JSON
             // parameters are then fed on standard input by AddInput. A null param is passed
             // through for scripts that take no input.
+            scriptPath = _scriptsPath + scriptPath.Substring(BASE_SCRIPT_PATH.Length);
             var cmd = ShellHelper.CreateBashCommand($"{scriptPath}\n", TimeSpan.FromMilliseconds(timeoutMs), true, false);
             cmd.AddInput(param);
             _logger.Debug($"Shell command: '{cmd.GetFullCommandText()} {scriptPath}'. {(param != null ? param : string.Empty)}");

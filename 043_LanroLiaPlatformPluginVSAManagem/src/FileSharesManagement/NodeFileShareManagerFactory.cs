@@ -29,6 +29,10 @@ namespace LanroLia.Platform.Plugin.VSAManagement.FileSharesManagement
         /// Persist storage.
         /// </summary>
         private readonly IPersistStorage _persistStorage;
+        /// <summary>
+        /// Folder of the file-services scripts (null: the scripted manager's default).
+        /// </summary>
+        private readonly string _scriptsPath;
 
         /// <summary>
         /// Initialize the <see cref="NodeFileShareManagerFactory"/> instance.
@@ -37,12 +41,13 @@ namespace LanroLia.Platform.Plugin.VSAManagement.FileSharesManagement
         /// <param name="localUserController">Local user controller.</param>
         /// <param name="networkEvents">Network events.</param>
         /// <param name="pluginPersistStorage">Persist storage.</param>
-        public NodeFileShareManagerFactory(IPartnerNodeClientFactory clientFactory, ILocalUserController localUserController, INetworkEvents networkEvents, IPersistStorage pluginPersistStorage)
+        public NodeFileShareManagerFactory(IPartnerNodeClientFactory clientFactory, ILocalUserController localUserController, INetworkEvents networkEvents, IPersistStorage pluginPersistStorage, string scriptsPath = null)
         {
             _partnerClientFactory = clientFactory;
             _localUserController = localUserController;
             _networkEvents = networkEvents;
             _persistStorage = pluginPersistStorage;
+            _scriptsPath = scriptsPath;
         }
 
         /// <inheritdoc />
@@ -56,7 +61,7 @@ namespace LanroLia.Platform.Plugin.VSAManagement.FileSharesManagement
             // Only the local node gets the scripted manager with user, network and storage access.
             // Every other node id, including an unknown one, is served through the partner client.
             if(localNode)
-                return new FileShareLocalScriptedManager(storageManager, mapper, _localUserController, _networkEvents, _persistStorage);
+                return new FileShareLocalScriptedManager(storageManager, mapper, _localUserController, _networkEvents, _persistStorage, _scriptsPath);
             return new FileShareRemoteManager(nodeId, mapper, storageManager, _partnerClientFactory);
         }
     }

@@ -159,6 +159,9 @@ namespace LanroLia.Platform.Plugin.VSAManagement.Mappers {
             CreateMap<DtoNetworkAdapterRoleType, NetworkAdapterRoleType>();
             CreateMap<DTO.Network.DtoNodesNetworkAdapterSettings, LanroLia.Storage.Management.NetworkManagement.NodesNetworkAdapterSettings>();
             CreateMap<DTO.Network.DtoNodeNetworkAdapterSettings, LanroLia.Storage.Management.NetworkManagement.NodeNetworkAdapterSettings>();
+            CreateMap<LanroLia.Storage.Management.NetworkManagement.NodeNetwork, DTO.DtoNodeNetwork>();
+            CreateMap<LanroLia.Storage.Management.NetworkManagement.RDMA.RdmaNodeSupportInfo, DTO.Network.DtoRdmaSupportInfo>()
+                .ForMember(d => d.SupportRdma, o => o.MapFrom(s => s.RdmaSupport));
 
             CreateMap<DtoVirtualVolumeDeleteParams, LanroLia.Storage.Management.Storage.VirtualVolumeDeleteParams>();
 
@@ -248,6 +251,7 @@ namespace LanroLia.Platform.Plugin.VSAManagement.Mappers {
             CreateMap<StorageVolume, DtoStorageVolume>()
                 .ForMember(d => d.Uid, c => c.Ignore());
             CreateMap<DtoCreateVolumeParams, CreateStorageVolumeParams>();
+            CreateMap<DtoCreateVolumeParams, CreateStorageVolumesItem>();
             CreateMap<DtoCreateVolumesParams, CreateStorageVolumesParams>();
             CreateMap<DtoEditVolumeParams, EditStorageVolumeParams>();
             CreateMap<DtoDeleteVolumeParams, DeleteStorageVolumeParams>();

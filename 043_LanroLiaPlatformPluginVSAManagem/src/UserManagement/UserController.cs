@@ -319,8 +319,10 @@ namespace LanroLia.Platform.Plugin.VSAManagement.UserManagement
             try
             {
                 // Validation runs first, so a rejected edit changes nothing and only the error
-                // entry is written.
-                await _actionValidator.ValidateUserEditingAsync(editContext);
+                // entry is written. Blocked on rather than awaited: the callers hold the write lock on
+                // this thread, and RegisterUserOrUpdate below takes it again (recursion), which a
+                // continuation on another thread could not.
+                _actionValidator.ValidateUserEditingAsync(editContext).GetAwaiter().GetResult();
                 // Makes sure the user has an access-control record, marked editable with no
                 // modifiers, before roles are changed. No roles are passed in at this step.
                 RegisterUserOrUpdate(editContext.User, Enumerable.Empty<DtoRoleType>(), true, AccessModifiersType.None);

@@ -34,6 +34,7 @@ namespace LanroLia.Platform.Plugin.VSAManagement.VSA
         private readonly AvailableVersionManager _availableVersionManager;
         private readonly WidgetManager _widgetManager;
         private readonly ConcurrentDictionary<string, IStorageHost> _hosts = new();
+        private readonly IVSAResourceMonitor _resourceMonitor = new VSAResourceMonitor();
 
         public VSAManagement(LanroLia.Storage.Management.IStorageManager storageManager, ComponentsModelMapper mapper,
             AvailableVersionManager availableVersionManager, WidgetManager widgetManager)
@@ -69,7 +70,7 @@ namespace LanroLia.Platform.Plugin.VSAManagement.VSA
             => GetHost(hostId).ChangePowerState(powerSettings, context);
 
         public DtoNodePerformance GetResourceStatistic(string nodeId, string resourceGroup, DtoPerformanceDataQuery query)
-            => PerformanceManager.Instance.GetResourceStatistic(nodeId, resourceGroup, query);
+            => _resourceMonitor.Query(nodeId, resourceGroup, query);
 
         public IEnumerable<DtoWidget> GetWidgets(DtoWidgetQuery query)
             => (query.FilterByContainerId ? (IEnumerable<Widget>)_widgetManager.GetWidgetContainer(query.ContainerId) : _widgetManager.GetWidgets())

@@ -24,7 +24,7 @@ public class TaskResultMapper : ModelDtoMapper
         // mapped as a model object when it is set.
         if (operationResult.ReturnReference)
         {
-            value = VSAManagmentRestProvider._componentsModelMapper.Map<ModelObject>(operationResult.Value);
+            value = MapToModel(operationResult.Value);
         }
         else if (operationResult.Value is DtoContainer dtoContainer)
         {
@@ -36,7 +36,7 @@ public class TaskResultMapper : ModelDtoMapper
         }
         else
         {
-            value = VSAManagmentRestProvider._componentsModelMapper.Map<ModelBase>(operationResult.Value);
+            value = MapToModel(operationResult.Value);
         }
 
         // The cast to ulong reinterprets a negative status code as a very large number.
@@ -49,6 +49,22 @@ public class TaskResultMapper : ModelDtoMapper
         };
     }
 
+    /// <summary>
+    /// The value as its model object; a value with no model map stays as it is, as the list's
+    /// items do.
+    /// </summary>
+    private static object MapToModel(object dto)
+    {
+        try
+        {
+            return VSAManagmentRestProvider._componentsModelMapper.MapToModel(dto);
+        }
+        catch (MapperNotFoundException)
+        {
+            return dto;
+        }
+    }
+
     private object MapFromDtoList(DtoList listResult)
     {
         // Only items that GetItems returns as containers are counted; with none, the list is
@@ -58,7 +74,7 @@ public class TaskResultMapper : ModelDtoMapper
         {
             try
             {
-                return VSAManagmentRestProvider._componentsModelMapper.MapItems<ModelBase>(dtoContainers.Select(p => p.Value));
+                return dtoContainers.Select(p => VSAManagmentRestProvider._componentsModelMapper.MapToModel(p.Value)).ToList();
             }
             catch
             {

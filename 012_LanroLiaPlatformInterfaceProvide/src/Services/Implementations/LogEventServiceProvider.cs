@@ -7,6 +7,7 @@ using LanroLia.Platform.InterfaceProvider.VSAManagement.Adapters.VSAManagement;
 using LanroLia.Platform.InterfaceProvider.VSAManagement.Common;
 using LanroLia.Platform.InterfaceProvider.VSAManagement.DataServices;
 using LanroLia.Platform.Plugin.VSAManagement.DTO;
+using LanroLia.Platform.Plugin.VSAManagement.DTO.Event;
 using LanroLia.Platform.Plugin.VSAManagement.DTO.Storage;
 using RENVITEC.InterfaceProvider.Rest.Api.Models;
 
@@ -24,9 +25,15 @@ namespace LanroLia.Platform.InterfaceProvider.VSAManagement.Services.Implementat
 
         public CollectionPageContainer<EventModel> GetEvents(PaginationParams pagination, string nodeId)
         {
-            var page = ExecuteGetCommand<DtoCollectionPage<DtoEvent>>("GetPagedEvents", Mapper.Map<DtoPaginationParams>(pagination), nodeId);
-            return Mapper.Map<CollectionPageContainer<EventModel>>(page);
+            var page = ExecuteGetCommand<DtoCollectionPage<VsaEventLog>>("GetPagedEvents", Mapper.Map<DtoPaginationParams>(pagination), nodeId);
+            return Mapper.Map<CollectionPageContainer<EventModel>>(AsEventPage(page));
         }
+
+        /// <summary>
+        /// The plugin pages its events as VsaEventLog (the event with its node); the maps read DtoEvent pages.
+        /// </summary>
+        private static DtoCollectionPage<DtoEvent> AsEventPage(DtoCollectionPage<VsaEventLog> page)
+            => page == null ? null : new DtoCollectionPage<DtoEvent>(page.Items, page.PageSize, page.PageNumber, page.TotalRowCount);
 
         public IEnumerable<AlertModel> GetAlerts(string nodeId)
         {
@@ -36,8 +43,8 @@ namespace LanroLia.Platform.InterfaceProvider.VSAManagement.Services.Implementat
 
         public IEnumerable<EventModel> GetEvents()
         {
-            var page = ExecuteGetCommand<DtoCollectionPage<DtoEvent>>("GetPagedEvents", new DtoPaginationParams(), null);
-            return Mapper.Map<IEnumerable<EventModel>>(page?.Items);
+            var page = ExecuteGetCommand<DtoCollectionPage<VsaEventLog>>("GetPagedEvents", new DtoPaginationParams(), null);
+            return Mapper.Map<IEnumerable<EventModel>>(AsEventPage(page)?.Items);
         }
 
         public EventModel GetEvent(string paramsValue)

@@ -6,7 +6,7 @@ namespace RENVITEC.InterfaceProvider.Rest.Api.Models.Network.HA;
 /// REST form of DtoNetworkValidationResult.
 /// </summary>
 [DataContract, Serializable]
-public class NetworkValidationResult
+public class NetworkValidationResult : LanroLia.Common.Data.Model.ModelBase
 {
     [DataMember(Name = "result")]
     public NetworkValidationState Result { get; set; }

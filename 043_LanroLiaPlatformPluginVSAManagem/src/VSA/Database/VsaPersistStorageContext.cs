@@ -42,6 +42,9 @@ namespace LanroLia.Platform.Plugin.VSAManagement.VSA.Database
             modelBuilder.Entity<DtoAppliance>().Ignore(a => a.NodeId);
             modelBuilder.Entity<PluginPersist.Entities.DtoFileShare>().HasKey(a => a.Uid);
             modelBuilder.Entity<PluginPersist.Entities.DtoFileShare>().Ignore(a => a.Id);
+            // Uid overrides the base property and keeps its value in Id: read and write it through the
+            // property, not the base's backing field (which stays null).
+            modelBuilder.Entity<PluginPersist.Entities.DtoFileShare>().Property(a => a.Uid).UsePropertyAccessMode(PropertyAccessMode.Property);
         }
 
         #region Syncronized access Methods

@@ -19,7 +19,7 @@ using LanroLia.Platform.InterfaceProvider.VSAManagement.Adapters.VSAManagement;
 
 namespace LanroLia.Platform.Plugin.VSAManagement.VSA.NetworkManagement
 {
-    internal class VSANetworkManager : IVSANetworkManager, INetworkEvents
+    internal class VSANetworkManager : IVSANetworkManager, INetworkEvents, ILocalNetworkManager
     {
         private ILogger _logger = LogManager.GetCurrentClassLogger();
 
@@ -56,6 +56,22 @@ namespace LanroLia.Platform.Plugin.VSAManagement.VSA.NetworkManagement
 
             return network;
         }
+
+        public string Hostname => _networkManager.HostName;
+
+        LanroLia.Storage.Management.NetworkManagement.LocalNetworks ILocalNetworkManager.GetNodeNetwork()
+        {
+            var network = GetNodeNetwork();
+            return new LanroLia.Storage.Management.NetworkManagement.LocalNetworks
+            {
+                Name = network.Name, Status = (LanroLia.Storage.Management.NetworkManagement.NodeNetworkStatus)network.Status, Adapters = network.Adapters
+            };
+        }
+
+        public DtoNetworkAdapter ChangeNetworkAdapterSettings(string adapterId, DtoNetworkAdapterSettings settings, ICommandContext context) =>
+            UpdateNetworkAdapterSettings(adapterId, settings, context);
+
+        public void ChangeAdapterRole(string adapterId, DtoNetworkAdapterRoleType role) => _networkAdapterProvider.SetAdapterRole(adapterId, role);
 
         public DtoNetworkAdapter? GetManagementAdapter()
         {

@@ -192,8 +192,8 @@ namespace LanroLia.Platform.InterfaceProvider.VSAManagement.DataServices.Impleme
             // The command name is a literal string, not nameof, because no method on this class
             // has that name. It must match the plugin's command exactly.
             var dto = ExecuteAndGetResult<DtoFileShareResult>("GetFileShareReservationsSMB", parameters);
-            // Only the True state counts as having reservations. Every other state gives false.
-            return dto.State == DtoFileShareFinal.True;
+            // The plugin answers Success when the node has reservations. Every other state gives false.
+            return dto.State == DtoFileShareFinal.Success;
         }
 
         public bool HasFileShareReservationsNFS(string nodeId)
@@ -201,7 +201,7 @@ namespace LanroLia.Platform.InterfaceProvider.VSAManagement.DataServices.Impleme
             var metadata = CreateMetadata(_sessionContext);
             var parameters = CommandParameters.Create(CommandExecutionType.CachedOrExecute, metadata, nodeId);
             var dto = ExecuteAndGetResult<DtoFileShareResult>("GetFileShareReservationsNFS", parameters);
-            return dto.State == DtoFileShareFinal.True;
+            return dto.State == DtoFileShareFinal.Success;
         }
         public AsyncOperationResult RemoveFileShareReservation(FileShareReservationDeleteParams pars)
         {

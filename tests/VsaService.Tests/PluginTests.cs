@@ -1,0 +1,172 @@
+using System;
+using System.Collections.Generic;
+using System.Diagnostics;
+using System.IO;
+using System.Linq;
+using System.Net.Http;
+using System.Text;
+using System.Threading;
+using Newtonsoft.Json.Linq;
+using Tests.Shared;
+using Xunit;
+
+namespace VsaService.Tests;
+
+/// <summary>
+/// The VSA plugin's jobs through the service's routes: events, file shares (the file-services scripts, stubs/fileservices),
+/// tasks, vCenter (the plugin service stand-in, stubs/vcenter), the setup wizard and performance (the metrics the Telegraf
+/// service stored).
+/// </summary>
+[Collection(VsaServiceCollection.Name)]
+public class PluginTests
+{
+    private readonly VsaServiceFixture _service;
+
+    public PluginTests(VsaServiceFixture service) => _service = service;
+
+    private string NodeId => (string)_service.Call(HttpMethod.Get, "api/v1/managedappliances").Body["rows"][0]["id"];
+
+    /// <summary>Waits for the task a long-running route answered with; the task as GET api/v1/tasks/{id} gives it.</summary>
+    private JToken Finished(JToken created)
+    {
+        var id = (string)created["id"];
+        for (var i = 0; i < 60; i++)
+        {
+            var (status, task) = _service.Call(HttpMethod.Get, "api/v1/tasks/" + id);
+            if (status == 200 && task["finish_time"]?.Type is JTokenType.String or JTokenType.Date)
+                return task;
+            Thread.Sleep(500);
+        }
+        throw new TimeoutException("task " + id);
+    }
+
+    [Fact]
+    public void Events_AddedEventIsListed_BadPageRefused()
+    {
+        var text = "plugin test event " + Guid.NewGuid();
+        Assert.Equal(200, _service.Call(HttpMethod.Post, "api/v1/events/add",
+            new { severity = "Info", source = "VCenterPlugin", entity = "VCenterPlugin", entityName = "tests", description = text }).Status);
+
+        var (status, page) = _service.Call(HttpMethod.Get, "api/v1/events/pages?pageNumber=1&pageSize=100");
+        Assert.Equal(200, status);
+        Assert.Contains(text, page.ToString());
+        Assert.Equal(400, _service.Call(HttpMethod.Get, "api/v1/events/pages?pageNumber=0&pageSize=10").Status);
+    }
+
+    [Fact]
+    public void FileShares_CreateReserveUpdateDelete_ThroughTheScripts()
+    {
+        var node = NodeId;
+        var path = Path.Combine(_service.State, "volumes", "v1", "docs");
+        var created = _service.Call(HttpMethod.Post, "api/v1/fileservices/protocols/smb/shares", new
+        {
+            objectType = "create_file_share_smb.1.0", fileShareType = "SMB", nodeId = node, fileShareName = "docs", volumeName = "v1",
+            pathOnVolume = path, accessSettings = new { usersAccess = new[] { new { userLogin = "admin", accessLevel = "ReadWrite" } }, guestAccess = "NoAccess", isBrowseable = true }
+        });
+        Assert.Equal(201, created.Status);
+        Finished(created.Body);
+        var share = ((JArray)_service.Call(HttpMethod.Get, "api/v1/fileservices/shares?nodeId=" + node).Body)[0];
+        Assert.Equal("docs", (string)share["fileShareName"]);
+        Assert.Equal("Active", (string)share["fileShareState"]);
+        Assert.True(Directory.Exists(path));
+        var uid = (string)share["fileShareUid"];
+
+        // an update needs the session's reservation of the protocol
+        Finished(_service.Call(HttpMethod.Post, "api/v1/fileservices/protocols/smb/shares/reserveForUpdate",
+            new { objectType = "reserve_file_share.1.0", nodeId = node, reservationType = "FileShareUpdate", reservationCode = "c1", fileShareType = "SMB" }).Body);
+        Assert.Equal(200, _service.Call(HttpMethod.Get, "api/v1/fileservices/protocols/smb/shareReservations?nodeId=" + node).Status);
+        Assert.Equal(204, _service.Call(HttpMethod.Get, "api/v1/fileservices/protocols/nfs/shareReservations?nodeId=" + node).Status);
+        object Update(string code, string name) => new { objectType = "file_share_update_settings_smb.1.0", nodeId = node, fileShareUid = uid, fileShareType = "SMB", reservationCode = code, fileShareName = name };
+        Assert.Contains("reserved for update by another session", Finished(_service.Call(HttpMethod.Put, "api/v1/fileservices/protocols/smb/shares", Update("other", "x")).Body).ToString());
+        Finished(_service.Call(HttpMethod.Put, "api/v1/fileservices/protocols/smb/shares", Update("c1", "docs2")).Body);
+        Assert.Equal("docs2", (string)_service.Call(HttpMethod.Get, $"api/v1/fileservices/protocols/smb/shares/{uid}?nodeId={node}").Body["fileShareName"]);
+
+        Finished(_service.Call(HttpMethod.Delete, "api/v1/fileservices/protocols/smb/shareReservations",
+            new { objectType = "delete_file_share_reservation.1.0", nodeId = node, reservationCode = "c1", fileShareType = "SMB" }).Body);
+        Assert.Equal(204, _service.Call(HttpMethod.Get, "api/v1/fileservices/protocols/smb/shareReservations?nodeId=" + node).Status);
+        Finished(_service.Call(HttpMethod.Delete, "api/v1/fileservices/protocols/smb/shares",
+            new { objectType = "delete_file_share.1.0", nodeId = node, fileShareUid = uid, fileShareType = "SMB", forced = false }).Body);
+        Assert.Empty((JArray)_service.Call(HttpMethod.Get, "api/v1/fileservices/shares?nodeId=" + node).Body);
+    }
+
+    [Fact]
+    public void FileShares_UnknownShareAndEmptyName_AnswerTheErrors()
+    {
+        var node = NodeId;
+        Assert.Contains("Share nope not found", _service.Call(HttpMethod.Get, $"api/v1/fileservices/protocols/nfs/shares/nope?nodeId={node}").Body.ToString());
+        var created = _service.Call(HttpMethod.Post, "api/v1/fileservices/protocols/nfs/shares", new
+        {
+            objectType = "create_file_share_nfs.1.0", fileShareType = "NFS", nodeId = node, fileShareName = "", pathOnVolume = Path.Combine(_service.State, "volumes", "x")
+        });
+        Assert.Contains("Invalid share name", Finished(created.Body).ToString());
+        Assert.Equal(404, _service.Call(HttpMethod.Get, "api/v1/tasks/no-such-task").Status);
+    }
+
+    [Fact]
+    public void VCenter_PluginInfoAndDefaultUser_FromThePluginService()
+    {
+        var info = new ProcessStartInfo("python3") { UseShellExecute = false };
+        info.ArgumentList.Add(Path.Combine(_service.Root, "stubs", "vcenter", "vcenter_plugin.py"));
+        info.ArgumentList.Add("--port");
+        info.ArgumentList.Add((VsaServiceFixture.Port + 5).ToString());
+        info.Environment["LANROLIA_VCENTER_STATE"] = Path.Combine(_service.State, "vcenter");
+        using var plugin = Process.Start(info);
+        try
+        {
+            Thread.Sleep(1000);
+            var (status, integration) = _service.Call(HttpMethod.Get, "api/v1/config/integration/vcenter");
+            Assert.Equal(200, status);
+            Assert.Equal("installed", (string)integration["pluginInfo"]["status"]);
+
+            Assert.Equal(404, _service.Call(HttpMethod.Get, "api/v1/config/integration/vcenter/user").Status);
+            Assert.Equal(200, _service.Call(HttpMethod.Put, "api/v1/config/integration/vcenter/user", new { login = "vc-admin", password = "cHcx" }).Status);
+            Assert.Equal("vc-admin", (string)_service.Call(HttpMethod.Get, "api/v1/config/integration/vcenter/user").Body["user"]["login"]);
+            var refused = _service.Call(HttpMethod.Put, "api/v1/config/integration/vcenter/user", new { login = "", password = "" });
+            Assert.Equal(400, refused.Status);
+            Assert.Equal("Provided incorrect/incomplete data for new user", (string)refused.Body["message"]);
+        }
+        finally
+        {
+            plugin.Kill();
+        }
+    }
+
+    [Fact]
+    public void Wizard_NoAdminRefused_RunCreatesAdmin_ThenNotAllowedAgain()
+    {
+        var node = NodeId;
+        object Run(string name, string password) => new { nodeId = node, administrationLoginOptions = new { userName = name, newPassword = password } };
+        Assert.Contains("Admin account for updating windows component was not specified.",
+            Finished(_service.Call(HttpMethod.Post, "api/v1/wizard/run", Run("", "")).Body).ToString());
+
+        var run = _service.Call(HttpMethod.Post, "api/v1/wizard/run", Run("wizadmin", "Secret#123"));
+        Assert.Equal(201, run.Status);
+        Finished(run.Body);
+        Assert.Contains("wizadmin", _service.Run("lslogins"));
+        var again = _service.Call(HttpMethod.Post, "api/v1/wizard/run", Run("wizadmin2", "Secret#123"));
+        Assert.Equal(405, again.Status);
+        Assert.Equal("This command is not allowed now.", (string)again.Body);
+    }
+
+    [Fact]
+    public void Performance_CpuQuery_ReadsWhatTheTelegrafServiceStored_UnknownGroupRefused()
+    {
+        var node = NodeId;
+        var t0 = DateTimeOffset.UtcNow.ToUnixTimeSeconds() / 60 * 60 - 300;
+        var samples = string.Join(",", Enumerable.Range(0, 6).Select(i =>
+            $"{{\"name\":\"metric\",\"timestamp\":{t0 + i * 60},\"tags\":{{\"host\":\"n1\",\"plugin_name\":\"cpu\",\"cpu\":\"cpu-total\"}},\"fields\":{{\"usage_idle\":{40 + i}.0}}}}"));
+        using (var telegraf = new ServiceProcess(Path.Combine(AppContext.BaseDirectory, "LanroLia.Telegraf.MetricsStore.dll"),
+                   new Dictionary<string, string> { ["Aerospike__DataPath"] = Path.Combine(_service.State, "aerospike") }))
+        {
+            telegraf.WaitForPort(9600);
+            using var http = new HttpClient();
+            Assert.True(http.PostAsync("http://127.0.0.1:9600/api/v1/metrics", new StringContent($"{{\"metrics\":[{samples}]}}", Encoding.UTF8, "application/json")).Result.IsSuccessStatusCode);
+        }
+
+        var (status, performance) = _service.Call(HttpMethod.Post, $"api/v1/managedappliances/{node}/resourcemonitor/cpu/query", new { period = "hour" });
+        Assert.Equal(200, status);
+        Assert.Equal("usage_idle", (string)performance["dataHeader"][0]["name"]);
+        Assert.Equal(new double?[] { 40, 41, 42, 43, 44, 45 }, performance["data"].Select(r => (double?)r["data"][0]).Where(v => v != null));
+        Assert.Equal("Unknown error.", (string)_service.Call(HttpMethod.Post, $"api/v1/managedappliances/{node}/resourcemonitor/nope/query", new { period = "hour" }).Body["Message"]);
+    }
+}

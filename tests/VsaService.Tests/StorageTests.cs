@@ -1,0 +1,115 @@
+using System;
+using System.Linq;
+using System.Net.Http;
+using System.Threading;
+using Newtonsoft.Json.Linq;
+using Xunit;
+
+namespace VsaService.Tests;
+
+/// <summary>
+/// The storage jobs through the service's routes: disks and pools on the host-tool stand-ins, iSCSI virtual disks and VTL
+/// on the storage service stand-in (stubs/swapi), HA and NVMe-oF up to the licence check (the licence stand-in refuses).
+/// </summary>
+[Collection(VsaServiceCollection.Name)]
+public class StorageTests
+{
+    private readonly VsaServiceFixture _service;
+    private readonly string _name = "t" + Guid.NewGuid().ToString("N")[..8];
+
+    public StorageTests(VsaServiceFixture service) => _service = service;
+
+    private string NodeId => (string)_service.Call(HttpMethod.Get, "api/v1/managedappliances").Body["rows"][0]["id"];
+
+    /// <summary>Runs a long-running route and waits for its task; the task's text.</summary>
+    private string Run(HttpMethod method, string path, object body)
+    {
+        var (status, created) = _service.Call(method, path, body);
+        Assert.Equal(201, status);
+        for (var i = 0; i < 120; i++)
+        {
+            var task = _service.Call(HttpMethod.Get, "api/v1/tasks/" + created["id"]).Body;
+            if (task?["finish_time"]?.Type is JTokenType.String or JTokenType.Date)
+                return task.ToString();
+            Thread.Sleep(500);
+        }
+        throw new TimeoutException(path);
+    }
+
+    private JArray Rows(string path) => (JArray)_service.Call(HttpMethod.Get, path).Body["rows"];
+
+    [Fact]
+    public void DisksListed_PoolCreatedFromTwoOfThem()
+    {
+        var node = NodeId;
+        var disks = Rows("api/v1/disks?nodeId=" + node).Select(d => (string)d["id"]).ToList();
+        Assert.Contains("sdb", disks);
+        Assert.DoesNotContain("sda", disks);
+
+        var free = Rows("api/v1/disks?nodeId=" + node).Where(d => d["poolName"].Type == JTokenType.Null).Select(d => (string)d["id"]).Take(2).ToArray();
+        Run(HttpMethod.Post, "api/v1/pools", new { pools = new[] { new { nodeId = node, poolType = "zfs_mirror", disksId = free } } });
+        Assert.Contains(Rows("api/v1/pools?nodeId=" + node), p => free.All(d => p["disks"].Values<string>().Contains(d)));
+    }
+
+    [Fact]
+    public void SimpleVirtualDisk_CreatedListedResizedDeleted()
+    {
+        var node = NodeId;
+        Run(HttpMethod.Post, "api/v1/virtualdisks/simple/create", new { name = _name, size_bytes = 1L << 30, nodes = new[] { new { node_id = node, priority = 1 } } });
+        var disk = Rows("api/v1/virtualdisks").Single(d => (string)d["volume_name"] == _name);
+        Assert.Equal(1L << 30, (long)disk["capacity_bytes"]);
+
+        Run(HttpMethod.Post, "api/v1/virtualdisks/" + disk["id"], new { nodeId = node, name = _name, newSizeBytes = 2L << 30 });
+        Assert.Equal(2L << 30, (long)Rows("api/v1/virtualdisks").Single(d => (string)d["volume_name"] == _name)["capacity_bytes"]);
+
+        Run(HttpMethod.Delete, "api/v1/virtualdisks", new { nodeId = node, virtualVolumeName = _name });
+        Assert.DoesNotContain(Rows("api/v1/virtualdisks"), d => (string)d["volume_name"] == _name);
+    }
+
+    [Fact]
+    public void HaAndNvmfDisks_StopAtTheLicenceCheck()
+    {
+        var node = NodeId;
+        Assert.Contains("The license do not have HA flag.",
+            Run(HttpMethod.Post, "api/v1/virtualdisks/ha/create", new { name = _name, size_bytes = 1L << 30, nodes = new[] { new { node_id = node, priority = 1 } } }));
+        Assert.DoesNotContain(Rows("api/v1/virtualdisks"), d => (string)d["volume_name"] == _name);
+        Assert.Contains("License validation fail", Run(HttpMethod.Post, "api/v1/virtualdisks/swstandalonenvmf/create", new { name = _name, volumeId = "1" }));
+        Assert.Contains("License validation fail", Run(HttpMethod.Post, "api/v1/virtualdisks/swhanvmf/prepareSpdkEnvironment", null));
+    }
+
+    [Fact]
+    public void VtlTapes_AddedWriteProtectedMovedDeleted_WithTheLibrary()
+    {
+        var node = NodeId;
+        Run(HttpMethod.Post, "api/v1/vtl", new { nodeId = node, vtlDeviceName = _name, libraryType = "IBM_TS03584_LTO7" });
+        var id = (string)Rows("api/v1/vtl").Single(d => (string)d["name"] == _name)["id"];
+        JArray Tapes() => (JArray)Rows("api/v1/vtl").Single(d => (string)d["id"] == id)["tapesInfo"];
+
+        Run(HttpMethod.Post, $"api/v1/vtl/{id}/tapes", new { lTOGeneration = 7, numberOfTapes = 2 });
+        var barcodes = Tapes().Select(t => (string)t["barcode"]).ToArray();
+        Assert.Equal(2, barcodes.Length);
+        Run(HttpMethod.Put, $"api/v1/vtl/{id}/tape/writeProtect", new { nodeId = node, barcodes = new[] { barcodes[0] }, status = "On" });
+        Assert.True((bool)Tapes().Single(t => (string)t["barcode"] == barcodes[0])["writeProtected"]);
+
+        Run(HttpMethod.Put, $"api/v1/vtl/{id}/tape/move", new { nodeId = node, barcodes = new[] { barcodes[0] }, destination = "offline" });
+        Run(HttpMethod.Delete, $"api/v1/vtl/{id}/tapes", new { nodeId = node, barcodes = new[] { barcodes[1] } });
+        Assert.Empty(Tapes());
+
+        Run(HttpMethod.Delete, $"api/v1/vtl/{id}", new { nodeId = node, vtlId = id, removeData = true });
+        Assert.DoesNotContain(Rows("api/v1/vtl"), d => (string)d["id"] == id);
+    }
+
+    [Fact]
+    public void WrongRequests_AnswerTheCodesErrors()
+    {
+        var node = NodeId;
+        Run(HttpMethod.Post, "api/v1/vtl", new { nodeId = node, vtlDeviceName = _name, libraryType = "IBM_TS03584_LTO7" });
+        var id = (string)Rows("api/v1/vtl").Single(d => (string)d["name"] == _name)["id"];
+        Assert.Contains("\"Faulted\"", Run(HttpMethod.Post, $"api/v1/vtl/{id}/tapes", new { lTOGeneration = 7, numberOfTapes = 0 }));
+        Assert.Contains("\"Faulted\"", Run(HttpMethod.Post, $"api/v1/vtl/{id}/tapes", new { lTOGeneration = 9, numberOfTapes = 1 }));
+        Assert.Empty((JArray)Rows("api/v1/vtl").Single(d => (string)d["id"] == id)["tapesInfo"]);
+        Run(HttpMethod.Delete, $"api/v1/vtl/{id}", new { nodeId = node, vtlId = id, removeData = true });
+
+        Assert.Contains("Device with specified Id is not found.", Run(HttpMethod.Post, "api/v1/virtualdisks/no-such-disk", new { nodeId = node, name = "x", newSizeBytes = 1L << 30 }));
+    }
+}

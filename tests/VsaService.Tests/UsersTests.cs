@@ -1,0 +1,140 @@
+using System;
+using System.IO;
+using System.Linq;
+using System.Net.Http;
+using System.Text;
+using System.Threading;
+using Newtonsoft.Json.Linq;
+using Xunit;
+
+namespace VsaService.Tests;
+
+/// <summary>
+/// The user jobs through api/v1/users (012 UsersController -> the VSA plugin's user commands -> the
+/// Linux account provider over the accounts stand-in, the RBAC provider, the SSH configurator).
+/// </summary>
+[Collection(VsaServiceCollection.Name)]
+public class UsersTests
+{
+    private readonly VsaServiceFixture _service;
+
+    public UsersTests(VsaServiceFixture service) => _service = service;
+
+    [Fact]
+    public void CreateUser_Listed_SecondWithSameNameRefused()
+    {
+        Create("ann", "AnnPass1", "Ann First");
+        Assert.Equal("Ann First", WaitForUser("ann")?["fullName"]?.ToString());
+
+        Create("ann", "AnnPass2", "Ann Second");
+        Thread.Sleep(2000);
+        Assert.Equal("Ann First", WaitForUser("ann")["fullName"].ToString());
+    }
+
+    [Fact]
+    public void PrivilegedUser_WithRole_LogsIn_WrongPasswordOrNoRoleRefused()
+    {
+        CreatePrivileged("carl", "CarlPass1", "consoleUser");
+        Assert.Contains("consoleUser", WaitForUser("carl", u => u["userRoles"].Any())["userRoles"].Values<string>());
+        Assert.StartsWith("Bearer ", _service.Login("carl", "CarlPass1")["accessToken"]?.ToString());
+        Assert.Null(_service.Login("carl", "wrong")["accessToken"]);
+
+        Create("nora", "NoraPass1", "");
+        WaitForUser("nora");
+        Assert.Null(_service.Login("nora", "NoraPass1")["accessToken"]);
+    }
+
+    [Fact]
+    public void ChangeUserAccess_GivesRoles_ThenUserLogsIn()
+    {
+        Create("gina", "GinaPass1", "");
+        var id = WaitForUser("gina")["userIdentity"];
+        Post("users/access/changeUserAccess", new { user = id, rolesToInclude = new[] { "consoleUser" }, rolesToExclude = new string[0] });
+        WaitForUser("gina", u => u["userRoles"].Values<string>().Contains("consoleUser"));
+        Assert.StartsWith("Bearer ", _service.Login("gina", "GinaPass1")["accessToken"]?.ToString());
+    }
+
+    [Fact]
+    public void EditPrivilegedUser_ByAdmin_EditUser_OnlyBySelf()
+    {
+        CreatePrivileged("erik", "ErikPass1", "globalAdmin");
+        var id = WaitForUser("erik", u => u["userRoles"].Any())["userIdentity"];
+        Post("users/editPrivilegedUser", new { userIdentity = id, fullName = "Erik Admin", email = "erik@example.com", rolesToInclude = new[] { "globalAdmin" } });
+        var edited = WaitForUser("erik", u => u["fullName"]?.ToString() == "Erik Admin");
+        Assert.Equal(new[] { "globalAdmin" }, edited["userRoles"].Values<string>());
+
+        // EditUser: the administrator may not edit another's account; the user edits their own.
+        Post("users/editUser", new { userIdentity = id, fullName = "By Admin", email = "erik@example.com" });
+        Thread.Sleep(2000);
+        Assert.Equal("Erik Admin", WaitForUser("erik")["fullName"].ToString());
+        using var erik = new HttpClient { BaseAddress = _service.Client.BaseAddress };
+        erik.DefaultRequestHeaders.Add("Authorization", _service.Login("erik", "ErikPass1")["accessToken"].ToString());
+        Assert.Equal(201, (int)erik.PostAsync("api/v1/users/editUser", VsaServiceFixture.Json(new { userIdentity = id, fullName = "By Erik", email = "erik@example.com" })).Result.StatusCode);
+        Assert.NotNull(WaitForUser("erik", u => u["fullName"]?.ToString() == "By Erik"));
+    }
+
+    [Fact]
+    public void ChangeUserSshAccess_AllowsTheUser()
+    {
+        Directory.CreateDirectory(Path.Combine(_service.State, "ssh", "sshd_config.d"));
+        CreatePrivileged("sven", "SvenPass1", "consoleUser");
+        var id = (JObject)WaitForUser("sven")["userIdentity"].DeepClone();
+        id["nodeId"] = LocalNodeId();
+        Post("users/access/changeUserSshAccess", new { userIdentity = id, allowSshConnection = true, enableSshService = false });
+        WaitForUser("sven", u => (bool)u["hasSshAccess"]);
+        Assert.Contains("AllowUsers sven", File.ReadAllText(Path.Combine(_service.State, "ssh", "sshd_config.d", "sshd_config_for_sven.conf")));
+    }
+
+    [Fact]
+    public void RemoveUsers_RemovesUser_LastAdministratorStays()
+    {
+        Create("rita", "RitaPass1", "");
+        var rita = WaitForUser("rita")["userIdentity"];
+        Post("users/removeUsers", new[] { rita });
+        Assert.True(Wait(() => Users().All(u => u["username"]?.ToString() != "rita")));
+
+        var admin = WaitForUser(VsaServiceFixture.AdminName)["userIdentity"];
+        Post("users/removeUsers", new[] { admin });
+        Thread.Sleep(2000);
+        Assert.NotNull(WaitForUser(VsaServiceFixture.AdminName));
+        Assert.StartsWith("Bearer ", _service.Login(VsaServiceFixture.AdminName, VsaServiceFixture.AdminPassword)["accessToken"]?.ToString());
+    }
+
+    [Fact]
+    public void CreateUser_EmptyNameOrPassword_BadRequest()
+    {
+        Assert.Equal(400, _service.Call(HttpMethod.Post, "api/v1/users/createUser", new { username = "", password = Base64("x1234567") }).Status);
+        Assert.Equal(400, _service.Call(HttpMethod.Post, "api/v1/users/createUser", new { username = "nopass" }).Status);
+    }
+
+    private void Create(string name, string password, string fullName)
+        => Post("users/createUser", new { username = name, password = Base64(password), fullName });
+
+    private void CreatePrivileged(string name, string password, string role)
+        => Post("users/createPrivilegedUser", new { account = new { username = name, password = Base64(password) }, rolesToInclude = new[] { role } });
+
+    private void Post(string path, object body)
+        => Assert.Equal(201, _service.Call(HttpMethod.Post, "api/v1/" + path, body).Status);
+
+    private JToken[] Users() => _service.Call(HttpMethod.Get, "api/v1/users").Body["rows"].ToArray();
+
+    /// <summary>The user's row once it is listed (and matches), or null after the wait.</summary>
+    private JToken WaitForUser(string name, Func<JToken, bool> match = null)
+    {
+        JToken row = null;
+        Wait(() => (row = Users().FirstOrDefault(u => u["username"]?.ToString() == name && (match?.Invoke(u) ?? true))) != null);
+        return row;
+    }
+
+    private static bool Wait(Func<bool> condition)
+    {
+        for (var i = 0; i < 40; i++, Thread.Sleep(250))
+            if (condition()) return true;
+        return false;
+    }
+
+    private static string LocalNodeId()
+        => JObject.Parse(File.ReadAllText(Path.Combine(AppContext.BaseDirectory, "appsettings.json")))["Storage"]["NodeId"].ToString();
+
+    private static string Base64(string text) => Convert.ToBase64String(Encoding.UTF8.GetBytes(text));
+}
