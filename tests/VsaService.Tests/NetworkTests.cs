@@ -69,17 +69,17 @@ public class NetworkTests
     [Fact]
     public void HaNetworkConfig_ValidPasses_DuplicateAddressRejected()
     {
-        object Config(string secondIp) => new
+        object Config(string secondAdapter, string secondIp) => new
         {
             nodes = new[] { new { nodeId = NodeId, networks = new[]
             {
                 new { adapterName = "lo", role = "iscsi", ip = "127.0.1.1", mask = "255.255.255.0", mtu = 1500 },
-                new { adapterName = "lo", role = "iscsi", ip = secondIp, mask = "255.255.255.0", mtu = 1500 }
+                new { adapterName = secondAdapter, role = "iscsi", ip = secondIp, mask = "255.255.255.0", mtu = 1500 }
             } } }
         };
-        JToken Results(string secondIp) => JToken.Parse(Run("api/v1/network/ha/validateNetworkConfig", Config(secondIp)))["result"]["value"];
-        Assert.Equal("Valid", (string)Results("127.0.1.2")[0]["result"]);
-        var duplicate = Results("127.0.1.1")[0];
+        JToken Results(string secondAdapter, string secondIp) => JToken.Parse(Run("api/v1/network/ha/validateNetworkConfig", Config(secondAdapter, secondIp)))["result"]["value"];
+        Assert.Equal("Valid", (string)Results("lo", "127.0.1.2")[0]["result"]);
+        var duplicate = Results((string)Adapters()[0]["name"], "127.0.1.1")[0];
         Assert.Equal("AdaptersHaveSameIp", (string)duplicate["result"]);
         Assert.Contains("have the same IP address", (string)duplicate["message"]);
     }

@@ -4,18 +4,17 @@ using System.Diagnostics;
 using System.IO;
 using System.Linq;
 using System.Net.Http;
-using System.Text;
 using System.Threading;
 using Newtonsoft.Json.Linq;
-using Tests.Shared;
+using LanroLia.Performance.Client;
+using LanroLia.Performance.Client.DTO;
 using Xunit;
 
 namespace VsaService.Tests;
 
 /// <summary>
 /// The VSA plugin's jobs through the service's routes: events, file shares (the file-services scripts, stubs/fileservices),
-/// tasks, vCenter (the plugin service stand-in, stubs/vcenter), the setup wizard and performance (the metrics the Telegraf
-/// service stored).
+/// tasks, vCenter (the plugin service stand-in, stubs/vcenter), the setup wizard and performance (the metrics store).
 /// </summary>
 [Collection(VsaServiceCollection.Name)]
 public class PluginTests
@@ -149,24 +148,32 @@ public class PluginTests
     }
 
     [Fact]
-    public void Performance_CpuQuery_ReadsWhatTheTelegrafServiceStored_UnknownGroupRefused()
+    public void Performance_CpuQuery_ReadsTheMetricsStore_UnknownGroupRefused()
     {
         var node = NodeId;
+        // minute samples as the Telegraf metrics service resamples them into the store (the service's Aerospike
+        // client keeps its data in <State>/aerospike)
+        Environment.SetEnvironmentVariable("Aerospike__DataPath", Path.Combine(_service.State, "aerospike"));
         var t0 = DateTimeOffset.UtcNow.ToUnixTimeSeconds() / 60 * 60 - 300;
-        var samples = string.Join(",", Enumerable.Range(0, 6).Select(i =>
-            $"{{\"name\":\"metric\",\"timestamp\":{t0 + i * 60},\"tags\":{{\"host\":\"n1\",\"plugin_name\":\"cpu\",\"cpu\":\"cpu-total\"}},\"fields\":{{\"usage_idle\":{40 + i}.0}}}}"));
-        using (var telegraf = new ServiceProcess(Path.Combine(AppContext.BaseDirectory, "LanroLia.Telegraf.MetricsStore.dll"),
-                   new Dictionary<string, string> { ["Aerospike__DataPath"] = Path.Combine(_service.State, "aerospike") }))
+        using (var store = new PerformanceClient(new DtoPerformanceClientSettings { Ip = "127.0.0.1", Port = 3000, Namespace = "lanrolia", Set = "metrics" }))
         {
-            telegraf.WaitForPort(9600);
-            using var http = new HttpClient();
-            Assert.True(http.PostAsync("http://127.0.0.1:9600/api/v1/metrics", new StringContent($"{{\"metrics\":[{samples}]}}", Encoding.UTF8, "application/json")).Result.IsSuccessStatusCode);
+            store.CreateSecondaryIndexes("minute");
+            store.SaveMetrics(new SaveMetricsRequest
+            {
+                TableName = "minute", RecordTtl = 86400,
+                Metrics = Enumerable.Range(0, 5).Select(i => new DtoMetricInternal
+                {
+                    Id = $"{t0 + i * 60}-n1-cpu-cpu-total", TimeStamp = t0 + i * 60,
+                    Tags = new Dictionary<string, string> { ["host"] = "n1", ["plugin_name"] = "cpu", ["cpu"] = "cpu-total" },
+                    Fields = new Dictionary<string, object> { ["usage_idle"] = 40.0 + i }
+                }).ToList()
+            });
         }
 
         var (status, performance) = _service.Call(HttpMethod.Post, $"api/v1/managedappliances/{node}/resourcemonitor/cpu/query", new { period = "hour" });
         Assert.Equal(200, status);
         Assert.Equal("usage_idle", (string)performance["dataHeader"][0]["name"]);
-        Assert.Equal(new double?[] { 40, 41, 42, 43, 44, 45 }, performance["data"].Select(r => (double?)r["data"][0]).Where(v => v != null));
+        Assert.Equal(new double?[] { 40, 41, 42, 43, 44 }, performance["data"].Select(r => (double?)r["data"][0]).Where(v => v != null));
         Assert.Equal("Unknown error.", (string)_service.Call(HttpMethod.Post, $"api/v1/managedappliances/{node}/resourcemonitor/nope/query", new { period = "hour" }).Body["Message"]);
     }
 }

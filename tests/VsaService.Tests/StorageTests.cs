@@ -8,7 +8,7 @@ using Xunit;
 namespace VsaService.Tests;
 
 /// <summary>
-/// The storage jobs through the service's routes: disks and pools on the host-tool stand-ins, iSCSI virtual disks and VTL
+/// The storage jobs through the service's routes: disks, pools and volumes on the host-tool stand-ins, iSCSI virtual disks and VTL
 /// on the storage service stand-in (stubs/swapi), HA and NVMe-oF up to the licence check (the licence stand-in refuses).
 /// </summary>
 [Collection(VsaServiceCollection.Name)]
@@ -39,7 +39,7 @@ public class StorageTests
     private JArray Rows(string path) => (JArray)_service.Call(HttpMethod.Get, path).Body["rows"];
 
     [Fact]
-    public void DisksListed_PoolCreatedFromTwoOfThem()
+    public void DisksListed_PoolCreatedFromTwoOfThem_VolumeOnThePool()
     {
         var node = NodeId;
         var disks = Rows("api/v1/disks?nodeId=" + node).Select(d => (string)d["id"]).ToList();
@@ -48,7 +48,10 @@ public class StorageTests
 
         var free = Rows("api/v1/disks?nodeId=" + node).Where(d => d["poolName"].Type == JTokenType.Null).Select(d => (string)d["id"]).Take(2).ToArray();
         Run(HttpMethod.Post, "api/v1/pools", new { pools = new[] { new { nodeId = node, poolType = "zfs_mirror", disksId = free } } });
-        Assert.Contains(Rows("api/v1/pools?nodeId=" + node), p => free.All(d => p["disks"].Values<string>().Contains(d)));
+        var pool = Rows("api/v1/pools?nodeId=" + node).Single(p => free.All(d => p["disks"].Values<string>().Contains(d)));
+
+        Run(HttpMethod.Post, "api/v1/volumes", new { volumes = new[] { new { poolIds = new[] { (string)pool["id"] }, name = _name, sizeBytes = 1L << 30, nodeId = node } } });
+        Assert.Contains(Rows("api/v1/volumes?nodeId=" + node), v => (string)v["volumeName"] == _name && (string)v["pool"] == (string)pool["pool_name"]);
     }
 
     [Fact]

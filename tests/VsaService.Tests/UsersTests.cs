@@ -55,7 +55,7 @@ public class UsersTests
     }
 
     [Fact]
-    public void EditPrivilegedUser_ByAdmin_EditUser_OnlyBySelf()
+    public void EditPrivilegedUser_ByAdmin_EditUserNotForOthers()
     {
         CreatePrivileged("erik", "ErikPass1", "globalAdmin");
         var id = WaitForUser("erik", u => u["userRoles"].Any())["userIdentity"];
@@ -63,14 +63,26 @@ public class UsersTests
         var edited = WaitForUser("erik", u => u["fullName"]?.ToString() == "Erik Admin");
         Assert.Equal(new[] { "globalAdmin" }, edited["userRoles"].Values<string>());
 
-        // EditUser: the administrator may not edit another's account; the user edits their own.
+        // EditUser edits only the caller's own account, not even an administrator edits another's.
         Post("users/editUser", new { userIdentity = id, fullName = "By Admin", email = "erik@example.com" });
         Thread.Sleep(2000);
         Assert.Equal("Erik Admin", WaitForUser("erik")["fullName"].ToString());
-        using var erik = new HttpClient { BaseAddress = _service.Client.BaseAddress };
-        erik.DefaultRequestHeaders.Add("Authorization", _service.Login("erik", "ErikPass1")["accessToken"].ToString());
-        Assert.Equal(201, (int)erik.PostAsync("api/v1/users/editUser", VsaServiceFixture.Json(new { userIdentity = id, fullName = "By Erik", email = "erik@example.com" })).Result.StatusCode);
-        Assert.NotNull(WaitForUser("erik", u => u["fullName"]?.ToString() == "By Erik"));
+    }
+
+    [Fact]
+    public void AccessRules_ConsoleUser_ReadsAndEditsOwnAccount_MayNotCreateUsers()
+    {
+        CreatePrivileged("vera", "VeraPass1", "consoleUser");
+        var id = WaitForUser("vera", u => u["userRoles"].Any())["userIdentity"];
+        using var vera = new HttpClient { BaseAddress = _service.Client.BaseAddress };
+        vera.DefaultRequestHeaders.Add("Authorization", _service.Login("vera", "VeraPass1")["accessToken"].ToString());
+
+        Assert.Equal(200, (int)vera.GetAsync("api/v1/users").Result.StatusCode);
+        vera.PostAsync("api/v1/users/editUser", VsaServiceFixture.Json(new { userIdentity = id, fullName = "Vera Self", email = "vera@example.com" })).Wait();
+        Assert.NotNull(WaitForUser("vera", u => u["fullName"]?.ToString() == "Vera Self"));
+        vera.PostAsync("api/v1/users/createUser", VsaServiceFixture.Json(new { username = "victor", password = Base64("VictorPass1") })).Wait();
+        Thread.Sleep(2000);
+        Assert.DoesNotContain(Users(), u => u["username"]?.ToString() == "victor");
     }
 
     [Fact]

@@ -35,7 +35,7 @@ public sealed class VsaServiceFixture : IDisposable
         Directory.CreateDirectory(State);
         Environment = new Dictionary<string, string>
         {
-            ["PATH"] = string.Join(":", Stub("accounts/bin"), Stub("network/bin"), Stub("hosttools/bin"), System.Environment.GetEnvironmentVariable("PATH")),
+            ["PATH"] = string.Join(":", Stub("accounts/bin"), Stub("network/bin"), Stub("hosttools/bin"), Stub("systemctl/bin"), System.Environment.GetEnvironmentVariable("PATH")),
             ["TMPDIR"] = State,
             ["LANROLIA_ACCOUNTS_STATE"] = Path.Combine(State, "accounts"),
             ["LANROLIA_NETWORK_STATE"] = Path.Combine(State, "network"),
@@ -53,6 +53,10 @@ public sealed class VsaServiceFixture : IDisposable
             ["GeneralOptions:HostsFile"] = Path.Combine(State, "hosts"),
             ["SshManagement:ConfigFolder"] = Path.Combine(State, "ssh"),
             ["NvmfTarget:SettingsPath"] = Path.Combine(State, "miverel-nvmf-target.conf"),
+            ["FileServices:ScriptsPath"] = Stub("fileservices"),
+            ["Integration:VCenter:PluginEnabled"] = true,
+            ["Integration:VCenter:PluginEndpoint"] = $"http://127.0.0.1:{Port + 5}",
+            ["Integration:VCenter:PluginSetupEndpoint"] = "/vcenter/plugin/setup",
         });
         Run("useradd", "-p", Crypt(AdminPassword), AdminName);
 

@@ -10,8 +10,9 @@ namespace LanroLia.Common.Command
         Synchronous,
         Serial,
         Asynchronous,
-        // Names the VSA REST provider (012) sends; each runs as the kind it stands for.
-        Execute = Synchronous,
+        // Names the VSA REST provider (012) sends; each runs as the kind it stands for (Execute: its file-share
+        // jobs, which it answers as tasks).
+        Execute = Asynchronous,
         Quick = Synchronous,
         CachedOrExecute = Synchronous,
         SynchronousForTask = Synchronous,

@@ -354,9 +354,14 @@ namespace LanroLia.Platform.Plugin.VSAManagement.Mappers {
         /// map both ways.
         /// </summary>
         private void CreateVTLMappers() {
-            CreateMap<DtoStorageVTLDeviceSlots, DTO.Storage.VTL.DtoVTLDeviceSlots>();
+            CreateMap<DtoStorageVTLDeviceSlots, DTO.Storage.VTL.DtoVTLDeviceSlots>()
+                .ForMember(d => d.Drive, o => o.MapFrom(s => s.DriveSlots))
+                .ForMember(d => d.ImportExport, o => o.MapFrom(s => s.ImportExportSlots))
+                .ForMember(d => d.Storage, o => o.MapFrom(s => s.StorageSlots))
+                .ForMember(d => d.Available, o => o.MapFrom(s => s.AvailableSlots));
             CreateMap<DtoStorageVTLTape, DTO.Storage.VTL.DtoVTLTape>();
             CreateMap<DtoStorageVTLDevice, DTO.Storage.VTL.DtoVTLDevice>()
+                .ForMember(d => d.TargetName, o => o.MapFrom(s => s.IQN))
                 .IgnoreMember(x => x.Uid);
 
             CreateMap<DTO.Storage.VTL.DtoWriteProtectTapeParams, DtoStorageWriteProtectTapeParams>()

@@ -19,14 +19,14 @@ namespace RoleBasedAccessControlProvider.Models
 
         /// <summary>
         /// The built-in roles: the administrator may read and change everything, a console user may
-        /// read everything, the Cyleno service may read and change storage.
+        /// read everything and change its own account ("accountBase": EditUser, which lets a caller edit only itself), the Cyleno service may read and change storage.
         /// </summary>
         public static readonly IReadOnlyDictionary<RoleType, AccessRole> Defined = new Dictionary<RoleType, AccessRole>
         {
             [RoleType.GlobalAdministrator] = new AccessRole(RoleType.GlobalAdministrator,
                 new[] { new Permissions(Models.Permissions.AnyResource, AccessType.Read, AccessType.Write) }),
             [RoleType.ConsoleUser] = new AccessRole(RoleType.ConsoleUser,
-                new[] { new Permissions(Models.Permissions.AnyResource, AccessType.Read) }),
+                new[] { new Permissions(Models.Permissions.AnyResource, AccessType.Read), new Permissions("accountBase", AccessType.Read, AccessType.Write) }),
             [RoleType.CylenoService] = new AccessRole(RoleType.CylenoService,
                 new[] { new Permissions("storage", AccessType.Read, AccessType.Write) }),
         };
