@@ -49,6 +49,7 @@ namespace LanroLia.Storage.Management
             localAppliance.Vtl = vtl;
             localAppliance.NvmfStorage = new SPDK.SpdkHostStorage(localAppliance, appConfig, licenseService, new Firewall.FirewallService(), new SPDK.UsedDiskListCache());
             var storageManager = new ApplianceStorageManager(localAppliance, new PoolLayouts(hostStorage), persistStorage);
+            localAppliance.Locks = new DistributedLock.DistributedLockService(nodeId, storageManager);
             var eventBus = new TemplatedEventBus<EventMessage>();
             var eventMessenger = new EventMessenger(eventBus, nodeId);
             return new StorageParts
@@ -128,7 +129,7 @@ namespace LanroLia.Storage.Management
             _appliances[localAppliance.Id] = localAppliance;
             PoolManagementService = new PoolManagementService(this, poolsAvailableConfigurator);
             NetworkManagementService = new NetworkManagementService(this);
-            VirtualVolumeManagementService = new Storage.Services.VirtualVolumes.VirtualVolumeManagementService(this);
+            VirtualVolumeManagementService = new Storage.Services.VirtualVolumes.VirtualVolumeManagementService(this, new CacheLunManager(persistStorage, this));
             DiskManagmentService = new DiskManagmentService(this, persistStorage);
         }
 

@@ -1,7 +1,8 @@
 # Stand-in for the host storage tools that 031's host component (LanroLia.Storage.Management.HostComponent)
 # runs: lsblk, nvme, lsscsi, wipefs, partprobe, rescan-scsi-bus.sh, mdadm, zpool, zfs, pvcreate/pvremove/pvs/pvresize,
 # vgcreate/vgremove/vgs, lvcreate/lvremove/lvresize/lvchange/lvs, mkfs.xfs, xfs_growfs, mount, umount, and ufw (rules
-# kept in the state, for the hardened repository). The scripts in
+# kept in the state, for the hardened repository) and chown (the user and group are looked up in the accounts stand-in's
+# $LANROLIA_ACCOUNTS_STATE/users.json, the owner is kept in the state). The scripts in
 # bin/ are put on PATH by the start command; disks, MD arrays, ZFS pools and volumes, LVM objects, file systems
 # and mounts are kept in a JSON file in the folder named by LANROLIA_HOSTTOOLS_STATE (default:
 # /tmp/lanrolia-hosttools). On first use the folder gets a system disk sda (mounted on /) and the data disks
@@ -525,7 +526,29 @@ def ufw(args):
     save(s)
 
 
-TOOLS = {"ufw": ufw, "lsblk": lsblk, "nvme": nvme, "lsscsi": lsscsi, "wipefs": wipefs, "partprobe": noop, "rescan-scsi-bus.sh": noop, "mdadm": mdadm,
+def chown(args):
+    plain = [a for a in args if not a.startswith("-")]
+    if len(plain) < 2:
+        fail("chown: missing operand")
+    user, sep, group = plain[0].partition(":")
+    try:
+        with open(os.path.join(os.environ.get("LANROLIA_ACCOUNTS_STATE") or "/tmp/lanrolia-accounts", "users.json")) as f:
+            users = json.load(f)
+    except FileNotFoundError:
+        users = {"root": {"uid": 0, "gid": 0}}
+    if user not in users:
+        fail("chown: invalid user: '%s'" % plain[0])
+    # "user:" means the user's login group; the stand-in's groups are named by the gid only.
+    group = group or (str(users[user].get("gid", "")) if sep else None)
+    s = load()
+    for path in plain[1:]:
+        if not os.path.exists(path):
+            fail("chown: cannot access '%s': No such file or directory" % path)
+        s.setdefault("owners", {})[path] = {"user": user, "group": group, "recursive": "-R" in args}
+    save(s)
+
+
+TOOLS = {"ufw": ufw, "chown": chown, "lsblk": lsblk, "nvme": nvme, "lsscsi": lsscsi, "wipefs": wipefs, "partprobe": noop, "rescan-scsi-bus.sh": noop, "mdadm": mdadm,
          "zpool": zpool, "zfs": zfs, "mount": mount, "umount": umount, "xfs_growfs": noop,
          "mkfs.xfs": lambda a: mkfs("xfs", a), "mkfs.ext4": lambda a: mkfs("ext4", a)}
 

@@ -115,4 +115,40 @@ public class StorageTests
 
         Assert.Contains("Device with specified Id is not found.", Run(HttpMethod.Post, "api/v1/virtualdisks/no-such-disk", new { nodeId = node, name = "x", newSizeBytes = 1L << 30 }));
     }
+
+    [Fact]
+    public void Alerts_Listed_AndNodeLock_HeldUntilReleased()
+    {
+        Assert.Equal(200, _service.Call(HttpMethod.Get, "api/v1/events/alerts").Status);
+
+        var lockDescriptor = new { sourceKey = _name, lockHolderNodeId = "partner" };
+        var (status, identity) = _service.Call(HttpMethod.Post, "api/v1/managedappliances/acquireLock", lockDescriptor);
+        Assert.Equal(201, status);
+        Assert.Equal(406, _service.Call(HttpMethod.Post, "api/v1/managedappliances/acquireLock", lockDescriptor).Status);
+        Assert.Equal(200, _service.Call(HttpMethod.Delete, "api/v1/managedappliances/releaseLock/" + identity["uid"]).Status);
+        Assert.Equal(201, _service.Call(HttpMethod.Post, "api/v1/managedappliances/acquireLock", lockDescriptor).Status);
+    }
+
+    [Fact]
+    public void AssignUser_OwnsTheVolume_UnknownUserRefused()
+    {
+        var node = NodeId;
+        var free = Rows("api/v1/disks?nodeId=" + node).Where(d => d["poolName"].Type == JTokenType.Null).Select(d => (string)d["id"]).Take(2).ToArray();
+        Run(HttpMethod.Post, "api/v1/pools", new { pools = new[] { new { nodeId = node, poolType = "mdadm_raid_1", numberOfGroups = 1, disksId = free } } });
+        var pool = Rows("api/v1/pools?nodeId=" + node).Single(p => free.All(d => p["disks"].Values<string>().Contains(d)));
+        Run(HttpMethod.Post, "api/v1/volumes", new { volumes = new[] { new { poolIds = new[] { (string)pool["id"] }, name = _name, sizeBytes = 1L << 30, nodeId = node } } });
+        var volume = (string)Rows("api/v1/volumes?nodeId=" + node).Single(v => (string)v["volumeName"] == _name)["id"];
+
+        Assert.Contains("\"RanToCompletion\"", Run(HttpMethod.Put, "api/v1/volumes/assignUser", new { volumeId = volume, userName = VsaServiceFixture.AdminName, nodeId = node }));
+        Assert.Contains("Could not set pool owner.", Run(HttpMethod.Put, "api/v1/volumes/assignUser", new { volumeId = volume, userName = "no_such_user", nodeId = node }));
+    }
+
+    [Fact]
+    public void HaCreationTask_RegisteredAndCompleted()
+    {
+        var node = NodeId;
+        Assert.Contains("\"RanToCompletion\"", Run(HttpMethod.Post, "api/v1/virtualdisks/ha/registerCreationTask", new { name = _name, target = "iqn.test:" + _name, nodeId = node }));
+        Assert.Contains("\"RanToCompletion\"", Run(HttpMethod.Post, "api/v1/virtualdisks/ha/completeCreationTask",
+            new { volumeName = _name, volumeTarget = "iqn.test:" + _name, nodeId = node, isSuccess = true }));
+    }
 }

@@ -8,6 +8,9 @@ namespace RENVITEC.InterfaceProvider.Rest.Api.Models.DistributedLock;
 [DataContract, Serializable]
 public class LockIdentity
 {
+    [DataMember(Name = "uid")]
+    public string Uid { get; set; }
+
     [DataMember(Name = "nodeId")]
     public string NodeId { get; set; }
 

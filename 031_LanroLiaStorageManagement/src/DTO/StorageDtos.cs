@@ -213,10 +213,18 @@ namespace LanroLia.Storage.Management.DTO
 
     public class RegisterIscsiTaskInfo
     {
+        public string Name { get; set; }
+        public string Target { get; set; }
+        public string NodeId { get; set; }
+        public List<Storage.VirtualVolumePartnerInfo> Partners { get; set; } = new List<Storage.VirtualVolumePartnerInfo>();
     }
 
     public class CompleteIscsiTaskInfo
     {
+        public string VolumeName { get; set; }
+        public string VolumeTarget { get; set; }
+        public string NodeId { get; set; }
+        public bool IsSuccess { get; set; }
     }
 
     public class VirtualDiskAppliance

@@ -21,8 +21,9 @@ namespace LanroLia.Storage.Management.Storage
     /// <summary>
     /// The appliance this service runs on: its licence from the licence service, its physical disks, pools and
     /// volumes from the host storage, iSCSI/HA virtual disks and VTL from the storage service engine and NVMe-oF
-    /// from the SPDK engine (both set by the entry). Partner nodes, locks, alerts and the node network belong to
-    /// the VSA plugin and the network manager; those calls fail with EngineNotAttached.
+    /// from the SPDK engine (both set by the entry), locks from the lock service the entry sets, missing-LUN alerts
+    /// from its alerts provider. Partner nodes and the node network belong to the VSA plugin and the network
+    /// manager; those calls fail with EngineNotAttached.
     /// </summary>
     internal class LocalStorageAppliance : IStorageAppliance
     {
@@ -32,6 +33,7 @@ namespace LanroLia.Storage.Management.Storage
         private readonly IHostComponent _hostComponent;
         private readonly IHostSettingsProvider _hostSettingsProvider;
         private readonly IHardenedRepositoryStorageProfileConfigurator _hardenedRepositoryConfigurator;
+        private readonly Alerts.MissingAlertsProvider _alerts = new Alerts.MissingAlertsProvider();
 
         public LocalStorageAppliance(string id, IHostStorage hostStorage, IHostComponent hostComponent, IHostSettingsProvider hostSettingsProvider,
             ILicenseService licenseService, IHardenedRepositoryStorageProfileConfigurator hardenedRepositoryConfigurator)
@@ -172,6 +174,8 @@ namespace LanroLia.Storage.Management.Storage
                 })));
             }
 
+            if (needCheckMissingLun)
+                _alerts.GenerateMissingLunAlert(volumes);
             return volumes;
         });
 
@@ -231,7 +235,12 @@ namespace LanroLia.Storage.Management.Storage
         public Task<SpdkSettings> GetSpdkSettingsAsync() => Nvmf.GetSpdkSettings();
         public Task<SpdkSettings> ChangeSpdkSettingsAsync(SpdkSettings settings) => Nvmf.ChangeSpdkSettingsAsync(settings);
         public Task PrepareSpdkEnvironmentAsync(ICommandContext context) => Nvmf.PrepareSpdkEnvironmentAsync();
-        public Task<IEnumerable<DtoStorageAlert>> GetAlerts(ICommandContext context) => throw NotAttached();
+        public async Task<IEnumerable<DtoStorageAlert>> GetAlerts(ICommandContext context)
+        {
+            await GetVirtualVolumes(true, context);
+            return await _alerts.GetAlerts(context);
+        }
+
         public Task<List<DtoStorageVTLDevice>> GetVTLDevices(ICommandContext context) => VtlService.GetVTLDevicesAsync(Id, context);
         public Task AddVtlTapeAsync(string vtlId, DTO.VTL.DtoAddVTLTapeParams addVTLTapeParams, ICommandContext context) => VtlService.AddVtlTapeAsync(vtlId, Id, addVTLTapeParams, context);
         public Task CreateVTLDeviceAsync(DTO.VTL.DtoCreateVTLDeviceParams createVTLDeviceParams, ICommandContext context) => VtlService.CreateVTLDeviceAsync(createVTLDeviceParams, context);
@@ -243,8 +252,12 @@ namespace LanroLia.Storage.Management.Storage
         private Storage.Services.VTL.IVTLDevicesManagementService VtlService => Vtl ?? throw NotAttached();
         public Task<DtoApplianceConfiguration> GetApplianceConfiguration() => _hostStorage.GetApplianceConfiguration();
         public void ImportApplianceConfiguration(DtoApplianceConfiguration configuration) => _hostStorage.ImportApplianceConfiguration(configuration);
-        public Task<LockIdentity> AcquireLockAsync(LockDescriptor lockDescriptor, ICommandContext context = null) => throw NotAttached();
-        public Task ReleaseLockAsync(string lockId, ICommandContext context = null) => throw NotAttached();
+        public Task<LockIdentity> AcquireLockAsync(LockDescriptor lockDescriptor, ICommandContext context = null) => Task.FromResult(LockService.AcquireLock(lockDescriptor));
+        public Task ReleaseLockAsync(string lockId, ICommandContext context = null)
+        {
+            LockService.ReleaseLock(lockId);
+            return Task.CompletedTask;
+        }
         public Task<IEnumerable<RdmaNodeSupportInfo>> GetRdmaSupportAsync() => NetworkManagement.GetRdmaSupportAsync();
         public Task<NodeNetwork> GetNodeNetworkAsync() => NetworkManagement.GetNodeNetworkAsync();
         public Task<DtoNetworkAdapter> GetManagementAdapter() => NetworkManagement.GetManagementAdapter();
@@ -264,6 +277,8 @@ namespace LanroLia.Storage.Management.Storage
         internal ISCSI.IISCSIManagment Iscsi { get; set; }
         internal Storage.Services.VTL.IVTLDevicesManagementService Vtl { get; set; }
         internal IHostStorage NvmfStorage { get; set; }
+        internal IDistributedLockService Locks { get; set; }
+        private IDistributedLockService LockService => Locks ?? throw NotAttached();
         private ISCSI.IISCSIManagment ISCSI => Iscsi ?? throw NotAttached();
         private IHostStorage Nvmf => NvmfStorage ?? throw NotAttached();
 

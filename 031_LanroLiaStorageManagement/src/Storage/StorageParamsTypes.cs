@@ -14,6 +14,9 @@ namespace LanroLia.Storage.Management.Storage
 
     public class VirtualVolumePartnerInfo
     {
+        public string Ip { get; set; }
+        public string Target { get; set; }
+        public string NodeId { get; set; }
     }
 
     public class SynchronizationState

@@ -340,7 +340,7 @@ namespace LanroLia.Platform.Plugin.VSAManagement.Mappers {
             CreateMap<LanroLia.Storage.Management.DTO.DtoVolumesInfo, DTO.Storage.DtoVolumesInfo>();
 
             CreateMap<LanroLia.Storage.Management.DistributedLock.LockIdentity, DTO.DistributedLock.DtoLockIdentity>();
-            CreateMap<LanroLia.Storage.Management.DistributedLock.LockDescriptor, DTO.DistributedLock.DtoLockDescriptor>();
+            CreateMap<LanroLia.Storage.Management.DistributedLock.LockDescriptor, DTO.DistributedLock.DtoLockDescriptor>().ReverseMap();
 
             // EventMessage is built from EventKey, SourceId and Payload through its constructor.
             // The reverse direction is mapped by member name.

@@ -25,7 +25,7 @@ namespace LanroLia.Platform.InterfaceProvider.VSAManagement.Services.Implementat
             var list = ExecuteGetCommand<DtoContainerList<DtoTask>>("GetTasks")?.Items;
             if (list != null)
             {
-                return Mapper.MapItems<RENVITEC.InterfaceProvider.Rest.Api.Models.Task.Task>(list);
+                return Mapper.MapItems<RENVITEC.InterfaceProvider.Rest.Api.Models.Task.Task>(list.Select(c => c.Value));
             }
             return Enumerable.Empty<RENVITEC.InterfaceProvider.Rest.Api.Models.Task.Task>();
         }
@@ -37,7 +37,7 @@ namespace LanroLia.Platform.InterfaceProvider.VSAManagement.Services.Implementat
             var list = ExecuteGetCommand<DtoContainerList<DtoTask>>("GetPagedTasks", Mapper.Map<DtoPaginationParams>(pagination), nodeId)?.Items;
             if (list != null)
             {
-                return Mapper.MapItems<RENVITEC.InterfaceProvider.Rest.Api.Models.Task.Task>(list);
+                return Mapper.MapItems<RENVITEC.InterfaceProvider.Rest.Api.Models.Task.Task>(list.Select(c => c.Value));
             }
             return Enumerable.Empty<RENVITEC.InterfaceProvider.Rest.Api.Models.Task.Task>();
         }

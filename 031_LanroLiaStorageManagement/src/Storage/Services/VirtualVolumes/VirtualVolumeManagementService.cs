@@ -15,8 +15,11 @@ namespace LanroLia.Storage.Management.Storage.Services.VirtualVolumes
     /// </summary>
     public class VirtualVolumeManagementService : BaseManagmentService, IVirtualVolumeManagementService
     {
-        internal VirtualVolumeManagementService(IApplianceProvider applianceProvider) : base(applianceProvider)
+        private readonly ICacheLunManager _cacheLunManager;
+
+        internal VirtualVolumeManagementService(IApplianceProvider applianceProvider, ICacheLunManager cacheLunManager) : base(applianceProvider)
         {
+            _cacheLunManager = cacheLunManager;
         }
 
         /// <summary>
@@ -39,16 +42,22 @@ namespace LanroLia.Storage.Management.Storage.Services.VirtualVolumes
         }
 
         /// <summary>
-        /// The creation tasks are kept by the cache LUN manager of the cluster, which this node does not run.
+        /// The creation tasks are kept by the cache LUN manager.
         /// </summary>
         public Task RegisterIscsiHaCreationTask(DtoVirtualVolumeRegisterParams registerParams, ICommandContext context) =>
-            throw new InvalidOperationException("No cache LUN manager is attached to register the creation of " + registerParams.Name);
+            _cacheLunManager.RegisterIscsiHaCreationTaskAsync(new RegisterIscsiTaskInfo
+            {
+                Name = registerParams.Name, Target = registerParams.Target, NodeId = registerParams.NodeId,
+                Partners = registerParams.Partners.Select(p => new VirtualVolumePartnerInfo { Ip = p.Ip, Target = p.Target, NodeId = p.NodeId }).ToList()
+            }, context);
 
         /// <summary>
         /// A creation that failed on the partners removes the device made on this node when asked to.
         /// </summary>
         public async Task CompleteIscsiHaCreationTask(DtoVirualVolumeCompletedParams completedParams, ICommandContext context)
         {
+            await _cacheLunManager.CompleteIscsiHaCreationTaskAsync(new CompleteIscsiTaskInfo
+                { VolumeName = completedParams.VolumeName, VolumeTarget = completedParams.VolumeTarget, NodeId = completedParams.NodeId, IsSuccess = completedParams.IsSuccess }, context);
             if (!completedParams.IsSuccess && completedParams.DeleteVolume)
                 await Appliance(completedParams.NodeId).DeleteVirtualVolumeAsync(completedParams.NodeId, new VirtualVolumeDeleteParams { VirtualVolumeName = completedParams.VolumeName }, context);
         }
