@@ -31,9 +31,10 @@ namespace VsaPlugin.Tests
             var stopped = ((IEnumerable<DtoSystemService>)_plugin.Run("GetSystemServices", "telegraf.service").Value).Single(s => s.Id == "telegraf.service");
             Assert.Equal(DtoSystemServiceStatus.OFFLINE, stopped.Status);
 
-            var refused = _plugin.Run("ChangeServiceState", "sshd.service", "stop");
-            Assert.False(refused.Successfully);
-            Assert.Contains("not allowed", refused.Message);
+            var unknown = Assert.Single((IEnumerable<DtoSystemService>)_plugin.Run("GetSystemServices", "nosuch.service").Value);
+            Assert.Equal(DtoSystemServiceStatus.NOTFOUND, unknown.Status);
+            Assert.Equal("It is not allowed to remove 'sshd.service' from black list.", _plugin.Run("ChangeServiceState", "sshd.service", "stop").Message);
+            Assert.Equal("System service 'telegraf.service' is explode. No action is allowed.", _plugin.Run("ChangeServiceState", "telegraf.service", "explode").Message);
         }
 
         [Fact]

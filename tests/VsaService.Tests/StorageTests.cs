@@ -39,7 +39,7 @@ public class StorageTests
     private JArray Rows(string path) => (JArray)_service.Call(HttpMethod.Get, path).Body["rows"];
 
     [Fact]
-    public void DisksListed_PoolCreatedFromTwoOfThem_VolumeOnThePool()
+    public void DisksListed_PoolCreatedFromTwoOfThem_VolumeOnThePoolCreatedAndDeleted()
     {
         var node = NodeId;
         var disks = Rows("api/v1/disks?nodeId=" + node).Select(d => (string)d["id"]).ToList();
@@ -51,7 +51,10 @@ public class StorageTests
         var pool = Rows("api/v1/pools?nodeId=" + node).Single(p => free.All(d => p["disks"].Values<string>().Contains(d)));
 
         Run(HttpMethod.Post, "api/v1/volumes", new { volumes = new[] { new { poolIds = new[] { (string)pool["id"] }, name = _name, sizeBytes = 1L << 30, nodeId = node } } });
-        Assert.Contains(Rows("api/v1/volumes?nodeId=" + node), v => (string)v["volumeName"] == _name && (string)v["pool"] == (string)pool["pool_name"]);
+        var volume = Rows("api/v1/volumes?nodeId=" + node).Single(v => (string)v["volumeName"] == _name && (string)v["pool"] == (string)pool["pool_name"]);
+
+        Run(HttpMethod.Delete, "api/v1/volumes", new { volumes = new[] { new { volumeId = (string)volume["id"], nodeId = node } } });
+        Assert.DoesNotContain(Rows("api/v1/volumes?nodeId=" + node), v => (string)v["volumeName"] == _name);
     }
 
     [Fact]

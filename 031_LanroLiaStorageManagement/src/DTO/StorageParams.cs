@@ -85,6 +85,10 @@ namespace LanroLia.Storage.Management.DTO
     {
         public string NodeId { get; set; }
         public int VolumeId { get; set; }
+        /// <summary>
+        /// The volumes of a request for several (each with its node and volume id).
+        /// </summary>
+        public List<VolumeInfo> Volumes { get; set; } = new List<VolumeInfo>();
     }
 
     /// <summary>

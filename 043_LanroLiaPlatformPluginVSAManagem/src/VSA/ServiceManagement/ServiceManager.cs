@@ -158,12 +158,12 @@ public class ServiceManager : IServiceManager
             if (_configuration.WhiteList?.Count() > 0
                 && !_configuration.WhiteList.Any(z => z.Service.Equals(idService)))
             {
-                return new DtoOperationResult(false, Error.ERR_MSG_CANNOT_CHANGE_SYSTEM_SERVICE_FROM_NON_WHILE_LIST, true);
+                return new DtoOperationResult(false, string.Format(Error.ERR_MSG_CANNOT_CHANGE_SYSTEM_SERVICE_FROM_NON_WHILE_LIST, idService), true);
             }
 
             if (!ValidateActionAvailable(idService, command))
             {
-                return new DtoOperationResult(false, string.Format(Error.ERR_MSG_SYSTEM_SERVICE_NOT_ALLOWED_THIS_ACTION, command));
+                return new DtoOperationResult(false, string.Format(Error.ERR_MSG_SYSTEM_SERVICE_NOT_ALLOWED_THIS_ACTION, idService, command));
             }
 
             // Any failure here is logged and returned as a failed result rather than thrown.

@@ -104,7 +104,8 @@ namespace LanroLia.Platform.InterfaceProvider.VSAManagement.DataServices.Impleme
     }
 
     /// <summary>
-    /// Reads the node id from the machine uuid file on every call, with no caching.
+    /// The node id of the setting Storage:NodeId (as the storage library takes it), else read from the machine uuid
+    /// file on every call, with no caching.
     /// </summary>
     internal class LinuxLocalNodeGuidProvider : ILocalNodeGuidProvider
     {
@@ -112,6 +113,9 @@ namespace LanroLia.Platform.InterfaceProvider.VSAManagement.DataServices.Impleme
         private const string MachineUuidFilename = "/etc/miverel/machine.uuid";
         public string GetUid()
         {
+            var configured = VSAManagmentRestProvider.Platform?.Parameters.AppConfig["Storage:NodeId"];
+            if (!string.IsNullOrEmpty(configured))
+                return configured;
             _logger.Info("Read file /etc/miverel/machine.uuid, get uuid for storage appliance");
             // Only the first line is used, with surrounding whitespace removed. A missing file
             // throws from ReadLines, and an empty file throws from First.

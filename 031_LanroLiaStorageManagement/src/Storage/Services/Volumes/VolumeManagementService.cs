@@ -56,10 +56,23 @@ namespace LanroLia.Storage.Management.Storage.Services.Volumes
             return ExecuteCommandAsync(nodeId, () => GetApplianceById(nodeId).EditStorageVolumeAsync(editStorageVolumeParams, cmdContext), cmdContext);
         }
 
-        public Task<DtoOperationResult> DeleteStorageVolumeAsync(DeleteStorageVolumeParams deleteStorageVolumeParams, ICommandContext cmdContext)
+        /// <summary>
+        /// Deletes the volume, or each of the request's volumes on its node; the first that fails stops the rest.
+        /// </summary>
+        public async Task<DtoOperationResult> DeleteStorageVolumeAsync(DeleteStorageVolumeParams deleteStorageVolumeParams, ICommandContext cmdContext)
         {
-            return ExecuteCommandAsync(deleteStorageVolumeParams.NodeId,
-                () => GetApplianceById(deleteStorageVolumeParams.NodeId).DeleteStorageVolumeAsync(deleteStorageVolumeParams, cmdContext), cmdContext);
+            if (deleteStorageVolumeParams.Volumes?.Any() != true)
+                return await ExecuteCommandAsync(deleteStorageVolumeParams.NodeId,
+                    () => GetApplianceById(deleteStorageVolumeParams.NodeId).DeleteStorageVolumeAsync(deleteStorageVolumeParams, cmdContext), cmdContext);
+            DtoOperationResult result = null;
+            foreach (var volume in deleteStorageVolumeParams.Volumes)
+            {
+                result = await ExecuteCommandAsync(volume.NodeId, () => GetApplianceById(volume.NodeId).DeleteStorageVolumeAsync(
+                    new DeleteStorageVolumeParams { NodeId = volume.NodeId, VolumeId = int.Parse(volume.VolumeId ?? volume.Id) }, cmdContext), cmdContext);
+                if (!result.Successfully)
+                    break;
+            }
+            return result;
         }
     }
 }
