@@ -188,6 +188,8 @@ namespace LanroLia.Platform.Plugin.VSAManagement.Mappers {
                 .ForMember(d => d.DisksId, o => o.MapFrom(s => s.Disks.Select(x => x.DiskId).ToList()))
                 .ForMember(d => d.HotSpareDisksId,
                     o => o.MapFrom(s => s.HotSpareDisks.Select(x => x.DiskId).ToList()))
+                .ForMember(d => d.ResiliencyType, o => o.MapFrom(s => s.PoolType))
+                .ForMember(d => d.Type, o => o.MapFrom(s => StorageTypeByPoolTypeGetter.StorageTypeByPool(s.PoolType)))
                 .ForMember(d => d.Uid, c => c.Ignore());
 
             CreateMap<LanroLia.Storage.Management.DTO.DtoPersistStorageDisk, DTO.Storage.DtoPersistStorageDisk>();
