@@ -53,6 +53,7 @@ namespace LanroLia.Platform.Plugin.VSAManagement
             Name = task.Name,
             StartTime = task.StartTime,
             FinishTime = task.FinishTime,
+            Metadata = task.Metadata?.GetDto(),
             Status = task.Status.ToString(),
             Result = task.Result,
             NodeId = _localNode.Id

@@ -15,6 +15,11 @@ namespace LanroLia.Common.Task
 
         DateTime FinishTime { get; }
 
+        /// <summary>
+        /// The metadata of the command the task runs (caller, action, entity).
+        /// </summary>
+        ICommandMetadata Metadata { get; }
+
         System.Threading.Tasks.TaskStatus Status { get; }
 
         /// <summary>

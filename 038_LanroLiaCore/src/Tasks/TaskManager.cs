@@ -110,6 +110,8 @@ namespace LanroLia.Core.Tasks
 
             public DateTime FinishTime => Info.FinishTime;
 
+            public ICommandMetadata Metadata => Info.CommandMetadata;
+
             public System.Threading.Tasks.TaskStatus Status => (System.Threading.Tasks.TaskStatus)(int)Info.Status;
 
             public CommandResponse Result => Info.Result;
