@@ -137,6 +137,7 @@ namespace LanroLia.Core
             cfg.RegisterService<IUserSessionManager>(c => new UserSessionManager());
             cfg.RegisterService<IAuthenticationService>(c => new AuthenticationService(c));
             cfg.RegisterService<IPersistService>(c => new PersistService(c.PlatformParameters.AppConfig));
+            cfg.RegisterService<ILogService>(c => new LogService());
         }
     }
 }

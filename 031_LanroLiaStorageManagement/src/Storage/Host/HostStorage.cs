@@ -25,7 +25,7 @@ namespace LanroLia.Storage.Management.Storage.Host
     /// </summary>
     internal class HostStorage : IHostStorage
     {
-        private const string VirtualDisksNotAttached = "Virtual disks, SPDK and the appliance configuration are served by the storage service engine, which is not attached to the host storage.";
+        private const string VirtualDisksNotAttached = "Virtual disks and SPDK are served by the storage service engine, which is not attached to the host storage.";
         private static readonly Logger _logger = LogManager.GetCurrentClassLogger();
 
         private readonly IHostComponent _hostComponent;
@@ -358,8 +358,18 @@ namespace LanroLia.Storage.Management.Storage.Host
         public Task<SpdkSettings> GetSpdkSettings() => throw NotAttached();
         public Task<SpdkSettings> ChangeSpdkSettingsAsync(SpdkSettings settings) => throw NotAttached();
         public Task PrepareSpdkEnvironmentAsync() => throw NotAttached();
-        public Task<DtoApplianceConfiguration> GetApplianceConfiguration() => throw NotAttached();
-        public void ImportApplianceConfiguration(DtoApplianceConfiguration configuration) => throw NotAttached();
+        public async Task<DtoApplianceConfiguration> GetApplianceConfiguration() =>
+            new DtoApplianceConfiguration { Version = "1", Pools = (await _poolPersistProvider.GetPoolsAsync()).ToList() };
+
+        /// <summary>
+        /// The pools of the configuration that this node does not hold yet become its own pools.
+        /// </summary>
+        public void ImportApplianceConfiguration(DtoApplianceConfiguration configuration)
+        {
+            var known = _poolPersistProvider.GetPoolsAsync().GetAwaiter().GetResult().Select(p => p.Name).ToList();
+            foreach (var pool in configuration.Pools.Where(p => !known.Contains(p.Name)))
+                _poolPersistProvider.AddPool(pool).GetAwaiter().GetResult();
+        }
 
         private static InvalidOperationException NotAttached() => new InvalidOperationException(VirtualDisksNotAttached);
     }
