@@ -52,33 +52,14 @@ namespace LanroLia.Storage.Management.Storage.Services
     }
 
     /// <summary>
-    /// Gathers one kind of data from every appliance; an appliance that fails is left out and logged.
+    /// Gathers one kind of data from every appliance; an appliance that fails is left out and logged by its id.
     /// </summary>
-    internal class PartnerNodeStorageDataMixerAsync<T>
+    internal class PartnerNodeStorageDataMixerAsync<T> : PartnerNodeDataMixerAsync<T, IStorageAppliance>
     {
-        private static readonly Logger _logger = LogManager.GetCurrentClassLogger();
-        private readonly Func<IStorageAppliance, Task<IEnumerable<T>>> _getData;
-
-        public PartnerNodeStorageDataMixerAsync(Func<IStorageAppliance, Task<IEnumerable<T>>> getData)
+        public PartnerNodeStorageDataMixerAsync(Func<IStorageAppliance, Task<IEnumerable<T>>> getData) : base(getData)
         {
-            _getData = getData;
         }
 
-        public async Task<IEnumerable<T>> MixDataAsync(IEnumerable<IStorageAppliance> appliances)
-        {
-            var result = new List<T>();
-            foreach (IStorageAppliance appliance in appliances)
-            {
-                try
-                {
-                    result.AddRange(await _getData(appliance));
-                }
-                catch (Exception ex)
-                {
-                    _logger.Warn($"No data from node '{appliance.Id}': {ex.Message}");
-                }
-            }
-            return result;
-        }
+        protected override string NodeName(IStorageAppliance appliance) => appliance.Id;
     }
 }

@@ -4,12 +4,12 @@ using System.Threading.Tasks;
 using LanroLia.Common.Log;
 using NLog;
 
-namespace LanroLia.Platform.Plugin.VSAManagement
+namespace LanroLia.Storage.Management.Storage
 {
     /// <summary>
     /// Gathers one kind of data from every node into one list; a node that fails is left out and logged.
     /// </summary>
-    internal class PartnerNodeDataMixer<TData, TNode>
+    public class PartnerNodeDataMixer<TData, TNode>
     {
         private static readonly ILogger _logger = PlatformLogManager.GetDefaultLogger();
         private readonly Func<TNode, IEnumerable<TData>> _getData;
@@ -40,7 +40,7 @@ namespace LanroLia.Platform.Plugin.VSAManagement
     /// <summary>
     /// Gathers one kind of data from every node at once into one list; a node that fails is left out and logged.
     /// </summary>
-    internal class PartnerNodeDataMixerAsync<TData, TNode>
+    public class PartnerNodeDataMixerAsync<TData, TNode>
     {
         private static readonly ILogger _logger = PlatformLogManager.GetDefaultLogger();
         private readonly Func<TNode, Task<IEnumerable<TData>>> _getData;
@@ -61,10 +61,12 @@ namespace LanroLia.Platform.Plugin.VSAManagement
                 }
                 catch (Exception ex)
                 {
-                    _logger.Warn($"No data from node '{node}': {ex.Message}");
+                    _logger.Warn($"No data from node '{NodeName(node)}': {ex.Message}");
                 }
             }
             return result;
         }
+
+        protected virtual string NodeName(TNode node) => node?.ToString();
     }
 }
