@@ -22,6 +22,14 @@ namespace LanroLia.Storage.Management
 
         IDiskManagmentService DiskManagmentService { get; }
 
-        Task AddStorageApplianceAsync(DtoApplianceCredentials credentials, ICommandContext context);
+        /// <summary>
+        /// Joins a partner node with the credentials of one of its users; the addresses of the nodes joined.
+        /// </summary>
+        Task<List<string>> AddStorageApplianceAsync(DtoApplianceCredentials credentials, ICommandContext context);
+
+        /// <summary>
+        /// A node joins this one (its id, address and certificate); this node's answer to it.
+        /// </summary>
+        Task<DtoAddAppliance> AcceptStorageApplianceAsync(string nodeId, DtoAddAppliance appliance, ICommandContext context);
     }
 }

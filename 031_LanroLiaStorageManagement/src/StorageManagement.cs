@@ -31,6 +31,7 @@ namespace LanroLia.Storage.Management
         private const string MachineUuidFilename = "/etc/miverel/machine.uuid";
         private const string DefaultVolumesMountPath = "/mnt/lanrolia";
         private const int DefaultLicenseManagerPort = 8200;
+        private const string DefaultPartnerCertificatesPath = "/etc/miverel/partners";
 
         public static StorageParts Create(IConfigurationRoot appConfig, IHostSettingsProvider hostSettings, IPersistStorage persistStorage)
         {
@@ -48,10 +49,13 @@ namespace LanroLia.Storage.Management
             var vtl = new MiveRel.MiverelVTLDevicesManagementService(miverelStorage);
             localAppliance.Vtl = vtl;
             localAppliance.NvmfStorage = new SPDK.SpdkHostStorage(localAppliance, appConfig, licenseService, new Firewall.FirewallService(), new SPDK.UsedDiskListCache());
-            var storageManager = new ApplianceStorageManager(localAppliance, new PoolLayouts(hostStorage), persistStorage);
-            localAppliance.Locks = new DistributedLock.DistributedLockService(nodeId, storageManager);
             var eventBus = new TemplatedEventBus<EventMessage>();
             var eventMessenger = new EventMessenger(eventBus, nodeId);
+            var applianceChangedMessenger = new ApplianceChangedEventMessenger(eventMessenger);
+            var storageManager = new ApplianceStorageManager(localAppliance, new PoolLayouts(hostStorage), persistStorage,
+                new Storage.Remote.PartnerNodes(persistStorage, nodeId, appConfig["PlatformAuthenticatorConfig:CertificatesDirectoryPath"] ?? DefaultPartnerCertificatesPath,
+                    applianceChangedMessenger));
+            localAppliance.Locks = new DistributedLock.DistributedLockService(nodeId, storageManager);
             return new StorageParts
             {
                 StorageManager = storageManager,
@@ -60,9 +64,10 @@ namespace LanroLia.Storage.Management
                 EventBus = eventBus,
                 EventMessenger = eventMessenger,
                 EventReceiver = new EventReceiver(eventBus),
-                ApplianceChangedNotifier = new ApplianceChangedEventMessenger(eventMessenger),
+                ApplianceChangedNotifier = applianceChangedMessenger,
                 LunChangedNotifier = new LunChangedEventMessenger(eventMessenger),
-                LocalAppliance = localAppliance
+                LocalAppliance = localAppliance,
+                Partners = storageManager.Partners
             };
         }
 
@@ -107,6 +112,17 @@ namespace LanroLia.Storage.Management
 
         internal LocalStorageAppliance LocalAppliance { get; set; }
 
+        internal Storage.Remote.PartnerNodes Partners { get; set; }
+
+        /// <summary>
+        /// Partner nodes are reached with the partner clients of the host program, as its node-to-node service user.
+        /// </summary>
+        public void AttachPartners(RemoteClients.IPartnerClientsCache clients, Storage.Remote.IPartnerServiceUserProvider serviceUser,
+            LanroLia.Common.Security.ISecurityProvider securityProvider)
+        {
+            Partners.Attach(clients, serviceUser, securityProvider, RemoteNodeClient.PartnerConnectionConfigProvider.Current.Address ?? LocalAppliance.Ip);
+        }
+
         /// <summary>
         /// The local appliance's node network is served by the network manager of the host program.
         /// </summary>
@@ -121,10 +137,13 @@ namespace LanroLia.Storage.Management
     /// </summary>
     internal class ApplianceStorageManager : IStorageManager
     {
-        private readonly Dictionary<string, IStorageAppliance> _appliances = new Dictionary<string, IStorageAppliance>();
+        private readonly System.Collections.Concurrent.ConcurrentDictionary<string, IStorageAppliance> _appliances = new();
 
-        public ApplianceStorageManager(IStorageAppliance localAppliance, IStoragePoolsAvailableConfigurator poolsAvailableConfigurator, IPersistStorage persistStorage)
+        public ApplianceStorageManager(IStorageAppliance localAppliance, IStoragePoolsAvailableConfigurator poolsAvailableConfigurator, IPersistStorage persistStorage,
+            Storage.Remote.PartnerNodes partners)
         {
+            Partners = partners;
+            partners.Appliances = _appliances;
             LocalStorageAppliance = localAppliance;
             _appliances[localAppliance.Id] = localAppliance;
             PoolManagementService = new PoolManagementService(this, poolsAvailableConfigurator);
@@ -139,14 +158,11 @@ namespace LanroLia.Storage.Management
         public IVirtualVolumeManagementService VirtualVolumeManagementService { get; }
         public INetworkManagementService NetworkManagementService { get; }
         public IDiskManagmentService DiskManagmentService { get; }
+        internal Storage.Remote.PartnerNodes Partners { get; }
 
-        /// <summary>
-        /// A partner node is reached through the partner node client of the VSA plugin, which the local appliance
-        /// hands on to.
-        /// </summary>
-        public Task AddStorageApplianceAsync(DtoApplianceCredentials credentials, ICommandContext context)
-        {
-            return LocalStorageAppliance.AddStorageApplianceAsync(credentials, context);
-        }
+        public Task<List<string>> AddStorageApplianceAsync(DtoApplianceCredentials credentials, ICommandContext context) => Partners.JoinAsync(credentials);
+
+        public Task<DtoAddAppliance> AcceptStorageApplianceAsync(string nodeId, DtoAddAppliance appliance, ICommandContext context) =>
+            Task.FromResult(Partners.Accept(nodeId, appliance));
     }
 }

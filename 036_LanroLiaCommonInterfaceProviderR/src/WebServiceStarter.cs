@@ -341,6 +341,9 @@ namespace LanroLia.Common.InterfaceProvider.Rest
                 cfg.RequireHttpsMetadata = false;
                 cfg.SaveToken = true;
                 cfg.TokenValidationParameters = tokenValidationParameters;
+                // Partner nodes call with tokens signed by the certificates in the folder PlatformAuthenticatorConfig names.
+                if (_platform?.Parameters.AppConfig.GetSection("PlatformAuthenticatorConfig").Exists() == true)
+                    cfg.TokenHandlers.Add(new Authentication.PartnerTokenHandler(new PlatformAuthenticator(_platform.Parameters.AppConfig)));
             });
         }
         /// <summary>

@@ -8,7 +8,8 @@ using LanroLia.Utils;
 namespace LanroLia.Core
 {
     /// <summary>
-    /// Runs the platform in the console: one instance per application name, stopped by Ctrl+C or SIGTERM.
+    /// Runs the platform in the console: one instance per application name and folder (a copy of the application
+    /// in another folder, with its own settings, is another installation), stopped by Ctrl+C or SIGTERM.
     /// </summary>
     public class PlatformRunner : IPlatformRunner
     {
@@ -23,7 +24,7 @@ namespace LanroLia.Core
         {
             var logger = PlatformLogManager.GetDefaultLogger();
             // A mutex held by a service of another account cannot be opened: UnauthorizedAccessException reaches the caller.
-            using var instanceGuard = new Mutex(true, "Global\\" + appName, out bool createdNew);
+            using var instanceGuard = new Mutex(true, "Global\\" + appName + InstallationSuffix(), out bool createdNew);
             if (!createdNew)
             {
                 Console.Error.WriteLine($"'{appName}' is already running.");
@@ -75,5 +76,8 @@ namespace LanroLia.Core
                 instanceGuard.ReleaseMutex();
             }
         }
+
+        private static string InstallationSuffix()
+            => "." + Convert.ToHexString(System.Security.Cryptography.SHA256.HashData(System.Text.Encoding.UTF8.GetBytes(AppContext.BaseDirectory)))[..16];
     }
 }

@@ -92,6 +92,7 @@ namespace LanroLia.Platform.Plugin.VSAManagement
                 new PreconfiguredAccessRegistrator(userManagement.AccountPermissionsConfigurators, accessControlManager, new AppConfigDefaultGroupsProvider(appConfig)),
                 sshConfigurator, mapper, localAppliance);
             partnerServiceUserProvider.Initialize(localUserController);
+            storage.AttachPartners(partnerClientsCache, partnerServiceUserProvider, securityProvider);
             var commonUserControllerFactory = new CommonUserControllerFactory(localUserController, storageManager, partnerClientsCache);
 
             // Network
@@ -120,7 +121,7 @@ namespace LanroLia.Platform.Plugin.VSAManagement
             _parts.EventReceiver = storage.EventReceiver;
             _parts.SecurityProvider = securityProvider;
             _parts.Mapper = mapper;
-            _parts.UserController = commonUserControllerFactory.Create();
+            _parts.UserControllerFactory = commonUserControllerFactory;
             _parts.AccessControlManager = accessControlManager;
             _parts.UserEnvironmentController = new MultiNodeUserEnvironmentController(partnerClientsCache, localUserController, sshConfigurator, localAppliance.Id);
             _parts.FileSharesManager = fileSharesManager;

@@ -125,7 +125,7 @@ namespace LanroLia.Platform.Plugin.VSAManagement
                 // joins never leave an "appliance added" record. If writing the entry throws, the
                 // join has already happened on the controller side, but the caller still receives
                 // a failed result from the catch block below.
-                Singleton<EventLog.EventLog>.Instance.WriteEntry(EEventCode.AddAppliance, ctx.Metadata, ELogEventSeverity.Information, string.Format(LocalizationResources.Info.ADD_APPLIANCE, applianceWhantsToJoin.Ip));
+                Singleton<EventLog.EventLog>.Instance.WriteEntry(EEventCode.AddAppliance, ctx.Metadata, ELogEventSeverity.Information, string.Format(LocalizationResources.Info.ADD_APPLIANCE, applianceWhantsToJoin.Ip, Environment.MachineName));
 
                 // The controller's join result is mapped back to the plugin-side DtoAddAppliance,
                 // so callers get the same contract type they sent in.

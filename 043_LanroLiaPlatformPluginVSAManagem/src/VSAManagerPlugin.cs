@@ -569,7 +569,7 @@ namespace LanroLia.Platform.Plugin.VSAManagement
                     // entity_name is replaced on each pass so the entry names the right appliance.
                     // After the loop the metadata keeps the last IP.
                     commandContext.Metadata.TryChangeData("entity_name", addedHostsIp);
-                    Singleton<Plugin.VSAManagement.EventLog.EventLog>.Instance.WriteEntry(EEventCode.AddAppliance, commandContext.Metadata, ELogEventSeverity.Info, string.Format(LocalizationResources.Info.ADD_APPLIANCE, addedHostsIp));
+                    Singleton<Plugin.VSAManagement.EventLog.EventLog>.Instance.WriteEntry(EEventCode.AddAppliance, commandContext.Metadata, ELogEventSeverity.Info, string.Format(LocalizationResources.Info.ADD_APPLIANCE, addedHostsIp, Environment.MachineName));
                 }
                 Logger.DebugMethodFinished("AddStorageAppliance");
                 // Success carries no payload. The added IPs are reported only through the event

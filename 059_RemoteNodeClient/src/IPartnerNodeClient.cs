@@ -3,6 +3,8 @@ using System.Collections.Generic;
 using System.Net;
 using System.Threading.Tasks;
 using RENVITEC.InterfaceProvider.Rest.Api.Models;
+using RENVITEC.InterfaceProvider.Rest.Api.Models.Appliance;
+using RENVITEC.InterfaceProvider.Rest.Api.Models.DistributedLock;
 using RENVITEC.InterfaceProvider.Rest.Api.Models.FileServices;
 using RENVITEC.InterfaceProvider.Rest.Api.Models.Network.HA;
 using RENVITEC.InterfaceProvider.Rest.Api.Models.Storage;
@@ -44,6 +46,14 @@ namespace RemoteNodeClient
         Task<ValidateNodesResult> ValidateNodesAsync(HaValidateConfigParams validateConfigParams);
 
         Task<AvailabilityProfilesInfo> GetPoolsProfilesAsync(PhysicalDiskIdentity[] disks);
+
+        Task<IEnumerable<StorageNode>> GetStorageNodesAsync(string nodeId);
+        Task<RENVITEC.InterfaceProvider.Rest.Api.Models.Environment.EnvironmentInfo> GetEnvironmentInfoAsync();
+        Task<AddAppliance> JoinAsync(string nodeId, AddAppliance appliance);
+        Task RemoveNodeAsync(DeleteAppliance deleteAppliance);
+        Task<IEnumerable<AlertModel>> GetAlertsAsync(string nodeId);
+        Task<LockIdentity> AcquireLockAsync(LockDescriptor lockDescriptor);
+        Task ReleaseLockAsync(string lockUid);
         Task<PoolAvailableConfiguration> GetPoolProfileBasedAvailableConfigurationsAsync(PoolIdentity poolIdentity);
     }
 

@@ -5,7 +5,8 @@ namespace RemoteNodeClient
 {
     /// <summary>
     /// How partner nodes are reached (section "PartnerConnection" of the configuration): scheme and
-    /// port of their REST service, the service user the nodes use with each other, and time limits.
+    /// port of their REST service, the service user the nodes use with each other, the address partners reach this
+    /// node at (none: the address of the local appliance), and time limits.
     /// The last provider created is the one the client factories use.
     /// </summary>
     public class PartnerConnectionConfigProvider
@@ -17,6 +18,7 @@ namespace RemoteNodeClient
         public string Scheme { get; } = "https";
         public int Port { get; } = 443;
         public string SystemUsername { get; } = "vsa-service";
+        public string Address { get; }
         public TimeSpan RequestTimeout { get; } = TimeSpan.FromSeconds(100);
         public TimeSpan TaskTimeout { get; } = TimeSpan.FromMinutes(10);
 
@@ -28,6 +30,7 @@ namespace RemoteNodeClient
                 Scheme = section.GetValue("Scheme", Scheme);
                 Port = section.GetValue("Port", Port);
                 SystemUsername = section.GetValue("SystemUsername", SystemUsername);
+                Address = section.GetValue<string>("Address");
                 RequestTimeout = TimeSpan.FromSeconds(section.GetValue("RequestTimeoutSec", RequestTimeout.TotalSeconds));
                 TaskTimeout = TimeSpan.FromSeconds(section.GetValue("TaskTimeoutSec", TaskTimeout.TotalSeconds));
             }

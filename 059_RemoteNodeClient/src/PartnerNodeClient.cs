@@ -10,6 +10,9 @@ using System.Threading.Tasks;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using RENVITEC.InterfaceProvider.Rest.Api.Models;
+using RENVITEC.InterfaceProvider.Rest.Api.Models.Appliance;
+using RENVITEC.InterfaceProvider.Rest.Api.Models.DistributedLock;
+using RENVITEC.InterfaceProvider.Rest.Api.Models.Login;
 using RENVITEC.InterfaceProvider.Rest.Api.Models.FileServices;
 using RENVITEC.InterfaceProvider.Rest.Api.Models.Network.HA;
 using RENVITEC.InterfaceProvider.Rest.Api.Models.Storage;
@@ -174,8 +177,8 @@ namespace RemoteNodeClient
         public Task<PartnerTask> ChangeUserSshConfigAsync(SetUserSshParams userSshParams)
             => RunTaskAsync(HttpMethod.Post, "users/access/changeUserSshAccess", userSshParams);
 
-        public Task<IEnumerable<UserAccessData>> GetUsersAsync(string nodeId)
-            => SendAsync<IEnumerable<UserAccessData>>(HttpMethod.Get, "users" + Query(nodeId));
+        public async Task<IEnumerable<UserAccessData>> GetUsersAsync(string nodeId)
+            => (await SendAsync<JObject>(HttpMethod.Get, "users" + Query(nodeId)))?["rows"]?.ToObject<List<UserAccessData>>();
 
         public Task<IEnumerable<AccessRole>> GetRolesAsync(string nodeId)
             => SendAsync<IEnumerable<AccessRole>>(HttpMethod.Get, "users/access/roles" + Query(nodeId));
@@ -209,6 +212,49 @@ namespace RemoteNodeClient
 
         public Task<PoolAvailableConfiguration> GetPoolProfileBasedAvailableConfigurationsAsync(PoolIdentity poolIdentity)
             => SendAsync<PoolAvailableConfiguration>(HttpMethod.Post, "pools/availableConfigurations", poolIdentity);
+
+        #endregion
+
+        #region Cluster
+
+        /// <summary>
+        /// A client of the node that acts for one of the node's own users, logged in with the user's name and
+        /// password (what a node is joined with).
+        /// </summary>
+        public static async Task<PartnerNodeClient> LoginAsync(string ip, string username, string password, PartnerConnectionConfigProvider config)
+        {
+            string token = string.Empty;
+            var client = new PartnerNodeClient(ip, () => token, config);
+            var tokens = await client.SendAsync<AuthTokensV1>(HttpMethod.Post, "account/login", new LoginParams { UserName = username, Password = password });
+            token = tokens?.AccessToken?.Replace("Bearer ", string.Empty);
+            return client;
+        }
+
+        public async Task<IEnumerable<StorageNode>> GetStorageNodesAsync(string nodeId)
+            => (await SendAsync<JObject>(HttpMethod.Get, "managedappliances?id=" + Uri.EscapeDataString(nodeId ?? string.Empty)))?["rows"]?.ToObject<List<StorageNode>>()
+               ?? new List<StorageNode>();
+
+        public Task<RENVITEC.InterfaceProvider.Rest.Api.Models.Environment.EnvironmentInfo> GetEnvironmentInfoAsync()
+            => SendAsync<RENVITEC.InterfaceProvider.Rest.Api.Models.Environment.EnvironmentInfo>(HttpMethod.Get, string.Empty);
+
+        public Task<AddAppliance> JoinAsync(string nodeId, AddAppliance appliance)
+            => SendAsync<AddAppliance>(HttpMethod.Post, $"storage/nodes/{Uri.EscapeDataString(nodeId)}/add", appliance);
+
+        /// <summary>
+        /// Asks the node to leave one of its partners out; not waited for, as the partner left out may no longer call.
+        /// </summary>
+        public Task RemoveNodeAsync(DeleteAppliance deleteAppliance)
+            => SendAsync<AsyncOperationResult>(HttpMethod.Delete, $"storage/nodes/{Uri.EscapeDataString(deleteAppliance.ApplianceId)}/remove", deleteAppliance);
+
+        public async Task<IEnumerable<AlertModel>> GetAlertsAsync(string nodeId)
+            => (await SendAsync<JObject>(HttpMethod.Get, "events/alerts" + Query(nodeId)))?["rows"]?.ToObject<List<AlertModel>>()
+               ?? new List<AlertModel>();
+
+        public Task<LockIdentity> AcquireLockAsync(LockDescriptor lockDescriptor)
+            => SendAsync<LockIdentity>(HttpMethod.Post, "managedappliances/acquireLock", lockDescriptor);
+
+        public async Task ReleaseLockAsync(string lockUid)
+            => (await SendAsync(HttpMethod.Delete, $"managedappliances/releaseLock/{Uri.EscapeDataString(lockUid)}", null)).Dispose();
 
         #endregion
 

@@ -36,6 +36,7 @@ namespace RemoteNodeClient
                 ?? throw new InvalidOperationException($"No certificate for the partner node '{_ip}'.");
             var claims = new[]
             {
+                new Claim(JwtRegisteredClaimNames.Sub, _userName ?? string.Empty),
                 new Claim(ClaimTypes.Name, _userName ?? string.Empty),
                 new Claim(ClaimTypes.Role, _role ?? string.Empty),
                 new Claim(HostClaimType, _host ?? string.Empty)

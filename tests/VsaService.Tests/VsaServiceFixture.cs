@@ -23,6 +23,7 @@ public sealed class VsaServiceFixture : IDisposable
     public static readonly int LicensePort = Port + 2;
     public const string AdminName = "admin";
     public const string AdminPassword = "secret1";
+    public const string ServiceUserName = "vsa-service";
 
     public readonly string State = Path.Combine(Path.GetTempPath(), "vsa-tests-" + Guid.NewGuid().ToString("N"));
     public readonly string Root = Path.GetFullPath(Path.Combine(SourceDirectory(), "..", ".."));
@@ -32,40 +33,59 @@ public sealed class VsaServiceFixture : IDisposable
 
     public VsaServiceFixture()
     {
-        Directory.CreateDirectory(State);
-        Environment = new Dictionary<string, string>
+        Environment = NodeEnvironment(State);
+        _license = new ServiceProcess(Path.Combine(AppContext.BaseDirectory, "LicenseService.dll"), Environment, "--port", LicensePort.ToString());
+        _service = StartNode(AppContext.BaseDirectory, State, Port, Environment);
+        Client = new HttpClient { BaseAddress = new Uri($"http://127.0.0.1:{Port}/"), Timeout = TimeSpan.FromMinutes(2) };
+        var token = Login(AdminName, AdminPassword)["accessToken"].ToString();
+        Client.DefaultRequestHeaders.Authorization = AuthenticationHeaderValue.Parse(token);
+    }
+
+    /// <summary>The stand-ins on PATH and their state under a node's state folder.</summary>
+    public Dictionary<string, string> NodeEnvironment(string state)
+    {
+        Directory.CreateDirectory(state);
+        return new Dictionary<string, string>
         {
             ["PATH"] = string.Join(":", Stub("accounts/bin"), Stub("network/bin"), Stub("hosttools/bin"), Stub("systemctl/bin"), System.Environment.GetEnvironmentVariable("PATH")),
-            ["TMPDIR"] = State,
-            ["LANROLIA_ACCOUNTS_STATE"] = Path.Combine(State, "accounts"),
-            ["LANROLIA_NETWORK_STATE"] = Path.Combine(State, "network"),
-            ["LANROLIA_HOSTTOOLS_STATE"] = Path.Combine(State, "hosttools"),
-            ["SWAPI_STATE_DIR"] = Path.Combine(State, "swapi"),
+            ["TMPDIR"] = state,
+            ["LANROLIA_ACCOUNTS_STATE"] = Path.Combine(state, "accounts"),
+            ["LANROLIA_NETWORK_STATE"] = Path.Combine(state, "network"),
+            ["LANROLIA_HOSTTOOLS_STATE"] = Path.Combine(state, "hosttools"),
+            ["SWAPI_STATE_DIR"] = Path.Combine(state, "swapi"),
         };
-        WriteSettings(new Dictionary<string, object>
+    }
+
+    /// <summary>
+    /// Starts the service from a folder (the start's own settings with the node's port, node id and state), after
+    /// making its administrator and the node-to-node service user in the accounts stand-in.
+    /// </summary>
+    public ServiceProcess StartNode(string folder, string state, int port, Dictionary<string, string> environment)
+    {
+        WriteSettings(folder, new Dictionary<string, object>
         {
-            ["SiteSettings:NetworkSettings:API_port"] = Port,
-            ["SiteSettings:NetworkSettings:API_SSL_port"] = Port + 1,
+            ["SiteSettings:NetworkSettings:API_port"] = port,
+            ["SiteSettings:NetworkSettings:API_SSL_port"] = port + 1,
             ["LicenseManager:Port"] = LicensePort,
-            ["PersistStorageSettings:DataBaseFileName"] = Path.Combine(State, "platform.db"),
-            ["PersistStorageSettings:PluginDataBaseFileName"] = Path.Combine(State, "plugin.db"),
-            ["Storage:VolumesMountPath"] = Path.Combine(State, "volumes"),
-            ["GeneralOptions:HostsFile"] = Path.Combine(State, "hosts"),
-            ["SshManagement:ConfigFolder"] = Path.Combine(State, "ssh"),
-            ["NvmfTarget:SettingsPath"] = Path.Combine(State, "miverel-nvmf-target.conf"),
+            ["Storage:NodeId"] = Guid.NewGuid().ToString(),
+            ["PersistStorageSettings:DataBaseFileName"] = Path.Combine(state, "platform.db"),
+            ["PersistStorageSettings:PluginDataBaseFileName"] = Path.Combine(state, "plugin.db"),
+            ["Storage:VolumesMountPath"] = Path.Combine(state, "volumes"),
+            ["GeneralOptions:HostsFile"] = Path.Combine(state, "hosts"),
+            ["SshManagement:ConfigFolder"] = Path.Combine(state, "ssh"),
+            ["NvmfTarget:SettingsPath"] = Path.Combine(state, "miverel-nvmf-target.conf"),
+            ["PlatformAuthenticatorConfig:CertificatesDirectoryPath"] = Path.Combine(state, "partners"),
+            ["PartnerConnection:Address"] = $"127.0.0.1:{port}",
             ["FileServices:ScriptsPath"] = Stub("fileservices"),
             ["Integration:VCenter:PluginEnabled"] = true,
             ["Integration:VCenter:PluginEndpoint"] = $"http://127.0.0.1:{Port + 5}",
             ["Integration:VCenter:PluginSetupEndpoint"] = "/vcenter/plugin/setup",
         });
-        Run("useradd", "-p", Crypt(AdminPassword), AdminName);
-
-        _license = new ServiceProcess(Path.Combine(AppContext.BaseDirectory, "LicenseService.dll"), Environment, "--port", LicensePort.ToString());
-        _service = new ServiceProcess(Path.Combine(AppContext.BaseDirectory, "MiveRel.VSAManagement.dll"), Environment);
-        _service.WaitForPort(Port, 120);
-        Client = new HttpClient { BaseAddress = new Uri($"http://127.0.0.1:{Port}/"), Timeout = TimeSpan.FromMinutes(2) };
-        var token = Login(AdminName, AdminPassword)["accessToken"].ToString();
-        Client.DefaultRequestHeaders.Authorization = AuthenticationHeaderValue.Parse(token);
+        Run(environment, "useradd", "-p", Crypt(AdminPassword), AdminName);
+        Run(environment, "useradd", ServiceUserName);
+        var service = new ServiceProcess(Path.Combine(folder, "MiveRel.VSAManagement.dll"), environment);
+        service.WaitForPort(port, 120);
+        return service;
     }
 
     public HttpClient Client { get; }
@@ -94,11 +114,13 @@ public sealed class VsaServiceFixture : IDisposable
     public static StringContent Json(object body) => new(Newtonsoft.Json.JsonConvert.SerializeObject(body), Encoding.UTF8, "application/json");
 
     /// <summary>Runs a stand-in tool of the run (on the fixture's PATH and state); its standard output.</summary>
-    public string Run(string tool, params string[] args)
+    public string Run(string tool, params string[] args) => Run(Environment, tool, args);
+
+    private string Run(Dictionary<string, string> environment, string tool, params string[] args)
     {
         var info = new ProcessStartInfo(tool) { RedirectStandardOutput = true, UseShellExecute = false };
         foreach (var arg in args) info.ArgumentList.Add(arg);
-        foreach (var (key, value) in Environment) info.Environment[key] = value;
+        foreach (var (key, value) in environment) info.Environment[key] = value;
         info.FileName = Path.Combine(Root, "stubs", "accounts", "bin", tool);
         using var process = Process.Start(info);
         var output = process.StandardOutput.ReadToEnd();
@@ -116,7 +138,7 @@ public sealed class VsaServiceFixture : IDisposable
     }
 
     /// <summary>The service reads only its appsettings.json: the start's own file with the run's values.</summary>
-    private void WriteSettings(Dictionary<string, object> values)
+    private void WriteSettings(string folder, Dictionary<string, object> values)
     {
         var settings = JObject.Parse(File.ReadAllText(Path.Combine(Root, "064_MiveRelVSAManagement", "appsettings.json")));
         foreach (var (key, value) in values)
@@ -127,7 +149,7 @@ public sealed class VsaServiceFixture : IDisposable
                 section = (JObject)(section[part] ??= new JObject());
             section[parts[^1]] = JToken.FromObject(value);
         }
-        File.WriteAllText(Path.Combine(AppContext.BaseDirectory, "appsettings.json"), settings.ToString());
+        File.WriteAllText(Path.Combine(folder, "appsettings.json"), settings.ToString());
     }
 
     private string Stub(string folder) => Path.Combine(Root, "stubs", folder);

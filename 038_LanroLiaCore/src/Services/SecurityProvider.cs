@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Concurrent;
 using System.IO;
+using System.Linq;
 using System.Net;
 using System.Security.Cryptography;
 using System.Security.Cryptography.X509Certificates;
@@ -98,10 +99,12 @@ namespace LanroLia.Core.Services
             using var key = RSA.Create(2048);
             var request = new CertificateRequest($"CN={ip}", key, HashAlgorithmName.SHA256, RSASignaturePadding.Pkcs1);
             var names = new SubjectAlternativeNameBuilder();
-            if (IPAddress.TryParse(ip, out var address))
+            // An address may name its port ("10.0.0.2:8443"): the name is the host's.
+            var host = ip.Count(c => c == ':') == 1 ? ip.Split(':')[0] : ip;
+            if (IPAddress.TryParse(host, out var address))
                 names.AddIpAddress(address);
             else
-                names.AddDnsName(ip);
+                names.AddDnsName(host);
             request.CertificateExtensions.Add(names.Build());
             request.CertificateExtensions.Add(new X509BasicConstraintsExtension(false, false, 0, false));
             request.CertificateExtensions.Add(new X509KeyUsageExtension(X509KeyUsageFlags.DigitalSignature | X509KeyUsageFlags.KeyEncipherment, true));

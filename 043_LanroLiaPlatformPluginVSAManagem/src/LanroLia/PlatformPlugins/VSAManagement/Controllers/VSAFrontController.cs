@@ -107,7 +107,11 @@ namespace LanroLia.PlatformPlugins.VSAManagement.Controllers
             public IEventReceiver EventReceiver;
             public ISecurityProvider SecurityProvider;
             public ComponentsModelMapper Mapper;
-            public IUserController UserController;
+            public LanroLia.Platform.Plugin.VSAManagement.UserManagement.UserControllers.CommonUserControllerFactory UserControllerFactory;
+            /// <summary>
+            /// Made from the appliances of the moment on each use, so partner nodes joined later are served.
+            /// </summary>
+            public IUserController UserController => UserControllerFactory.Create();
             public LanroLia.Platform.Plugin.VSAManagement.UserManagement.AccessManagement.IUserAccessControlManager AccessControlManager;
             public IUserEnvironmentController UserEnvironmentController;
             public FileSharesManager FileSharesManager;
@@ -425,17 +429,11 @@ namespace LanroLia.PlatformPlugins.VSAManagement.Controllers
             return new DtoFixConnectivityInfo { Result = messages.Any() ? DtoFixConnectivityResult.Failure : DtoFixConnectivityResult.Success, Messages = messages };
         }
 
-        public async Task<DtoAddAppliance> JoinApplianceRequestAsync(string nodeId, DtoAddAppliance appliance, ICommandContext context)
-        {
-            await Storage.AddStorageApplianceAsync(Mapper.Map<DtoApplianceCredentials>(appliance), context);
-            return appliance;
-        }
+        public Task<DtoAddAppliance> JoinApplianceRequestAsync(string nodeId, DtoAddAppliance appliance, ICommandContext context)
+            => Storage.AcceptStorageApplianceAsync(nodeId, appliance, context);
 
         public async Task<DtoAddApplianceInfo> AddStorageApplianceAsync(DtoApplianceCredentials appliance, ICommandContext context)
-        {
-            await Storage.AddStorageApplianceAsync(appliance, context);
-            return new DtoAddApplianceInfo { AddedApplianceIps = new List<string> { appliance.Ip }, FailedMessages = new List<string>() };
-        }
+            => new DtoAddApplianceInfo { AddedApplianceIps = await Storage.AddStorageApplianceAsync(appliance, context), FailedMessages = new List<string>() };
 
         public async Task<DtoOperationResult> DeleteStorageApplianceAsync(DtoDeleteAppliance deleteAppliance, ICommandContext context)
         {

@@ -7,7 +7,7 @@ namespace LanroLia.Platform.Plugin.VSAManagement.VSA.NetworkManagement.HA.Remote
     /// <summary>
     /// Despite the name, nothing is cached: every call creates a new partner client.
     /// </summary>
-    internal class PartnerClientsCache : IPartnerClientsCache
+    internal class PartnerClientsCache : IPartnerClientsCache, LanroLia.Storage.Management.RemoteClients.IPartnerClientsCache
     {
         private PartnerClientFactory _partnerClientFactory;
 
