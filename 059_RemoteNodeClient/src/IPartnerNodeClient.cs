@@ -52,6 +52,9 @@ namespace RemoteNodeClient
         Task<AddAppliance> JoinAsync(string nodeId, AddAppliance appliance);
         Task RemoveNodeAsync(DeleteAppliance deleteAppliance);
         Task<IEnumerable<AlertModel>> GetAlertsAsync(string nodeId);
+        Task<IEnumerable<PhysicalDisk>> GetDisksAsync(string nodeId);
+        Task<IEnumerable<StoragePool>> GetPoolsAsync(string nodeId);
+        Task<IEnumerable<StorageVolume>> GetVolumesAsync(string nodeId);
         Task<LockIdentity> AcquireLockAsync(LockDescriptor lockDescriptor);
         Task ReleaseLockAsync(string lockUid);
         Task<PoolAvailableConfiguration> GetPoolProfileBasedAvailableConfigurationsAsync(PoolIdentity poolIdentity);

@@ -177,8 +177,7 @@ namespace RemoteNodeClient
         public Task<PartnerTask> ChangeUserSshConfigAsync(SetUserSshParams userSshParams)
             => RunTaskAsync(HttpMethod.Post, "users/access/changeUserSshAccess", userSshParams);
 
-        public async Task<IEnumerable<UserAccessData>> GetUsersAsync(string nodeId)
-            => (await SendAsync<JObject>(HttpMethod.Get, "users" + Query(nodeId)))?["rows"]?.ToObject<List<UserAccessData>>();
+        public Task<IEnumerable<UserAccessData>> GetUsersAsync(string nodeId) => GetRowsAsync<UserAccessData>("users" + Query(nodeId));
 
         public Task<IEnumerable<AccessRole>> GetRolesAsync(string nodeId)
             => SendAsync<IEnumerable<AccessRole>>(HttpMethod.Get, "users/access/roles" + Query(nodeId));
@@ -230,9 +229,8 @@ namespace RemoteNodeClient
             return client;
         }
 
-        public async Task<IEnumerable<StorageNode>> GetStorageNodesAsync(string nodeId)
-            => (await SendAsync<JObject>(HttpMethod.Get, "managedappliances?id=" + Uri.EscapeDataString(nodeId ?? string.Empty)))?["rows"]?.ToObject<List<StorageNode>>()
-               ?? new List<StorageNode>();
+        public Task<IEnumerable<StorageNode>> GetStorageNodesAsync(string nodeId)
+            => GetRowsAsync<StorageNode>("managedappliances?id=" + Uri.EscapeDataString(nodeId ?? string.Empty));
 
         public Task<RENVITEC.InterfaceProvider.Rest.Api.Models.Environment.EnvironmentInfo> GetEnvironmentInfoAsync()
             => SendAsync<RENVITEC.InterfaceProvider.Rest.Api.Models.Environment.EnvironmentInfo>(HttpMethod.Get, string.Empty);
@@ -246,9 +244,16 @@ namespace RemoteNodeClient
         public Task RemoveNodeAsync(DeleteAppliance deleteAppliance)
             => SendAsync<AsyncOperationResult>(HttpMethod.Delete, $"storage/nodes/{Uri.EscapeDataString(deleteAppliance.ApplianceId)}/remove", deleteAppliance);
 
-        public async Task<IEnumerable<AlertModel>> GetAlertsAsync(string nodeId)
-            => (await SendAsync<JObject>(HttpMethod.Get, "events/alerts" + Query(nodeId)))?["rows"]?.ToObject<List<AlertModel>>()
-               ?? new List<AlertModel>();
+        public Task<IEnumerable<AlertModel>> GetAlertsAsync(string nodeId) => GetRowsAsync<AlertModel>("events/alerts" + Query(nodeId));
+
+        public Task<IEnumerable<PhysicalDisk>> GetDisksAsync(string nodeId) => GetRowsAsync<PhysicalDisk>("disks" + Query(nodeId));
+
+        public Task<IEnumerable<StoragePool>> GetPoolsAsync(string nodeId) => GetRowsAsync<StoragePool>("pools" + Query(nodeId));
+
+        public Task<IEnumerable<StorageVolume>> GetVolumesAsync(string nodeId) => GetRowsAsync<StorageVolume>("volumes" + Query(nodeId));
+
+        private async Task<IEnumerable<T>> GetRowsAsync<T>(string route)
+            => (await SendAsync<JObject>(HttpMethod.Get, route))?["rows"]?.ToObject<List<T>>() ?? new List<T>();
 
         public Task<LockIdentity> AcquireLockAsync(LockDescriptor lockDescriptor)
             => SendAsync<LockIdentity>(HttpMethod.Post, "managedappliances/acquireLock", lockDescriptor);

@@ -20,9 +20,9 @@ namespace LanroLia.Storage.Management.Storage.Remote
 {
     /// <summary>
     /// A partner node of this node, reached through the REST service of its own VSA service with the node-to-node
-    /// service user: its node information and version, licence, alerts and locks, and its removal from the cluster. The storage
-    /// of a partner node (disks, pools, volumes, virtual disks, VTL, network, services) is managed on that node, so
-    /// those calls fail with ManagedOnPartner.
+    /// service user: its node information and version, licence, alerts, locks, disks, pools and volumes, and its removal from
+    /// the cluster. The storage of a partner node is changed on that node (and its virtual disks, VTL, network and services
+    /// are managed there), so those calls fail with ManagedOnPartner.
     /// </summary>
     internal class RemoteStorageAppliance : IStorageAppliance
     {
@@ -83,23 +83,26 @@ namespace LanroLia.Storage.Management.Storage.Remote
 
         public async Task<DtoStorageNode> GetDtoStorageNodeAsync(bool includeNetworkAdapters, bool includeSshInfo, bool includeHardwareInfo, ICommandContext context)
         {
+            DtoStorageNodeLicense license;
             try
             {
-                await UpdateInfoAsync(false, context);
+                license = await GetLicenseAsync(context);
             }
             catch (Exception ex)
             {
                 return new DtoStorageNode { Uid = Id, Ip = Ip, NodeName = HostName, IsLocal = false,
                     AvailabilityStatusInfo = new DtoAvailabilityStatusInfo(DtoAvailabilityStatus.GeneralError, ex.Message) };
             }
-            return new DtoStorageNode { Uid = Id, Ip = Ip, NodeName = HostName, IsLocal = false, License = await GetLicenseAsync(context) };
+            return new DtoStorageNode { Uid = Id, Ip = Ip, NodeName = HostName, IsLocal = false, License = license };
         }
 
-        public async Task<bool> IsLicensedAsync()
+        public async Task<DtoStorageNodeLicense> GetLicenseAsync(ICommandContext context)
         {
-            await UpdateInfoAsync(false, null);
-            return _node.LicenceInstalled;
+            await UpdateInfoAsync(false, context);
+            return new DtoStorageNodeLicense { LicenseNotInstalled = _node?.LicenceInstalled != true };
         }
+
+        public async Task<bool> IsLicensedAsync() => !(await GetLicenseAsync(null)).LicenseNotInstalled;
 
         /// <summary>
         /// The partner's licence flags are not told over its REST service: a partner counts as not licensed for them.
@@ -107,14 +110,46 @@ namespace LanroLia.Storage.Management.Storage.Remote
         public Task<bool> IsHaLicensedAsync() => Task.FromResult(false);
         public Task<bool> IsNvmfHaLicensedAsync() => Task.FromResult(false);
         public Task<string[]> GetLicensedPluginsAsync() => Task.FromResult(Array.Empty<string>());
-        public async Task<DtoStorageNodeLicense> GetLicenseAsync(ICommandContext context) =>
-            new DtoStorageNodeLicense { LicenseNotInstalled = !await IsLicensedAsync() };
 
         public async Task<IEnumerable<DtoStorageAlert>> GetAlerts(ICommandContext context) =>
             (await (await GetClientAsync()).GetAlertsAsync(Id)).Select(a => new DtoStorageAlert
             {
                 NodeId = a.NodeId, NodeName = a.NodeName, Entity = Enum.Parse<DtoAlertType>(a.Entity.ToString()), EntityName = a.EntityName, Description = a.Description
             }).ToList();
+
+        public async Task<List<StoragePhysicalDisk>> GetPhysicalDiskAsync(string nodeId, ICommandContext context) =>
+            (await (await GetClientAsync()).GetDisksAsync(Id)).Select(d => new StoragePhysicalDisk
+            {
+                Id = d.Id, Name = d.DiskName, SizeBytes = d.SizeBytes, MediaType = As<MediaType>(d.MediaType), State = As<PhysicalDiskState>(d.State),
+                ControllerName = d.ControllerName, BusProtocol = d.BusProtocol, Model = d.Model, Serial = d.Serial, SlotNumber = d.SlotNumber,
+                PoolName = d.PoolName, FileSystemType = d.FileSystemType ?? string.Empty, MountPoint = d.MountPoint, Label = d.Label, Path = d.Path,
+                Type = d.Type, Origin = d.Origin, Used = d.Used, HardwareRaid = d.HardwareRaid, HotSpare = d.HotSpare, NodeId = Id, NodeName = HostName
+            }).ToList();
+
+        public async Task<List<ApplianceStoragePool>> GetStoragePoolsAsync(ICommandContext context) =>
+            (await (await GetClientAsync()).GetPoolsAsync(Id)).Select(p => new ApplianceStoragePool
+            {
+                Id = p.Id, Name = p.PoolName, FriendlyName = p.FriendlyName, Node = Id, PoolType = As<PoolType>(p.PoolType), RawCapacity = p.RawCapacity,
+                UsableCapacity = p.UsableCapacity, FreeSpace = p.FreeSpace, NumberOfGroups = p.NumberOfGroups, HasVolumes = p.HasVolumes,
+                Disks = (p.Disks ?? new List<string>()).Select(d => new ApplianceStoragePoolDisk { DiskId = d, Name = d }).ToList(),
+                HotSpareDisks = (p.HotSpareDisks ?? new List<string>()).Select(d => new ApplianceStoragePoolDisk { DiskId = d, Name = d }).ToList()
+            }).ToList();
+
+        public async Task<List<StorageVolume>> GetStorageVolumesAsync(ICommandContext context) =>
+            (await (await GetClientAsync()).GetVolumesAsync(Id)).Select(v => new StorageVolume
+            {
+                NodeId = Id, Node = Id, NodeName = HostName, Id = v.Id, VolumeName = v.VolumeName, State = As<VolumeState>(v.State), Pool = v.Pool,
+                SizeBytes = v.UsableCapacityBytes, FreeSpaceBytes = v.FreeSpaceBytes, Type = As<VolumeType>(v.Type), User = v.User,
+                HasVirtualDisks = v.HasVirtualDisks, HasShares = v.HasShares, MountPoint = v.MountPoint, IsOldVersion = v.IsOldVersion
+            }).ToList();
+
+        public async Task<StorageUsage> GetStorageUsageAsync(ICommandContext context) =>
+            new StorageUsage { Used = (await GetStorageVolumesAsync(context)).Sum(v => v.SizeBytes) };
+
+        /// <summary>
+        /// The partner's REST models carry the enums of the REST interface: the value of the same name.
+        /// </summary>
+        private static T As<T>(Enum value) where T : struct, Enum => Enum.TryParse<T>(value.ToString(), out var result) ? result : default;
 
         public async Task<LockIdentity> AcquireLockAsync(LockDescriptor lockDescriptor, ICommandContext context = null)
         {
@@ -153,13 +188,9 @@ namespace LanroLia.Storage.Management.Storage.Remote
         public Task<string> GetSshPublicKeyAsync() => throw NotServed();
         public LicenseActivateResult ActivateLicense(LicenseUpload licenseUpload, ICommandContext context) => throw NotServed();
         public void RemoveStorageNode(string nodeId, ICommandContext context) => throw NotServed();
-        public Task<StorageUsage> GetStorageUsageAsync(ICommandContext context) => throw NotServed();
-        public Task<List<StoragePhysicalDisk>> GetPhysicalDiskAsync(string nodeId, ICommandContext context) => throw NotServed();
         public Task<DtoOperationResult> RescanPhysicalDisksAsync(string nodeId, ICommandContext context) => throw NotServed();
         public Task<DtoOperationResult> WipeDisksAsync(DtoWipeDisksParams dtoWipeDisksParams, ICommandContext context) => throw NotServed();
         public Task<DtoOperationResult> DeleteDisksAsync(DtoDeleteDisksParams deleteDisksParams, ICommandContext cmdContext) => throw NotServed();
-        public Task<List<ApplianceStoragePool>> GetStoragePoolsAsync(ICommandContext context) => throw NotServed();
-        public Task<List<StorageVolume>> GetStorageVolumesAsync(ICommandContext context) => throw NotServed();
         public Task<OperationResult<PoolIdentity, OperationStatusCode>> CreatePoolAsync(CreationPoolParams creationPool, ICommandContext cmdContext) => throw NotServed();
         public Task<DtoOperationResult> EditPoolAsync(EditingPoolParams editingPoolParams, ICommandContext cmdContext) => throw NotServed();
         public Task<DtoOperationResult> RebuildPoolAsync(RebuildPoolParams rebuildPoolParams, ICommandContext context) => throw NotServed();
