@@ -1,7 +1,5 @@
 using System.Text;
-using System.Linq.Expressions;
-using LanroLia.Common.Storage;
-using LanroLia.DTO;
+using Tests.Shared;
 using LanroLia.Storage.Management;
 using LanroLia.Storage.Management.Interfaces;
 using LanroLia.Storage.Management.NetworkManagement.RDMA;
@@ -105,24 +103,5 @@ public class SpdkJobsTests
         var error = await Assert.ThrowsAsync<InvalidOperationException>(provider.GetRdmaSupportAsync);
         Assert.Contains("missing", error.Message);
         Environment.SetEnvironmentVariable("LANROLIA_SYSFS_NET", null);
-    }
-
-    private class HostSettings : IHostSettingsProvider
-    {
-        public string Version => "1.0";
-        public string GetHostname() => "node1";
-        public string GetHostIpAddress() => "127.0.0.1";
-    }
-
-    private class MemoryPersistStorage : IPersistStorage
-    {
-        private readonly Dictionary<string, object> _objects = new Dictionary<string, object>();
-        public void SaveObject(DtoBase dtoObject) => _objects[dtoObject.Uid] = dtoObject;
-        public void UpdateObject(DtoBase dtoObject) => _objects[dtoObject.Uid] = dtoObject;
-        public T LoadObject<T>(string dtoUid) where T : DtoBase => _objects.TryGetValue(dtoUid, out object o) ? (T)o : null;
-        public List<T> LoadObjects<T>() where T : DtoBase => _objects.Values.OfType<T>().ToList();
-        public List<T> LoadObjects<T>(Expression<Func<T, bool>> whereFilter = null, Expression<Func<T, object>> orderByAscExpression = null,
-            Expression<Func<T, object>> orderByDescExpression = null, int take = 0, int skip = 0) where T : DtoBase => LoadObjects<T>();
-        public void RemoveObject<T>(string dtoUid) where T : DtoBase => _objects.Remove(dtoUid);
     }
 }

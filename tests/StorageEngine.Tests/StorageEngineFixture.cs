@@ -1,8 +1,6 @@
-using System.Linq.Expressions;
 using System.Runtime.CompilerServices;
 using Microsoft.Extensions.Configuration;
-using LanroLia.Common.Storage;
-using LanroLia.DTO;
+using Tests.Shared;
 using LanroLia.Storage.Management;
 
 // The host tool stand-ins take their state folder from the environment, which all tests share.
@@ -46,26 +44,4 @@ public abstract class StorageEngineTestBase : IDisposable
     }
 
     private static string SourceFolder([CallerFilePath] string path = "") => Path.GetDirectoryName(path);
-
-    private class HostSettings : IHostSettingsProvider
-    {
-        public string Version => "1.0";
-        public string GetHostname() => "node1";
-        public string GetHostIpAddress() => "127.0.0.1";
-    }
-
-    /// <summary>
-    /// The platform's persist storage, in memory.
-    /// </summary>
-    private class MemoryPersistStorage : IPersistStorage
-    {
-        private readonly Dictionary<string, object> _objects = new Dictionary<string, object>();
-        public void SaveObject(DtoBase dtoObject) => _objects[dtoObject.Uid] = dtoObject;
-        public void UpdateObject(DtoBase dtoObject) => _objects[dtoObject.Uid] = dtoObject;
-        public T LoadObject<T>(string dtoUid) where T : DtoBase => _objects.TryGetValue(dtoUid, out object o) ? (T)o : null;
-        public List<T> LoadObjects<T>() where T : DtoBase => _objects.Values.OfType<T>().ToList();
-        public List<T> LoadObjects<T>(Expression<Func<T, bool>> whereFilter = null, Expression<Func<T, object>> orderByAscExpression = null,
-            Expression<Func<T, object>> orderByDescExpression = null, int take = 0, int skip = 0) where T : DtoBase => LoadObjects<T>();
-        public void RemoveObject<T>(string dtoUid) where T : DtoBase => _objects.Remove(dtoUid);
-    }
 }

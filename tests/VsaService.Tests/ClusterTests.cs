@@ -19,20 +19,8 @@ public class ClusterTests
 
     public ClusterTests(VsaServiceFixture service) => _service = service;
 
-    private JToken Finished(JToken created)
-    {
-        for (var i = 0; i < 60; i++)
-        {
-            var (status, task) = _service.Call(HttpMethod.Get, "api/v1/tasks/" + (string)created["id"]);
-            if (status == 200 && task["finish_time"]?.Type is JTokenType.String or JTokenType.Date)
-                return task;
-            Thread.Sleep(500);
-        }
-        throw new TimeoutException("task " + created["id"]);
-    }
-
     private JToken Join(int port, string password)
-        => Finished(_service.Call(HttpMethod.Post, "api/v1/managedappliances",
+        => _service.Finished(_service.Call(HttpMethod.Post, "api/v1/managedappliances",
             new { ip = $"127.0.0.1:{port}", userName = VsaServiceFixture.AdminName, password }).Body);
 
     private static JArray Nodes(HttpClient client)
@@ -78,7 +66,7 @@ public class ClusterTests
             var events = _service.Call(HttpMethod.Get, $"api/v1/events/pages?nodeId={partnerId}&PageSize=10&PageNumber=1").Body["rows"];
             Assert.Contains(events, e => ((string)e["message"]).Contains($"127.0.0.1:{VsaServiceFixture.Port}"));
 
-            var removal = Finished(_service.Call(HttpMethod.Delete, "api/v1/managedappliances", new { applianceId = partnerId, mutualRemove = true }).Body);
+            var removal = _service.Finished(_service.Call(HttpMethod.Delete, "api/v1/managedappliances", new { applianceId = partnerId, mutualRemove = true }).Body);
             Assert.Equal("RanToCompletion", (string)removal["status"]);
             Assert.Single(Nodes(_service.Client));
             for (var i = 0; i < 20 && Nodes(partnerClient).Count > 1; i++)
@@ -91,7 +79,7 @@ public class ClusterTests
 
         // A partner that no longer answers is listed with its error; a forced removal leaves it out all the same.
         Assert.NotEqual(JTokenType.Null, Nodes(_service.Client).Single(n => (string)n["id"] == partnerId)["availability_status"].Type);
-        var forced = Finished(_service.Call(HttpMethod.Delete, "api/v1/managedappliances", new { applianceId = partnerId, mutualRemove = true, forceRemove = true }).Body);
+        var forced = _service.Finished(_service.Call(HttpMethod.Delete, "api/v1/managedappliances", new { applianceId = partnerId, mutualRemove = true, forceRemove = true }).Body);
         Assert.Equal("RanToCompletion", (string)forced["status"]);
         Assert.Single(Nodes(_service.Client));
     }

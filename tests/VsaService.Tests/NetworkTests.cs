@@ -1,7 +1,6 @@
 using System;
 using System.Linq;
 using System.Net.Http;
-using System.Threading;
 using Newtonsoft.Json.Linq;
 using Xunit;
 
@@ -22,20 +21,7 @@ public class NetworkTests
 
     private JArray Adapters() => (JArray)_service.Call(HttpMethod.Get, "api/v1/network/adapters").Body["rows"];
 
-    /// <summary>Runs a long-running route and waits for its task; the task's text.</summary>
-    private string Run(string path, object body)
-    {
-        var (status, created) = _service.Call(HttpMethod.Post, path, body);
-        Assert.Equal(201, status);
-        for (var i = 0; i < 120; i++)
-        {
-            var task = _service.Call(HttpMethod.Get, "api/v1/tasks/" + created["id"]).Body;
-            if (task?["finish_time"]?.Type is JTokenType.String or JTokenType.Date)
-                return task.ToString();
-            Thread.Sleep(500);
-        }
-        throw new TimeoutException(path);
-    }
+    private string Run(string path, object body) => _service.RunTask(HttpMethod.Post, path, body);
 
     private object Settings(string adapter, bool? enabled, string ip) => new
     {

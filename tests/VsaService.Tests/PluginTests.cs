@@ -25,20 +25,6 @@ public class PluginTests
 
     private string NodeId => (string)_service.Call(HttpMethod.Get, "api/v1/managedappliances").Body["rows"][0]["id"];
 
-    /// <summary>Waits for the task a long-running route answered with; the task as GET api/v1/tasks/{id} gives it.</summary>
-    private JToken Finished(JToken created)
-    {
-        var id = (string)created["id"];
-        for (var i = 0; i < 60; i++)
-        {
-            var (status, task) = _service.Call(HttpMethod.Get, "api/v1/tasks/" + id);
-            if (status == 200 && task["finish_time"]?.Type is JTokenType.String or JTokenType.Date)
-                return task;
-            Thread.Sleep(500);
-        }
-        throw new TimeoutException("task " + id);
-    }
-
     [Fact]
     public void Events_AddedEventIsListed_BadPageRefused()
     {
@@ -63,7 +49,7 @@ public class PluginTests
             pathOnVolume = path, accessSettings = new { usersAccess = new[] { new { userLogin = "admin", accessLevel = "ReadWrite" } }, guestAccess = "NoAccess", isBrowseable = true }
         });
         Assert.Equal(201, created.Status);
-        Finished(created.Body);
+        _service.Finished(created.Body);
         var share = ((JArray)_service.Call(HttpMethod.Get, "api/v1/fileservices/shares?nodeId=" + node).Body)[0];
         Assert.Equal("docs", (string)share["fileShareName"]);
         Assert.Equal("Active", (string)share["fileShareState"]);
@@ -71,19 +57,19 @@ public class PluginTests
         var uid = (string)share["fileShareUid"];
 
         // an update needs the session's reservation of the protocol
-        Finished(_service.Call(HttpMethod.Post, "api/v1/fileservices/protocols/smb/shares/reserveForUpdate",
+        _service.Finished(_service.Call(HttpMethod.Post, "api/v1/fileservices/protocols/smb/shares/reserveForUpdate",
             new { objectType = "reserve_file_share.1.0", nodeId = node, reservationType = "FileShareUpdate", reservationCode = "c1", fileShareType = "SMB" }).Body);
         Assert.Equal(200, _service.Call(HttpMethod.Get, "api/v1/fileservices/protocols/smb/shareReservations?nodeId=" + node).Status);
         Assert.Equal(204, _service.Call(HttpMethod.Get, "api/v1/fileservices/protocols/nfs/shareReservations?nodeId=" + node).Status);
         object Update(string code, string name) => new { objectType = "file_share_update_settings_smb.1.0", nodeId = node, fileShareUid = uid, fileShareType = "SMB", reservationCode = code, fileShareName = name };
-        Assert.Contains("reserved for update by another session", Finished(_service.Call(HttpMethod.Put, "api/v1/fileservices/protocols/smb/shares", Update("other", "x")).Body).ToString());
-        Finished(_service.Call(HttpMethod.Put, "api/v1/fileservices/protocols/smb/shares", Update("c1", "docs2")).Body);
+        Assert.Contains("reserved for update by another session", _service.Finished(_service.Call(HttpMethod.Put, "api/v1/fileservices/protocols/smb/shares", Update("other", "x")).Body).ToString());
+        _service.Finished(_service.Call(HttpMethod.Put, "api/v1/fileservices/protocols/smb/shares", Update("c1", "docs2")).Body);
         Assert.Equal("docs2", (string)_service.Call(HttpMethod.Get, $"api/v1/fileservices/protocols/smb/shares/{uid}?nodeId={node}").Body["fileShareName"]);
 
-        Finished(_service.Call(HttpMethod.Delete, "api/v1/fileservices/protocols/smb/shareReservations",
+        _service.Finished(_service.Call(HttpMethod.Delete, "api/v1/fileservices/protocols/smb/shareReservations",
             new { objectType = "delete_file_share_reservation.1.0", nodeId = node, reservationCode = "c1", fileShareType = "SMB" }).Body);
         Assert.Equal(204, _service.Call(HttpMethod.Get, "api/v1/fileservices/protocols/smb/shareReservations?nodeId=" + node).Status);
-        Finished(_service.Call(HttpMethod.Delete, "api/v1/fileservices/protocols/smb/shares",
+        _service.Finished(_service.Call(HttpMethod.Delete, "api/v1/fileservices/protocols/smb/shares",
             new { objectType = "delete_file_share.1.0", nodeId = node, fileShareUid = uid, fileShareType = "SMB", forced = false }).Body);
         Assert.Empty((JArray)_service.Call(HttpMethod.Get, "api/v1/fileservices/shares?nodeId=" + node).Body);
     }
@@ -97,7 +83,7 @@ public class PluginTests
         {
             objectType = "create_file_share_nfs.1.0", fileShareType = "NFS", nodeId = node, fileShareName = "", pathOnVolume = Path.Combine(_service.State, "volumes", "x")
         });
-        Assert.Contains("Invalid share name", Finished(created.Body).ToString());
+        Assert.Contains("Invalid share name", _service.Finished(created.Body).ToString());
         Assert.Equal(404, _service.Call(HttpMethod.Get, "api/v1/tasks/no-such-task").Status);
     }
 
@@ -136,11 +122,11 @@ public class PluginTests
         var node = NodeId;
         object Run(string name, string password) => new { nodeId = node, administrationLoginOptions = new { userName = name, newPassword = password } };
         Assert.Contains("Admin account for updating windows component was not specified.",
-            Finished(_service.Call(HttpMethod.Post, "api/v1/wizard/run", Run("", "")).Body).ToString());
+            _service.Finished(_service.Call(HttpMethod.Post, "api/v1/wizard/run", Run("", "")).Body).ToString());
 
         var run = _service.Call(HttpMethod.Post, "api/v1/wizard/run", Run("wizadmin", "Secret#123"));
         Assert.Equal(201, run.Status);
-        Finished(run.Body);
+        _service.Finished(run.Body);
         Assert.Contains("wizadmin", _service.Run("lslogins"));
         var again = _service.Call(HttpMethod.Post, "api/v1/wizard/run", Run("wizadmin2", "Secret#123"));
         Assert.Equal(405, again.Status);

@@ -1,7 +1,6 @@
 using System;
 using System.Linq;
 using System.Net.Http;
-using System.Threading;
 using Newtonsoft.Json.Linq;
 using Xunit;
 
@@ -21,20 +20,7 @@ public class StorageTests
 
     private string NodeId => (string)_service.Call(HttpMethod.Get, "api/v1/managedappliances").Body["rows"][0]["id"];
 
-    /// <summary>Runs a long-running route and waits for its task; the task's text.</summary>
-    private string Run(HttpMethod method, string path, object body)
-    {
-        var (status, created) = _service.Call(method, path, body);
-        Assert.Equal(201, status);
-        for (var i = 0; i < 120; i++)
-        {
-            var task = _service.Call(HttpMethod.Get, "api/v1/tasks/" + created["id"]).Body;
-            if (task?["finish_time"]?.Type is JTokenType.String or JTokenType.Date)
-                return task.ToString();
-            Thread.Sleep(500);
-        }
-        throw new TimeoutException(path);
-    }
+    private string Run(HttpMethod method, string path, object body) => _service.RunTask(method, path, body);
 
     private JArray Rows(string path) => (JArray)_service.Call(HttpMethod.Get, path).Body["rows"];
 

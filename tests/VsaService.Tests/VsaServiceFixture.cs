@@ -6,6 +6,7 @@ using System.Net.Http;
 using System.Net.Http.Headers;
 using System.Runtime.CompilerServices;
 using System.Text;
+using System.Threading;
 using Newtonsoft.Json.Linq;
 using Tests.Shared;
 using Xunit;
@@ -109,6 +110,27 @@ public sealed class VsaServiceFixture : IDisposable
         JToken json = null;
         try { json = string.IsNullOrWhiteSpace(text) ? null : JToken.Parse(text); } catch (Newtonsoft.Json.JsonReaderException) { json = text; }
         return ((int)response.StatusCode, json);
+    }
+
+    /// <summary>Waits for the task a long-running route answered with; the task as GET api/v1/tasks/{id} gives it.</summary>
+    public JToken Finished(JToken created)
+    {
+        for (var i = 0; i < 120; i++)
+        {
+            var (status, task) = Call(HttpMethod.Get, "api/v1/tasks/" + created["id"]);
+            if (status == 200 && task["finish_time"]?.Type is JTokenType.String or JTokenType.Date)
+                return task;
+            Thread.Sleep(500);
+        }
+        throw new TimeoutException("task " + created["id"]);
+    }
+
+    /// <summary>Runs a long-running route (answered 201) and waits for its task; the task's text.</summary>
+    public string RunTask(HttpMethod method, string path, object body)
+    {
+        var (status, created) = Call(method, path, body);
+        Assert.Equal(201, status);
+        return Finished(created).ToString();
     }
 
     public static StringContent Json(object body) => new(Newtonsoft.Json.JsonConvert.SerializeObject(body), Encoding.UTF8, "application/json");
