@@ -38,7 +38,7 @@ public class MiveRelStorageTests : IDisposable
     {
         var dir = Environment.GetEnvironmentVariable("SWAPI_STATE_DIR") is { Length: > 0 } d ? d
             : Path.Combine(Environment.GetEnvironmentVariable("TMPDIR") is { Length: > 0 } tmp ? tmp : "/tmp", "swapi-state");
-        File.Delete(Path.Combine(dir, $"127.0.0.1_{port}.state"));
+        if (Directory.Exists(dir)) File.Delete(Path.Combine(dir, $"127.0.0.1_{port}.state"));
     }
 
     private string AddNode()
