@@ -2,7 +2,10 @@
 # runs: lsblk, nvme, lsscsi, wipefs, partprobe, rescan-scsi-bus.sh, mdadm, zpool, zfs, pvcreate/pvremove/pvs/pvresize,
 # vgcreate/vgremove/vgs, lvcreate/lvremove/lvresize/lvchange/lvs, mkfs.xfs, xfs_growfs, mount, umount, and ufw (rules
 # kept in the state, for the hardened repository) and chown (the user and group are looked up in the accounts stand-in's
-# $LANROLIA_ACCOUNTS_STATE/users.json, the owner is kept in the state). The scripts in
+# $LANROLIA_ACCOUNTS_STATE/users.json, the owner is kept in the state; a mount point's is that of the file system
+# mounted there) with stat, which reports those owners (anything else it asks of the machine's stat). As on a real
+# host, a ZFS volume's /dev/zvol/<pool>/<volume> is a link to its block device /dev/zdN and an LVM volume's
+# /dev/<vg>/<lv> one to /dev/mapper/<vg>-<lv>: lsblk and mount name the volumes so. The scripts in
 # bin/ are put on PATH by the start command; disks, MD arrays, ZFS pools and volumes, LVM objects, file systems
 # and mounts are kept in a JSON file in the folder named by LANROLIA_HOSTTOOLS_STATE (default:
 # /tmp/lanrolia-hosttools). On first use the folder gets a system disk sda (mounted on /) and the data disks
@@ -11,6 +14,8 @@
 import fcntl
 import json
 import os
+import re
+import subprocess
 import sys
 import uuid
 
@@ -75,7 +80,22 @@ def check_free(s, path):
         fail("%s: Device or resource busy" % path, 1)
 
 
+def dm_path(vglv):
+    """The device-mapper path of the LVM volume "vg/lv": /dev/mapper/vg-lv, the hyphens of either name doubled."""
+    return "/dev/mapper/" + "-".join(p.replace("-", "--") for p in vglv.split("/"))
+
+
+def canon(s, path):
+    """The block device a path names, as the kernel (and so lsblk and mount) names it, following the volumes' links."""
+    if path.startswith("/dev/zvol/") and path[10:] in s["zvols"]:
+        return "/dev/" + s["zvols"][path[10:]]["dev"]
+    if path[5:] in s["lvs"]:
+        return dm_path(path[5:])
+    return path
+
+
 def size_of(s, path):
+    path = canon(s, path)
     name = path[5:]
     if name in s["disks"]:
         return s["disks"][name]["size"]
@@ -83,11 +103,12 @@ def size_of(s, path):
         a = s["md"][name]
         n, one = len(a["devices"]), min(size_of(s, d) for d in a["devices"])
         return {"0": n * one, "1": one, "5": (n - 1) * one, "6": (n - 2) * one, "10": n * one // 2}[a["level"]]
-    if path.startswith("/dev/zvol/"):
-        return s["zvols"][path[10:]]["size"]
-    vg, lv = name.split("/", 1) if "/" in name else (None, None)
-    if vg and f"{vg}/{lv}" in s["lvs"]:
-        return s["lvs"][f"{vg}/{lv}"]["size"]
+    for v in s["zvols"].values():
+        if "/dev/" + v["dev"] == path:
+            return v["size"]
+    for k, v in s["lvs"].items():
+        if dm_path(k) == path:
+            return v["size"]
     fail("%s: No such device" % path)
 
 
@@ -118,20 +139,37 @@ def blk(s, path, kind, name):
     for vglv in s["lvs"]:
         vg = vglv.split("/")[0]
         if path in s["vgs"].get(vg, {}).get("pvs", []):
-            kids.append(blk(s, "/dev/" + vglv, "lvm", vglv.replace("/", "-")))
+            kids.append(blk(s, dm_path(vglv), "lvm", dm_path(vglv)[12:]))
     if kids:
         d["children"] = kids
     return d
 
 
 def lsblk(args):
+    """The disks (with what stands on them) and the ZFS volumes, or only the devices given (links followed)."""
     s = load()
     devs = []
     for name, d in sorted(s["disks"].items()):
         b = blk(s, "/dev/" + name, "disk", name)
         b.update(model=d["model"], serial=d["serial"], state="running")
         devs.append(b)
-    print(json.dumps({"blockdevices": devs}, indent=1))
+    for v in sorted(s["zvols"].values(), key=lambda v: int(v["dev"][2:])):
+        devs.append(blk(s, "/dev/" + v["dev"], "disk", v["dev"]))
+    given = [a for i, a in enumerate(args) if not a.startswith("-") and (i == 0 or args[i - 1] != "-o")]
+    if given:
+        every = lambda ds: [x for d in ds for x in [d] + every(d.get("children", []))]
+        devs = [next((d for d in every(devs) if d["path"] == canon(s, p)), None) or fail("lsblk: %s: not a block device" % p, 32)
+                for p in given]
+        if "-d" in args:
+            devs = [{k: v for k, v in d.items() if k != "children"} for d in devs]
+    if "-J" in args:
+        print(json.dumps({"blockdevices": devs}, indent=1))
+        return
+    cols = args[args.index("-o") + 1].lower().split(",") if "-o" in args else ["name", "size", "type", "mountpoint"]
+    if "-n" not in args:
+        print(" ".join(c.upper() for c in cols))
+    for d in devs:
+        print(" ".join("" if d.get(c) is None else str(d[c]) for c in cols))
 
 
 def nvme(args):
@@ -306,7 +344,7 @@ def zpool(args):
         name = rest[0]
         if name not in s["zpools"]:
             fail("cannot open '%s': no such pool" % name)
-        if any(k.startswith(name + "/") and dev("zvol/" + k) in s["mounts"] for k in s["zvols"]):
+        if any(k.startswith(name + "/") and "/dev/" + v["dev"] in s["mounts"] for k, v in s["zvols"].items()):
             fail("cannot unmount '%s': pool or dataset is busy" % name)
         del s["zpools"][name]
         for k in [k for k in s["zvols"] if k.startswith(name + "/")]:
@@ -359,19 +397,27 @@ def zfs(args):
         used = sum(v["size"] for k, v in s["zvols"].items() if k.startswith(pool + "/"))
         if size > zpool_size(s, z) - used:
             fail("cannot create '%s': out of space" % name)
-        s["zvols"][name] = {"size": size}
+        # each volume's block device takes 16 minors (for its partitions): zd0, zd16, ...
+        minor = next(m for m in range(0, 16 * (len(s["zvols"]) + 1), 16) if "zd%d" % m not in [v["dev"] for v in s["zvols"].values()])
+        s["zvols"][name] = {"size": size, "dev": "zd%d" % minor}
         save(s)
     elif cmd == "list":
+        cols = args[args.index("-o") + 1].split(",") if "-o" in args else ["name", "used", "avail", "refer", "mountpoint"]
         for name, v in sorted(s["zvols"].items()):
-            print("\t".join([name, str(v["size"]), str(v["size"]), "/dev/zvol/" + name]))
+            pool = name.split("/")[0]
+            avail = zpool_size(s, s["zpools"][pool]) - sum(x["size"] for k, x in s["zvols"].items() if k.startswith(pool + "/"))
+            row = {"name": name, "volsize": v["size"], "used": v["size"], "avail": avail, "refer": 0, "mountpoint": "-"}
+            print("\t".join(str(row[c]) for c in cols))
     elif cmd == "destroy":
         name = plain[0]
         if name not in s["zvols"]:
             fail("cannot open '%s': dataset does not exist" % name)
-        if "/dev/zvol/" + name in s["mounts"]:
+        device = "/dev/" + s["zvols"][name]["dev"]
+        if device in s["mounts"]:
             fail("cannot destroy '%s': dataset is busy" % name)
         del s["zvols"][name]
-        s["fs"].pop("/dev/zvol/" + name, None)
+        s["fs"].pop(device, None)
+        s.setdefault("owners", {}).pop(device, None)
         save(s)
     elif cmd == "set":
         prop, value = plain[0].split("=", 1)
@@ -431,10 +477,11 @@ def lvm(tool, args):
             lv = lv[5:] if lv.startswith("/dev/") else lv
             if lv not in s["lvs"]:
                 fail('Failed to find logical volume "%s"' % lv)
-            if "/dev/" + lv in s["mounts"]:
+            if dm_path(lv) in s["mounts"]:
                 fail("Logical volume %s contains a filesystem in use." % lv)
             del s["lvs"][lv]
-            s["fs"].pop("/dev/" + lv, None)
+            s["fs"].pop(dm_path(lv), None)
+            s.setdefault("owners", {}).pop(dm_path(lv), None)
     elif tool == "lvresize" or tool == "lvextend":
         lv = plain[0][5:] if plain[0].startswith("/dev/") else plain[0]
         if lv not in s["lvs"]:
@@ -457,7 +504,8 @@ def lvm(tool, args):
                 print("  " + k.split("/")[1])
         return
     elif tool == "lvs":
-        rows = [{"lv_name": k.split("/")[1], "vg_name": k.split("/")[0], "lv_size": "%dB" % v["size"], "lv_path": "/dev/" + k}
+        rows = [{"lv_name": k.split("/")[1], "vg_name": k.split("/")[0], "lv_size": "%dB" % v["size"], "lv_path": "/dev/" + k,
+                 "lv_dm_path": dm_path(k)}
                 for k, v in sorted(s["lvs"].items())]
         print(json.dumps({"report": [{"lv": rows}]}))
         return
@@ -473,9 +521,11 @@ def mkfs(fstype, args):
     s = load()
     d = [a for a in args if not a.startswith("-")][-1]
     size_of(s, d)
+    d = canon(s, d)
     if holder(s, d) or d in s["mounts"]:
         fail("mkfs.%s: cannot open %s: Device or resource busy" % (fstype, d))
     s["fs"][d] = fstype
+    s.setdefault("owners", {}).pop(d, None)
     save(s)
 
 
@@ -486,7 +536,7 @@ def mount(args):
         for d, m in s["mounts"].items():
             print("%s on %s type %s (rw)" % (d, m, s["fs"].get(d)))
         return
-    d, target = plain[0], plain[1]
+    d, target = canon(s, plain[0]), plain[1]
     if d not in s["fs"]:
         fail("mount: %s: wrong fs type, bad option, bad superblock on %s." % (target, d), 32)
     if target in s["mounts"].values():
@@ -499,7 +549,7 @@ def mount(args):
 def umount(args):
     s = load()
     for t in [a for a in args if not a.startswith("-")]:
-        found = [d for d, m in s["mounts"].items() if m == t or d == t]
+        found = [d for d, m in s["mounts"].items() if m == t or d == canon(s, t)]
         if not found:
             fail("umount: %s: not mounted." % t, 32)
         for d in found:
@@ -544,11 +594,34 @@ def chown(args):
     for path in plain[1:]:
         if not os.path.exists(path):
             fail("chown: cannot access '%s': No such file or directory" % path)
-        s.setdefault("owners", {})[path] = {"user": user, "group": group, "recursive": "-R" in args}
+        s.setdefault("owners", {})[mounted_device(s, path) or path] = {"user": user, "group": group, "recursive": "-R" in args}
     save(s)
 
 
-TOOLS = {"ufw": ufw, "chown": chown, "lsblk": lsblk, "nvme": nvme, "lsscsi": lsscsi, "wipefs": wipefs, "partprobe": noop, "rescan-scsi-bus.sh": noop, "mdadm": mdadm,
+def mounted_device(s, path):
+    """The device mounted on a path, or None."""
+    return next((d for d, m in s["mounts"].items() if os.path.normpath(m) == os.path.normpath(path)), None)
+
+
+def stat(args):
+    """The owners chown recorded (%U, %G with %n); anything else is asked of the machine's stat."""
+    s = load()
+    fmt = args[args.index("-c") + 1] if "-c" in args else None
+    paths = [a for i, a in enumerate(args) if not a.startswith("-") and (i == 0 or args[i - 1] != "-c")]
+    code = 0
+    for p in paths:
+        o = s.get("owners", {}).get(mounted_device(s, p) or p)
+        if o and fmt and os.path.exists(p) and not re.search(r"%[^nUG]", fmt):
+            print(fmt.replace("%n", p).replace("%U", o["user"]).replace("%G", o["group"] or o["user"]))
+        else:
+            own = os.path.dirname(os.path.realpath(sys.argv[0]))
+            tool = next(os.path.join(d, "stat") for d in os.environ["PATH"].split(":") + ["/usr/bin"]
+                        if os.path.realpath(d) != own and os.access(os.path.join(d, "stat"), os.X_OK))
+            code |= subprocess.call([tool] + [a for a in args if a not in paths] + [p])
+    sys.exit(code)
+
+
+TOOLS = {"ufw": ufw, "chown": chown, "stat": stat, "lsblk": lsblk, "nvme": nvme, "lsscsi": lsscsi, "wipefs": wipefs, "partprobe": noop, "rescan-scsi-bus.sh": noop, "mdadm": mdadm,
          "zpool": zpool, "zfs": zfs, "mount": mount, "umount": umount, "xfs_growfs": noop,
          "mkfs.xfs": lambda a: mkfs("xfs", a), "mkfs.ext4": lambda a: mkfs("ext4", a)}
 

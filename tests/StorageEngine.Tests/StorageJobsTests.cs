@@ -99,6 +99,7 @@ public class StorageJobsTests : StorageEngineTestBase
         Assert.True(created.Successfully, created.Message);
         StorageVolume volume = (await volumes.GetStorageVolumesAsync(NodeId, null)).Single();
         Assert.Equal(("1", "data", GiB, poolId), (volume.Id, volume.VolumeName, volume.SizeBytes, volume.PoolId));
+        Assert.Equal((VolumeState.Mounted, Environment.UserName), (volume.State, volume.User));
         Assert.False((await Storage.StorageManager.PoolManagementService.DeletePoolAsync(new DeletePoolParams { NodeId = NodeId, PoolId = poolId }, null)).Successfully);
 
         var edited = await volumes.EditStorageVolumeAsync(NodeId, new EditStorageVolumeParams { VolumeId = "1", NewSizeBytes = 2 * GiB }, null);

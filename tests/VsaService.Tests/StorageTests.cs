@@ -1,4 +1,5 @@
 using System;
+using System.IO;
 using System.Linq;
 using System.Net.Http;
 using Newtonsoft.Json.Linq;
@@ -38,6 +39,8 @@ public class StorageTests
 
         Run(HttpMethod.Post, "api/v1/volumes", new { volumes = new[] { new { poolIds = new[] { (string)pool["id"] }, name = _name, sizeBytes = 1L << 30, nodeId = node } } });
         var volume = Rows("api/v1/volumes?nodeId=" + node).Single(v => (string)v["volumeName"] == _name && (string)v["pool"] == (string)pool["pool_name"]);
+        Assert.Equal("mounted", (string)volume["state"]);
+        Assert.StartsWith(Path.Combine(_service.State, "volumes"), (string)volume["mountpoint"]);
 
         Run(HttpMethod.Delete, "api/v1/volumes", new { volumes = new[] { new { volumeId = (string)volume["id"], nodeId = node } } });
         Assert.DoesNotContain(Rows("api/v1/volumes?nodeId=" + node), v => (string)v["volumeName"] == _name);
@@ -129,6 +132,7 @@ public class StorageTests
         var volume = (string)Rows("api/v1/volumes?nodeId=" + node).Single(v => (string)v["volumeName"] == _name)["id"];
 
         Assert.Contains("\"RanToCompletion\"", Run(HttpMethod.Put, "api/v1/volumes/assignUser", new { volumeId = volume, userName = VsaServiceFixture.AdminName, nodeId = node }));
+        Assert.Equal(VsaServiceFixture.AdminName, (string)Rows("api/v1/volumes?nodeId=" + node).Single(v => (string)v["id"] == volume)["user"]);
         Assert.Contains("Could not set pool owner.", Run(HttpMethod.Put, "api/v1/volumes/assignUser", new { volumeId = volume, userName = "no_such_user", nodeId = node }));
     }
 

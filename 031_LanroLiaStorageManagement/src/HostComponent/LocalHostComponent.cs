@@ -64,8 +64,12 @@ internal class LocalHostComponent : IHostComponent
     public Task<string> GetSCSIDevicesAsync() => RunAsync("lsscsi");
     public Task<string> GetZFSpoolsAsync() => RunAsync("zpool list -H -p -o name,size,alloc,free,health");
     public Task<string> GetZpoolStatusAsync() => RunAsync("zpool status");
-    public Task<string> FindZVolAsync() => RunAsync("zfs list -H -p -t volume");
-    public Task<string> GetLvsAsync() => RunAsync("lvs --reportformat json --units b --nosuffix -o lv_name,vg_name,lv_size,lv_path");
+    /// <summary>
+    /// A line for each ZFS volume: its name, its size and the block device its /dev/zvol link stands for, tab-separated.
+    /// </summary>
+    public Task<string> FindZVolAsync() => RunAsync("set -o pipefail; zfs list -H -p -o name,volsize -t volume | while read -r name size; do " +
+        "printf '%s\\t%s\\t%s\\n' \"$name\" \"$size\" \"$(lsblk -n -d -o PATH /dev/zvol/$name)\"; done");
+    public Task<string> GetLvsAsync() => RunAsync("lvs --reportformat json --units b --nosuffix -o lv_name,vg_name,lv_size,lv_path,lv_dm_path");
     public Task<string> GetPvsAsync() => RunAsync("pvs --reportformat json --units b -o pv_name,vg_name,pv_size");
     public Task<string> ActivateLogicalVolumeAsync(string logicalVolume) => RunAsync($"lvchange -ay {logicalVolume}");
     public Task<string> GetVolumesOwnerAsync() => RunAsync($"stat -c '%n %U' {_mountPointBasePath}/* 2>/dev/null || true");

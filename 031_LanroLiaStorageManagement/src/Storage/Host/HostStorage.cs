@@ -55,9 +55,16 @@ namespace LanroLia.Storage.Management.Storage.Host
         public HostStoragePool GetPoolById(string id) => Pools.FirstOrDefault(p => p.Id == id);
         public HostStoragePool GetPoolByName(string name) => Pools.FirstOrDefault(p => p.Name == name);
 
+        /// <summary>
+        /// Reads the host's storage. lsblk names a logical volume by its device-mapper path and a ZFS volume by the
+        /// block device (zdN, listed as a disk of its own) that its /dev/zvol link stands for, which FindZVolAsync
+        /// gives beside each volume; a volume's mount point and owner are those of that device.
+        /// </summary>
         public async Task UpdateStorageInfoAsync()
         {
-            List<BlockDevice> devices = _hostComponentAdapter.GetPhysicalDisk().Devices.Where(d => d.Type == "disk").ToList();
+            List<string[]> zvols = (await _hostComponent.FindZVolAsync()).Split('\n', StringSplitOptions.RemoveEmptyEntries).Select(l => l.Split('\t')).ToList();
+            List<BlockDevice> blockDevices = _hostComponentAdapter.GetPhysicalDisk().Devices;
+            List<BlockDevice> devices = blockDevices.Where(d => d.Type == "disk" && !zvols.Any(z => z[2] == d.Path)).ToList();
             var pools = new List<HostStoragePool>();
             foreach (Match array in Regex.Matches(await _hostComponent.GetMDPoolAsync(), @"^ARRAY /dev/(md\d+)", RegexOptions.Multiline))
             {
@@ -87,9 +94,12 @@ namespace LanroLia.Storage.Management.Storage.Host
                 .Select(pv => new PvDetails { PvName = (string)pv["pv_name"], VgName = (string)pv["vg_name"] }).ToList();
             var volumes = new List<StorageVolume>();
             foreach (JObject lv in ((JArray)JObject.Parse(await _hostComponent.GetLvsAsync())["report"][0]["lv"]).Cast<JObject>())
-                AddVolume(volumes, pools, devices, (string)lv["vg_name"], (string)lv["lv_name"], long.Parse(((string)lv["lv_size"]).TrimEnd('B')), false);
-            foreach (string[] zvol in (await _hostComponent.FindZVolAsync()).Split('\n', StringSplitOptions.RemoveEmptyEntries).Select(l => l.Split('\t')))
-                AddVolume(volumes, pools, devices, zvol[0].Split('/')[0], zvol[0].Split('/')[1], long.Parse(zvol[1]), true);
+                AddVolume(volumes, pools, blockDevices, (string)lv["vg_name"], (string)lv["lv_name"], long.Parse(((string)lv["lv_size"]).TrimEnd('B')), (string)lv["lv_dm_path"], false);
+            foreach (string[] zvol in zvols)
+                AddVolume(volumes, pools, blockDevices, zvol[0].Split('/')[0], zvol[0].Split('/')[1], long.Parse(zvol[1]), zvol[2], true);
+            string[] owners = (await _hostComponent.GetVolumesOwnerAsync()).Split('\n', StringSplitOptions.RemoveEmptyEntries);
+            foreach (StorageVolume volume in volumes.Where(v => v.MountPoint != null))
+                volume.User = owners.FirstOrDefault(o => o.StartsWith(volume.MountPoint + " "))?.Substring(volume.MountPoint.Length + 1);
 
             PhysicalDisks = devices.Select(d => NewDisk(d, pools)).ToList();
             Pools = pools;
@@ -107,15 +117,14 @@ namespace LanroLia.Storage.Management.Storage.Host
             };
         }
 
-        private void AddVolume(List<StorageVolume> volumes, List<HostStoragePool> pools, List<BlockDevice> devices, string group, string name, long size, bool isZVol)
+        private void AddVolume(List<StorageVolume> volumes, List<HostStoragePool> pools, List<BlockDevice> devices, string group, string name, long size, string device, bool isZVol)
         {
             HostStoragePool pool = pools.FirstOrDefault(p => p.Name == group);
             if (pool == null)
                 return;
             pool.FreeSpace -= isZVol ? 0 : size;
             pool.HasVolumes = true;
-            string path = isZVol ? $"/dev/zvol/{group}/{name}" : $"/dev/{group}/{name}";
-            string mountPoint = Flatten(devices).FirstOrDefault(d => d.Path == path && d.Mountpoint != null)?.Mountpoint;
+            string mountPoint = Flatten(devices).FirstOrDefault(d => d.Path == device && d.Mountpoint != null)?.Mountpoint;
             volumes.Add(new StorageVolume
             {
                 NodeId = _nodeId, Node = _nodeId, Id = Regex.Match(name, @"^v(\d+)_").Groups[1].Value, VolumeName = Regex.Replace(name, @"^v\d+_", ""),
