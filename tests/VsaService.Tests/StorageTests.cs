@@ -41,6 +41,8 @@ public class StorageTests
         var volume = Rows("api/v1/volumes?nodeId=" + node).Single(v => (string)v["volumeName"] == _name && (string)v["pool"] == (string)pool["pool_name"]);
         Assert.Equal("mounted", (string)volume["state"]);
         Assert.StartsWith(Path.Combine(_service.State, "volumes"), (string)volume["mountpoint"]);
+        // A compatible volume found, the HA check goes on to the licence, which the licence stand-in refuses.
+        Assert.Equal("NODE_HAVE_NOT_LICENSE", (string)_service.Call(HttpMethod.Post, "api/v1/virtualdisks/ha/validateNodes", new { nodes = new[] { new { nodeId = node, type = 1 } } }).Body["state"]);
 
         Run(HttpMethod.Delete, "api/v1/volumes", new { volumes = new[] { new { volumeId = (string)volume["id"], nodeId = node } } });
         Assert.DoesNotContain(Rows("api/v1/volumes?nodeId=" + node), v => (string)v["volumeName"] == _name);
@@ -137,11 +139,16 @@ public class StorageTests
     }
 
     [Fact]
-    public void HaCreationTask_RegisteredAndCompleted()
+    public void HaCreationTask_CompletedWell_KeepsTheDisk_Failed_DeletesItWhenAsked()
     {
         var node = NodeId;
+        Run(HttpMethod.Post, "api/v1/virtualdisks/simple/create", new { name = _name, size_bytes = 1L << 30, nodes = new[] { new { node_id = node, priority = 1 } } });
         Assert.Contains("\"RanToCompletion\"", Run(HttpMethod.Post, "api/v1/virtualdisks/ha/registerCreationTask", new { name = _name, target = "iqn.test:" + _name, nodeId = node }));
-        Assert.Contains("\"RanToCompletion\"", Run(HttpMethod.Post, "api/v1/virtualdisks/ha/completeCreationTask",
-            new { volumeName = _name, volumeTarget = "iqn.test:" + _name, nodeId = node, isSuccess = true }));
+        object Completed(bool isSuccess) => new { volumeName = _name, volumeTarget = "iqn.test:" + _name, nodeId = node, isSuccess, deleteVolume = true };
+
+        Assert.Contains("\"RanToCompletion\"", Run(HttpMethod.Post, "api/v1/virtualdisks/ha/completeCreationTask", Completed(true)));
+        Assert.Contains(Rows("api/v1/virtualdisks"), d => (string)d["volume_name"] == _name);
+        Assert.Contains("\"RanToCompletion\"", Run(HttpMethod.Post, "api/v1/virtualdisks/ha/completeCreationTask", Completed(false)));
+        Assert.DoesNotContain(Rows("api/v1/virtualdisks"), d => (string)d["volume_name"] == _name);
     }
 }

@@ -16,4 +16,10 @@ public class VirtualVolumeCompletedParams
 
     [DataMember(Name = "nodeId")]
     public string NodeId { get; set; }
+
+    [DataMember(Name = "isSuccess")]
+    public bool IsSuccess { get; set; }
+
+    [DataMember(Name = "deleteVolume")]
+    public bool DeleteVolume { get; set; }
 }

@@ -129,10 +129,10 @@ namespace LanroLia.Platform.Plugin.VSAManagement.VSA.HA
         {
             // Throws if the volume's pool was not supplied. The exception ends
             // GetCompatibletVolumes, which then returns an empty list.
-            ApplianceStoragePool pool = _nodePools[nodeId].FirstOrDefault(p => p.Id == volume.Pool);
+            ApplianceStoragePool pool = _nodePools[nodeId].FirstOrDefault(p => p.Name == volume.Pool);
             if (pool == null)
             {
-                throw new InvalidOperationException($"Pool not found for volume. [Volume: {volume.VolumeName}, PoolId: {volume.Pool}]");
+                throw new InvalidOperationException($"Pool not found for volume. [Volume: {volume.VolumeName}, Pool: {volume.Pool}]");
             }
             // Only the pool's first disk is used for size and media type, so the pool's disks are
             // treated as uniform. First() throws if the pool has no disks.
