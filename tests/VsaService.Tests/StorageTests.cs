@@ -80,6 +80,7 @@ public class StorageTests
         var node = NodeId;
         Run(HttpMethod.Post, "api/v1/vtl", new { nodeId = node, vtlDeviceName = _name, libraryType = "IBM_TS03584_LTO7" });
         var id = (string)Rows("api/v1/vtl").Single(d => (string)d["name"] == _name)["id"];
+        Assert.Equal("IBM_TS03584_LTO7", (string)Rows("api/v1/vtl").Single(d => (string)d["id"] == id)["libraryType"]);
         JArray Tapes() => (JArray)Rows("api/v1/vtl").Single(d => (string)d["id"] == id)["tapesInfo"];
 
         Run(HttpMethod.Post, $"api/v1/vtl/{id}/tapes", new { lTOGeneration = 7, numberOfTapes = 2 });
@@ -108,6 +109,12 @@ public class StorageTests
         Run(HttpMethod.Delete, $"api/v1/vtl/{id}", new { nodeId = node, vtlId = id, removeData = true });
 
         Assert.Contains("Device with specified Id is not found.", Run(HttpMethod.Post, "api/v1/virtualdisks/no-such-disk", new { nodeId = node, name = "x", newSizeBytes = 1L << 30 }));
+
+        // A create the storage service refuses leaves no device behind.
+        var (disks, libraries) = (Rows("api/v1/virtualdisks").Count, Rows("api/v1/vtl").Count);
+        Assert.Contains("Invalid target alias", Run(HttpMethod.Post, "api/v1/virtualdisks/simple/create", new { name = "", size_bytes = 1L << 30, nodes = new[] { new { node_id = node, priority = 1 } } }));
+        Assert.Contains("Invalid target alias", Run(HttpMethod.Post, "api/v1/vtl", new { nodeId = node, vtlDeviceName = "", libraryType = "IBM_TS03584_LTO7" }));
+        Assert.Equal((disks, libraries), (Rows("api/v1/virtualdisks").Count, Rows("api/v1/vtl").Count));
     }
 
     [Fact]

@@ -475,6 +475,7 @@ namespace LanroLia.Storage.Management.MiveRel
             TapesPath = device.tapespath,
             SlotsStorage = device.slotsstorage,
             SlotsAvailable = device.slotsavailable,
+            DriveType = device.driveType,
             Tapes = device.tapesinfo.Select(t => new WCSWVTLTape
             {
                 Barcode = t.barcode, Location = t.location, Type = t.type, Size = t.size, Used = t.used, WriteProtected = t.writeProtected

@@ -121,6 +121,7 @@ namespace LanroLia.Storage.Management.MiveRel
                 NodeId = target.NodeId,
                 NodeName = _miverelStorage.GetNode(target.NodeId).Name,
                 IQN = target.TargetName,
+                LibraryType = Enum.IsDefined(typeof(DtoStorageVTLLibraryType), target.DriveType) ? (DtoStorageVTLLibraryType)target.DriveType : DtoStorageVTLLibraryType.Unknown,
                 Tapes = target.Tapes.Count + target.OfflineShelf.Count,
                 TapesInfo = target.Tapes.Select(ToDto).ToList(),
                 OfflineShelves = target.OfflineShelf.Select(ToDto).ToList(),

@@ -24,6 +24,11 @@ namespace LanroLia.Storage.Management.Types
         public string TapesPath { get; set; }
         public int SlotsStorage { get; set; }
         public int SlotsAvailable { get; set; }
+
+        /// <summary>
+        /// The LTO generation of the library's drives.
+        /// </summary>
+        public int DriveType { get; set; }
         public List<WCSWVTLTape> Tapes { get; set; } = new List<WCSWVTLTape>();
         public List<WCSWVTLTape> OfflineShelf { get; set; } = new List<WCSWVTLTape>();
     }

@@ -105,6 +105,27 @@ namespace MiveRel.Service.Client.SYLERIX
         private string CreateTarget(string alias) => Call(() => _server.CreateTarget(alias)).name;
 
         /// <summary>
+        /// Makes a target with the alias and runs the step that puts the device on it; when the service refuses
+        /// either, the target and the device already made are removed again, so a refused create leaves nothing.
+        /// </summary>
+        private T OnNewTarget<T>(string deviceName, string targetAlias, Func<string, T> step)
+        {
+            string target = null;
+            try
+            {
+                target = CreateTarget(targetAlias);
+                return Call(() => step(target));
+            }
+            catch (MiveRelClientException)
+            {
+                if (target != null)
+                    Call(() => _server.RemoveTarget(target));
+                Call(() => _server.RemoveDevice(deviceName, true));
+                throw;
+            }
+        }
+
+        /// <summary>
         /// Creates an image file device in location (the storage pool when null), a target with
         /// the given alias, and attaches the device to it.
         /// </summary>
@@ -113,8 +134,7 @@ namespace MiveRel.Service.Client.SYLERIX
             ulong cacheSizeBytes = 0)
         {
             var device = Call(() => _server.CreateImageFileDevice(sizeBytes, name, location, sectorSize, cacheMode, cacheSizeBytes));
-            var target = CreateTarget(targetAlias);
-            Call(() => _server.AttachDevice(target, device.name));
+            OnNewTarget(device.name, targetAlias, target => { _server.AttachDevice(target, device.name); return target; });
             return (swapi.ImgDevice)GetDevice(device.name);
         }
 
@@ -188,8 +208,7 @@ namespace MiveRel.Service.Client.SYLERIX
             IReadOnlyCollection<MiverelStorageNodeParam> partners, swapi.SectorSize sectorSize = swapi.SectorSize.Size512)
         {
             var storage = Call(() => _server.CreateImageFileDevice(sizeBytes, null, location, sectorSize));
-            var target = CreateTarget(targetAlias);
-            var device = Call(() => _server.CreateHaDevice(storage.name, name, target,
+            var device = OnNewTarget(storage.name, targetAlias, target => _server.CreateHaDevice(storage.name, name, target,
                 (swapi.HaNodeType)(Node.NodeType & ~MiverelHaNodeType.ChildHANode), (swapi.HaFailoverType)failover,
                 partners.Select(ChannelsTo).ToArray(), Journal(journalMode, journalPath),
                 partners.Select(p => PartnerParams(p, target)).ToArray(),
@@ -271,8 +290,7 @@ namespace MiveRel.Service.Client.SYLERIX
         public swapi.VtlDevice CreateVtlDevice(string pattern, string name, string targetAlias, string location, bool fillSlots = false)
         {
             var device = Call(() => _server.CreateVtlDevice(pattern, name, location, fillSlots));
-            var target = CreateTarget(targetAlias);
-            Call(() => _server.AttachDevice(target, device.name));
+            OnNewTarget(device.name, targetAlias, target => { _server.AttachDevice(target, device.name); return target; });
             return (swapi.VtlDevice)GetDevice(device.name);
         }
 
