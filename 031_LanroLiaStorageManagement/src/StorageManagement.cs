@@ -56,6 +56,8 @@ namespace LanroLia.Storage.Management
                 new Storage.Remote.PartnerNodes(persistStorage, nodeId, appConfig["PlatformAuthenticatorConfig:CertificatesDirectoryPath"] ?? DefaultPartnerCertificatesPath,
                     applianceChangedMessenger));
             localAppliance.Locks = new DistributedLock.DistributedLockService(nodeId, storageManager);
+            localAppliance.DiskRecords = new DiskPersistProvider(persistStorage);
+            localAppliance.Appliances = storageManager.StorageAppliances;
             return new StorageParts
             {
                 StorageManager = storageManager,

@@ -2,7 +2,8 @@
  * Stand-in for the storage service's native API library "swapi" (libswapi.so), which 030 sylerix
  * loads with DllImport("swapi"). The real library talks to the iSCSI/HA/VTL storage service of a
  * node; that service can't be had here, so this library keeps the service's state itself: image
- * devices, HA devices and their partners and channels, targets, iSCSI ACL rules and VTL libraries
+ * devices, HA devices and their partners and channels (an HA pair shows one serial, the one the
+ * partner's device has in its state), targets, iSCSI ACL rules and VTL libraries
  * with their tapes, per connection address, in a state file
  * ($SWAPI_STATE_DIR/<address>.state, default ${TMPDIR:-/tmp}/swapi-state). No image files are
  * written. Only the exports that MiveRel.Service.Client reaches are here. It is also the node's
@@ -142,7 +143,7 @@ typedef int32_t (*SwProgressProc)(uint32_t progress, const char *description);
 #define S 256
 #define L 1024
 typedef struct {
-    char name[S], id[S], file[L], storage[S], journalPath[L], pattern[S];
+    char name[S], id[S], file[L], storage[S], journalPath[L], pattern[S], serial[S];
     int64_t type, sector, cacheMode, nodeType, failover, syncStatus, syncType, mnMode, journalType, journalStrategy;
     uint64_t size, cacheSize;
     uint32_t trafficShare;
@@ -253,6 +254,7 @@ static void load(const Conn *c)
             d->journalType = I64(f[15]); d->journalStrategy = I64(f[16]); cpl(d->journalPath, f[17]);
             d->trafficShare = I64(f[18]); cp(d->pattern, f[19]); d->slotsStorage = I64(f[20]);
             d->slotsDrive = I64(f[21]); d->slotsImpExp = I64(f[22]); d->driveType = I64(f[23]);
+            cp(d->serial, strcmp(f[24], "-") ? f[24] : "");
         } else if (!strcmp(f[0], "T") && n >= 5 && st.ntgt < MAXN) {
             Tgt *t = &st.tgt[st.ntgt++];
             cp(t->name, f[1]); cp(t->alias, f[2]); cp(t->id, f[3]); cpl(t->devices, f[4]);
@@ -286,12 +288,13 @@ static void save(const Conn *c)
         fprintf(fp, "N\t%llu\t%s\n", (unsigned long long)st.seq, st.pool);
         for (int i = 0; i < st.ndev; i++) {
             Dev *d = &st.dev[i];
-            fprintf(fp, "D\t%s\t%s\t%lld\t%llu\t%lld\t%lld\t%llu\t%s\t%s\t%lld\t%lld\t%lld\t%lld\t%lld\t%lld\t%lld\t%s\t%u\t%s\t%d\t%d\t%d\t%d\t-\n",
+            fprintf(fp, "D\t%s\t%s\t%lld\t%llu\t%lld\t%lld\t%llu\t%s\t%s\t%lld\t%lld\t%lld\t%lld\t%lld\t%lld\t%lld\t%s\t%u\t%s\t%d\t%d\t%d\t%d\t%s\n",
                 d->name, d->id, (long long)d->type, (unsigned long long)d->size, (long long)d->sector,
                 (long long)d->cacheMode, (unsigned long long)d->cacheSize, d->file, d->storage,
                 (long long)d->nodeType, (long long)d->failover, (long long)d->syncStatus, (long long)d->syncType,
                 (long long)d->mnMode, (long long)d->journalType, (long long)d->journalStrategy, d->journalPath,
-                d->trafficShare, d->pattern, d->slotsStorage, d->slotsDrive, d->slotsImpExp, d->driveType);
+                d->trafficShare, d->pattern, d->slotsStorage, d->slotsDrive, d->slotsImpExp, d->driveType,
+                empty(d->serial) ? "-" : d->serial);
         }
         for (int i = 0; i < st.ntgt; i++)
             fprintf(fp, "T\t%s\t%s\t%s\t%s\n", st.tgt[i].name, st.tgt[i].alias, st.tgt[i].id, st.tgt[i].devices);
@@ -476,7 +479,7 @@ static void *make_device(const Dev *d)
     } else if (d->type == DEV_HA) {
         SwHaDevice *m = o;
         const Dev *s = find_dev(d->storage);
-        m->haSerialId = dup_(d->id);
+        m->haSerialId = dup_(empty(d->serial) ? d->id : d->serial);
         m->syncStatus = d->syncStatus;
         m->syncPercent = d->syncStatus == SYNC_SYNCHRONIZED ? 100 : 0;
         m->syncType = d->syncType;
@@ -1022,6 +1025,30 @@ static Dev *ha_dev(const char *name)
     Dev *d = find_dev(name);
     return d && d->type == DEV_HA ? d : NULL;
 }
+/* An HA pair shows one serial: the HA device on the partner's target, read from the partner's state, gives its own. */
+static void partner_serial(const SwHaPartnerParams *p, char *out)
+{
+    Conn c;
+    char path[L], devices[L] = "";
+    static char line[8 * L];
+    char *f[32];
+    cp(c.addr, p->addr);
+    state_path(&c, path);
+    FILE *fp = fopen(path, "r");
+    if (!fp)
+        return;
+    for (int pass = 0; pass < 2; pass++, rewind(fp))
+        while (fgets(line, sizeof line, fp)) {
+            line[strcspn(line, "\n")] = 0;
+            int n = split(line, f, 32);
+            if (!pass && !strcmp(f[0], "T") && n >= 5 && p->target && !strcmp(f[1], p->target))
+                cpl(devices, f[4]);
+            else if (pass && !strcmp(f[0], "D") && n >= 25 && I64(f[3]) == DEV_HA && in_list(devices, f[1]))
+                cp(out, strcmp(f[24], "-") ? f[24] : f[2]);
+        }
+    fclose(fp);
+}
+
 EXPORT int32_t SwCreateHaDevice(void *h, const char *storage, const char *name, const char *target, int64_t type,
     int64_t failover, const SwChannelsHaPartner *channels, uint32_t nch, SwHaSettingsSyncJournal journal,
     const SwHaPartnerParams *params, uint32_t count, int64_t syncType, const char *syncSource,
@@ -1051,6 +1078,8 @@ EXPORT int32_t SwCreateHaDevice(void *h, const char *storage, const char *name, 
     d->journalType = journal.typeJournal;
     d->journalStrategy = journal.typeStrategy;
     cpl(d->journalPath, journal.pathDir);
+    if (count)
+        partner_serial(&params[0], d->serial);
     for (uint32_t i = 0; i < count; i++)
         if ((rc_ = add_partner(d, &params[i], channels, nch, &journal)))
             goto out_;

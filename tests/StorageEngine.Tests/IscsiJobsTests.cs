@@ -1,6 +1,7 @@
 using LanroLia.Storage.Management.DTO;
 using LanroLia.Storage.Management.DTO.VTL;
 using LanroLia.Storage.Management.LocalizationResources;
+using LanroLia.Storage.Management.MiveRel;
 using LanroLia.Storage.Management.Storage;
 using LanroLia.Storage.Management.Storage.VirtualVolume;
 using MiveRel.Service.Client.Common.Types;
@@ -37,6 +38,31 @@ public class IscsiJobsTests : StorageEngineTestBase
             new HAVirtualDiskCreationParams { Name = _name, SizeBytes = GiB }, new List<MiverelStorageNodeParam>(), null));
         Assert.Equal(string.Format(Error.ERR_MSG_LICENSE_HAVENOT_HA_FLAG, appliance.HostName), ex.Message);
         Assert.DoesNotContain(await appliance.GetVirtualVolumes(null), v => v.VolumeName == _name);
+    }
+
+    [Fact]
+    public async Task HaDeviceGetsItsSyncStrategyAndChannelsThroughTheService()
+    {
+        // An HA device with a partner on a second storage service node, made as the HA jobs make it past the licence check.
+        var storage = (MiveRelStorage)Storage.LocalAppliance.Iscsi.MiverelStorage;
+        var iscsi = (LanroLia.Storage.Management.Storage.ISCSI.ISCSIManagment)Storage.LocalAppliance.Iscsi;
+        string partnerId = storage.AddStorageNode(new DtoCreationStorageNode { Ip = "127.0.0.1", Port = 30000 + Environment.ProcessId % 10000, Login = "root" }, null, null).ResultValue.Uid;
+        var volume = await iscsi.CreateHaVirtualDiskAsync(new HAVirtualDiskCreationParams { Name = _name, SizeBytes = GiB }, new List<MiverelStorageNodeParam>(), null);
+        await iscsi.AddHaPartnerAsync(new DtoAddHaPartnerParams { NodeId = NodeId }, new[] { MiveRelStorage.ToNodeParam(storage.GetNode(partnerId)) }, volume, null);
+        var service = Storage.StorageManager.VirtualVolumeManagementService;
+
+        Assert.True((await service.ChangeHaSyncStrategyAsync(new DtoStorageChangeSyncStrategyParams { NodeId = NodeId, DiskId = volume.Id,
+            NewType = SynchronizationJournalType.DiskFailure, Nodes = new[] { new DtoNodeSyncJournal { NodeId = NodeId, SynchronizationJournalVolumeId = "/journal" } } }, null)).Successfully);
+        Assert.True((await service.ChangeHaCommunicationChannelsAsync(new HaCommunicationChannelsConfig { VirtualDiskId = volume.Id, PartnersCommunicationChannels = new[]
+        {
+            new IscsiHaCommunicationChannelsConfig { NodeId = partnerId, HaCommunicationChannels = new[] { new HaCommunicationChannel { Ip = "10.0.5.2", Port = 3260, Type = HaChannelType.Heartbeat } } }
+        } }, null)).Successfully);
+
+        Assert.Equal("/journal", ((sylerix.swapi.HaDevice)storage.FindDevice(volume.Id).Device).pathDirSyncJournal);
+        var ip = storage.Execute(NodeId, c => c.GetHaPartners(_name)).Single().hbChannels.Single().ip;
+        Assert.Equal("10.0.5.2", $"{ip.b1}.{ip.b2}.{ip.b3}.{ip.b4}");
+        await Storage.LocalAppliance.DeleteVirtualVolumeAsync(NodeId, new VirtualVolumeDeleteParams { VirtualVolumeName = _name }, null);
+        storage.Execute(partnerId, c => c.RemoveDevice(_name, true));
     }
 
     [Fact]

@@ -31,6 +31,29 @@ public class StorageJobsTests : StorageEngineTestBase
     }
 
     [Fact]
+    public async Task DiskGoneFromTheHost_ListedOfflineUntilDeleted()
+    {
+        var disks = Storage.StorageManager.DiskManagmentService;
+        await disks.GetPhysicalDisksAsync(NodeId, null);
+        // The same host without sde: a new stand-in state made with the other three disks.
+        Environment.SetEnvironmentVariable("LANROLIA_HOSTTOOLS_STATE", Path.Combine(StateFolder, "without-sde"));
+        Environment.SetEnvironmentVariable("LANROLIA_HOSTTOOLS_DISKS", "sdb:10,sdc:10,sdd:10");
+        try
+        {
+            Assert.Equal(PhysicalDiskState.Offline, (await disks.GetPhysicalDisksAsync(NodeId, null)).Single(d => d.Name == "sde").State);
+            DtoOperationResult Delete(string disk) => disks.DeleteDisksAsync(new DtoDeleteDisksParams { Disks = new[] { new DtoDiskIdentity { NodeId = NodeId, DiskName = disk } } }, null).Result;
+            Assert.Equal("Disk 'sdb' is not ready.", Delete("sdb").Message);
+            Assert.True(Delete("sde").Successfully);
+            Assert.Equal(new[] { "sdb", "sdc", "sdd" }, (await disks.GetPhysicalDisksAsync(NodeId, null)).Select(d => d.Id));
+            Assert.Equal("Disk 'sde' not found.", Delete("sde").Message);
+        }
+        finally
+        {
+            Environment.SetEnvironmentVariable("LANROLIA_HOSTTOOLS_DISKS", null);
+        }
+    }
+
+    [Fact]
     public async Task CreateAndDeleteMdPool_DiskInUseIsRefused()
     {
         var created = CreatePool(PoolType.MDADM_RAID_1, "sdb", "sdc");

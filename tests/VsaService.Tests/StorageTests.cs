@@ -41,8 +41,14 @@ public class StorageTests
         var volume = Rows("api/v1/volumes?nodeId=" + node).Single(v => (string)v["volumeName"] == _name && (string)v["pool"] == (string)pool["pool_name"]);
         Assert.Equal("mounted", (string)volume["state"]);
         Assert.StartsWith(Path.Combine(_service.State, "volumes"), (string)volume["mountpoint"]);
+        Assert.Equal(_name, (string)_service.Call(HttpMethod.Get, $"api/v1/volumes/info?volume={node};{volume["id"]}").Body["volumes"].Single()["volumeName"]);
+        Assert.Equal("Volume not found.", (string)_service.Call(HttpMethod.Get, $"api/v1/volumes/info?volume={node};999").Body["Message"]);
         // A compatible volume found, the HA check goes on to the licence, which the licence stand-in refuses.
         Assert.Equal("NODE_HAVE_NOT_LICENSE", (string)_service.Call(HttpMethod.Post, "api/v1/virtualdisks/ha/validateNodes", new { nodes = new[] { new { nodeId = node, type = 1 } } }).Body["state"]);
+
+        object Disk(string name) => new { disks = new[] { new { nodeId = node, diskName = name } } };
+        Assert.Contains($"Disk '{free[0]}' is not ready.", Run(HttpMethod.Delete, "api/v1/disks", Disk(free[0])));
+        Assert.Contains("Disk 'sdx' not found.", Run(HttpMethod.Delete, "api/v1/disks", Disk("sdx")));
 
         Run(HttpMethod.Delete, "api/v1/volumes", new { volumes = new[] { new { volumeId = (string)volume["id"], nodeId = node } } });
         Assert.DoesNotContain(Rows("api/v1/volumes?nodeId=" + node), v => (string)v["volumeName"] == _name);
@@ -58,6 +64,9 @@ public class StorageTests
 
         Run(HttpMethod.Post, "api/v1/virtualdisks/" + disk["id"], new { nodeId = node, name = _name, newSizeBytes = 2L << 30 });
         Assert.Equal(2L << 30, (long)Rows("api/v1/virtualdisks").Single(d => (string)d["volume_name"] == _name)["capacity_bytes"]);
+        // The HA changes of an iSCSI disk reach the storage service, which has no HA device of that name.
+        Assert.Contains("HA device", Run(HttpMethod.Post, "api/v1/virtualdisks/ha/syncStrategy", new { diskId = disk["id"], nodeId = node, newType = "Ram" }));
+        Assert.Contains("HA device", Run(HttpMethod.Post, "api/v1/virtualdisks/ha/changeChannels", new { virtualDiskId = disk["id"], partnersCommunicationChannels = new[] { new { nodeId = "partner" } } }));
 
         Run(HttpMethod.Delete, "api/v1/virtualdisks", new { nodeId = node, virtualVolumeName = _name });
         Assert.DoesNotContain(Rows("api/v1/virtualdisks"), d => (string)d["volume_name"] == _name);
@@ -157,5 +166,12 @@ public class StorageTests
         Assert.Contains(Rows("api/v1/virtualdisks"), d => (string)d["volume_name"] == _name);
         Assert.Contains("\"RanToCompletion\"", Run(HttpMethod.Post, "api/v1/virtualdisks/ha/completeCreationTask", Completed(false)));
         Assert.DoesNotContain(Rows("api/v1/virtualdisks"), d => (string)d["volume_name"] == _name);
+    }
+
+    [Fact]
+    public void LocalNodeRemoved_LeavesItsCluster()
+    {
+        Assert.Contains("\"RanToCompletion\"", Run(HttpMethod.Delete, "api/v1/managedappliances", new { applianceId = NodeId, mutualRemove = true }));
+        Assert.Single(Rows("api/v1/managedappliances"));
     }
 }

@@ -14,7 +14,7 @@ namespace LanroLia.Storage.Management.DataProviders
     {
         private const string UID = "4b9e2c1e-6f0a-4d7e-9c33-1f4f6a0d2b71";
         private readonly IPersistStorage _persistStorage;
-        private readonly object _syncObj = new object();
+        private static readonly object _syncObj = new object();
 
         public DiskPersistProvider(IPersistStorage persistStorage)
         {
@@ -32,6 +32,21 @@ namespace LanroLia.Storage.Management.DataProviders
                     BusProtocol = p.BusProtocol, MediaType = p.MediaType, IsHotSpare = p.HotSpare
                 }));
                 _persistStorage.SaveObject(new DtoVSADataContainer(UID, JsonConvert.SerializeObject(disks)));
+            }
+        }
+
+        /// <summary>
+        /// Drops the records of the disk name whose serial is not among the serials of the disks present; the number
+        /// dropped.
+        /// </summary>
+        public int RemoveMissingDisk(string name, List<string> presentSerials)
+        {
+            lock (_syncObj)
+            {
+                List<DtoPhysicalDisk> disks = GetDisks().ToList();
+                int removed = disks.RemoveAll(d => d.Name == name && !presentSerials.Contains(d.Serial));
+                _persistStorage.SaveObject(new DtoVSADataContainer(UID, JsonConvert.SerializeObject(disks)));
+                return removed;
             }
         }
 

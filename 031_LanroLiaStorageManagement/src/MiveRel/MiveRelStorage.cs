@@ -333,7 +333,7 @@ namespace LanroLia.Storage.Management.MiveRel
         /// </summary>
         public void ChangeHaSyncStrategy(DtoStorageChangeSyncStrategyParams changeParams)
         {
-            DtoNodeSyncJournal[] nodes = changeParams.Nodes.Length > 0 ? changeParams.Nodes
+            DtoNodeSyncJournal[] nodes = changeParams.Nodes?.Length > 0 ? changeParams.Nodes
                 : new[] { new DtoNodeSyncJournal { NodeId = changeParams.NodeId } };
             foreach (DtoNodeSyncJournal node in nodes)
             {

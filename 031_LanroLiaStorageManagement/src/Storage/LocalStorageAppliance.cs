@@ -22,8 +22,8 @@ namespace LanroLia.Storage.Management.Storage
     /// The appliance this service runs on: its licence from the licence service, its physical disks, pools and
     /// volumes from the host storage, iSCSI/HA virtual disks and VTL from the storage service engine and NVMe-oF
     /// from the SPDK engine (both set by the entry), locks from the lock service the entry sets, missing-LUN alerts
-    /// from its alerts provider. Partner nodes and the node network belong to the VSA plugin and the network
-    /// manager; those calls fail with EngineNotAttached.
+    /// from its alerts provider, the node network from the network manager the VSA plugin attaches; a call whose
+    /// engine is not attached fails with EngineNotAttached.
     /// </summary>
     internal class LocalStorageAppliance : IStorageAppliance
     {
@@ -103,7 +103,22 @@ namespace LanroLia.Storage.Management.Storage
             return result;
         }
 
-        public Task<DtoOperationResult> DeleteDisksAsync(DtoDeleteDisksParams deleteDisksParams, ICommandContext cmdContext) => throw NotAttached();
+        /// <summary>
+        /// Deletes the records of disks the node no longer reports (listed offline); a disk it still has is not ready
+        /// for that, the first disk that fails stops the rest.
+        /// </summary>
+        public async Task<DtoOperationResult> DeleteDisksAsync(DtoDeleteDisksParams deleteDisksParams, ICommandContext cmdContext)
+        {
+            await _hostStorage.UpdateStorageInfoAsync();
+            List<string> present = _hostStorage.PhysicalDisks.Select(d => d.Serial).ToList();
+            foreach (DtoDiskIdentity disk in deleteDisksParams.Disks)
+            {
+                if (DiskRecords.RemoveMissingDisk(disk.DiskName, present) == 0)
+                    return new DtoOperationResult(false, string.Format(_hostStorage.PhysicalDisks.Any(d => d.Name == disk.DiskName)
+                        ? Error.ERR_MSG_DISK_NAME_IS_NOT_READY : Error.ERR_MSG_DISK_NAME_IS_NOT_EXISTS, disk.DiskName));
+            }
+            return new DtoOperationResult(true, string.Empty);
+        }
 
         public async Task<List<ApplianceStoragePool>> GetStoragePoolsAsync(ICommandContext context)
         {
@@ -141,11 +156,17 @@ namespace LanroLia.Storage.Management.Storage
         public Task<DtoOperationResult> DeleteStorageVolumeAsync(DeleteStorageVolumeParams deleteStorageVolumeParams, ICommandContext cmdContext) =>
             _hostStorage.DeleteStorageVolumeAsync(deleteStorageVolumeParams, cmdContext);
 
+        /// <summary>
+        /// The volumes of these ids, with the folders of those mounted.
+        /// </summary>
         public async Task<List<DtoVolumeDetails>> GetStorageVolumeInfoAsync(string[] volumeIds, ICommandContext context)
         {
             await _hostStorage.UpdateStorageInfoAsync();
-            return _hostStorage.Volumes.Where(v => volumeIds.Contains(v.Id))
-                .Select(v => new DtoVolumeDetails { NodeId = Id, VolumeId = v.Id, VolumeName = v.VolumeName }).ToList();
+            var details = new List<DtoVolumeDetails>();
+            foreach (StorageVolume v in _hostStorage.Volumes.Where(v => volumeIds.Contains(v.Id)))
+                details.Add(new DtoVolumeDetails { NodeId = Id, VolumeId = v.Id, VolumeName = v.VolumeName,
+                    Folders = v.MountPoint == null ? null : await _hostStorage.GetStorageVolumesFoldersAsync(v.Id) });
+            return details;
         }
 
         public Task<DtoOperationResult> ConfigureHardenedRepositoryAsync(string mountPoint, string username) =>
@@ -217,7 +238,9 @@ namespace LanroLia.Storage.Management.Storage
         public Task<MiverelOperationResult> DeleteVirtualVolumeAsync(string nodeId, VirtualVolumeDeleteParams deleteParams, ICommandContext context) =>
             ISCSI.DeleteVirtualVolume(nodeId, deleteParams, context);
         public Task<bool> ChangeDiskSizeAsync(VirtualVolumeEditParams virtualVolumeEditParams, ICommandContext context) => ISCSI.ChangeDiskSizeAsync(virtualVolumeEditParams, context);
-        public Task ChangeHaCommunicationChannelsAsync(string virtualVolumeId, IEnumerable<IscsiHaCommunicationChannelsConfig> channelsConfigs, ICommandContext context) => throw NotAttached();
+        public Task ChangeHaCommunicationChannelsAsync(string virtualVolumeId, IEnumerable<IscsiHaCommunicationChannelsConfig> channelsConfigs, ICommandContext context) => Task.Run(() =>
+            ISCSI.MiverelStorage.ChangeHaCommunicationChannels(ISCSI.VirtualDisks.FirstOrDefault(d => d.Appliances.Any(a => a.VirtualDiskId == virtualVolumeId))
+                ?? throw new InvalidOperationException(Error.ERR_MSG_DEVICE_NOT_FOUND), channelsConfigs));
         public Task ChangeNvmfHaCommunicationChannelsAsync(HaCommunicationChannelsConfig haCommunicationChannelsConfig, ICommandContext context) =>
             Nvmf.ChangeNvmfHaCommunicationChannelsAsync(haCommunicationChannelsConfig, context);
         public Task ChangePartnerHaChannelsAsync(PartnerHaCommunicationChannelsConfig haCommunicationChannelsConfig, ICommandContext context) =>
@@ -228,8 +251,21 @@ namespace LanroLia.Storage.Management.Storage
             ISCSI.ChangeAccessRightsAsync(changeAccessRightsParams, context);
             return Task.FromResult(new DtoOperationResult(true, string.Empty));
         }
-        public Task<DtoOperationResult> ChangeHaSyncStrategyAsync(DtoStorageChangeSyncStrategyParams changeParams, ICommandContext context) => throw NotAttached();
-        public Task DeleteApplianceAsync(DtoDeleteAppliance data, ICommandContext context) => throw NotAttached();
+        public Task<DtoOperationResult> ChangeHaSyncStrategyAsync(DtoStorageChangeSyncStrategyParams changeParams, ICommandContext context) => Task.Run(() =>
+        {
+            ISCSI.MiverelStorage.ChangeHaSyncStrategy(changeParams);
+            return new DtoOperationResult(true, string.Empty);
+        });
+
+        /// <summary>
+        /// The local node leaves its cluster: each partner is left out of it as its own removal does.
+        /// </summary>
+        public async Task DeleteApplianceAsync(DtoDeleteAppliance data, ICommandContext context)
+        {
+            foreach (IStorageAppliance partner in Appliances.Values.Where(a => a.Id != Id).ToList())
+                await partner.DeleteApplianceAsync(data, context);
+        }
+
         public Task AddStorageApplianceAsync(DtoApplianceCredentials credentials, ICommandContext context) => throw NotAttached();
         public Task ChangeSshServiceStateAsync(bool serviceState, ICommandContext context) => throw NotAttached();
         public Task<SpdkSettings> GetSpdkSettingsAsync() => Nvmf.GetSpdkSettings();
@@ -278,6 +314,12 @@ namespace LanroLia.Storage.Management.Storage
         internal Storage.Services.VTL.IVTLDevicesManagementService Vtl { get; set; }
         internal IHostStorage NvmfStorage { get; set; }
         internal IDistributedLockService Locks { get; set; }
+
+        /// <summary>
+        /// The records of the disks this node has reported, and the appliances of its cluster, set by the entry.
+        /// </summary>
+        internal DataProviders.DiskPersistProvider DiskRecords { get; set; }
+        internal IReadOnlyDictionary<string, IStorageAppliance> Appliances { get; set; }
         private IDistributedLockService LockService => Locks ?? throw NotAttached();
         private ISCSI.IISCSIManagment ISCSI => Iscsi ?? throw NotAttached();
         private IHostStorage Nvmf => NvmfStorage ?? throw NotAttached();

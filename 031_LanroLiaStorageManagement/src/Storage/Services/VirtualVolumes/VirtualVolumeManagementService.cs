@@ -87,8 +87,14 @@ namespace LanroLia.Storage.Management.Storage.Services.VirtualVolumes
             return Run(null, a => a.CreateHaVirtualDiskAsync(createParams, NodeParams(createParams.Nodes, a.Id).ToList(), context), context);
         }
 
-        public Task<DtoOperationResult> ChangeHaCommunicationChannelsAsync(HaCommunicationChannelsConfig haCommunicationChannelsConfig, ICommandContext context) =>
-            Run(null, a => a.ChangeNvmfHaCommunicationChannelsAsync(haCommunicationChannelsConfig, context), context);
+        /// <summary>
+        /// A disk of the storage service (iSCSI) gets its channels there; any other is an NVMe-oF disk.
+        /// </summary>
+        public async Task<DtoOperationResult> ChangeHaCommunicationChannelsAsync(HaCommunicationChannelsConfig haCommunicationChannelsConfig, ICommandContext context) =>
+            (await LocalAppliance.GetVirtualVolumes(context)).Any(v => v.Id == haCommunicationChannelsConfig.VirtualDiskId
+                && (v.Type == VirtualVolumeType.MiveRelImageFile || v.Type == VirtualVolumeType.MiveRelHa))
+                ? await Run(null, a => a.ChangeHaCommunicationChannelsAsync(haCommunicationChannelsConfig.VirtualDiskId, haCommunicationChannelsConfig.PartnersCommunicationChannels, context), context)
+                : await Run(null, a => a.ChangeNvmfHaCommunicationChannelsAsync(haCommunicationChannelsConfig, context), context);
 
         public Task<DtoOperationResult> ChangePartnerHaChannelsAsync(PartnerHaCommunicationChannelsConfig haCommunicationChannelsConfig, ICommandContext context) =>
             Run(null, a => a.ChangePartnerHaChannelsAsync(haCommunicationChannelsConfig, context), context);

@@ -16,13 +16,19 @@ namespace LanroLia.Storage.Management.Storage.Services.Volumes
         {
         }
 
+        /// <summary>
+        /// The volumes asked for, each from its node; an unknown node or volume is an invalid argument.
+        /// </summary>
         public async Task<DtoVolumesInfo> GetVolumesInfoAsync(DtoGetVolumesInfo getVolumesInfo, ICommandContext context)
         {
             var info = new DtoVolumesInfo();
-            foreach (IStorageAppliance appliance in Appliances)
+            foreach (IGrouping<string, DtoGetVolumeInfoParam> node in getVolumesInfo.Volumes.GroupBy(v => v.NodeId))
             {
-                List<StorageVolume> volumes = await appliance.GetStorageVolumesAsync(context);
-                info.Volumes.AddRange(await appliance.GetStorageVolumeInfoAsync(volumes.Select(v => v.Id).ToArray(), context));
+                IStorageAppliance appliance = GetApplianceById(node.Key) ?? throw new ArgumentException(Error.ERR_MSG_NODE_NOT_FOUND);
+                List<DtoVolumeDetails> volumes = await appliance.GetStorageVolumeInfoAsync(node.Select(v => v.VolumeId).ToArray(), context);
+                if (node.Any(v => !volumes.Any(d => d.VolumeId == v.VolumeId)))
+                    throw new ArgumentException(Error.ERR_MSG_VOLUME_NOT_FOUND);
+                info.Volumes.AddRange(volumes);
             }
             return info;
         }
