@@ -134,11 +134,12 @@ public class PluginTests
     }
 
     [Fact]
-    public void Performance_CpuQuery_ReadsTheMetricsStore_UnknownGroupRefused()
+    public void Performance_CpuQuery_ReadsTheMetricsStore_OfTheNodeAsked_UnknownNodeAndGroupRefused()
     {
         var node = NodeId;
-        // minute samples as the Telegraf metrics service resamples them into the store (the service's Aerospike
-        // client keeps its data in <State>/aerospike)
+        var host = (string)_service.Call(HttpMethod.Get, "api/v1/managedappliances").Body["rows"][0]["node_name"];
+        // minute samples of this node's host and of another host as the Telegraf metrics service resamples them into the
+        // store (the service's Aerospike client keeps its data in <State>/aerospike)
         Environment.SetEnvironmentVariable("Aerospike__DataPath", Path.Combine(_service.State, "aerospike"));
         var t0 = DateTimeOffset.UtcNow.ToUnixTimeSeconds() / 60 * 60 - 300;
         using (var store = new PerformanceClient(new DtoPerformanceClientSettings { Ip = "127.0.0.1", Port = 3000, Namespace = "lanrolia", Set = "metrics" }))
@@ -147,10 +148,10 @@ public class PluginTests
             store.SaveMetrics(new SaveMetricsRequest
             {
                 TableName = "minute", RecordTtl = 86400,
-                Metrics = Enumerable.Range(0, 5).Select(i => new DtoMetricInternal
+                Metrics = Enumerable.Range(0, 10).Select(i => new DtoMetricInternal
                 {
-                    Id = $"{t0 + i * 60}-n1-cpu-cpu-total", TimeStamp = t0 + i * 60,
-                    Tags = new Dictionary<string, string> { ["host"] = "n1", ["plugin_name"] = "cpu", ["cpu"] = "cpu-total" },
+                    Id = $"{t0 + i % 5 * 60}-{(i < 5 ? host : "other")}-cpu-cpu-total", TimeStamp = t0 + i % 5 * 60,
+                    Tags = new Dictionary<string, string> { ["host"] = i < 5 ? host : "other", ["plugin_name"] = "cpu", ["cpu"] = "cpu-total" },
                     Fields = new Dictionary<string, object> { ["usage_idle"] = 40.0 + i }
                 }).ToList()
             });
@@ -158,8 +159,9 @@ public class PluginTests
 
         var (status, performance) = _service.Call(HttpMethod.Post, $"api/v1/managedappliances/{node}/resourcemonitor/cpu/query", new { period = "hour" });
         Assert.Equal(200, status);
-        Assert.Equal("usage_idle", (string)performance["dataHeader"][0]["name"]);
+        Assert.Equal(host, (string)performance["dataHeader"].Single()["node"]);
         Assert.Equal(new double?[] { 40, 41, 42, 43, 44 }, performance["data"].Select(r => (double?)r["data"][0]).Where(v => v != null));
+        Assert.NotEqual(200, _service.Call(HttpMethod.Post, "api/v1/managedappliances/no-such-node/resourcemonitor/cpu/query", new { period = "hour" }).Status);
         Assert.Equal("Unknown error.", (string)_service.Call(HttpMethod.Post, $"api/v1/managedappliances/{node}/resourcemonitor/nope/query", new { period = "hour" }).Body["Message"]);
     }
 }

@@ -6,7 +6,7 @@ using NLog;
 namespace LanroLia.Platform.Plugin.VSAManagement.Performance
 {
     /// <summary>
-    /// Answers a performance query for one resource group of the node.
+    /// Answers a performance query for one resource group of the node with that host name.
     /// </summary>
     internal interface IVSAResourceMonitor
     {
@@ -14,7 +14,7 @@ namespace LanroLia.Platform.Plugin.VSAManagement.Performance
     }
 
     /// <summary>
-    /// Reads the metric samples of the query's period from the metrics store: one column per
+    /// Reads the metric samples of the query's period and host from the metrics store: one column per
     /// source (CPU, interface, disk) and value, one record per sample time, the gaps of the
     /// period filled with empty records.
     /// </summary>
@@ -39,7 +39,7 @@ namespace LanroLia.Platform.Plugin.VSAManagement.Performance
         protected override DtoNodePerformance QueryData(string hostId, DtoPerformanceDataQuery query)
         {
             var storeQuery = MetricStoreService.Create(query.Period);
-            var metrics = MetricStoreService.Instance.GetMetric<TMetric>(storeQuery);
+            var metrics = MetricStoreService.Instance.GetMetric<TMetric>(storeQuery).Where(m => m.Tags?.Host == hostId).ToList();
             var sources = metrics.Select(m => (Node: m.Tags?.Host ?? "", Context: m.Tags == null ? "" : Context(m.Tags)))
                 .Distinct().OrderBy(s => s.Node).ThenBy(s => s.Context).ToList();
 

@@ -22,8 +22,7 @@ namespace LanroLia.Platform.Plugin.VSAManagement.Performance
         }
 
         /// <summary>
-        /// A null query throws. The hostId argument is not forwarded, and subclasses always receive
-        /// "local".
+        /// A null query throws.
         /// </summary>
         public DtoNodePerformance Query(string hostId,
             DtoPerformanceDataQuery query)
@@ -31,7 +30,7 @@ namespace LanroLia.Platform.Plugin.VSAManagement.Performance
             if (query == null)
                 throw new ArgumentNullException($"Undefined query object passed.");
 
-            return QueryData(@"local", query);
+            return QueryData(hostId, query);
         }
 
         protected abstract DtoNodePerformance QueryData(

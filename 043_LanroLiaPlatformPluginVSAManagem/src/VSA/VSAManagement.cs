@@ -69,8 +69,13 @@ namespace LanroLia.Platform.Plugin.VSAManagement.VSA
         public void ChangePowerState(string hostId, DtoPowerStateSettings powerSettings, ICommandContext context)
             => GetHost(hostId).ChangePowerState(powerSettings, context);
 
+        /// <summary>
+        /// The metrics of a node carry its host name.
+        /// </summary>
         public DtoNodePerformance GetResourceStatistic(string nodeId, string resourceGroup, DtoPerformanceDataQuery query)
-            => _resourceMonitor.Query(nodeId, resourceGroup, query);
+            => _resourceMonitor.Query(_storageManager.StorageAppliances.TryGetValue(nodeId ?? string.Empty, out var appliance)
+                ? appliance.HostName
+                : throw new ArgumentException(LocalizationResources.Error.ERR_MSG_NODE_NOT_FOUND), resourceGroup, query);
 
         public IEnumerable<DtoWidget> GetWidgets(DtoWidgetQuery query)
             => (query.FilterByContainerId ? (IEnumerable<Widget>)_widgetManager.GetWidgetContainer(query.ContainerId) : _widgetManager.GetWidgets())
