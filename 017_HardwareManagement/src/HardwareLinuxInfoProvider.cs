@@ -37,11 +37,11 @@ namespace HardwareManagement
         {
             decimal cpuMhz = default;
             int cpuNumber = default;
-            // If the MHz parse fails, the core count is never read and both stay zero.
+            // The core count is read first: an lscpu without a "CPU MHz" line leaves only the speed at zero.
             try
             {
-                cpuMhz = decimal.Parse(GetLscpuValue("CPU MHz"));
                 cpuNumber = int.Parse(GetLscpuValue("CPU(s)"));
+                cpuMhz = decimal.Parse(GetLscpuValue("CPU MHz"));
             }
             catch (Exception ex)
             {

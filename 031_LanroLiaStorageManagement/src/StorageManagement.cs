@@ -46,8 +46,7 @@ namespace LanroLia.Storage.Management
                 Login = appConfig["MiveRel:Login"], Password = appConfig["MiveRel:Password"]
             }, null, null);
             localAppliance.Iscsi = new Storage.ISCSI.ISCSIManagment(miverelStorage);
-            var vtl = new MiveRel.MiverelVTLDevicesManagementService(miverelStorage);
-            localAppliance.Vtl = vtl;
+            localAppliance.Vtl = new MiveRel.MiverelVTLDevicesManagementService(miverelStorage);
             localAppliance.NvmfStorage = new SPDK.SpdkHostStorage(localAppliance, appConfig, licenseService, new Firewall.FirewallService(), new SPDK.UsedDiskListCache());
             var eventBus = new TemplatedEventBus<EventMessage>();
             var eventMessenger = new EventMessenger(eventBus, nodeId);
@@ -60,7 +59,7 @@ namespace LanroLia.Storage.Management
             {
                 StorageManager = storageManager,
                 VolumeManagementService = new VolumeManagementService(storageManager),
-                VTLDevicesManagementService = vtl,
+                VTLDevicesManagementService = new Storage.Services.VTL.VTLDevicesManagementService(storageManager),
                 EventBus = eventBus,
                 EventMessenger = eventMessenger,
                 EventReceiver = new EventReceiver(eventBus),

@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Net;
+using System.Net.Http;
 using System.Threading.Tasks;
 using RENVITEC.InterfaceProvider.Rest.Api.Models;
 using RENVITEC.InterfaceProvider.Rest.Api.Models.Appliance;
@@ -26,6 +27,21 @@ namespace RemoteNodeClient
         IPartnerNodeFileSharesClient FileSharesClient { get; }
 
         Task<T> ExecuteWithErrorHandlingAsync<T>(Func<IPartnerNodeClient, Task<T>> action, string errorMessage);
+
+        /// <summary>
+        /// Any route of the node (relative to api/v1/): its answer read as T.
+        /// </summary>
+        Task<T> SendAsync<T>(HttpMethod method, string route, object body = null);
+
+        /// <summary>
+        /// The rows of a list route.
+        /// </summary>
+        Task<IEnumerable<T>> GetRowsAsync<T>(string route);
+
+        /// <summary>
+        /// A route that starts a task (answered 201 with it): the task once it has finished.
+        /// </summary>
+        Task<PartnerTask> RunTaskAsync(HttpMethod method, string route, object body);
 
         Task<CollectionPageContainer<EventModel>> GetEventsAsync(PaginationParams pagination, string nodeId);
 

@@ -69,7 +69,7 @@ namespace RemoteNodeClient
             return response;
         }
 
-        private async Task<T> SendAsync<T>(HttpMethod method, string route, object body = null)
+        public async Task<T> SendAsync<T>(HttpMethod method, string route, object body = null)
         {
             using var response = await SendAsync(method, route, body);
             var content = await response.Content.ReadAsStringAsync();
@@ -100,7 +100,7 @@ namespace RemoteNodeClient
         /// <summary>
         /// Sends a request that starts a task on the node and waits for that task to end.
         /// </summary>
-        private async Task<PartnerTask> RunTaskAsync(HttpMethod method, string route, object body)
+        public async Task<PartnerTask> RunTaskAsync(HttpMethod method, string route, object body)
         {
             var operation = await SendAsync<AsyncOperationResult>(method, route, body);
             var task = await WaitTaskAsync(operation.TaskId, _config.TaskTimeout);
@@ -111,14 +111,8 @@ namespace RemoteNodeClient
             return task;
         }
 
-        private static T TaskValue<T>(PartnerTask task)
-        {
-            var value = (task.ResultValue as JToken)?.ToObject<TaskResult>()?.Value;
-            return value == null ? default : JToken.FromObject(value).ToObject<T>();
-        }
-
         private T RunTask<T>(HttpMethod method, string route, object body)
-            => TaskValue<T>(RunTaskAsync(method, route, body).GetAwaiter().GetResult());
+            => RunTaskAsync(method, route, body).GetAwaiter().GetResult().Value<T>();
 
         /// <summary>
         /// For a removal: 204 once its task is done, 202 while it still runs.
@@ -172,7 +166,7 @@ namespace RemoteNodeClient
             => RunTaskAsync(HttpMethod.Post, "users/removeUsers", users);
 
         public Task<PartnerTask> AssignUserToVolumeAsync(AssignUserToVolumeParams assignParams)
-            => RunTaskAsync(HttpMethod.Post, "volumes/assignUser", assignParams);
+            => RunTaskAsync(HttpMethod.Put, "volumes/assignUser", assignParams);
 
         public Task<PartnerTask> ChangeUserSshConfigAsync(SetUserSshParams userSshParams)
             => RunTaskAsync(HttpMethod.Post, "users/access/changeUserSshAccess", userSshParams);
@@ -230,7 +224,7 @@ namespace RemoteNodeClient
         }
 
         public Task<IEnumerable<StorageNode>> GetStorageNodesAsync(string nodeId)
-            => GetRowsAsync<StorageNode>("managedappliances?id=" + Uri.EscapeDataString(nodeId ?? string.Empty));
+            => GetRowsAsync<StorageNode>("managedappliances?includeHardwareInfo=true&id=" + Uri.EscapeDataString(nodeId ?? string.Empty));
 
         public Task<RENVITEC.InterfaceProvider.Rest.Api.Models.Environment.EnvironmentInfo> GetEnvironmentInfoAsync()
             => SendAsync<RENVITEC.InterfaceProvider.Rest.Api.Models.Environment.EnvironmentInfo>(HttpMethod.Get, string.Empty);
@@ -252,7 +246,7 @@ namespace RemoteNodeClient
 
         public Task<IEnumerable<StorageVolume>> GetVolumesAsync(string nodeId) => GetRowsAsync<StorageVolume>("volumes" + Query(nodeId));
 
-        private async Task<IEnumerable<T>> GetRowsAsync<T>(string route)
+        public async Task<IEnumerable<T>> GetRowsAsync<T>(string route)
             => (await SendAsync<JObject>(HttpMethod.Get, route))?["rows"]?.ToObject<List<T>>() ?? new List<T>();
 
         public Task<LockIdentity> AcquireLockAsync(LockDescriptor lockDescriptor)

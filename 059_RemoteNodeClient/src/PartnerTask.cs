@@ -1,3 +1,6 @@
+using Newtonsoft.Json.Linq;
+using RENVITEC.InterfaceProvider.Rest.Api.Models.Task;
+
 namespace RemoteNodeClient
 {
     /// <summary>
@@ -15,6 +18,15 @@ namespace RemoteNodeClient
 
         public bool IsFinished => Status is "RanToCompletion" or "Faulted" or "Canceled";
         public bool IsFailed => Status is "Faulted" or "Canceled";
+
+        /// <summary>
+        /// The value of the task's result, read as T.
+        /// </summary>
+        public T Value<T>()
+        {
+            var value = (ResultValue as JToken)?.ToObject<TaskResult>()?.Value;
+            return value == null ? default : JToken.FromObject(value).ToObject<T>();
+        }
     }
 
     /// <summary>

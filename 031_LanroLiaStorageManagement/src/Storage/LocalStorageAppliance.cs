@@ -69,9 +69,21 @@ namespace LanroLia.Storage.Management.Storage
         public LicenseActivateResult ActivateLicense(LicenseUpload licenseUpload, ICommandContext context) => LicenseService.ActivateLicense(licenseUpload);
         public Task<DtoStorageNodeLicense> GetLicenseAsync(ICommandContext context) => Task.FromResult(License);
 
+        /// <summary>
+        /// The adapters come from the node network, the hardware (memory, CPUs) from the hardware management; the node
+        /// information has no SSH part.
+        /// </summary>
         public async Task<DtoStorageNode> GetDtoStorageNodeAsync(bool includeNetworkAdapters, bool includeSshInfo, bool includeHardwareInfo, ICommandContext context)
         {
-            return new DtoStorageNode { Uid = Id, Ip = Ip, NodeName = HostName, License = await GetLicenseAsync(context), IsLocal = IsLocal };
+            var node = new DtoStorageNode { Uid = Id, Ip = Ip, NodeName = HostName, License = await GetLicenseAsync(context), IsLocal = IsLocal };
+            if (includeNetworkAdapters)
+                node.NetworkAdapters = (await GetNodeNetworkAsync()).Adapters.ToArray();
+            if (includeHardwareInfo)
+            {
+                global::HardwareManagement.HardwareInfo hardware = global::HardwareManagement.HardwareManagement.Instance.Hardware;
+                node.Hardware = new DtoHardwareInfo { MemorySizeBytes = (long)hardware.Memory.Total, CPU = hardware.Processor.CpuNumber };
+            }
+            return node;
         }
 
         public async Task<StorageUsage> GetStorageUsageAsync(ICommandContext context)
