@@ -1,3 +1,4 @@
+using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using RENVITEC.InterfaceProvider.Rest.Api.Models.Task;
 
@@ -9,12 +10,16 @@ namespace RemoteNodeClient
     public class PartnerTask
     {
         public string Id { get; set; }
-        public string TaskId { get; set; }
+        public string TaskId => Id;
         public string Status { get; set; }
-        public ulong StatusCode { get; set; }
-        public string Message { get; set; }
-        public int PercentComplete { get; set; }
+
+        /// <summary>
+        /// The task's result: its status code, message and value.
+        /// </summary>
+        [JsonProperty("result")]
         public object ResultValue { get; set; }
+
+        public string Message => (ResultValue as JToken)?["message"]?.ToString();
 
         public bool IsFinished => Status is "RanToCompletion" or "Faulted" or "Canceled";
         public bool IsFailed => Status is "Faulted" or "Canceled";

@@ -146,6 +146,8 @@ public class ClusterTests
             Assert.Subset(Rows("api/v1/virtualdisks").Select(d => (string)d["volume_name"]).ToHashSet(), new HashSet<string> { name, name + "l" });
             Run(HttpMethod.Post, "api/v1/virtualdisks/" + disk, new { nodeId = partnerId, name, newSizeBytes = 2L << 30 });
             Assert.Equal(2L << 30, (long)Own("api/v1/virtualdisks?nodeId=" + partnerId).Single(d => (string)d["id"] == disk)["capacity_bytes"]);
+            Assert.Contains("The license do not have HA flag.", Run(HttpMethod.Post, "api/v1/virtualdisks/ha/addPartner",
+                new { nodeId = partnerId, diskId = disk, nodes = new[] { new { node_id = partnerId, priority = 1 } } }));
             Run(HttpMethod.Delete, "api/v1/virtualdisks", new { nodeId = partnerId, virtualVolumeName = name });
             Assert.Empty(Own("api/v1/virtualdisks?nodeId=" + partnerId));
 

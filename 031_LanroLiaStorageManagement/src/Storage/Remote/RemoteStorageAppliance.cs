@@ -303,8 +303,9 @@ namespace LanroLia.Storage.Management.Storage.Remote
         public Task<DtoOperationResult> DeleteStorageVolumeAsync(DeleteStorageVolumeParams deleteStorageVolumeParams, ICommandContext cmdContext) =>
             DoneAsync(HttpMethod.Delete, "volumes", new RestVolumes.DeleteVolumeParams
                 { Volumes = new List<RestVolumes.VolumeInfoModel> { new RestVolumes.VolumeInfoModel { NodeId = Id, VolumeId = deleteStorageVolumeParams.VolumeId.ToString() } } });
-        public async Task<List<DtoVolumeDetails>> GetStorageVolumeInfoAsync(string[] volumeIds, ICommandContext context) =>
-            (await (await GetClientAsync()).SendAsync<RestVolumes.VolumesInfoModel>(HttpMethod.Get,
+        public async Task<List<DtoVolumeDetails>> GetStorageVolumeInfoAsync(string[] volumeIds, ICommandContext context) => volumeIds.Length == 0
+            ? new List<DtoVolumeDetails>()
+            : (await (await GetClientAsync()).SendAsync<RestVolumes.VolumesInfoModel>(HttpMethod.Get,
                 "volumes/info?" + string.Join("&", volumeIds.Select(v => "volume=" + Uri.EscapeDataString(Id + ";" + v)))))
             .Volumes.Where(v => v.NodeId == Id).Select(ByName<DtoVolumeDetails>).ToList();
 
