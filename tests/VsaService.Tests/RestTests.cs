@@ -29,7 +29,9 @@ public class RestTests
 
         var token = (string)JObject.Parse(renewed.Content.ReadAsStringAsync().Result)["accessToken"];
         client.DefaultRequestHeaders.Authorization = AuthenticationHeaderValue.Parse(token);
-        Assert.Equal("globalAdmin", (string)JObject.Parse(client.GetStringAsync("api/v2/account/whoAmI").Result)["role"]);
+        var me = JObject.Parse(client.GetStringAsync("api/v2/account/whoAmI").Result);
+        Assert.Equal(("globalAdmin", VsaServiceFixture.AdminName), ((string)me["role"], (string)me["user_name"]));
+        Assert.Equal((string)me["id"], (string)JObject.Parse(client.GetStringAsync("api/v2/account/whoAmI").Result)["id"]);
         Assert.Equal(200, (int)client.PostAsync("api/v2/account/logout", null).Result.StatusCode);
         Assert.Equal(401, (int)client.GetAsync("api/v2/account/whoAmI").Result.StatusCode);
     }

@@ -27,7 +27,10 @@ namespace LanroLia.Platform.InterfaceProvider.VSAManagement.Mappers
             CreateMap<DtoUserNodeIdentity, UserNodeIdentity>().ReverseMap();
             CreateMap<UserIdentity, DtoUserNodeIdentity>();
             CreateMap<DtoUserNode, User>();
-            CreateMap<DtoUserAccessData, UserAccessData>();
+            // The row's own id and name are its user's (whoAmI answers them).
+            CreateMap<DtoUserAccessData, UserAccessData>()
+                .ForMember(d => d.Id, o => o.MapFrom(s => s.User.Id))
+                .ForMember(d => d.Name, o => o.MapFrom(s => s.User.Name));
             CreateMap<DtoAccessRole, AccessRole>().ReverseMap();
             CreateMap<DtoPermissions, Permissions>().ReverseMap();
             CreateMap<DtoRoleType, RoleType>().ReverseMap();

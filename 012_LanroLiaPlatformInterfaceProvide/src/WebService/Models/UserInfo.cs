@@ -15,9 +15,9 @@ namespace LanroLia.Platform.InterfaceProvider.VSAManagement.WebService.Models
         public RoleType role { get; set; }
 
         /// <summary>
-        /// Copies only name and role, so no other access data leaves the service through whoami.
+        /// Copies only id, name and role, so no other access data leaves the service through whoami.
         /// </summary>
-        public UserInfo(UserAccessData perms)
+        public UserInfo(UserAccessData perms) : base(perms.Id)
         {
             this.name = perms.Name;
             this.role = perms.RolesLinkedToUser?.FirstOrDefault()?.RoleName ?? default;
