@@ -80,8 +80,9 @@ public class UsersTests
         Assert.Equal(200, (int)vera.GetAsync("api/v1/users").Result.StatusCode);
         vera.PostAsync("api/v1/users/editUser", VsaServiceFixture.Json(new { userIdentity = id, fullName = "Vera Self", email = "vera@example.com" })).Wait();
         Assert.NotNull(WaitForUser("vera", u => u["fullName"]?.ToString() == "Vera Self"));
-        vera.PostAsync("api/v1/users/createUser", VsaServiceFixture.Json(new { username = "victor", password = Base64("VictorPass1") })).Wait();
-        Thread.Sleep(2000);
+        var refused = vera.PostAsync("api/v1/users/createUser", VsaServiceFixture.Json(new { username = "victor", password = Base64("VictorPass1") })).Result;
+        Assert.Equal(500, (int)refused.StatusCode);
+        Assert.Contains("has no access to the command 'CreateUser'", refused.Content.ReadAsStringAsync().Result);
         Assert.DoesNotContain(Users(), u => u["username"]?.ToString() == "victor");
     }
 

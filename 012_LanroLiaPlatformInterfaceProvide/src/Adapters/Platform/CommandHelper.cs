@@ -10,7 +10,12 @@ namespace LanroLia.Platform.InterfaceProvider.VSAManagement.Adapters.Platform
     {
         public static AsyncOperationResult CreateOperationResult(CommandResponse response)
         {
-            // Throws if response is null, because the response is read without a check.
+            // Throws if response is null, because the response is read without a check; a command the
+            // plugin service refused (no task) throws with its error.
+            if (response.IsFailed())
+            {
+                throw new CommandExecutionException(response.ErrorMessage.TrimEnd());
+            }
             AsyncOperationResult operationResult = new AsyncOperationResult(response.TaskId);
             return operationResult;
         }
