@@ -99,12 +99,16 @@ public class UsersTests
     }
 
     [Fact]
-    public void RemoveUsers_RemovesUser_LastAdministratorStays()
+    public void RemoveUsers_RemovesUserAndAdministrator_OtherAdministratorDemoted_ConfiguredAdministratorStays()
     {
         Create("rita", "RitaPass1", "");
-        var rita = WaitForUser("rita")["userIdentity"];
-        Post("users/removeUsers", new[] { rita });
-        Assert.True(Wait(() => Users().All(u => u["username"]?.ToString() != "rita")));
+        CreatePrivileged("abel", "AbelPass1", "globalAdmin");
+        CreatePrivileged("bea", "BeaPass1", "globalAdmin");
+        var bea = WaitForUser("bea", u => u["userRoles"].Any())["userIdentity"];
+        Post("users/access/changeUserAccess", new { user = bea, rolesToInclude = new string[0], rolesToExclude = new[] { "globalAdmin" } });
+        Assert.NotNull(WaitForUser("bea", u => !u["userRoles"].Any()));
+        Post("users/removeUsers", new[] { WaitForUser("rita")["userIdentity"], WaitForUser("abel", u => u["userRoles"].Any())["userIdentity"] });
+        Assert.True(Wait(() => Users().All(u => u["username"]?.ToString() is not ("rita" or "abel"))));
 
         var admin = WaitForUser(VsaServiceFixture.AdminName)["userIdentity"];
         Post("users/removeUsers", new[] { admin });
