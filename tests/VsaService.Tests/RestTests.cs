@@ -17,7 +17,7 @@ public class RestTests
     public RestTests(VsaServiceFixture service) => _service = service;
 
     [Fact]
-    public void Account_RenewTokenThenLogout_EndsTheSession()
+    public void Account_RenewTokenThenLogout_EndsTheSession_SessionEventsLogged()
     {
         using var client = new HttpClient { BaseAddress = _service.Client.BaseAddress };
         var login = JObject.Parse(client.PostAsync("api/v2/account/login", VsaServiceFixture.Json(new { username = VsaServiceFixture.AdminName, password = VsaServiceFixture.AdminPassword })).Result.Content.ReadAsStringAsync().Result);
@@ -34,6 +34,11 @@ public class RestTests
         Assert.Equal((string)me["id"], (string)JObject.Parse(client.GetStringAsync("api/v2/account/whoAmI").Result)["id"]);
         Assert.Equal(200, (int)client.PostAsync("api/v2/account/logout", null).Result.StatusCode);
         Assert.Equal(401, (int)client.GetAsync("api/v2/account/whoAmI").Result.StatusCode);
+
+        _service.Login(VsaServiceFixture.AdminName, "wrong");
+        var events = _service.Call(HttpMethod.Get, "api/v1/events/pages?pageNumber=1&pageSize=100&order=Descending").Body.ToString();
+        foreach (var message in new[] { "was successfully logged on", "was logged off", "failed to log on" })
+            Assert.Contains($"User '{VsaServiceFixture.AdminName}' {message}", events);
     }
 
     [Fact]

@@ -1,25 +1,28 @@
-using System.Linq;
-using NLog;
+using LanroLia.Common;
 using LanroLia.Common.Command;
 using LanroLia.Common.DTO.Events;
+using LanroLia.Common.EventLog;
+using LanroLia.Common.Services;
 
 namespace LanroLia.Platform.InterfaceProvider.VSAManagement.Events
 {
     /// <summary>
-    /// Audit log of the REST provider (logins, logoffs): each entry goes to the "EventLog" logger
-    /// with its code, severity, the metadata entries and the message.
+    /// Audit log of the REST provider (logins, logoffs): each entry goes to the platform's event log, which the
+    /// events route reads, under the provider's own source with its code, severity and the message.
     /// </summary>
     public class EventLog
     {
-        private readonly ILogger _logger = LogManager.GetLogger("EventLog");
+        private static readonly EventSourceIdentity EventSourceInfo = new EventSourceIdentity("5E0B2C8A-6F41-4C36-9D7E-2B1A4F8C3E17", "VSAManagmentRestProvider");
+        private readonly EventLogger _eventLogger;
+
+        public EventLog(IPlatform platform)
+        {
+            _eventLogger = platform.Services.GetService<ILogEventsService>().GetLogger(EventSourceInfo);
+        }
 
         public void WriteEntry(EEventCode eventCode, ICommandMetadata metadata, ELogEventSeverity severity, string message)
         {
-            var level = severity == ELogEventSeverity.Error ? LogLevel.Error
-                : severity == ELogEventSeverity.Warning ? LogLevel.Warn : LogLevel.Info;
-            var data = metadata?.MetadataCollection == null ? string.Empty
-                : string.Join(", ", metadata.MetadataCollection.Select(p => $"{p.Key}='{p.Value}'"));
-            _logger.Log(level, $"[{eventCode}] {message} [{data}]");
+            _eventLogger.WriteEntry((ulong)eventCode, severity, metadata, localizeArgs: message);
         }
     }
 }
