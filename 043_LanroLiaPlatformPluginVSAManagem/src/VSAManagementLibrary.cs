@@ -101,7 +101,8 @@ namespace LanroLia.Platform.Plugin.VSAManagement
             var vsaNetworkManager = new VSANetworkManager(networkManager, networkAdapterProvider);
             storage.AttachLocalNetworkManager(vsaNetworkManager);
             var availableVersionManager = new AvailableVersionManager(persistStorage);
-            var vsaManagement = new VSA.VSAManagement(storageManager, mapper, availableVersionManager, new WidgetManager(new InfrastructureService(storageManager)));
+            var vsaManagement = new VSA.VSAManagement(storageManager, mapper, availableVersionManager, new WidgetManager(new InfrastructureService(storageManager)),
+                appConfig["GeneralOptions:TimeSyncFile"] ?? VSA.VSAManagement.DefaultTimeSyncFile);
             foreach (var appliance in storageManager.StorageAppliances.Values)
                 vsaManagement.AddApplianceToStorageHost(appliance);
 

@@ -117,17 +117,36 @@ public class PluginTests
     }
 
     [Fact]
-    public void Wizard_NoAdminRefused_RunCreatesAdmin_ThenNotAllowedAgain()
+    public void Wizard_NoAdminOrUnknownZoneRefused_RunSetsClockAndReplacesDefaultAdmin_ThenNotAllowedAgain()
     {
         var node = NodeId;
-        object Run(string name, string password) => new { nodeId = node, administrationLoginOptions = new { userName = name, newPassword = password } };
+        object Run(string name, string password, string zone = "Europe/Berlin") => new
+        {
+            nodeId = node, administrationLoginOptions = new { userName = name, newPassword = password },
+            timeZoneOptions = new { timeZone = zone, timeSyncMode = "ntp", ntpServersIp = new[] { "127.0.0.1", "127.0.0.2" } }
+        };
         Assert.Contains("Admin account for updating windows component was not specified.",
             _service.Finished(_service.Call(HttpMethod.Post, "api/v1/wizard/run", Run("", "")).Body).ToString());
+        Assert.Contains("Invalid or not installed time zone 'Nowhere/Atlantis'",
+            _service.Finished(_service.Call(HttpMethod.Post, "api/v1/wizard/run", Run("wizadmin", "Secret#123", "Nowhere/Atlantis")).Body).ToString());
 
+        // the default administrator the wizard replaces, and a host clock not synchronised yet
+        _service.Finished(_service.Call(HttpMethod.Post, "api/v1/users/createPrivilegedUser",
+            new { account = new { username = "user", password = "VXNlclBhc3Mx" }, rolesToInclude = new[] { "globalAdmin" } }).Body);
+        var clock = Path.Combine(_service.State, "systemctl-state", "timedate.json");
+        Directory.CreateDirectory(Path.GetDirectoryName(clock));
+        File.WriteAllText(clock, "{\"Timezone\": \"Etc/UTC\", \"NTP\": false}");
         var run = _service.Call(HttpMethod.Post, "api/v1/wizard/run", Run("wizadmin", "Secret#123"));
         Assert.Equal(201, run.Status);
         _service.Finished(run.Body);
         Assert.Contains("wizadmin", _service.Run("lslogins"));
+        var time = JObject.Parse(File.ReadAllText(clock));
+        Assert.Equal(("Europe/Berlin", true), ((string)time["Timezone"], (bool)time["NTP"]));
+        Assert.Contains("NTP=127.0.0.1 127.0.0.2", File.ReadAllText(Path.Combine(_service.State, "timesyncd.conf")));
+        string[] Admins() => ((JArray)_service.Call(HttpMethod.Get, "api/v1/users").Body["rows"]).Where(u => u["userRoles"].Values<string>().Contains("globalAdmin")).Select(u => (string)u["username"]).ToArray();
+        for (var i = 0; i < 40 && Admins().Contains("user"); i++) Thread.Sleep(1000);
+        Assert.Contains("wizadmin", Admins());
+        Assert.DoesNotContain("user", Admins());
         var again = _service.Call(HttpMethod.Post, "api/v1/wizard/run", Run("wizadmin2", "Secret#123"));
         Assert.Equal(405, again.Status);
         Assert.Equal("This command is not allowed now.", (string)again.Body);

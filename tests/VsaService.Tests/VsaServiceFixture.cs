@@ -73,6 +73,7 @@ public sealed class VsaServiceFixture : IDisposable
             ["PersistStorageSettings:PluginDataBaseFileName"] = Path.Combine(state, "plugin.db"),
             ["Storage:VolumesMountPath"] = Path.Combine(state, "volumes"),
             ["GeneralOptions:HostsFile"] = Path.Combine(state, "hosts"),
+            ["GeneralOptions:TimeSyncFile"] = Path.Combine(state, "timesyncd.conf"),
             ["SshManagement:ConfigFolder"] = Path.Combine(state, "ssh"),
             ["NvmfTarget:SettingsPath"] = Path.Combine(state, "miverel-nvmf-target.conf"),
             ["PlatformAuthenticatorConfig:CertificatesDirectoryPath"] = Path.Combine(state, "partners"),

@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Concurrent;
 using System.Collections.Generic;
+using System.IO;
 using System.Linq;
 using System.Threading.Tasks;
 using LanroLia.Common.Command;
@@ -24,31 +25,36 @@ using DtoStorageNode = LanroLia.Storage.Management.DTO.DtoStorageNode;
 namespace LanroLia.Platform.Plugin.VSAManagement.VSA
 {
     /// <summary>
-    /// The hosts of the storage nodes: this machine's clock and power through timedatectl and
-    /// systemctl, node data from the storage library, resource statistics, widgets and versions.
+    /// The hosts of the storage nodes: this machine's clock and power through timedatectl (its NTP servers in
+    /// the time-sync settings file) and systemctl, node data from the storage library, resource statistics,
+    /// widgets and versions.
     /// </summary>
     internal class VSAManagement : IVSAManagement
     {
+        public const string DefaultTimeSyncFile = "/etc/systemd/timesyncd.conf";
+
         private readonly LanroLia.Storage.Management.IStorageManager _storageManager;
         private readonly ComponentsModelMapper _mapper;
         private readonly AvailableVersionManager _availableVersionManager;
         private readonly WidgetManager _widgetManager;
         private readonly ConcurrentDictionary<string, IStorageHost> _hosts = new();
         private readonly IVSAResourceMonitor _resourceMonitor = new VSAResourceMonitor();
+        private readonly string _timeSyncFile;
 
         public VSAManagement(LanroLia.Storage.Management.IStorageManager storageManager, ComponentsModelMapper mapper,
-            AvailableVersionManager availableVersionManager, WidgetManager widgetManager)
+            AvailableVersionManager availableVersionManager, WidgetManager widgetManager, string timeSyncFile)
         {
             _storageManager = storageManager;
             _mapper = mapper;
             _availableVersionManager = availableVersionManager;
             _widgetManager = widgetManager;
+            _timeSyncFile = timeSyncFile;
         }
 
         public void AddApplianceToStorageHost(IStorageAppliance appliance)
         {
             if (appliance.IsLocal)
-                _hosts[appliance.Id] = new LocalStorageHost(appliance);
+                _hosts[appliance.Id] = new LocalStorageHost(appliance, _timeSyncFile);
         }
 
         public void RemoveApplianceFromStorageHost(IStorageAppliance appliance) => _hosts.TryRemove(appliance.Id, out _);
@@ -91,15 +97,18 @@ namespace LanroLia.Platform.Plugin.VSAManagement.VSA
         public void NotificationVersion(DtoVersionData data, ICommandMetadata metadata) => _availableVersionManager.CreateEventIfNewVersion(data, metadata);
 
         /// <summary>
-        /// This machine: time zone through timedatectl, power through systemctl.
+        /// This machine: time zone and NTP switch through timedatectl, the NTP servers in the time-sync settings
+        /// file, power through systemctl.
         /// </summary>
         private class LocalStorageHost : IStorageHost, IHostInfoProvider
         {
             private readonly IStorageAppliance _appliance;
+            private readonly string _timeSyncFile;
 
-            public LocalStorageHost(IStorageAppliance appliance)
+            public LocalStorageHost(IStorageAppliance appliance, string timeSyncFile)
             {
                 _appliance = appliance;
+                _timeSyncFile = timeSyncFile;
             }
 
             public IHostInfoProvider HostInfo => this;
@@ -122,6 +131,10 @@ namespace LanroLia.Platform.Plugin.VSAManagement.VSA
                 if (string.IsNullOrWhiteSpace(dtoTimeZoneSettings?.TimeZoneId))
                     throw new ArgumentException("The time zone is not set.");
                 Run($"timedatectl set-timezone '{dtoTimeZoneSettings.TimeZoneId.Replace("'", string.Empty)}'");
+                var ntp = dtoTimeZoneSettings.DateTimeSynchronizationMode == DtoTimeSynchronizationMode.NTP;
+                if (ntp && dtoTimeZoneSettings.NtpServers?.Any() == true)
+                    File.WriteAllText(_timeSyncFile, $"[Time]\nNTP={string.Join(" ", dtoTimeZoneSettings.NtpServers)}\n");
+                Run($"timedatectl set-ntp {(ntp ? "true" : "false")}");
             }
 
             public void ChangePowerState(DtoPowerStateSettings powerSettings, ICommandContext context)
