@@ -6,6 +6,7 @@ using Microsoft.AspNetCore.Mvc.Filters;
 using Microsoft.AspNetCore.Mvc.Razor;
 using Microsoft.Extensions.Configuration;
 using Microsoft.Extensions.DependencyInjection;
+using Swashbuckle.AspNetCore.SwaggerGen;
 using LanroLia.Common.Data.Model.Mapper;
 using LanroLia.Common.Services;
 using LanroLia.Platform.InterfaceProvider.VSAManagement.Adapters.VSAManagement;
@@ -86,11 +87,22 @@ namespace LanroLia.Platform.InterfaceProvider.VSAManagement
             services.AddScoped<IFileSharesService, FileSharesService>();
             services.AddScoped<ITaskServiceProvider, TaskServiceProvider>();
 
+            // The API explorer describes each version's actions with the version in their paths (api/v1/...,
+            // api/v2/...), so the versions' like routes stand apart in the Swagger document.
             services.AddApiVersioning(options =>
             {
                 options.DefaultApiVersion = new ApiVersion(1, 0);
                 options.AssumeDefaultVersionWhenUnspecified = true;
-            }).AddMvc();
+            }).AddMvc().AddApiExplorer(options => options.SubstituteApiVersionInUrl = true);
+        }
+
+        /// <summary>
+        /// The one document holds the routes of every API version (the explorer groups them by version).
+        /// </summary>
+        protected override void SwaggerDefineDoc(SwaggerGenOptions options)
+        {
+            base.SwaggerDefineDoc(options);
+            options.DocInclusionPredicate((document, description) => true);
         }
 
         /// <summary>

@@ -8,7 +8,7 @@ using Xunit;
 
 namespace VsaService.Tests;
 
-/// <summary>The REST provider's own jobs: the session's tokens, the Home view and the SSL certificate upload.</summary>
+/// <summary>The REST provider's own jobs: the session's tokens and events, the Home view and Swagger page, the SSL certificate upload.</summary>
 [Collection(VsaServiceCollection.Name)]
 public class RestTests
 {
@@ -47,6 +47,15 @@ public class RestTests
         var response = _service.Client.GetAsync("Home/Index").Result;
         Assert.Equal(200, (int)response.StatusCode);
         Assert.Contains("<h1>Management Console</h1>", response.Content.ReadAsStringAsync().Result);
+    }
+
+    [Fact]
+    public void Swagger_DocumentHoldsEachVersionsRoutes()
+    {
+        var paths = JObject.Parse(_service.Client.GetStringAsync("swagger/v1/swagger.json").Result)["paths"];
+        Assert.NotNull(paths["/api/v1/account/login"]?["post"]);
+        Assert.NotNull(paths["/api/v2/account/login"]?["post"]);
+        Assert.Equal(200, (int)_service.Client.GetAsync("swagger/index.html").Result.StatusCode);
     }
 
     [Fact]
