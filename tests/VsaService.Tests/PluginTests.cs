@@ -49,16 +49,16 @@ public class PluginTests
             pathOnVolume = path, accessSettings = new { usersAccess = new[] { new { userLogin = "admin", accessLevel = "ReadWrite" } }, guestAccess = "NoAccess", isBrowseable = true }
         });
         Assert.Equal(201, created.Status);
-        _service.Finished(created.Body);
+        var uid = (string)_service.Finished(created.Body)["result"]["value"]["fileShareUid"];
         var share = ((JArray)_service.Call(HttpMethod.Get, "api/v1/fileservices/shares?nodeId=" + node).Body)[0];
         Assert.Equal("docs", (string)share["fileShareName"]);
         Assert.Equal("Active", (string)share["fileShareState"]);
         Assert.True(Directory.Exists(path));
-        var uid = (string)share["fileShareUid"];
+        Assert.Equal(uid, (string)share["fileShareUid"]);
 
         // an update needs the session's reservation of the protocol
-        _service.Finished(_service.Call(HttpMethod.Post, "api/v1/fileservices/protocols/smb/shares/reserveForUpdate",
-            new { objectType = "reserve_file_share.1.0", nodeId = node, reservationType = "FileShareUpdate", reservationCode = "c1", fileShareType = "SMB" }).Body);
+        Assert.Equal("c1", (string)_service.Finished(_service.Call(HttpMethod.Post, "api/v1/fileservices/protocols/smb/shares/reserveForUpdate",
+            new { objectType = "reserve_file_share.1.0", nodeId = node, reservationType = "FileShareUpdate", reservationCode = "c1", fileShareType = "SMB" }).Body)["result"]["value"]["reservationCode"]);
         Assert.Equal(200, _service.Call(HttpMethod.Get, "api/v1/fileservices/protocols/smb/shareReservations?nodeId=" + node).Status);
         Assert.Equal(204, _service.Call(HttpMethod.Get, "api/v1/fileservices/protocols/nfs/shareReservations?nodeId=" + node).Status);
         object Update(string code, string name) => new { objectType = "file_share_update_settings_smb.1.0", nodeId = node, fileShareUid = uid, fileShareType = "SMB", reservationCode = code, fileShareName = name };

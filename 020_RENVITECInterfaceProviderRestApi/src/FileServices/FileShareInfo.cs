@@ -1,12 +1,13 @@
 using System.Runtime.Serialization;
+using LanroLia.Common.Data.Model;
 
 namespace RENVITEC.InterfaceProvider.Rest.Api.Models.FileServices;
 
 /// <summary>
-/// REST form of DtoFileShareInfo.
+/// REST form of DtoFileShareInfo; a model, so a task's result (the share made) is answered in this form.
 /// </summary>
 [DataContract, Serializable]
-public class FileShareInfo
+public class FileShareInfo : ModelBase
 {
     [DataMember(Name = "objectType")]
     public string ObjectType { get; set; }

@@ -1,12 +1,13 @@
 using System.Runtime.Serialization;
+using LanroLia.Common.Data.Model;
 
 namespace RENVITEC.InterfaceProvider.Rest.Api.Models.FileServices;
 
 /// <summary>
-/// REST form of DtoFileShareReservationInfo.
+/// REST form of DtoFileShareReservationInfo; a model, so a task's result (the reservation made) is answered in this form.
 /// </summary>
 [DataContract, Serializable]
-public class FileShareReservationInfo
+public class FileShareReservationInfo : ModelBase
 {
     [DataMember(Name = "objectType")]
     public string ObjectType { get; set; }
