@@ -8,7 +8,7 @@ using Xunit;
 
 namespace VsaService.Tests;
 
-/// <summary>The REST provider's own jobs: the session's tokens, the Home view and the SSL certificate upload.</summary>
+/// <summary>The REST provider's own jobs: the session's tokens and events, the Home view and Swagger page, the SSL certificate upload.</summary>
 [Collection(VsaServiceCollection.Name)]
 public class RestTests
 {
@@ -17,7 +17,7 @@ public class RestTests
     public RestTests(VsaServiceFixture service) => _service = service;
 
     [Fact]
-    public void Account_RenewTokenThenLogout_EndsTheSession()
+    public void Account_RenewTokenThenLogout_EndsTheSession_SessionEventsLogged()
     {
         using var client = new HttpClient { BaseAddress = _service.Client.BaseAddress };
         var login = JObject.Parse(client.PostAsync("api/v2/account/login", VsaServiceFixture.Json(new { username = VsaServiceFixture.AdminName, password = VsaServiceFixture.AdminPassword })).Result.Content.ReadAsStringAsync().Result);
@@ -29,9 +29,16 @@ public class RestTests
 
         var token = (string)JObject.Parse(renewed.Content.ReadAsStringAsync().Result)["accessToken"];
         client.DefaultRequestHeaders.Authorization = AuthenticationHeaderValue.Parse(token);
-        Assert.Equal("globalAdmin", (string)JObject.Parse(client.GetStringAsync("api/v2/account/whoAmI").Result)["role"]);
+        var me = JObject.Parse(client.GetStringAsync("api/v2/account/whoAmI").Result);
+        Assert.Equal(("globalAdmin", VsaServiceFixture.AdminName), ((string)me["role"], (string)me["user_name"]));
+        Assert.Equal((string)me["id"], (string)JObject.Parse(client.GetStringAsync("api/v2/account/whoAmI").Result)["id"]);
         Assert.Equal(200, (int)client.PostAsync("api/v2/account/logout", null).Result.StatusCode);
         Assert.Equal(401, (int)client.GetAsync("api/v2/account/whoAmI").Result.StatusCode);
+
+        _service.Login(VsaServiceFixture.AdminName, "wrong");
+        var events = _service.Call(HttpMethod.Get, "api/v1/events/pages?pageNumber=1&pageSize=100&order=Descending").Body.ToString();
+        foreach (var message in new[] { "was successfully logged on", "was logged off", "failed to log on" })
+            Assert.Contains($"User '{VsaServiceFixture.AdminName}' {message}", events);
     }
 
     [Fact]
@@ -40,6 +47,15 @@ public class RestTests
         var response = _service.Client.GetAsync("Home/Index").Result;
         Assert.Equal(200, (int)response.StatusCode);
         Assert.Contains("<h1>Management Console</h1>", response.Content.ReadAsStringAsync().Result);
+    }
+
+    [Fact]
+    public void Swagger_DocumentHoldsEachVersionsRoutes()
+    {
+        var paths = JObject.Parse(_service.Client.GetStringAsync("swagger/v1/swagger.json").Result)["paths"];
+        Assert.NotNull(paths["/api/v1/account/login"]?["post"]);
+        Assert.NotNull(paths["/api/v2/account/login"]?["post"]);
+        Assert.Equal(200, (int)_service.Client.GetAsync("swagger/index.html").Result.StatusCode);
     }
 
     [Fact]

@@ -80,8 +80,9 @@ public class UsersTests
         Assert.Equal(200, (int)vera.GetAsync("api/v1/users").Result.StatusCode);
         vera.PostAsync("api/v1/users/editUser", VsaServiceFixture.Json(new { userIdentity = id, fullName = "Vera Self", email = "vera@example.com" })).Wait();
         Assert.NotNull(WaitForUser("vera", u => u["fullName"]?.ToString() == "Vera Self"));
-        vera.PostAsync("api/v1/users/createUser", VsaServiceFixture.Json(new { username = "victor", password = Base64("VictorPass1") })).Wait();
-        Thread.Sleep(2000);
+        var refused = vera.PostAsync("api/v1/users/createUser", VsaServiceFixture.Json(new { username = "victor", password = Base64("VictorPass1") })).Result;
+        Assert.Equal(500, (int)refused.StatusCode);
+        Assert.Contains("has no access to the command 'CreateUser'", refused.Content.ReadAsStringAsync().Result);
         Assert.DoesNotContain(Users(), u => u["username"]?.ToString() == "victor");
     }
 
@@ -98,12 +99,16 @@ public class UsersTests
     }
 
     [Fact]
-    public void RemoveUsers_RemovesUser_LastAdministratorStays()
+    public void RemoveUsers_RemovesUserAndAdministrator_OtherAdministratorDemoted_ConfiguredAdministratorStays()
     {
         Create("rita", "RitaPass1", "");
-        var rita = WaitForUser("rita")["userIdentity"];
-        Post("users/removeUsers", new[] { rita });
-        Assert.True(Wait(() => Users().All(u => u["username"]?.ToString() != "rita")));
+        CreatePrivileged("abel", "AbelPass1", "globalAdmin");
+        CreatePrivileged("bea", "BeaPass1", "globalAdmin");
+        var bea = WaitForUser("bea", u => u["userRoles"].Any())["userIdentity"];
+        Post("users/access/changeUserAccess", new { user = bea, rolesToInclude = new string[0], rolesToExclude = new[] { "globalAdmin" } });
+        Assert.NotNull(WaitForUser("bea", u => !u["userRoles"].Any()));
+        Post("users/removeUsers", new[] { WaitForUser("rita")["userIdentity"], WaitForUser("abel", u => u["userRoles"].Any())["userIdentity"] });
+        Assert.True(Wait(() => Users().All(u => u["username"]?.ToString() is not ("rita" or "abel"))));
 
         var admin = WaitForUser(VsaServiceFixture.AdminName)["userIdentity"];
         Post("users/removeUsers", new[] { admin });
