@@ -42,7 +42,8 @@ public class StorageTests
         Assert.Equal("mounted", (string)volume["state"]);
         Assert.StartsWith(Path.Combine(_service.State, "volumes"), (string)volume["mountpoint"]);
         Assert.Equal(_name, (string)_service.Call(HttpMethod.Get, $"api/v1/volumes/info?volume={node};{volume["id"]}").Body["volumes"].Single()["volumeName"]);
-        Assert.Equal("Volume not found.", (string)_service.Call(HttpMethod.Get, $"api/v1/volumes/info?volume={node};999").Body["Message"]);
+        var (status, error) = _service.Call(HttpMethod.Get, $"api/v1/volumes/info?volume={node};999");
+        Assert.Equal((400, "Volume not found."), (status, (string)error));
         // A compatible volume found, the HA check goes on to the licence, which the licence stand-in refuses.
         Assert.Equal("NODE_HAVE_NOT_LICENSE", (string)_service.Call(HttpMethod.Post, "api/v1/virtualdisks/ha/validateNodes", new { nodes = new[] { new { nodeId = node, type = 1 } } }).Body["state"]);
 

@@ -7,13 +7,13 @@ namespace LanroLia.Common.Command
     {
         /// <summary>
         /// The value of the operation result a command returned; null when there is none or it is not a T. A failed
-        /// result throws <see cref="CommandExecutionException"/> with its message.
+        /// result throws <see cref="CommandResultExecutionException"/> with its message and value.
         /// </summary>
         public static T GetOperationResultValue<T>(CommandResponse response) where T : class
         {
             var result = response?.GetResult<DtoOperationResultBase<string>>();
             if (result != null && !result.IsSuccess())
-                throw result is DtoOperationResult operationResult ? new CommandExecutionException(operationResult) : new CommandExecutionException(result.Message);
+                throw result is DtoOperationResult operationResult ? new CommandResultExecutionException(operationResult) : new CommandExecutionException(result.Message);
             return result?.Value as T;
         }
 
