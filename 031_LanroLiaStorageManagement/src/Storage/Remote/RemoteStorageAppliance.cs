@@ -272,6 +272,10 @@ namespace LanroLia.Storage.Management.Storage.Remote
 
         private static object NodeParams(IEnumerable<PriorityParamsModel<string>> nodes) => nodes?.Select(n => new { NodeId = n.Model, n.Priority }).ToArray();
 
+        private static RestVirtualVolume.VirtualVolumeCreateParams CreateParams(HAVirtualDiskCreationParams createParams) =>
+            ByName<RestVirtualVolume.VirtualVolumeCreateParams>(new
+                { createParams.Name, createParams.SizeBytes, Nodes = NodeParams(createParams.Nodes), createParams.CacheMode, createParams.CacheSizeMb });
+
         public Task<DtoOperationResult> RescanPhysicalDisksAsync(string nodeId, ICommandContext context) =>
             DoneAsync(HttpMethod.Post, "disks/rescan", new RestStorage.RescanDisksParams { NodesIds = new List<string> { Id } });
         public Task<DtoOperationResult> WipeDisksAsync(DtoWipeDisksParams dtoWipeDisksParams, ICommandContext context) =>
@@ -329,13 +333,11 @@ namespace LanroLia.Storage.Management.Storage.Remote
             }).ToList();
         public async Task<StorageVirtualVolume> CreateSimpleVirtualDiskAsync(string nodeId, HAVirtualDiskCreationParams createParams, ICommandContext context)
         {
-            await RunAsync(HttpMethod.Post, "virtualdisks/simple/create", ByName<RestVirtualVolume.VirtualVolumeCreateParams>(new
-                { createParams.Name, createParams.SizeBytes, Nodes = NodeParams(createParams.Nodes), createParams.CacheMode, createParams.CacheSizeMb }));
+            await RunAsync(HttpMethod.Post, "virtualdisks/simple/create", CreateParams(createParams));
             return (await GetVirtualVolumes(context)).FirstOrDefault(v => v.VolumeName == createParams.Name);
         }
         public Task CreateHaVirtualDiskAsync(HAVirtualDiskCreationParams createParams, List<MiverelStorageNodeParam> targetNodes, ICommandContext context) =>
-            RunAsync(HttpMethod.Post, "virtualdisks/ha/create", ByName<RestVirtualVolume.VirtualVolumeCreateParams>(new
-                { createParams.Name, createParams.SizeBytes, Nodes = NodeParams(createParams.Nodes), createParams.CacheMode, createParams.CacheSizeMb }));
+            RunAsync(HttpMethod.Post, "virtualdisks/ha/create", CreateParams(createParams));
         public async Task<MiverelOperationResult> DeleteVirtualVolumeAsync(string nodeId, VirtualVolumeDeleteParams deleteParams, ICommandContext context) =>
             new MiverelOperationResult(true, (await RunAsync(HttpMethod.Delete, "virtualdisks",
                 new RestVirtualVolume.VirtualVolumeDeleteParamsModel { VirtualVolumeName = deleteParams.VirtualVolumeName, NodeId = Id })).Message);

@@ -35,6 +35,11 @@ namespace LanroLia.Storage.Management.Storage.Services
             return _applianceProvider.StorageAppliances.TryGetValue(nodeId, out IStorageAppliance appliance) ? appliance : null;
         }
 
+        /// <summary>
+        /// The appliance of the node id; an unknown one is an invalid argument.
+        /// </summary>
+        protected IStorageAppliance Appliance(string nodeId) => GetApplianceById(nodeId) ?? throw new ArgumentException(string.Format(Error.ERR_MSG_NODE_NOT_FOUND, nodeId));
+
         protected async Task<DtoOperationResult> ExecuteCommandAsync(string nodeId, Func<Task<DtoOperationResult>> command, ICommandContext context)
         {
             if (GetApplianceById(nodeId) == null)

@@ -21,7 +21,7 @@ namespace LanroLia.Storage.Management.Storage.Services.Pools
 
         public Task<List<ApplianceStoragePool>> GetStoragePools(string nodeId, ICommandContext context)
         {
-            return (GetApplianceById(nodeId) ?? throw new ArgumentException(Error.ERR_MSG_NODE_NOT_FOUND)).GetStoragePoolsAsync(context);
+            return Appliance(nodeId).GetStoragePoolsAsync(context);
         }
 
         public IEnumerable<OperationResult<PoolIdentity, OperationStatusCode>> CreatePools(CreationPoolsParams creationPoolsParams, ICommandContext cmdContext)

@@ -2,7 +2,6 @@ using LanroLia.Common.Command;
 using LanroLia.Storage.Management.DTO;
 using LanroLia.Storage.Management.DTO.VTL;
 using LanroLia.Storage.Management.Interfaces;
-using LanroLia.Storage.Management.LocalizationResources;
 using LanroLia.Storage.Management.Storage.Services.Interfaces;
 
 namespace LanroLia.Storage.Management.Storage.Services.VTL
@@ -38,7 +37,5 @@ namespace LanroLia.Storage.Management.Storage.Services.VTL
 
         public Task DeleteVtlTapesAsync(DtoStorageDeleteVtlTapesParams deleteVtlTapesParams, ICommandContext context) =>
             Appliance(deleteVtlTapesParams.NodeId).DeleteVtlTapesAsync(deleteVtlTapesParams, context);
-
-        private IStorageAppliance Appliance(string nodeId) => GetApplianceById(nodeId) ?? throw new ArgumentException(string.Format(Error.ERR_MSG_NODE_NOT_FOUND, nodeId));
     }
 }

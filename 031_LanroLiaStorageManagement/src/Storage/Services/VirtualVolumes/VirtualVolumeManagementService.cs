@@ -135,7 +135,6 @@ namespace LanroLia.Storage.Management.Storage.Services.VirtualVolumes
         public Task<DtoOperationResult> ChangeHaSyncStrategyAsync(DtoStorageChangeSyncStrategyParams changeParams, ICommandContext context) =>
             ExecuteCommandAsync(changeParams.NodeId, () => GetApplianceById(changeParams.NodeId).ChangeHaSyncStrategyAsync(changeParams, context), context);
 
-        private IStorageAppliance Appliance(string nodeId) => GetApplianceById(nodeId) ?? throw new ArgumentException(string.Format(Error.ERR_MSG_NODE_NOT_FOUND, nodeId));
 
         private IEnumerable<MiverelStorageNodeParam> NodeParams(IEnumerable<PriorityParamsModel<string>> nodes, string ownNodeId) =>
             (nodes ?? Enumerable.Empty<PriorityParamsModel<string>>()).Where(n => n.Model != ownNodeId).Select(n => Appliance(n.Model))

@@ -24,7 +24,7 @@ namespace LanroLia.Storage.Management.Storage.Services.Volumes
             var info = new DtoVolumesInfo();
             foreach (IGrouping<string, DtoGetVolumeInfoParam> node in getVolumesInfo.Volumes.GroupBy(v => v.NodeId))
             {
-                IStorageAppliance appliance = GetApplianceById(node.Key) ?? throw new ArgumentException(Error.ERR_MSG_NODE_NOT_FOUND);
+                IStorageAppliance appliance = Appliance(node.Key);
                 List<DtoVolumeDetails> volumes = await appliance.GetStorageVolumeInfoAsync(node.Select(v => v.VolumeId).ToArray(), context);
                 if (node.Any(v => !volumes.Any(d => d.VolumeId == v.VolumeId)))
                     throw new ArgumentException(Error.ERR_MSG_VOLUME_NOT_FOUND);
@@ -35,7 +35,7 @@ namespace LanroLia.Storage.Management.Storage.Services.Volumes
 
         public Task<List<StorageVolume>> GetStorageVolumesAsync(string nodeId, ICommandContext context)
         {
-            return (GetApplianceById(nodeId) ?? throw new ArgumentException(Error.ERR_MSG_NODE_NOT_FOUND)).GetStorageVolumesAsync(context);
+            return Appliance(nodeId).GetStorageVolumesAsync(context);
         }
 
         /// <summary>
