@@ -23,6 +23,7 @@
 #include <fcntl.h>
 #include <pthread.h>
 #include <sys/file.h>
+#include <sys/random.h>
 #include <sys/stat.h>
 #include <sys/utsname.h>
 #include <sys/sysinfo.h>
@@ -159,7 +160,7 @@ typedef struct { char id[S], name[S], sources[L], dests[L], targets[L]; int64_t 
 
 #define MAXN 512
 typedef struct {
-    uint64_t seq; char pool[L];
+    uint64_t seq; char pool[L]; uint32_t svc;
     int ndev, ntgt, npart, ntape, nacl;
     Dev dev[MAXN]; Tgt tgt[MAXN]; Partner part[MAXN]; Tape tape[MAXN * 4]; Acl acl[MAXN];
 } State;
@@ -245,6 +246,7 @@ static void load(const Conn *c)
         if (!strcmp(f[0], "N") && n >= 3) {
             st.seq = strtoull(f[1], NULL, 10);
             cpl(st.pool, f[2]);
+            st.svc = n >= 4 ? strtoul(f[3], NULL, 10) : 0;
         } else if (!strcmp(f[0], "D") && n >= 25 && st.ndev < MAXN) {
             Dev *d = &st.dev[st.ndev++];
             cp(d->name, f[1]); cp(d->id, f[2]); d->type = I64(f[3]); d->size = strtoull(f[4], NULL, 10);
@@ -274,6 +276,8 @@ static void load(const Conn *c)
         }
     }
     fclose(fp);
+    while (!st.svc)
+        getrandom(&st.svc, sizeof st.svc, 0);
 }
 
 static void save(const Conn *c)
@@ -285,7 +289,7 @@ static void save(const Conn *c)
     lseek(lockFd, 0, SEEK_SET);
     FILE *fp = fdopen(dup(lockFd), "w");
     if (fp) {
-        fprintf(fp, "N\t%llu\t%s\n", (unsigned long long)st.seq, st.pool);
+        fprintf(fp, "N\t%llu\t%s\t%u\n", (unsigned long long)st.seq, st.pool, st.svc);
         for (int i = 0; i < st.ndev; i++) {
             Dev *d = &st.dev[i];
             fprintf(fp, "D\t%s\t%s\t%lld\t%llu\t%lld\t%lld\t%llu\t%s\t%s\t%lld\t%lld\t%lld\t%lld\t%lld\t%lld\t%lld\t%s\t%u\t%s\t%d\t%d\t%d\t%d\t%s\n",
@@ -430,7 +434,8 @@ static const char *target_of(const char *dev)
             return st.tgt[i].name;
     return NULL;
 }
-static void new_id(char *out) { snprintf(out, S, "0x%016llX", (unsigned long long)++st.seq); }
+/* the high half is the service's own random number, so two services never hand out the same id */
+static void new_id(char *out) { snprintf(out, S, "0x%08X%08llX", st.svc, (unsigned long long)++st.seq); }
 
 static void fill_device(SwDevice *o, const Dev *d)
 {

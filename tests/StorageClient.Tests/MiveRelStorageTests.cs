@@ -159,7 +159,7 @@ public class MiveRelStorageTests : IDisposable
         _storage.ChangeHaSyncStrategy(new DtoStorageChangeSyncStrategyParams
         {
             NodeId = _nodeId, DiskId = volume.Id, NewType = SynchronizationJournalType.DiskContinuous,
-            Nodes = new[] { new DtoNodeSyncJournal { NodeId = _nodeId, SynchronizationJournalVolumeId = "/journal" } }
+            Nodes = new[] { new DtoNodeSyncJournal { NodeId = _nodeId, SynchronizationJournalVolumeId = "1", Path = "/journal" } }
         });
 
         var ha = (sylerix.swapi.HaDevice)_storage.FindDevice(volume.Id).Device;

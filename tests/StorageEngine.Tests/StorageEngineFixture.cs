@@ -1,7 +1,9 @@
 using System.Runtime.CompilerServices;
 using Microsoft.Extensions.Configuration;
 using Tests.Shared;
+using LanroLia.Common.DTO;
 using LanroLia.Storage.Management;
+using LanroLia.Storage.Management.DTO;
 
 // The host tool stand-ins take their state folder from the environment, which all tests share.
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
@@ -36,6 +38,12 @@ public abstract class StorageEngineTestBase : IDisposable
         }).Build();
         Storage = StorageManagement.Create(config, new HostSettings(), new MemoryPersistStorage());
     }
+
+    protected OperationResult<PoolIdentity, OperationStatusCode> CreatePool(PoolType type, params string[] disks) =>
+        Storage.StorageManager.PoolManagementService.CreatePools(new CreationPoolsParams
+        {
+            Pools = { new CreationPoolParams { NodeId = NodeId, PoolType = type, DisksId = disks.ToList() } }
+        }, null).Single();
 
     public void Dispose()
     {

@@ -9,12 +9,6 @@ namespace StorageEngine.Tests;
 /// </summary>
 public class StorageJobsTests : StorageEngineTestBase
 {
-    private OperationResult<PoolIdentity, OperationStatusCode> CreatePool(PoolType type, params string[] disks) =>
-        Storage.StorageManager.PoolManagementService.CreatePools(new CreationPoolsParams
-        {
-            Pools = { new CreationPoolParams { NodeId = NodeId, PoolType = type, DisksId = disks.ToList() } }
-        }, null).Single();
-
     private async Task<ApplianceStoragePool> GetPool(string id) =>
         (await Storage.StorageManager.PoolManagementService.GetStoragePools(NodeId, null)).SingleOrDefault(p => p.Id == id);
 

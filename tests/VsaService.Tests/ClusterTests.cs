@@ -141,7 +141,8 @@ public class ClusterTests
             Assert.Empty(Own("api/v1/pools?nodeId=" + partnerId));
 
             Run(HttpMethod.Post, "api/v1/virtualdisks/simple/create", new { name, size_bytes = 1L << 30, nodes = new[] { new { node_id = partnerId, priority = 1 } } });
-            Run(HttpMethod.Post, "api/v1/virtualdisks/simple/create", new { name = name + "l", size_bytes = 1L << 30, nodes = new[] { new { node_id = (string)Nodes(_service.Client).Single(n => (bool)n["local"])["id"], priority = 1 } } });
+            var local = (string)Nodes(_service.Client).Single(n => (bool)n["local"])["id"];
+            Run(HttpMethod.Post, "api/v1/virtualdisks/simple/create", new { name = name + "l", size_bytes = 1L << 30, nodes = new[] { new { node_id = local, priority = 1 } } });
             var disk = (string)Own("api/v1/virtualdisks?nodeId=" + partnerId).Single(d => (string)d["volume_name"] == name)["id"];
             Assert.Subset(Rows("api/v1/virtualdisks").Select(d => (string)d["volume_name"]).ToHashSet(), new HashSet<string> { name, name + "l" });
             Run(HttpMethod.Post, "api/v1/virtualdisks/" + disk, new { nodeId = partnerId, name, newSizeBytes = 2L << 30 });
@@ -151,11 +152,16 @@ public class ClusterTests
             Run(HttpMethod.Delete, "api/v1/virtualdisks", new { nodeId = partnerId, virtualVolumeName = name });
             Assert.Empty(Own("api/v1/virtualdisks?nodeId=" + partnerId));
 
+            // A library on each node: tapes asked for the partner's through the node land in the partner's alone.
+            Run(HttpMethod.Post, "api/v1/vtl", new { nodeId = local, vtlDeviceName = name + "v", libraryType = "IBM_TS03584_LTO7" });
             Run(HttpMethod.Post, "api/v1/vtl", new { nodeId = partnerId, vtlDeviceName = name, libraryType = "IBM_TS03584_LTO7" });
             var vtl = (string)Own("api/v1/vtl?nodeId=" + partnerId).Single()["id"];
             Assert.Contains(Rows("api/v1/vtl"), d => (string)d["id"] == vtl);
             Run(HttpMethod.Post, $"api/v1/vtl/{vtl}/tapes", new { lTOGeneration = 7, numberOfTapes = 2 });
             Assert.Equal(2, Own("api/v1/vtl?nodeId=" + partnerId).Single()["tapesInfo"].Count());
+            var localVtl = Rows("api/v1/vtl?nodeId=" + local).Single(d => (string)d["name"] == name + "v");
+            Assert.Empty(localVtl["tapesInfo"]);
+            Run(HttpMethod.Delete, $"api/v1/vtl/{localVtl["id"]}", new { nodeId = local, vtlId = (string)localVtl["id"], removeData = true });
             Run(HttpMethod.Delete, $"api/v1/vtl/{vtl}", new { nodeId = partnerId, vtlId = vtl, removeData = true });
             Assert.Empty(Own("api/v1/vtl?nodeId=" + partnerId));
 

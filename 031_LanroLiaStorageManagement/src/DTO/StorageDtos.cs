@@ -131,6 +131,7 @@ namespace LanroLia.Storage.Management.DTO
         public string NodeId { get; set; } = string.Empty;
         public string DiskId { get; set; } = string.Empty;
         public string SynchronizationJournalVolumeId { get; set; } = string.Empty;
+        public string SynchronizationJournalPath { get; set; }
         public SynchronizationJournalType SynchronizationJournalType { get; set; }
         public FailoverStrategyType FailoverStrategy { get; set; }
         public LanroLia.Storage.Management.Storage.PriorityParamsModel<string>[] Nodes { get; set; } = Array.Empty<LanroLia.Storage.Management.Storage.PriorityParamsModel<string>>();

@@ -329,7 +329,7 @@ namespace LanroLia.Storage.Management.MiveRel
 
         /// <summary>
         /// Each node listed (the disk's own node when none is) gets the new journal mode, with its
-        /// journal in the volume named for it.
+        /// journal in the folder (Path) of the volume named for it.
         /// </summary>
         public void ChangeHaSyncStrategy(DtoStorageChangeSyncStrategyParams changeParams)
         {
@@ -337,8 +337,7 @@ namespace LanroLia.Storage.Management.MiveRel
                 : new[] { new DtoNodeSyncJournal { NodeId = changeParams.NodeId } };
             foreach (DtoNodeSyncJournal node in nodes)
             {
-                Execute(node.NodeId, c => c.ChangeSyncJournal(changeParams.DiskId, (SyncJournalMode)changeParams.NewType,
-                    string.IsNullOrEmpty(node.SynchronizationJournalVolumeId) ? null : node.SynchronizationJournalVolumeId));
+                Execute(node.NodeId, c => c.ChangeSyncJournal(changeParams.DiskId, (SyncJournalMode)changeParams.NewType, node.Path));
             }
 
             UpdateStorageInfo(CancellationToken.None);

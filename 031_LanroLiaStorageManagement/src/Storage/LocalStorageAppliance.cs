@@ -229,6 +229,7 @@ namespace LanroLia.Storage.Management.Storage
         public async Task<DtoAddPartnerResultInfo> AddHaPartnerAsync(DtoAddHaPartnerParams addParams, MiverelStorageNodeParam[] targetNodes, StorageVirtualVolume device, ICommandContext context)
         {
             await CheckHaLicenseAsync();
+            addParams.SynchronizationJournalPath = await JournalFolderAsync(Id, addParams.SynchronizationJournalVolumeId, addParams.SynchronizationJournalType, context);
             return await ISCSI.AddHaPartnerAsync(addParams, targetNodes, device, context);
         }
 
@@ -263,11 +264,27 @@ namespace LanroLia.Storage.Management.Storage
             ISCSI.ChangeAccessRightsAsync(changeAccessRightsParams, context);
             return Task.FromResult(new DtoOperationResult(true, string.Empty));
         }
-        public Task<DtoOperationResult> ChangeHaSyncStrategyAsync(DtoStorageChangeSyncStrategyParams changeParams, ICommandContext context) => Task.Run(() =>
+        public Task<DtoOperationResult> ChangeHaSyncStrategyAsync(DtoStorageChangeSyncStrategyParams changeParams, ICommandContext context) => Task.Run(async () =>
         {
+            foreach (DtoNodeSyncJournal node in changeParams.Nodes ?? Array.Empty<DtoNodeSyncJournal>())
+                node.Path = await JournalFolderAsync(node.NodeId, node.SynchronizationJournalVolumeId, changeParams.NewType, context);
             ISCSI.MiverelStorage.ChangeHaSyncStrategy(changeParams);
             return new DtoOperationResult(true, string.Empty);
         });
+
+        /// <summary>
+        /// The mount folder of the node's volume that keeps an HA synchronization journal (none for a journal in RAM or
+        /// when no volume is named); an unknown volume is refused.
+        /// </summary>
+        private async Task<string> JournalFolderAsync(string nodeId, string volumeId, SynchronizationJournalType type, ICommandContext context)
+        {
+            if (type == SynchronizationJournalType.Ram || string.IsNullOrEmpty(volumeId))
+                return null;
+            IStorageAppliance appliance = Appliances != null && Appliances.TryGetValue(nodeId ?? Id, out IStorageAppliance node) ? node : this;
+            StorageVolume volume = (await appliance.GetStorageVolumesAsync(context)).FirstOrDefault(v => v.Id == volumeId)
+                ?? throw new ArgumentException(Error.ERR_MSG_VOLUME_NOT_FOUND);
+            return volume.MountPoint ?? throw new ArgumentException(Error.ERR_MSG_VOLUME_NOT_MOUNT);
+        }
 
         /// <summary>
         /// The local node leaves its cluster: each partner is left out of it as its own removal does.

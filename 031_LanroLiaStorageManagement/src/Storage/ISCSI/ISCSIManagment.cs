@@ -67,7 +67,7 @@ namespace LanroLia.Storage.Management.Storage.ISCSI
                 MiverelStorageNodeParam local = MiveRelStorage.ToNodeParam(_miverelStorage.GetNode(device.NodeId));
                 local.TargetName = device.IscsiLun;
                 var journalMode = (SyncJournalMode)addParams.SynchronizationJournalType;
-                string journalPath = string.IsNullOrEmpty(addParams.SynchronizationJournalVolumeId) ? null : addParams.SynchronizationJournalVolumeId;
+                string journalPath = addParams.SynchronizationJournalPath;
                 swapi.HaDevice haDevice = null;
                 foreach (MiverelStorageNodeParam targetNode in targetNodes)
                 {
