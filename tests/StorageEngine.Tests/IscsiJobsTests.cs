@@ -52,6 +52,7 @@ public class IscsiJobsTests : StorageEngineTestBase
         var service = Storage.StorageManager.VirtualVolumeManagementService;
         Task<LanroLia.Common.DTO.DtoOperationResult> Journal(string volumeId, SynchronizationJournalType type = SynchronizationJournalType.DiskFailure) =>
             service.ChangeHaSyncStrategyAsync(new DtoStorageChangeSyncStrategyParams { NodeId = NodeId, DiskId = volume.Id, NewType = type, Nodes = new[] { new DtoNodeSyncJournal { NodeId = NodeId, SynchronizationJournalVolumeId = volumeId } } }, null);
+        string JournalPath() => ((sylerix.swapi.HaDevice)storage.FindDevice(volume.Id).Device).pathDirSyncJournal;
         await Storage.VolumeManagementService.CreateStorageVolumeAsync(NodeId, new CreateStorageVolumesParams
             { Volumes = { new CreateStorageVolumesItem { PoolId = CreatePool(PoolType.ZFS_Stripe, "sdb").ResultValue.PoolId, VolumeName = "journal", VolumeSizeBytes = GiB } } }, null);
 
@@ -62,10 +63,9 @@ public class IscsiJobsTests : StorageEngineTestBase
             new IscsiHaCommunicationChannelsConfig { NodeId = partnerId, HaCommunicationChannels = new[] { new HaCommunicationChannel { Ip = "10.0.5.2", Port = 3260, Type = HaChannelType.Heartbeat } } }
         } }, null)).Successfully);
 
-        Assert.Equal((await Storage.VolumeManagementService.GetStorageVolumesAsync(NodeId, null)).Single().MountPoint,
-            ((sylerix.swapi.HaDevice)storage.FindDevice(volume.Id).Device).pathDirSyncJournal);
+        Assert.Equal((await Storage.VolumeManagementService.GetStorageVolumesAsync(NodeId, null)).Single().MountPoint, JournalPath());
         Assert.True((await Journal("7", SynchronizationJournalType.Ram)).Successfully);
-        Assert.True(string.IsNullOrEmpty(((sylerix.swapi.HaDevice)storage.FindDevice(volume.Id).Device).pathDirSyncJournal));
+        Assert.True(string.IsNullOrEmpty(JournalPath()));
         var ip = storage.Execute(NodeId, c => c.GetHaPartners(_name)).Single().hbChannels.Single().ip;
         Assert.Equal("10.0.5.2", $"{ip.b1}.{ip.b2}.{ip.b3}.{ip.b4}");
         await Storage.LocalAppliance.DeleteVirtualVolumeAsync(NodeId, new VirtualVolumeDeleteParams { VirtualVolumeName = _name }, null);

@@ -280,8 +280,7 @@ namespace LanroLia.Storage.Management.Storage
         {
             if (type == SynchronizationJournalType.Ram || string.IsNullOrEmpty(volumeId))
                 return null;
-            IStorageAppliance appliance = Appliances != null && Appliances.TryGetValue(nodeId ?? Id, out IStorageAppliance node) ? node : this;
-            StorageVolume volume = (await appliance.GetStorageVolumesAsync(context)).FirstOrDefault(v => v.Id == volumeId)
+            StorageVolume volume = (await Appliances.GetValueOrDefault(nodeId ?? Id, this).GetStorageVolumesAsync(context)).FirstOrDefault(v => v.Id == volumeId)
                 ?? throw new ArgumentException(Error.ERR_MSG_VOLUME_NOT_FOUND);
             return volume.MountPoint ?? throw new ArgumentException(Error.ERR_MSG_VOLUME_NOT_MOUNT);
         }
