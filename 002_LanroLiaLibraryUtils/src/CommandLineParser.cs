@@ -23,7 +23,7 @@ namespace LanroLia.Library.Utils
                 var parts = args[i].Trim('-');
                 var subParts = "";
 
-                string[] splitParts = parts.Split(':');
+                string[] splitParts = parts.Split(':', 2);
 
                 if (splitParts.Length > 1)
                 {
