@@ -20,7 +20,7 @@ namespace LanroLia.Library.Utils
             string fullpath = string.Empty;
             try
             {
-                // Every failure is caught below and its message is returned in place of the path.
+                // Every failure is caught below and an empty string is returned in place of the path.
                 if (!MultipartRequestHelper.IsMultipartContentType(request.ContentType))
                 {
                     throw new Exception($"Expected a multipart request, but got {request.ContentType}");
@@ -77,9 +77,9 @@ namespace LanroLia.Library.Utils
 
                 return fullpath;
             }
-            catch (Exception ex)
+            catch (Exception)
             {
-                return ex.Message;
+                return string.Empty;
             }
         }
     }
