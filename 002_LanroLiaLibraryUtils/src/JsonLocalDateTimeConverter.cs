@@ -27,6 +27,11 @@ namespace LanroLia.Library.Utils
                 return DateTimeHelper.ParseUnixTimeSeconds((long)reader.Value);
             }
 
+            if (reader.TokenType == JsonToken.Date)
+            {
+                return reader.Value is DateTimeOffset offsetValue ? offsetValue.LocalDateTime : reader.Value;
+            }
+
             // With DateTimeStyles.None the parsed offset is converted to the machine's local time,
             // and the result has Local kind.
             if (reader.TokenType == JsonToken.String)
