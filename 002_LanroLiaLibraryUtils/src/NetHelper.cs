@@ -122,10 +122,10 @@ namespace LanroLia.Utils
                 return null;
             }
 
-            // Picks the first gateway that is not IPv4; null when there is none.
+            // Picks the first IPv4 gateway; null when there is none.
             return properties.GatewayAddresses
-                              .FirstOrDefault(p => !(p.Address.AddressFamily ==
-                              System.Net.Sockets.AddressFamily.InterNetwork));
+                              .FirstOrDefault(p => p.Address.AddressFamily ==
+                              System.Net.Sockets.AddressFamily.InterNetwork);
         }
 
         public static bool IsHostInDns(string hostName)
