@@ -13,7 +13,7 @@ public class DecimalConverter : JsonConverter
 {
     public override bool CanConvert(Type objectType)
     {
-        return objectType == typeof(decimal) || objectType == typeof(decimal?) || objectType == typeof(string);
+        return objectType == typeof(decimal) || objectType == typeof(decimal?);
     }
 
     public override bool CanWrite => false;
