@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Concurrent;
 using System.IO;
 using System.Linq;
 using System.Text;
@@ -13,6 +14,16 @@ namespace LanroLia.Utils.Serialization;
 /// </summary>
 public static class XmlSerializationHelper
 {
+    private static readonly ConcurrentDictionary<string, XmlSerializer> SerializerCache =
+        new ConcurrentDictionary<string, XmlSerializer>();
+
+    private static XmlSerializer GetCachedSerializer(Type type, Type[] supportedTypes)
+    {
+        string key = type.AssemblyQualifiedName + "|" +
+            string.Join("|", (supportedTypes ?? Type.EmptyTypes).Select(t => t?.AssemblyQualifiedName));
+        return SerializerCache.GetOrAdd(key, _ => new XmlSerializer(type, supportedTypes));
+    }
+
     ///  <summary>
     ///  Deserializes an object from XML element.
     ///  </summary>
@@ -27,9 +38,9 @@ public static class XmlSerializationHelper
             throw new ArgumentNullException("xElement");
         }
 
-        // Creating an XmlSerializer with extra types generates a new assembly that is not cached,
-        // so repeated calls keep adding to memory.
-        XmlSerializer serializer = new XmlSerializer(typeof(T), supportedTypes);
+        // Creating an XmlSerializer with extra types generates a new assembly that is never unloaded,
+        // so the serializer is cached per set of types.
+        XmlSerializer serializer = GetCachedSerializer(typeof(T), supportedTypes);
         return (T)serializer.Deserialize(xElement.CreateReader());
     }
 
@@ -65,12 +76,11 @@ public static class XmlSerializationHelper
 
         using var memoryStream = new MemoryStream();
         using TextWriter textWriter = new StreamWriter(memoryStream);
-        XmlSerializer serializer = new XmlSerializer(typeof(T), supportedTypes);
+        XmlSerializer serializer = GetCachedSerializer(typeof(T), supportedTypes);
         serializer.Serialize(textWriter, obj);
 
-        // The bytes are decoded as ASCII even though StreamWriter writes UTF-8, so non-ASCII
-        // characters do not round-trip.
-        return XElement.Parse(Encoding.ASCII.GetString(memoryStream.ToArray()));
+        // The bytes are decoded as UTF-8, the encoding StreamWriter writes.
+        return XElement.Parse(Encoding.UTF8.GetString(memoryStream.ToArray()));
     }
 
     /// <summary>
@@ -88,7 +98,7 @@ public static class XmlSerializationHelper
         // FileMode.Create overwrites an existing file. A serialization failure partway through can
         // leave it truncated.
         using var fileStream = new FileStream(fileName, FileMode.Create);
-        XmlSerializer serializer = new XmlSerializer(obj.GetType(), supportedTypes);
+        XmlSerializer serializer = GetCachedSerializer(obj.GetType(), supportedTypes);
         serializer.Serialize(fileStream, obj);
     }
 
@@ -134,9 +144,8 @@ public static class XmlSerializationHelper
             writer.Close();
         }
 
-        // The output is decoded as ASCII even though the writer uses Encoding.Default, so
-        // non-ASCII content is altered.
-        return Encoding.ASCII.GetString(memoryStream.ToArray());
+        // The output is decoded with Encoding.Default, the same encoding the writer uses.
+        return Encoding.Default.GetString(memoryStream.ToArray());
     }
 
     /// <summary>
@@ -192,7 +201,7 @@ public static class XmlSerializationHelper
 
         // FileMode.Open throws if the file does not exist.
         using var fileStream = new FileStream(fileName, FileMode.Open);
-        XmlSerializer serializer = new XmlSerializer(typeof(T), supportedTypes);
+        XmlSerializer serializer = GetCachedSerializer(typeof(T), supportedTypes);
         return (T)serializer.Deserialize(fileStream);
     }
 
