@@ -31,9 +31,9 @@ namespace LanroLia.Library.Utils.ShellPiped.Models
         public T Progress { get; set; }
     }
     /// <summary>
-    /// Has no DataContract, so with DataContractSerializer all public members are written, not only
-    /// those with DataMember.
+    /// Has DataContract, so with DataContractSerializer only members with DataMember are written.
     /// </summary>
+    [DataContract]
     public class ShellStatusInfoBase : ModelTyped
     {
         public new const string TYPE = "Status.1.0";
