@@ -35,7 +35,7 @@ namespace LanroLia.Utils
                 // archive; elsewhere from the root file system.
                 if (Environment.GetCommandLineArgs().Contains("-useStub") || System.Runtime.InteropServices.RuntimeInformation.IsOSPlatform(System.Runtime.InteropServices.OSPlatform.Windows))
                 {
-                    var str = new DirectoryInfo(Path.GetDirectoryName(destinationArchiveFileName));
+                    var str = new DirectoryInfo(Path.GetDirectoryName(Path.GetFullPath(destinationArchiveFileName)));
                     di = new DriveInfo(str.Root.Name);
                 }
                 else
@@ -54,10 +54,10 @@ namespace LanroLia.Utils
                     var filePathWithRemovedSourceDir = f.FullName.Replace(@"\", "/").Split('/').Last();
                     for(int i =0; i < sourceDirectoryNames.Count; i++)
                     {
-                        var sds = sourceDirectoryNames[i];
-                        // A plain substring test with forward slashes; a source path given with
-                        // backslashes never matches, and the first match wins.
-                        if (f.FullName.Replace(@"\", "/").Contains(sds))
+                        var sds = Path.GetFullPath(sourceDirectoryNames[i]).Replace(@"\", "/");
+                        // A prefix test on the full path with forward slashes; the first match
+                        // wins.
+                        if (f.FullName.Replace(@"\", "/").StartsWith(sds, StringComparison.Ordinal))
                         {
                             // Cuts the folder and one separator, keeping the relative path with
                             // forward slashes, as zip entries expect.
@@ -107,8 +107,10 @@ namespace LanroLia.Utils
                     // "..".
                     if (!archiveFilePathName.StartsWith(destinationRoot, StringComparison.OrdinalIgnoreCase))
                         throw new IOException("Extracting the archive entry would result in a file outside the destination directory.");
-                    // Folder entries end in a separator, so they would fail in File.Create below.
+                    // Folder entries end in a separator, so only the folder is created for them.
                     Directory.CreateDirectory(Path.GetDirectoryName(archiveFilePathName));
+                    if (string.IsNullOrEmpty(entry.Name))
+                        continue;
                     using (var inStream = entry.Open())
                     using (var outStream = File.Create(archiveFilePathName))
                     {
