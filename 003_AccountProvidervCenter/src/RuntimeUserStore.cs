@@ -240,6 +240,7 @@ namespace AccountProvider.vCenter
         #region Class variables
 
         private volatile List<User> _users = new List<User>();
+        private readonly object _usersLock = new object();
 
         #endregion
 
@@ -247,41 +248,56 @@ namespace AccountProvider.vCenter
 
         public void AddUserData(User user)
         {
-            if (_users.Any(p => p.Id.Equals(user.Id)))
+            lock (_usersLock)
             {
-                throw new ArgumentException($"User already added. [UserName = '{user.UserName}', Id = '{user.Id}']");
-            }
+                if (_users.Any(p => p.Id.Equals(user.Id)))
+                {
+                    throw new ArgumentException($"User already added. [UserName = '{user.UserName}', Id = '{user.Id}']");
+                }
 
-            _users.Add(user);
+                _users.Add(user);
+            }
         }
 
         public List<User> GetUsersData()
         {
-            return _users;
+            lock (_usersLock)
+            {
+                return _users.ToList();
+            }
         }
 
         public User GetUserDataByUserId(string userUid)
         {
-            return _users.Where(user => user.Id.Equals(userUid))?.FirstOrDefault();
+            lock (_usersLock)
+            {
+                return _users.Where(user => user.Id.Equals(userUid))?.FirstOrDefault();
+            }
         }
 
         public void RemoveUserData(string userUid)
         {
-            int index = _users.FindIndex(p => p.Id.Equals(userUid));
-
-            if (index >= 0 && index < _users.Count)
+            lock (_usersLock)
             {
-                _users.RemoveAt(index);
+                int index = _users.FindIndex(p => p.Id.Equals(userUid));
+
+                if (index >= 0 && index < _users.Count)
+                {
+                    _users.RemoveAt(index);
+                }
             }
         }
 
         public void UpdateUserData(User user)
         {
-            int index = _users.FindIndex(p => p.Id.Equals(user.Id));
-
-            if (index >= 0 && index < _users.Count)
+            lock (_usersLock)
             {
-                _users[index] = user;
+                int index = _users.FindIndex(p => p.Id.Equals(user.Id));
+
+                if (index >= 0 && index < _users.Count)
+                {
+                    _users[index] = user;
+                }
             }
         }
 

@@ -7,6 +7,7 @@ namespace AccountProvider.Windows
     internal class UserManager
     {
         volatile List<User> _users = new();
+        readonly object _usersLock = new();
 
         public UserManager()
         {
@@ -14,34 +15,50 @@ namespace AccountProvider.Windows
 
         public void AddUserData(User user)
         {
-            if (_users.Any(p=> p.Id.Equals(user.Id)))
-                throw new ArgumentException($"User already added. [UserName = '{user.UserName}', Id = '{user.Id}']");
+            lock (_usersLock)
+            {
+                if (_users.Any(p=> p.Id.Equals(user.Id)))
+                    throw new ArgumentException($"User already added. [UserName = '{user.UserName}', Id = '{user.Id}']");
 
-            _users.Add(user);
+                _users.Add(user);
+            }
         }
 
-        public List<User> GetUsersData() => _users;
+        public List<User> GetUsersData()
+        {
+            lock (_usersLock)
+                return _users.ToList();
+        }
 
         public User GetUserDataByUserId(string userUid)
         {
-            var user = _users.Where(user => user.Id.Equals(userUid))?.FirstOrDefault();
-            return user;
+            lock (_usersLock)
+            {
+                var user = _users.Where(user => user.Id.Equals(userUid))?.FirstOrDefault();
+                return user;
+            }
         }
 
         public void RemoveUserData(string userUid)
         {
-            var index = _users.FindIndex(p => p.Id.Equals(userUid));
+            lock (_usersLock)
+            {
+                var index = _users.FindIndex(p => p.Id.Equals(userUid));
 
-            if (index >= 0 && index < _users.Count)
-                _users.RemoveAt(index);
+                if (index >= 0 && index < _users.Count)
+                    _users.RemoveAt(index);
+            }
         }
 
         public void UpdateUserData(User user)
         {
-            var index = _users.FindIndex(p=> p.Id.Equals(user.Id));
+            lock (_usersLock)
+            {
+                var index = _users.FindIndex(p=> p.Id.Equals(user.Id));
             
-            if (index >= 0 && index < _users.Count)
-                _users[index] = user; 
+                if (index >= 0 && index < _users.Count)
+                    _users[index] = user; 
+            }
         }
     }
 }
