@@ -109,14 +109,19 @@ namespace LanroLia.NetworkManager.Network
 				_logger.Info($"Start rewriting file /etc/hosts");
 				string hosts = File.ReadAllText(HostsFilePath);
 				var rows = hosts.Split('\n');
-				foreach (var row in rows)
+				for (int i = 0; i < rows.Length; i++)
 				{
+					var row = rows[i];
 					if (!row.StartsWith("127.0.1.1")) continue;
-					var parts = row.Split('\t');
+					var parts = row.Split(_intfSplitCharacters, StringSplitOptions.RemoveEmptyEntries);
 					var item = parts.Last();
-					// The last tab-separated field is replaced everywhere in the file, not only on
-					// that line.
-					hosts = hosts.Replace(item, hostName);
+					// The last whitespace-separated field is replaced on that line only.
+					if (parts.Length > 1)
+					{
+						var index = row.LastIndexOf(item, StringComparison.Ordinal);
+						rows[i] = row.Substring(0, index) + hostName + row.Substring(index + item.Length);
+						hosts = string.Join("\n", rows);
+					}
 					break;
 				}
 
@@ -188,10 +193,9 @@ namespace LanroLia.NetworkManager.Network
 
 		public NetworkAdapterInfo GetNetworkAdapter(string adapterId)
 		{
-			var allAdapters = ParseConfiguration(InterfacesFileName, out var _);
+			var allAdapters = GetNetworkAdaptersFromFile();
 
-			// Only the main interfaces file is searched, so adapters defined in sourced files are
-			// not found.
+			// The main interfaces file and the files it sources are searched.
 			return allAdapters.FirstOrDefault(na => na.Id == adapterId);
 		}
 
@@ -483,8 +487,8 @@ namespace LanroLia.NetworkManager.Network
 								new UnicastAddressInfo
 								{
 									// For DHCP, the current address is read from the live
-									// interface; this throws if the interface has no address.
-									Address = NetHelper.GetIpAddresses(intfName)[0]
+									// interface; it is null if the interface has no address.
+									Address = NetHelper.GetIpAddresses(intfName).FirstOrDefault()
 								}
 							};
 						}
