@@ -152,7 +152,7 @@ namespace LanroLia.NetworkManager.Network
 
         /// <summary>
         /// Returns the cached list itself, not a copy; the lock covers only handing over the
-        /// reference, and later updates may change the list while the caller is using it.
+        /// reference, and later updates replace the cached list instead of changing it.
         /// </summary>
         public List<NetworkAdapterInfo> GetNetworkAdapters()
         {
@@ -187,7 +187,9 @@ namespace LanroLia.NetworkManager.Network
                 }
                 else
                 {
-                    _adapters[index] = _netConfigManager.GetNetworkAdapter(adapterId);
+                    var adapters = new List<NetworkAdapterInfo>(_adapters);
+                    adapters[index] = _netConfigManager.GetNetworkAdapter(adapterId);
+                    _adapters = adapters;
                 }
             }
         }
