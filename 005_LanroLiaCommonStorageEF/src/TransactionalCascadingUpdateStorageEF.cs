@@ -134,12 +134,12 @@ namespace LanroLia.Common.Storage.EF
         }
 
         /// <summary>
-        /// Returns true when the collection's CLR type equals the owning entity's type. Recursion
+        /// Returns true when the collection's element type equals the owning entity's type. Recursion
         /// into that collection is then skipped.
         /// </summary>
         private bool ForbidContinueRecursively(EntityEntry entry, CollectionEntry collection)
         {
-            var childrenType = collection.Metadata.ClrType;
+            var childrenType = collection.Metadata.TargetEntityType.ClrType;
             return entry.Metadata.ClrType == childrenType;
         }
     }

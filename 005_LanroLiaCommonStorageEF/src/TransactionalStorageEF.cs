@@ -218,7 +218,7 @@ namespace LanroLia.Common.Storage.EF
 
 		private bool ForbidContinueRecursively(EntityEntry entry, CollectionEntry collection)
 		{
-			var forbidType = collection.Metadata.ClrType;
+			var forbidType = collection.Metadata.TargetEntityType.ClrType;
 
 			// Stops the recursion when a collection holds the same entity type as its owner, as in
 			// a self-referencing tree.
