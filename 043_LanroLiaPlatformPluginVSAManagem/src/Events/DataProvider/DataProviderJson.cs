@@ -71,8 +71,8 @@ namespace LanroLia.Platform.Plugin.VSAManagement.Events.DataProvider
             {
                 _logger.Error("ObjectToJson method failed. Error message: " + ex.Message);
                 _logger.Debug("StackTrace: " + ex.StackTrace);
-                // A serialization failure saves null data, which later reads back as null.
-                return null;
+                // A serialization failure throws, so the stored record stays untouched.
+                throw;
             }
         }
 

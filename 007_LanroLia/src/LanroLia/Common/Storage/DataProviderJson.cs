@@ -79,8 +79,8 @@ namespace LanroLia.Common.Storage
         /// <param name="obj">T type object.</param>
         public override void SetObject(T obj)
         {
-            // The whole object is replaced under the key; a serialization failure stores null Data
-            // instead of throwing.
+            // The whole object is replaced under the key; a serialization failure throws and
+            // leaves the stored record untouched.
             _persistStorage?.SaveObject(new DtoVSADataContainer(GetUid(), ObjectToJson(obj)));
         }
 
@@ -125,7 +125,7 @@ namespace LanroLia.Common.Storage
             {
                 _logger?.Error("ObjectToJson method failed. Error message: " + e.Message);
                 _logger?.Debug("StackTrace: " + e.StackTrace);
-                return null;
+                throw;
             }
         }
 

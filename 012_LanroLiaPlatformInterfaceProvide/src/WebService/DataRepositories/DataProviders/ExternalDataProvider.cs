@@ -82,9 +82,8 @@ public class ExternalDataProvider : DataProviderBase<object>
         {
             _logger.Error("ObjectToJson method failed. Error message: " + ex.Message);
             _logger.Debug("StackTrace: " + ex.StackTrace);
+            throw;
         }
-
-        return null;
     }
 
     private object JsonToObject(string data)

@@ -105,7 +105,7 @@ namespace LanroLia.Platform.InterfaceProvider.VSAManagement.WebService.DataRepos
             {
                 _logger.Error($"{nameof(UiMainSettingsProvider)}:{nameof(ObjectToJson)} method failed. Error message: {e.Message}");
                 _logger.Debug("StackTrace: " + e.StackTrace);
-                return null;
+                throw;
 
             }
         }

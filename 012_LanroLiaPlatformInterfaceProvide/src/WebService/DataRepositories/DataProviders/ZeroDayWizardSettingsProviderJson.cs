@@ -98,7 +98,7 @@ namespace LanroLia.Platform.InterfaceProvider.VSAManagement.WebService.DataRepos
             {
                 _logger.Error($"{nameof(ZeroDayWizardSettingsProviderJson)}:{nameof(ObjectToJson)} method failed. Error message: {e.Message}");
                 _logger.Debug("StackTrace: " + e.StackTrace);
-                return null;
+                throw;
             }
         }
 
