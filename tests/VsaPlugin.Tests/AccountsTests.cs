@@ -34,6 +34,8 @@ namespace VsaPlugin.Tests
             Assert.Equal("alice", pam.AuthenticateUser("alice", "secret'1", out _)?.Username);
             Assert.Null(pam.AuthenticateUser("alice", "wrong", out _));
             Assert.Throws<UsernameInUseException>(() => pam.AddUser("alice", "other", "", ""));
+            pam.AddUser("bob", "-secret1", "Bob Roe", "bob@example.org");
+            Assert.Equal("bob", pam.AuthenticateUser("bob", "-secret1", out _)?.Username);
         }
     }
 }

@@ -244,9 +244,12 @@ namespace LanroLia.Utils.Linux.Pam
         {
             var escapedPassword = EscapeLinuxString(password);
 
-            BashToShellAdapter.ExecuteBashCommand(
-                $"useradd -m -s /bin/bash -p $(openssl passwd -6 { escapedPassword }) -c {QuoteArgument($"{fullname},,,,email={email}")} {QuoteArgument(username)} -U",
-                out int exitCode, out string errorMessage);
+            // The script goes to bash on its standard input, so the password is in no process's arguments.
+            var shell = ShellHelper.CreateBashCommand(
+                $"useradd -m -s /bin/bash -p $(printf '%s\\n' { escapedPassword } | openssl passwd -6 -stdin) -c {QuoteArgument($"{fullname},,,,email={email}")} {QuoteArgument(username)} -U",
+                System.Threading.Timeout.InfiniteTimeSpan, false, false).Execute();
+            int exitCode = shell.ExitCode;
+            string errorMessage = shell.Error;
 
             if (!ErrorHandler.IsSuccessfully(exitCode))
             {
