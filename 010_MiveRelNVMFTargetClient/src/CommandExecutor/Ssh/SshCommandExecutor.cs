@@ -164,32 +164,35 @@ namespace Spdk.Client.CommandExecutor.Ssh
 
                     _logger.Debug("Expecting password or user prompt.");
 
-                    // A colon is taken to mean a password prompt; a prompt character means the
-                    // command ran without asking.
-                    result = stream.Expect(new Regex(@"([$#>:])"), TimeSpan.FromMinutes(ShellTimeoutMin));
+                    // A line ending in "password...:" is taken to mean a password prompt; a prompt
+                    // character at the end of the received text means the command ran without asking.
+                    result = stream.Expect(new Regex(@"([Pp]assword[^\r\n]*: ?$|[$#>] ?$)"), TimeSpan.FromMinutes(ShellTimeoutMin));
 
-                    // Without a password prompt, resultString stays empty and no command output is
-                    // returned.
-                    if (result.Contains(":")) // password expected
+                    // Without a password prompt, the command output follows the echoed command line
+                    // in the text already read.
+                    bool passwordSent = Regex.IsMatch(result, @"[Pp]assword[^\r\n]*: ?$");
+                    if (passwordSent) // password expected
                     {
                         _logger.Debug("Send password.");
 
                         stream.WriteLine(commandDescriptor.SudoPassword);
 
-                        // Only the first line after the password is kept as output, so multi-line
-                        // output is cut to one line.
-                        resultString = stream.Expect(new Regex(@"[$#>]"), TimeSpan.FromMinutes(ShellTimeoutMin))
-                            .Trim()
-                            .Split("\r\n")[0];
+                        // The output after the password is read up to the next shell prompt.
+                        result = stream.Expect(new Regex(@"[$#>] ?$"), TimeSpan.FromMinutes(ShellTimeoutMin));
                     }
+
+                    // Every line between the echoed command and the closing prompt line is kept.
+                    string[] lines = result.Split("\r\n");
+                    int skip = passwordSent ? 0 : 1;
+                    resultString = string.Join("\r\n", lines.Skip(skip).Take(lines.Length - skip - 1)).Trim();
 
                     // Reads the exit status of the command just run; the leading space is part of
                     // what is sent to the shell.
-                    stream.WriteLine(" echo $?");
-                    var regex = new Regex(@"[0-9]+");
-                    // The first run of digits in the echoed text is taken as the exit code;
+                    stream.WriteLine(" echo \"exit_code=$?\"");
+                    var regex = new Regex(@"exit_code=([0-9]+)");
+                    // The digits after the marker in the echoed text are taken as the exit code;
                     // int.Parse throws if no digits are found, and that is wrapped below.
-                    processExitCode = int.Parse(regex.Match(stream.Expect(regex, TimeSpan.FromMinutes(ShellTimeoutMin))).Value);
+                    processExitCode = int.Parse(regex.Match(stream.Expect(regex, TimeSpan.FromMinutes(ShellTimeoutMin))).Groups[1].Value);
 
                     _logger.Debug($"Exit code: '{processExitCode}'.");
                 }
