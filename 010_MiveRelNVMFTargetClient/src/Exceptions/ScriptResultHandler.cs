@@ -94,6 +94,25 @@ public class ScriptResultHandler
                     Result = new JArray(JToken.FromObject(jsonResult))
                 };
             }
+            else
+            {
+                var jsonResult = new ScriptErrorResult
+                {
+                    Code = commandResult.ExitCode,
+                    OtherMessage = commandResult.StdOut,
+                    Message = JObject.Parse(new ResponseResult
+                    {
+                        Code = commandResult.ExitCode,
+                        Message = commandResult.StdError
+                    }.ToJson())
+                };
+
+                result = new ScriptOutput
+                {
+                    Status = ExecutionStatus.Failed,
+                    Result = new JArray(JToken.FromObject(jsonResult))
+                };
+            }
         }
         else
         {
