@@ -328,8 +328,7 @@ namespace LanroLia.Common.Localization.Converters
                 }
             }
 
-            // Equal length means nothing was collapsed, so the original string is returned.
-            return sb.Length == s.Length ? s : sb.ToString();
+            return sb.ToString();
         }
 
         private static LanguageUID ParseLanguageUID(string language)
