@@ -74,9 +74,14 @@ namespace LanroLia.Platform.InterfaceProvider.VSAManagement.Adapters.Platform.Ty
                         StatusCode = 1,
                         Message = "Command failed due to unexpected error"
                     };
+                    if (result is CommandResponse)
+                    {
+                        return taskResult;
+                    }
                 }
-                // This runs even after the failure result was set, so for a non-JObject result the
-                // failure is replaced by null and then by the raw value wrapper.
+                // For a result that is not a CommandResponse this runs even after the failure result
+                // was set, so for a non-JObject result the failure is replaced by null and then by the
+                // raw value wrapper.
                 try
                 {                    
                     taskResult = (result as JObject)?.ToObject<TaskResult>();
