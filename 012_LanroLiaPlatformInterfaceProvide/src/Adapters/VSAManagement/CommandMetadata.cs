@@ -46,7 +46,7 @@ public class CommandMetadata : ICommandMetadata
         // here; a null User only leaves name as the unknown label and role and host null.
         return new CommandMetadata
                {
-                   _metadataCollecton = metadataCollection != null ? metadataCollection.ToDictionary(k => k.Key, v => new DtoNamedParameter(v.Key, v.Value)) : null,
+                   _metadataCollecton = metadataCollection != null ? metadataCollection.ToDictionary(k => k.Key, v => new DtoNamedParameter(v.Key, v.Value)) : new Dictionary<string, DtoNamedParameter>(),
                    CallerID = new CallerId(sessionContext.User),
                    CallerName = sessionContext.User?.Name ?? GetUnknownUserName(),
                    CallerRole = sessionContext.User?.Role,
