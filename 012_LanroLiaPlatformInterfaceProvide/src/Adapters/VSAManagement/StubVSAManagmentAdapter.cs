@@ -331,11 +331,11 @@ namespace LanroLia.Platform.InterfaceProvider.VSAManagement.Adapters.VSAManageme
 
         /// <summary>
         /// Reads the profiles file of the first disk's node; an empty sequence has no first
-        /// element, so the NodeId access would throw.
+        /// element, so no node id is put into the path.
         /// </summary>
         public AvailabilityProfilesInfo GetPoolsProfiles(IEnumerable<PhysicalDiskIdentity> disks)
         {
-            return StubDataService.GetDataItem<AvailabilityProfilesInfo>(@"storage\" + disks.FirstOrDefault().NodeId + @"\poolsavailableprofiles");
+            return StubDataService.GetDataItem<AvailabilityProfilesInfo>(@"storage\" + disks.FirstOrDefault()?.NodeId + @"\poolsavailableprofiles");
         }
 
         #region Virtual Disk Service
