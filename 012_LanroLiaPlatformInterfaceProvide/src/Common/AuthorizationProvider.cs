@@ -130,16 +130,16 @@ namespace LanroLia.Platform.InterfaceProvider.VSAManagement.Common
                 OriginSystem = authData.OriginSystem,
                 SSOData = authData.SSOData.LoginData
             };
-            // Calls the service directly, so SSO logins skip HandleSuccessfullyLogin and its
+            // Goes through Login, so SSO logins also run HandleSuccessfullyLogin and its
             // permission validation.
-            var returnSignInTask = Task.Run(() => _authService.Login(loginParams));
+            var returnSignInTask = Task.Run(() => Login(loginParams));
 
             returnSignInTask.ContinueWith(p =>
             {
-                // Result rethrows if the login task faulted, so the failure branches below are
-                // reached only when the task completed with a result.
-                var signInContext = p.Result;
-                if (p.IsCompleted)
+                // Result is read only when the login task completed with a result; a faulted or
+                // cancelled task goes to the failure branch below.
+                var signInContext = p.Status == TaskStatus.RanToCompletion ? p.Result : null;
+                if (p.Status == TaskStatus.RanToCompletion)
                 {
                     // Success here means an access token is present, whatever
                     // AuthenticationContext.Successfully says.
