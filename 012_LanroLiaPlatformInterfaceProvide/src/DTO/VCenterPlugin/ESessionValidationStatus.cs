@@ -4,10 +4,7 @@ using System.Runtime.Serialization;
 
 namespace LanroLia.Platform.InterfaceProvider.VSAManagement.DTO.VCenterPlugin
 {
-    /// <summary>
-    /// The attribute is from System.Text.Json, but the converter is Newtonsoft's.
-    /// </summary>
-    [System.Text.Json.Serialization.JsonConverter(typeof(StringEnumConverter))]
+    [JsonConverter(typeof(StringEnumConverter))]
     public enum ESessionValidationStatus
     {
         /// <summary>

@@ -15,6 +15,6 @@ namespace LanroLia.Platform.InterfaceProvider.VSAManagement.DTO.VCenterPlugin {
         /// Null when no expiration time is known.
         /// </summary>
         [DataMember(Name = "tokenExpirationTime")] public DateTime? TokenExpirationTimeUTC { get; set; }
-        [DataMember(Name = "status")] [JsonConverter(typeof(StringEnumConverter))] public ESessionValidationStatus Status { get; set; } = ESessionValidationStatus.Ok;
+        [DataMember(Name = "status")] [Newtonsoft.Json.JsonConverter(typeof(StringEnumConverter))] [JsonConverter(typeof(JsonStringEnumConverter))] public ESessionValidationStatus Status { get; set; } = ESessionValidationStatus.Ok;
     }
 }
