@@ -36,7 +36,7 @@ namespace LanroLia.Platform.InterfaceProvider.VSAManagement.DataServices.Impleme
             var stubData = StubDataProviderFileBased.LoadData<TModel>(objectRoute);
             // The single item is wrapped in a list so the list-based drift logic can be reused;
             // the file is rewritten with that item alone.
-            VaryStateIfOutDated(new List<TModel> { stubData }, objectRoute);
+            VaryStateIfOutDated(new List<TModel> { stubData }, objectRoute, false);
 
             if (stubData == null)
                 throw new InvalidOperationException($"No models found for the specified object route '{objectRoute}'.");
@@ -188,6 +188,11 @@ namespace LanroLia.Platform.InterfaceProvider.VSAManagement.DataServices.Impleme
         /// </summary>
         private static void VaryStateIfOutDated<TModel>(List<TModel> stubData, string objectRoute) where TModel : class
         {
+            VaryStateIfOutDated(stubData, objectRoute, true);
+        }
+
+        private static void VaryStateIfOutDated<TModel>(List<TModel> stubData, string objectRoute, bool saveAsList) where TModel : class
+        {
             var intervalContainers = (StubChangeDataIntervalAttribute[])typeof(TModel).GetCustomAttributes(typeof(StubChangeDataIntervalAttribute), false);
             foreach (var container in intervalContainers)
             {
@@ -197,9 +202,11 @@ namespace LanroLia.Platform.InterfaceProvider.VSAManagement.DataServices.Impleme
                 if (lastCalculation.TotalSeconds >= (double)container.IntervalDataUpdatingSeconds)
                 {
                     VaryState(stubData);
-                    // ToList forces the lazy Select to run; each UpdateItem call saves one item
-                    // over the same path, so the file ends up holding only the last item.
-                    stubData.Select(data => UpdateItem<TModel>(objectRoute, data)).ToList();
+                    // List routes are saved whole; single-item routes save the item as a single object.
+                    if (saveAsList)
+                        StubDataProviderFileBased.SaveData(objectRoute, stubData);
+                    else
+                        stubData.Select(data => UpdateItem<TModel>(objectRoute, data)).ToList();
                 }
             }
         }
@@ -283,7 +290,7 @@ namespace LanroLia.Platform.InterfaceProvider.VSAManagement.DataServices.Impleme
             }
             else
             {
-                if (property.PropertyType != typeof(string))
+                if (property.PropertyType != typeof(string) && property.GetIndexParameters().Length == 0)
                 {
                     var nestedModel = property.GetValue(model);
                     if (nestedModel != null)
