@@ -464,7 +464,7 @@ namespace LanroLia.Platform.InterfaceProvider.VSAManagement.DataServices.Impleme
             // Passes the completion parameters to the same external-process execution type used
             // when the task was registered.
             var commandResponse = ExecuteInternalReferencedCommand("CompleteIscsiHaCreationTask", 
-                                                                   "DELETE_VIRTUAL_DISK", 
+                                                                   "CREATE_VIRTUAL_DISK", 
                                                                    CommandExecutionType.IrpProcessorInExternalProcess, 
                                                                    entityDescriptor, 
                                                                    new object[] { Mapper.Map<DtoVirtualVolumeCompletedParams>(completeParams) });
