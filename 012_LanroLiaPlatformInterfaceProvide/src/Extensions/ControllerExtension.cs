@@ -14,11 +14,11 @@ namespace LanroLia.Platform.InterfaceProvider.VSAManagement.Extensions
             {
                 var line = values[0].Trim();
                 // Matching is case-insensitive and is done on the trimmed value. The substring is
-                // taken from the untrimmed value, so leading whitespace shifts the cut. For
+                // taken from the trimmed value, after the scheme and its following space. For
                 // example, "Bearer abc" gives "abc".
-                if (line.ToLower().StartsWith("bearer"))
+                if (line.ToLower().StartsWith("bearer "))
                 {
-                    token = values[0].Substring("bearer ".Length);
+                    token = line.Substring("bearer ".Length).Trim();
                 }
             }
             return token;
