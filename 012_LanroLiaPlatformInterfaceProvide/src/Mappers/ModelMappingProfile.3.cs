@@ -428,11 +428,11 @@ namespace LanroLia.Platform.InterfaceProvider.VSAManagement.Mappers
                     // keeps the division above from dividing by zero.
                     if ((p.PercentComplete < 100) && (p.PercentComplete > 0))
                     {
-                        // Duration is multiplied by the whole number of times the elapsed share
+                        // Duration is multiplied by the number of times the elapsed share
                         // fits into 100%, and one Duration is then subtracted. At 25% after 10
                         // minutes, 100/25 = 4, so 40 − 10 = 30 minutes remain. At 30%, 100/30 =
-                        // 3.33 truncates to 3, giving 30 − 10 = 20 minutes.
-                        p.EstimatedTimeRemaining = p.Duration * ((int)(100.0 / p.PercentComplete)) - p.Duration;
+                        // 3.33, giving 33.3 − 10 = 23.3 minutes.
+                        p.EstimatedTimeRemaining = p.Duration * (100.0 / p.PercentComplete) - p.Duration;
                     }
                     else
                     {
@@ -559,8 +559,8 @@ namespace LanroLia.Platform.InterfaceProvider.VSAManagement.Mappers
         {
             CreateMap<DtoBase, ShortModelObject>()
                 .ForMember(o => o.Message, opt => opt.Ignore());
-            CreateMap<DtoBase, ShortModelObject>()
-                .ForMember(o => o.Message, opt => opt.MapFrom(src => ((DtoModelObject)src).Message));
+            CreateMap<DtoModelObject, ShortModelObject>()
+                .ForMember(o => o.Message, opt => opt.MapFrom(src => src.Message));
         }
         
         
