@@ -177,7 +177,7 @@ namespace LanroLia.Platform.InterfaceProvider.VSAManagement.WebService.Controlle
         /// <para>200</para>
         /// </summary>
         /// <response code="200">Код 200.</response>
-        [AllowAnonymous]
+        [Authorize]
         [HttpPost]
         [ProducesResponseType(200)]
         [Route("revokeSso")]
