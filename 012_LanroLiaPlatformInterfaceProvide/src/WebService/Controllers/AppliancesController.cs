@@ -242,7 +242,7 @@ namespace LanroLia.Platform.InterfaceProvider.VSAManagement.WebService.Controlle
         public IActionResult AcquireLock([FromBody] LockDescriptor lockDescriptor)
         {
             // A CommandExecutionException from taking the lock becomes 406, with the exception
-            // itself serialized as the body. Any other exception propagates out.
+            // message as the body. Any other exception propagates out.
             try
             {
                 LockIdentity response = _applianceService.AcquireLock(lockDescriptor);
@@ -252,7 +252,7 @@ namespace LanroLia.Platform.InterfaceProvider.VSAManagement.WebService.Controlle
             {
                 // The 406 status code is not listed in the ProducesResponseType attributes, so
                 // generated clients will not know about it.
-                return StatusCode(406, ex);
+                return StatusCode(406, ex.Message);
             }
         }
 
@@ -272,7 +272,7 @@ namespace LanroLia.Platform.InterfaceProvider.VSAManagement.WebService.Controlle
             }
             catch (CommandExecutionException ex)
             {
-                return StatusCode(406, ex);
+                return StatusCode(406, ex.Message);
             }
         }
     }
