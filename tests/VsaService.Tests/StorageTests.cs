@@ -44,6 +44,7 @@ public class StorageTests
         Assert.Equal(_name, (string)_service.Call(HttpMethod.Get, $"api/v1/volumes/info?volume={node};{volume["id"]}").Body["volumes"].Single()["volumeName"]);
         var (status, error) = _service.Call(HttpMethod.Get, $"api/v1/volumes/info?volume={node};999");
         Assert.Equal((400, "Volume not found."), (status, (string)error));
+        Assert.Equal(400, _service.Call(HttpMethod.Get, $"api/v1/volumes/info?volume={node}").Status);
         // A compatible volume found, the HA check goes on to the licence, which the licence stand-in refuses.
         Assert.Equal("NODE_HAVE_NOT_LICENSE", (string)_service.Call(HttpMethod.Post, "api/v1/virtualdisks/ha/validateNodes", new { nodes = new[] { new { nodeId = node, type = 1 } } }).Body["state"]);
 

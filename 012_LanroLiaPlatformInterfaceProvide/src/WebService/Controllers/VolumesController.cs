@@ -165,6 +165,10 @@ namespace LanroLia.Platform.InterfaceProvider.VSAManagement.WebService.Controlle
            // Each entry has the form "nodeId;volumeId". For example, "n1;v7" gives NodeId "n1" and
            // VolumeId "v7", and any parts after the second are ignored.
            var splittedInfo = x.Split(';');
+           if (splittedInfo.Length < 2)
+           {
+             throw new ArgumentException("Volume entry must have the form nodeId;volumeId.");
+           }
 
            var nodeId = splittedInfo[0];
            var volumeId = splittedInfo[1];
