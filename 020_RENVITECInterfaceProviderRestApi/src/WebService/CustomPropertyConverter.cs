@@ -98,13 +98,11 @@ namespace LanroLia.Platform.InterfaceProvider.VSAManagement.WebService
             }
             else
             {
-                writer.WriteStartArray();
                 foreach (var kvp in dictValue)
                 {
                     writer.WritePropertyName(kvp.Key);
                     serializer.Serialize(writer, kvp.Value);
                 }
-                writer.WriteEnd();
             }
         }
 
@@ -118,6 +116,10 @@ namespace LanroLia.Platform.InterfaceProvider.VSAManagement.WebService
                 return;
             }
             var dateTime = (DateTime)property.GetValue(value);
+            if (string.IsNullOrEmpty(propertyName))
+            {
+                propertyName = property.Name;
+            }
             writer.WritePropertyName(propertyName);
             // Times are converted to UTC and written with millisecond precision and a trailing Z,
             // for example 2.5 seconds past noon UTC becomes "…T12:00:02.500Z".
