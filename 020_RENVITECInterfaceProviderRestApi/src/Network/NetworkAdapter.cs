@@ -71,14 +71,14 @@ public class NetworkAdapter : ModelObject
     [DataMember(Name = "isDhcpEnabled")]
     public bool IsDhcpEnabled
     {
-        get { return IPv4Properties.IsDhcpEnabled; }
+        get { return IPv4Properties?.IsDhcpEnabled ?? false; }
     }
 
     [VisibleMember("IDS_NETWORK_ADAPTER_IP")]
     [DataMember(Name = "ipAddress")]
     public string IpAddress
     {
-        get { return IPv4Properties.IpAddress; }
+        get { return IPv4Properties?.IpAddress; }
     }
 
 
