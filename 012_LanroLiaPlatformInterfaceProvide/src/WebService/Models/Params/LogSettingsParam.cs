@@ -15,8 +15,9 @@ namespace LanroLia.Platform.InterfaceProvider.VSAManagement.WebService.Models.Pa
     public LogLevelType LogLevel { get; set; }
 
     /// <summary>
-    /// Has no DataMember, so serializers that follow the data contract skip this property.
+    /// Optional rotation settings.
     /// </summary>
+    [DataMember(Name = "rotateSetting", IsRequired = false)]
     public LogRotateConfig RotateSetting { get; set; }
   }
 }
