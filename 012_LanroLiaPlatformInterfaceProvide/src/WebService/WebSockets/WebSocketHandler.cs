@@ -38,11 +38,12 @@ namespace LanroLia.Platform.InterfaceProvider.VSAManagement.WebService.WebSocket
 
       try
       {
-        // Encoding.ASCII produces one byte per character, so count equals the array length.
-        // Non-ASCII characters are sent as '?'.
-        await socket.SendAsync(buffer: new ArraySegment<byte>(array: Encoding.ASCII.GetBytes(message),
+        // Encoding.UTF8 may produce several bytes per character, so count uses the array length.
+        // All characters are sent as UTF-8.
+        var bytes = Encoding.UTF8.GetBytes(message);
+        await socket.SendAsync(buffer: new ArraySegment<byte>(array: bytes,
                                                                               offset: 0,
-                                                                              count: message.Length),
+                                                                              count: bytes.Length),
                                                messageType: WebSocketMessageType.Text,
                                                endOfMessage: true,
                                                cancellationToken: CancellationToken.None);
