@@ -71,8 +71,8 @@ public class JsonLocalDateTimeConverter : JsonDateTimeConverter
     private const string _timeFormat = @"yyyy-MM-ddTHH\:mm\:ss.fffzzz";
 
     /// <summary>
-    /// Unlike the base converter, date tokens are not accepted here and fall through to
-    /// existingValue.
+    /// Like the base converter, date tokens from readers that already parsed the string are
+    /// accepted as well.
     /// </summary>
     public override object? ReadJson(JsonReader reader, Type objectType, object? existingValue, JsonSerializer serializer)
     {
@@ -91,6 +91,10 @@ public class JsonLocalDateTimeConverter : JsonDateTimeConverter
         )
         {
             return result;
+        }
+        if (reader.TokenType == JsonToken.Date)
+        {
+            return reader.Value is DateTimeOffset offsetValue ? offsetValue.LocalDateTime : (DateTime)reader.Value;
         }
         return existingValue;
     }
