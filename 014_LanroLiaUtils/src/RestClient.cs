@@ -21,6 +21,7 @@ namespace LanroLia.Utils
             request.Headers.Add("accept-language: en-US,en;q=0.8");
             request.Accept = "application/json";
             request.UserAgent = "S2D Extension Core Plugin";
+            request.AutomaticDecompression = DecompressionMethods.GZip | DecompressionMethods.Deflate;
             var postData = string.Empty;
 
             // A string is sent as-is so that text which is already JSON is not serialized again
@@ -59,6 +60,7 @@ namespace LanroLia.Utils
             request.Headers.Add("accept-language: en-US,en;q=0.8");
             request.Accept = "application/json";
             request.UserAgent = "S2D Extension Core Plugin";
+            request.AutomaticDecompression = DecompressionMethods.GZip | DecompressionMethods.Deflate;
 
             // The caller's handler decides whether the server certificate is accepted, and its
             // return value is the verdict. The callback is set on this request only, so other
@@ -106,6 +108,7 @@ namespace LanroLia.Utils
             request.Headers.Add("accept-language: en-US,en;q=0.8");
             request.Accept = "application/json";
             request.UserAgent = "S2D Extension Core Plugin";
+            request.AutomaticDecompression = DecompressionMethods.GZip | DecompressionMethods.Deflate;
 
             using (var responseStream = ((HttpWebResponse)request.GetResponse()).GetResponseStream())
             {
