@@ -28,6 +28,7 @@ public class RestHelper
         req.Headers.Add("accept-encoding: gzip, deflate");
         req.Headers.Add("accept-language: en-US,en;q=0.8");
         req.Accept = "application/json";
+        req.AutomaticDecompression = DecompressionMethods.GZip | DecompressionMethods.Deflate;
 
         // Authorization
 
@@ -103,6 +104,7 @@ public class RestHelper
         req.Headers.Add("accept-encoding: gzip, deflate");
         req.Headers.Add("accept-language: en-US,en;q=0.8");
         req.Accept = "application/json";
+        req.AutomaticDecompression = DecompressionMethods.GZip | DecompressionMethods.Deflate;
 
         if (!string.IsNullOrEmpty(userAgent))
         {
@@ -153,6 +155,7 @@ public class RestHelper
         req.Headers.Add("accept-encoding: gzip, deflate");
         req.Headers.Add("accept-language: en-US,en;q=0.8");
         req.Accept = "application/json";
+        req.AutomaticDecompression = DecompressionMethods.GZip | DecompressionMethods.Deflate;
 
         if (!string.IsNullOrEmpty(userAgent))
         {
