@@ -142,13 +142,13 @@ namespace AggregatedSignInManage
                 var signInManager = _signInManagers.FirstOrDefault(p => p.TokenValidator.TokenValidationParameters.AuthenticationType == authType);
                 if (signInManager == null)
                 {
-                    throw new Exception($"Token not supported. SignInManager for token was not found. [Token: '{token}']");
+                    throw new Exception("Token not supported. SignInManager for token was not found.");
                 }            
 
                 return signInManager;
             }
 
-            throw new Exception($"Token not supported. [Token: '{token}']");
+            throw new Exception("Token not supported.");
         }
     }
 }
