@@ -76,9 +76,9 @@ namespace LanroLia.Common.Command
 			return new CommandResponse<T>();
 		}
 
-		static CommandResponse<DtoBase> CreateResponseInstance<TBase>(IEnumerable<DtoBase> responseData)
+		static CommandResponse<DtoBase<string>> CreateResponseInstance(IEnumerable<DtoBase> responseData)
 		{
-			return new CommandResponse<DtoBase> { _result = new List<DtoBase>(responseData) };
+			return new CommandResponse<DtoBase<string>> { _result = new List<DtoBase<string>>(responseData) };
 		}
 
 		static CommandResponse<DtoBase<TUid>> CreateResponseInstance<TUid>(DtoOperationResultBase<TUid> responseData)
@@ -137,10 +137,10 @@ namespace LanroLia.Common.Command
 				return null;
 
 			// Any requested type that implements IEnumerable gets the whole list, cast to the
-			// first generic argument of T; T must itself be generic or this indexing throws.
+			// first generic argument of TRes; TRes must itself be generic or this indexing throws.
 			if (typeof(TRes).GetInterface(typeof(IEnumerable).Name) != null)
 			{
-				Type itemType = typeof(T).GetGenericArguments()[0];
+				Type itemType = typeof(TRes).GetGenericArguments()[0];
 				if (_result.Count == 0)
 					return typeof(Enumerable).GetMethod("Empty").MakeGenericMethod(itemType).Invoke(null, null) as TRes;
 
