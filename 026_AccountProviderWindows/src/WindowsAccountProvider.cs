@@ -132,6 +132,14 @@ namespace AccountProvider.Windows
         public void ChangeUsername(UserManagement.DTO.IUserIdentity user, string newName, string password)
         {
             var registeredUser = GetUserByName(user.Name);
+            var changeNameResult = _signInManager.UserManager.SetUserNameAsync(registeredUser, newName).GetAwaiter().GetResult();
+
+            if (!changeNameResult.Succeeded)
+            {
+                var error = changeNameResult.Errors.FirstOrDefault()?.Description;
+                _logger?.Error($"Failed to change user name. [User: '{user.Name}']. Error: " + error);
+                throw new InvalidOperationException($"Failed to change user name. [User: '{user.Name}'].Error: " + error);
+            }
 
             RaiseUserChangedEvent(user, user.Name, password);
         }
