@@ -27,6 +27,7 @@ namespace LanroLia.Storage.Management.SPDK.CommandExecutor.Ssh
         /// </summary>
         private const int ConnectServerAttempts = 5;
         private const int ReconnectServerTimeoutSec = 5;
+        private const string ExitCodeMarker = "__EXIT_STATUS__";
         private readonly string _ip;
         private readonly string _user;
         private readonly string _password;
@@ -133,17 +134,18 @@ namespace LanroLia.Storage.Management.SPDK.CommandExecutor.Ssh
                         {
                             _logger.Debug("Send password.");
                             shellStream.WriteLine(commandDescriptor.SudoPassword);
-                            // Only the first output line is kept as stdout. StdError is always
-                            // null on this path.
-                            stdOut = shellStream.Expect(new Regex(@"[$#>]"), TimeSpan.FromMinutes(ShellTimeoutMin)).Trim().Split("\r\n")[0];
+                            // The command output is read together with the exit status below.
+                            // StdError is always null on this path.
+                            result = string.Empty;
                         }
 
-                        // The exit status is fetched with a second shell command. The first run of
-                        // digits in the echoed output is parsed, so int.Parse throws if no digits
-                        // arrive.
-                        shellStream.WriteLine(" echo $?");
-                        var exitCodeRegex = new Regex("[0-9]+");
-                        exitStatus = int.Parse(exitCodeRegex.Match(shellStream.Expect(exitCodeRegex, TimeSpan.FromMinutes(ShellTimeoutMin))).Value);
+                        // The exit status is fetched with a second shell command. The status is
+                        // printed after a marker, so int.Parse throws if no status arrives.
+                        shellStream.WriteLine(" echo " + ExitCodeMarker + "$?");
+                        var exitCodeRegex = new Regex(ExitCodeMarker + "([0-9]+)");
+                        var output = result + shellStream.Expect(exitCodeRegex, TimeSpan.FromMinutes(ShellTimeoutMin));
+                        exitStatus = int.Parse(exitCodeRegex.Match(output).Groups[1].Value);
+                        stdOut = GetCommandOutput(output);
 
                         _logger.Debug($"Exit code: '{exitStatus}'.");
                     }
@@ -161,6 +163,13 @@ namespace LanroLia.Storage.Management.SPDK.CommandExecutor.Ssh
                 _logger.Error($"Failed to execute ssh command. Exception message: '{ex.Message}'. Exception type: '{ex.GetType().FullName}'.");
                 throw new SpdkClientException(ex);
             }
+        }
+
+        private static string GetCommandOutput(string shellText)
+        {
+            var end = shellText.LastIndexOf(" echo " + ExitCodeMarker, StringComparison.Ordinal);
+            var lines = (end < 0 ? shellText : shellText.Substring(0, end)).Split("\r\n");
+            return string.Join("\n", lines.Skip(1).Take(lines.Length - 2));
         }
 
         private bool ConnectToServer(SshClient sshClient)
