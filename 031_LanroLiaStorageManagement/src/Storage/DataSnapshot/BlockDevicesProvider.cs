@@ -63,21 +63,41 @@ class BlockDevicesProvider
 			return string.Empty;
 		}
 
-		// Takes the text before the first '-' as the group name, e.g. "vg0-data" gives "vg0".
-		return name.Split('-').FirstOrDefault() ?? string.Empty;
+		// Takes the text before the first single '-' as the group name, with doubled hyphens read
+		// as one, e.g. "vg0-data" gives "vg0".
+		var separator = FindNameSeparator(name);
+		var vgName = separator < 0 ? name : name.Substring(0, separator);
+		return vgName.Replace("--", "-");
 	}
 
 	private string GetLvName(string name)
 	{
 		// Unlike GetVgName, a null name throws here; "vg0-data" gives "data", and a name without
-		// '-' gives empty.
-		var splintedName = name.Split('-');
-		if (splintedName.Length > 1)
+		// a single '-' gives empty.
+		var separator = FindNameSeparator(name);
+		if (separator >= 0)
 		{
-			return splintedName[1];
+			return name.Substring(separator + 1).Replace("--", "-");
 		}
 
 		return string.Empty;
+	}
+
+	private static int FindNameSeparator(string name)
+	{
+		for (var i = 0; i < name.Length; i++)
+		{
+			if (name[i] != '-') continue;
+			if (i + 1 < name.Length && name[i + 1] == '-')
+			{
+				i++;
+				continue;
+			}
+
+			return i;
+		}
+
+		return -1;
 	}
 
 	private void GetLvs()
