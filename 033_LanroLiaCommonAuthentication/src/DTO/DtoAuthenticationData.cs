@@ -7,13 +7,13 @@ namespace LanroLia.Common.Authentication.DTO;
 [DataContract]
 public sealed class DtoAuthenticationData : ICloneable
 {
-    public EAuthenticationType AuthenticationType = EAuthenticationType.None;
-    public string Login = "";
-    public string Password = "";
-    public string ChapLogin = "";
-    public string ChapPassword = "";
-    public string MChapName = "";
-    public string MChapSecret = "";
+    [DataMember] public EAuthenticationType AuthenticationType = EAuthenticationType.None;
+    [DataMember] public string Login = "";
+    [DataMember] public string Password = "";
+    [DataMember] public string ChapLogin = "";
+    [DataMember] public string ChapPassword = "";
+    [DataMember] public string MChapName = "";
+    [DataMember] public string MChapSecret = "";
 
     public DtoAuthenticationData() {}
 
