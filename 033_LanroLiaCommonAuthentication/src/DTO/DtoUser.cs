@@ -33,7 +33,7 @@ namespace LanroLia.Common.Authentication.DTO
         /// Read from the host environment on every access, so it is never taken from the user data.
         /// </summary>
         [DataMember(Name = "domain_name")]
-        public string DomainName { get => Environment.UserDomainName; }
+        public string DomainName { get => Environment.UserDomainName; private set { } }
 
         public DtoUser() : base()
         {
