@@ -179,6 +179,7 @@ namespace LanroLia.Common.Data.Model.Mapper
                 {
                     throw new MapperNotFoundException(fromObject.GetType(), typeof(DestT));
                 }
+                throw;
             }
             return dest;
         }
