@@ -16,6 +16,7 @@ using System.Net;
 using System.Reflection;
 using System.Security.Cryptography.X509Certificates;
 using System.Threading;
+using System.Threading.Tasks;
 
 
 namespace LanroLia.Common.InterfaceProvider.Rest
@@ -54,10 +55,12 @@ namespace LanroLia.Common.InterfaceProvider.Rest
 #pragma warning disable CA1416 // 'Microsoft.AspNetCore.Hosting.IWebHost.RunAsync(CancellationToken)' is unsupported on: 'ios', 'maccatalyst', 'tvos'
             try
             {
-                // The returned task is not awaited, so only exceptions thrown synchronously reach
-                // the catch below. The host keeps running in the background. If the build failed,
-                // _host is null and nothing starts.
-                _host?.RunAsync();
+                // The returned task is not awaited; exceptions thrown synchronously reach the catch
+                // below, and a faulted task is logged by its continuation. The host keeps running in
+                // the background. If the build failed, _host is null and nothing starts.
+                _host?.RunAsync()?.ContinueWith(
+                    t => LogRestInterfaceProviderExceptions(t.Exception.GetBaseException(), "Starting web host error."),
+                    TaskContinuationOptions.OnlyOnFaulted);
             }
             catch (Exception ex)
             {
