@@ -37,8 +37,6 @@ namespace LanroLia.Common.InterfaceProvider.Rest.Middleware
                     var content = await new StreamReader(memory).ReadToEndAsync();
                     memory.Seek(0, SeekOrigin.Begin);
 
-                    context.Response.Headers.Add("Body", content);
-
                     await memory.CopyToAsync(originalStream);
                     context.Response.Body = originalStream;
 
