@@ -113,6 +113,7 @@ namespace LanroLia.Common.InterfaceProvider.Rest
             catch (Exception e)
             {
                 LogWebServiceStartupExceptions(e, "Configuration WEB services error");
+                throw;
             }
         }
         /// <summary>
@@ -191,6 +192,7 @@ namespace LanroLia.Common.InterfaceProvider.Rest
             catch (Exception x)
             {
                 LogWebServiceStartupExceptions(x, "Configuration HTTP request error.");
+                throw;
             }
         }
         #endregion
