@@ -95,7 +95,7 @@ namespace LanroLia.Platform.Plugin.VSAManagement
                 && (pagination.PageNumber * pagination.PageSize ?? 0) <= MaxActiveTasks)
             {
                 // Snapshot copy so paging does not enumerate the live set while events modify it.
-                var activeTasks = _tasksSet.ToList();
+                var activeTasks = _taskHandlingSyncObj.Execute(() => _tasksSet.ToList());
                 return PaginateTasks(activeTasks, pagination);
             }
 
@@ -444,9 +444,10 @@ namespace LanroLia.Platform.Plugin.VSAManagement
 
         private void HandlePartnerNodeRemoved(IStorageApplianceIdentity partnerNode)
         {
-            // Modifies the map and set without _taskHandlingSyncObj, unlike the event handlers.
-            var isRemoved = _partnerLastTaskUid.Remove(partnerNode.Id);
-            var count = _tasksSet.RemoveWhere(p => p.NodeId == partnerNode.Id);
+            // Modifies the map and set under _taskHandlingSyncObj, like the event handlers.
+            var (isRemoved, count) = _taskHandlingSyncObj.Execute(() =>
+                (_partnerLastTaskUid.Remove(partnerNode.Id),
+                 _tasksSet.RemoveWhere(p => p.NodeId == partnerNode.Id)));
 
             _logger.Info($"Partner events have been removed. [Successfully: {isRemoved}, Count: {count}]");
         }
