@@ -222,8 +222,16 @@ namespace LanroLia.Platform.Plugin.VSAManagement
 
         private async Task<DtoCollectionPage<DtoEvent>> GetEventsFromAllNodes(DtoPaginationParams pagination, ICommandContext context)
         {
-            var remoteNodesEvents = await _remoteEventsProvider.GetEventsFromRemoteNodes(pagination, context);
-            var localEvents = GetLocalEvents(pagination);
+            // Each source gives its events up to the end of the page asked for, so the page is cut
+            // from the merge.
+            var sourcesPagination = new DtoPaginationParams
+            {
+                PageNumber = 1,
+                PageSize = pagination.PageSize * Math.Max(pagination.PageNumber ?? 1, 1),
+                Order = pagination.Order
+            };
+            var remoteNodesEvents = await _remoteEventsProvider.GetEventsFromRemoteNodes(sourcesPagination, context);
+            var localEvents = GetLocalEvents(sourcesPagination);
             
             // Union drops events that compare equal under DtoEvent's equality.
             var allEvents = localEvents.Union(remoteNodesEvents)
