@@ -35,6 +35,7 @@ internal class CommonEventLogCache : ICommonEventLogCache
     /// count as equal, so the set keeps only the first one added. Min is the oldest event.
     /// </summary>
     private SortedSet<VsaEventLog> _eventsSet;
+    private readonly object _eventsSetLock = new();
     private JobScheduler.JobsSchedulerService _actualizeDataScheduler;
     private JobScheduler.Interfaces.IShedulerInfo<JobScheduler.Interfaces.IJobInfo> _actualizeDataSchedulerIdentity;
     /// <summary>
@@ -85,7 +86,9 @@ internal class CommonEventLogCache : ICommonEventLogCache
         if (string.IsNullOrEmpty(nodeId) && pagination.Order == DtoOrderType.Desc &&
             (pagination.PageNumber * pagination.PageSize ?? 0) <= MaxActiveEventLogs)
         {
-            var events = _eventsSet.ToList();
+            List<VsaEventLog> events;
+            lock (_eventsSetLock)
+                events = _eventsSet.ToList();
             var paginatedEvents = PaginateEvents(events, pagination);
 
             // The total count comes from the source, not the cache, because the cache is capped at
@@ -128,7 +131,7 @@ internal class CommonEventLogCache : ICommonEventLogCache
                           return false;
             }
             //Эти два события довольно-таки типичны и значат, что мы актуальны на последнее время
-            if (lastCachedEvent.Uid == lastEvent.Uid || lastCachedEvent.DateUtc - lastEvent.DateUtc < TimeSpan.FromSeconds(AllowedUnknownEventTimeSec))
+            if (lastCachedEvent.Uid == lastEvent.Uid || lastEvent.DateUtc - lastCachedEvent.DateUtc < TimeSpan.FromSeconds(AllowedUnknownEventTimeSec))
                 continue;
 
             // Если кешированное событие старше полученного на "AllowedUnknownEventTimeSec" - можно сказать, что у нас старые данные,
@@ -227,33 +230,36 @@ internal class CommonEventLogCache : ICommonEventLogCache
     private async Task HandleEventLogAdded(EventLogAddedEventArgs eventLogArgs)
     {
         string nodeId = eventLogArgs.NodeId;
-        if (_partnerLastEventUid.TryGetValue(nodeId, out VsaEventLog lastPartnerEvent))
+        lock (_eventsSetLock)
         {
-            // Нужно удостовериться, что у нас нету пропущенных событий.
-            // Т.е. последнее сохраненное нами событие - записывалось ДО полученного события.
-            if (lastPartnerEvent.Uid.ToString() == eventLogArgs.LastEventUid)
+            if (_partnerLastEventUid.TryGetValue(nodeId, out VsaEventLog lastPartnerEvent))
             {
-                lastPartnerEvent = eventLogArgs.Event;
-                _partnerLastEventUid[nodeId] = lastPartnerEvent;
-                var justAddedEvent = eventLogArgs.Event;
-                var minEvent = _eventsSet.Min;
-
-
-                // Adds the event only if it is not older than the oldest cached event. When the
-                // set is empty, Min is null, the comparer ranks null lowest, and the event is
-                // added.
-                if (_comparer.Compare(minEvent, justAddedEvent) < 1)
+                // Нужно удостовериться, что у нас нету пропущенных событий.
+                // Т.е. последнее сохраненное нами событие - записывалось ДО полученного события.
+                if (lastPartnerEvent.Uid.ToString() == eventLogArgs.LastEventUid)
                 {
-                    // Add does nothing if an event with the same DateUtc is already present.
-                    _eventsSet.Add(justAddedEvent);
-                    if (_eventsSet.Count > MaxActiveEventLogs)
-                    {
-                        // Drops the oldest event to keep the size at MaxActiveEventLogs.
-                        _eventsSet.Remove(minEvent);
-                    }
-                }
+                    lastPartnerEvent = eventLogArgs.Event;
+                    _partnerLastEventUid[nodeId] = lastPartnerEvent;
+                    var justAddedEvent = eventLogArgs.Event;
+                    var minEvent = _eventsSet.Min;
 
-                return;
+
+                    // Adds the event only if it is not older than the oldest cached event. When the
+                    // set is empty, Min is null, the comparer ranks null lowest, and the event is
+                    // added.
+                    if (_comparer.Compare(minEvent, justAddedEvent) < 1)
+                    {
+                        // Add does nothing if an event with the same DateUtc is already present.
+                        _eventsSet.Add(justAddedEvent);
+                        if (_eventsSet.Count > MaxActiveEventLogs)
+                        {
+                            // Drops the oldest event to keep the size at MaxActiveEventLogs.
+                            _eventsSet.Remove(minEvent);
+                        }
+                    }
+
+                    return;
+                }
             }
         }
 
@@ -334,10 +340,15 @@ internal class CommonEventLogCache : ICommonEventLogCache
 
     private void HandlePartnerNodeRemoved(IStorageApplianceIdentity partnerNode)
     {
-        bool existingNodeRemoved = _partnerLastEventUid.Remove(partnerNode.Id);
-        // After removal the cache may hold fewer than MaxActiveEventLogs events until the next
-        // reload.
-        int removedEventsCount = _eventsSet.RemoveWhere(p => p.NodeId == partnerNode.Id);
+        bool existingNodeRemoved;
+        int removedEventsCount;
+        lock (_eventsSetLock)
+        {
+            existingNodeRemoved = _partnerLastEventUid.Remove(partnerNode.Id);
+            // After removal the cache may hold fewer than MaxActiveEventLogs events until the next
+            // reload.
+            removedEventsCount = _eventsSet.RemoveWhere(p => p.NodeId == partnerNode.Id);
+        }
         _logger.Info($"Partner events have been removed. [Successfully: {existingNodeRemoved}, Count: {removedEventsCount}]");
     }
 
