@@ -27,7 +27,7 @@ namespace LanroLia.Platform.Plugin.VSAManagement.Events
 
             // Fires on first run (nothing stored) and whenever the stored version differs. When
             // both versions are null, Equals gives true and nothing is written.
-            if (lastData?.AvailableVersion?.Equals(data?.AvailableVersion) == false || lastData == null)
+            if (!string.Equals(lastData?.AvailableVersion, data?.AvailableVersion) || lastData == null)
             {
                 // Saved before the event is written, so a failing event write is not retried on
                 // the next call.
