@@ -16,6 +16,7 @@ namespace LanroLia.Platform.Plugin.NirvanaSetupWizard.OperationProgress
         private OperationProgress _operationProgress;
         private long _previousProgressPosition;
         private readonly long _maxProgressPosition;
+        private readonly object _positionLock = new object();
 
         public ProgressPositionParallelHelper(OperationProgress operationProgress, long maxProgressPosition)
         {
@@ -33,25 +34,29 @@ namespace LanroLia.Platform.Plugin.NirvanaSetupWizard.OperationProgress
                 return false;
             }
 
-            // Positions must not go backward; a lower value is logged and ignored without changing
-            // state.
-            if (reportPosition < _previousProgressPosition)
+            long diffPositions;
+            lock (_positionLock)
             {
-                _logger.Error($"Failed to report stage progress. Reported position less than previous.{Environment.NewLine}Reported position: {reportPosition}, previous position: {_previousProgressPosition}.");
-                return false;
-            }
+                // Positions must not go backward; a lower value is logged and ignored without changing
+                // state.
+                if (reportPosition < _previousProgressPosition)
+                {
+                    _logger.Error($"Failed to report stage progress. Reported position less than previous.{Environment.NewLine}Reported position: {reportPosition}, previous position: {_previousProgressPosition}.");
+                    return false;
+                }
 
-            // Positions above the maximum are rejected rather than clamped.
-            if (reportPosition > _maxProgressPosition)
-            {
-                _logger.Warn($"Failed to report stage progress. Reported position more than maximum position.{Environment.NewLine}Reported position: {reportPosition}, previous position: {_previousProgressPosition},  max position: {_maxProgressPosition}.");
-                return false;
-            }
+                // Positions above the maximum are rejected rather than clamped.
+                if (reportPosition > _maxProgressPosition)
+                {
+                    _logger.Warn($"Failed to report stage progress. Reported position more than maximum position.{Environment.NewLine}Reported position: {reportPosition}, previous position: {_previousProgressPosition},  max position: {_maxProgressPosition}.");
+                    return false;
+                }
 
-            long diffPositions = reportPosition - _previousProgressPosition;
-            // The previous position is stored before reporting, so a failed report still advances
-            // it.
-            _previousProgressPosition = reportPosition;
+                diffPositions = reportPosition - _previousProgressPosition;
+                // The previous position is stored before reporting, so a failed report still advances
+                // it.
+                _previousProgressPosition = reportPosition;
+            }
 
             return _operationProgress.AddStageProgress(diffPositions);
         }
