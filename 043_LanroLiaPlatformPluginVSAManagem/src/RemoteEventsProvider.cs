@@ -105,16 +105,19 @@ internal class RemoteEventsProvider : IRemoteEventsProvider
         // For larger requests, use batched fetching with fixed MAX_PAGE_SIZE
         var allEvents = new List<VsaEventLog>();
         var totalRowCount = 0;
-        var batchPage = 1;
+        var pageOffset = (pagination.PageNumber.GetValueOrDefault(1) - 1) * totalNeeded;
+        var skipCount = pageOffset % MaxRemotePageSize;
+        var firstBatchPage = pageOffset / MaxRemotePageSize + 1;
+        var batchPage = firstBatchPage;
 
         // Loops until the requested count is reached or a batch comes back empty. Failed or
         // offline fetches also return an empty container, so an error mid-way ends the loop with a
         // partial list rather than throwing.
         while (allEvents.Count < totalNeeded)
         {
-            // Each batch asks for at most MaxRemotePageSize items, and the last one only for the
-            // remainder. For example, a page size of 2500 gives batches of 1000, 1000 and 500.
-            var batchSize = Math.Min(MaxRemotePageSize, totalNeeded - allEvents.Count);
+            // Each batch asks for MaxRemotePageSize items, and only the items inside the requested
+            // page are kept. For example, a page size of 2500 gives batches of 1000, 1000 and 1000.
+            var batchSize = MaxRemotePageSize;
             var batchPagination = new DtoPaginationParams
             {
                 Order = pagination.Order,
@@ -127,7 +130,7 @@ internal class RemoteEventsProvider : IRemoteEventsProvider
 
             // Only the first batch's total is kept. Later batches are assumed to report the same
             // total count.
-            if (batchPage == 1)
+            if (batchPage == firstBatchPage)
             {
                 totalRowCount = result.TotalRowCount;
             }
@@ -137,7 +140,8 @@ internal class RemoteEventsProvider : IRemoteEventsProvider
                 break; // No more events available
             }
 
-            allEvents.AddRange(batchEvents);
+            allEvents.AddRange(batchEvents.Skip(skipCount).Take(totalNeeded - allEvents.Count));
+            skipCount = 0;
             batchPage++;
         }
 
