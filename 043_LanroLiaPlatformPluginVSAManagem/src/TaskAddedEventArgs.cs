@@ -14,6 +14,6 @@ namespace LanroLia.Platform.Plugin.VSAManagement{
         }
 
         [DataMember]
-        public VsaTask Task { get; }
+        public VsaTask Task { get; private set; }
     }
 }
