@@ -16,9 +16,9 @@ namespace LanroLia.Platform.Plugin.VSAManagement{
         }
 
         [DataMember]
-        public string Uid { get; }
+        public string Uid { get; private set; }
 
         [DataMember]
-        public string LastTaskUid { get; }
+        public string LastTaskUid { get; private set; }
     }
 }
