@@ -147,8 +147,8 @@ namespace LanroLia.Platform.Plugin.VSAManagement.UserManagement.AccessManagement
                 var hasManageAccessMode = permission.AccessModes.Any(m => m == AccessType.Configure || m == AccessType.All);
                 if (hasManageAccessMode)
                 {
-                    // SshConfigurator throws OperationException on failure; the catch below turns
-                    // that into a failure result that the caller ignores.
+                    // SshConfigurator throws OperationException on failure; it is logged below and
+                    // passed on to the caller.
                     await DisableSshAccessAsync(user, commandContext);
                 }
 
@@ -214,13 +214,7 @@ namespace LanroLia.Platform.Plugin.VSAManagement.UserManagement.AccessManagement
             {
                 _logger.Error($"Error of the forbid user to connect via SSH. Message: {ex.Message}");
                 _logger.Debug($"Stack Trace: {ex.StackTrace}");
-
-                return new DtoOperationResult(
-                    false,
-                    string.Format(Error.ERR_MSG_FORBID_CONNECT_USER_SSH_ERROR, username),
-                    ex.Message,
-                    consoleLaunched: true,
-                    localize: true);
+                throw;
             }
 
             return DtoOperationResult.Completed();
