@@ -138,6 +138,10 @@ namespace LanroLia.Platform.Plugin.VSAManagement.UserManagement
             ValidateFieldsLength(editContext.FullName, editContext.Email);
             ValidateUserEmail(editContext.Email);
             ValidateUserFullName(editContext.FullName);
+            if (!string.IsNullOrEmpty(editContext.Username))
+            {
+                ValidateUserNameAndPassword(editContext.Username, editContext.NewPassword);
+            }
             // Email and full name are changed only as a pair; otherwise both are left as they are.
             if (ValidateUserToChangeData(editContext.Email, editContext.FullName))
             {
@@ -165,7 +169,6 @@ namespace LanroLia.Platform.Plugin.VSAManagement.UserManagement
 
             if (!string.IsNullOrEmpty(editContext.Username))
             {
-                ValidateUserNameAndPassword(editContext.Username, editContext.NewPassword);
                 _logger.Info("New username: " + editContext.Username);
                 _accountsController.ChangeUsername(editContext.UserIdentity, editContext.Username, editContext.NewPassword ?? string.Empty);
             }
