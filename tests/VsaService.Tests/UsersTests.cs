@@ -45,12 +45,14 @@ public class UsersTests
     }
 
     [Fact]
-    public void ChangeUserAccess_GivesRoles_ThenUserLogsIn()
+    public void ChangeUserAccess_GivesRoles_KeepsTheEarlierOnes_ThenUserLogsIn()
     {
         Create("gina", "GinaPass1", "");
         var id = WaitForUser("gina")["userIdentity"];
         Post("users/access/changeUserAccess", new { user = id, rolesToInclude = new[] { "consoleUser" }, rolesToExclude = new string[0] });
         WaitForUser("gina", u => u["userRoles"].Values<string>().Contains("consoleUser"));
+        Post("users/access/changeUserAccess", new { user = id, rolesToInclude = new[] { "globalAdmin" }, rolesToExclude = new string[0] });
+        Assert.Contains("consoleUser", WaitForUser("gina", u => u["userRoles"].Values<string>().Contains("globalAdmin"))["userRoles"].Values<string>());
         Assert.StartsWith("Bearer ", _service.Login("gina", "GinaPass1")["accessToken"]?.ToString());
     }
 

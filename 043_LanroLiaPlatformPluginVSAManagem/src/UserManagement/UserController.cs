@@ -323,8 +323,8 @@ namespace LanroLia.Platform.Plugin.VSAManagement.UserManagement
                 // this thread, and RegisterUserOrUpdate below takes it again (recursion), which a
                 // continuation on another thread could not.
                 _actionValidator.ValidateUserEditingAsync(editContext).GetAwaiter().GetResult();
-                // Makes sure the user has an access-control record, marked editable with no
-                // modifiers, before roles are changed. No roles are passed in at this step.
+                // Registers the user, editable with no modifiers and no roles, if it has no
+                // access-control record yet; a registered user keeps its record.
                 RegisterUserOrUpdate(editContext.User, Enumerable.Empty<DtoRoleType>(), true, AccessModifiersType.None);
                 _accessControlManager.ChangeUserRoles(editContext);
                 _logger.Info($"Access rights are configured. [Name: {editContext.User.Name}, Origin: {editContext.User.OriginSystem}, Id:{editContext.User.Id}]");
@@ -641,10 +641,11 @@ namespace LanroLia.Platform.Plugin.VSAManagement.UserManagement
         {
             _logger.Info($"Attempting to change VCenter user access rules. [User: {user.Name}, Roles: {string.Join(", ", roleNames)}, ModifiersType: {modifiersType}]");
 
-            // The check only logs. The update below runs for every origin.
+            // Users of any other origin keep their existing access rules.
             if (user.OriginSystem != "vCenter")
             {
                 _logger.Info($"Skip updating of VCenter user access rules. [User: {user.Name}, Roles: {string.Join(", ", roleNames)}, ModifiersType: {modifiersType}]");
+                return;
             }
 
             _accessControlManager.UpdateUserProperties(user, roleNames, isEditable, modifiersType);
