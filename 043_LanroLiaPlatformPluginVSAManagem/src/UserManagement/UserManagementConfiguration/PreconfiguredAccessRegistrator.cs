@@ -32,6 +32,7 @@ namespace LanroLia.Platform.Plugin.VSAManagement.UserManagement.UserManagementCo
             if (this.NeedPregonfigureMembers())
             {
                 _logger.Info("Roles will be loaded from configuration file.");
+                this.AddPreconfiguredGroups();
                 this.AddPreconfiguredUserAccess();
             }
         }
@@ -88,12 +89,13 @@ namespace LanroLia.Platform.Plugin.VSAManagement.UserManagement.UserManagementCo
 
         }
         /// <summary>
-        /// Not called by the shown code, so registered users only reference groups that must
-        /// already exist.
+        /// Called before users are registered, so the default groups exist when users
+        /// reference them.
         /// </summary>
         private void AddPreconfiguredGroups()
         {
-            foreach (var groupRoles in _defaultGroupsProvider.GetGroupRoles())
+            // A group made on an earlier start that registered no user is kept as it is.
+            foreach (var groupRoles in _defaultGroupsProvider.GetGroupRoles().Where(p => GetGroupByName(p.Name) == null))
             {
                 this.RegisterGroup(groupRoles);
             }
