@@ -333,9 +333,9 @@ namespace LanroLia.Platform.Plugin.VSAManagement.VSA.Database
             DetachAllEntities();
 
             Database.EnsureDeleted();
-            // EnsureCreated builds the schema from the model without migration history, unlike the
-            // Migrate call in the constructor.
-            Database.EnsureCreated();
+            // Migrate builds the schema with migration history, like the Migrate call in the
+            // constructor.
+            Database.Migrate();
         }
 
         private void DetachAllEntities()
