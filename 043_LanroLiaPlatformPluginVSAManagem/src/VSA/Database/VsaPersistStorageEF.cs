@@ -53,8 +53,11 @@ namespace LanroLia.Platform.Plugin.VSAManagement.VSA.Database
         
         public int Count<T>() where T : DtoBase
         {
-            // Unlike the other reads this count runs outside the lock.
-            return SetWithIncludes<T>().Count();
+            // Like the other reads this count runs inside the lock.
+            lock (_syncObject)
+            {
+                return SetWithIncludes<T>().Count();
+            }
         }
 
         public T LoadObject<T>(string dtoUid) where T : DtoBase
@@ -132,20 +135,30 @@ namespace LanroLia.Platform.Plugin.VSAManagement.VSA.Database
             lock (_syncObject)
             {
                 // Automatic change detection is switched off while the graph is attached and
-                // restored afterwards; if SaveChanges throws, the flag stays off.
+                // restored afterwards, even if SaveChanges throws.
                 bool tmp = _context.ChangeTracker.AutoDetectChangesEnabled;
                 _context.ChangeTracker.AutoDetectChangesEnabled = false;
                 Log.Debug($"Start lock in insert objectId = {dtoObject.Uid}");
 
-                Log.Debug($"Start add/update object in insert objectId = {dtoObject.Uid}");
-                AddOrUpdateObject(dtoObject);
-                Log.Debug($"End add/update object in insert objectId = {dtoObject.Uid}");
+                try
+                {
+                    Log.Debug($"Start add/update object in insert objectId = {dtoObject.Uid}");
+                    AddOrUpdateObject(dtoObject);
+                    Log.Debug($"End add/update object in insert objectId = {dtoObject.Uid}");
 
-                Log.Debug($"Start save object in insert objectId = {dtoObject.Uid}");
-                _context.SaveChanges();
-                Log.Debug($"End save object in insert objectId = {dtoObject.Uid}");
-
-                _context.ChangeTracker.AutoDetectChangesEnabled = tmp;
+                    Log.Debug($"Start save object in insert objectId = {dtoObject.Uid}");
+                    _context.SaveChanges();
+                    Log.Debug($"End save object in insert objectId = {dtoObject.Uid}");
+                }
+                catch
+                {
+                    _context.ChangeTracker.Clear();
+                    throw;
+                }
+                finally
+                {
+                    _context.ChangeTracker.AutoDetectChangesEnabled = tmp;
+                }
                 Log.Debug($"End lock in insert objectId = {dtoObject.Uid}");
             }
         }
@@ -239,7 +252,16 @@ namespace LanroLia.Platform.Plugin.VSAManagement.VSA.Database
 
                     originalEntry.CurrentValues.SetValues(dtoObject);
 
-                    _context.SaveChanges();
+                    try
+                    {
+                        _context.SaveChanges();
+                    }
+                    catch
+                    {
+                        // A failed save leaves no changes tracked for the next one.
+                        _context.ChangeTracker.Clear();
+                        throw;
+                    }
 
                     Log.Debug($"End lock in update objectId = {dtoObject.Uid}");
                 }
@@ -262,7 +284,16 @@ namespace LanroLia.Platform.Plugin.VSAManagement.VSA.Database
                 if (dtoObject != null)
                 {
                     _context.Remove(dtoObject);
-                    _context.SaveChanges();
+                    try
+                    {
+                        _context.SaveChanges();
+                    }
+                    catch
+                    {
+                        // A failed save leaves no changes tracked for the next one.
+                        _context.ChangeTracker.Clear();
+                        throw;
+                    }
                 }
                 else
                 {
