@@ -75,7 +75,7 @@ namespace LanroLia.Platform.Plugin.VSAManagement.VSA.NetworkManagement.HA
                 // created, no adapter settings are touched.
                 transaction = CreateTransaction(nodeNetworks);
             }
-            catch (InvalidCastException ex)
+            catch (Exception ex)
             {
                 _logger.Error($"Unable to create transaction: {ex.Message}");
                 _logger.Debug($"Stack trace: {ex.StackTrace}");
