@@ -192,7 +192,7 @@ namespace LanroLia.Platform.Plugin.VSAManagement.VSA.NetworkManagement
             // Only the first element is read. When the result is a single object instead of an
             // array, Result is null and this returns null.
             var record = scriptOutput.Result?.FirstOrDefault();
-            return GetSuccessResult(record);
+            return record is null ? null : GetSuccessResult(record);
         }
 
         private IEnumerable<ScriptSuccessResult> GetSuccessResults(InternalScriptOutput scriptOutput)
