@@ -18,7 +18,7 @@ namespace LanroLia.Platform.Plugin.VSAManagement.VSA.PoolProfiles
 
             // A missing suggested layout counts the same as one with no available disks: both
             // disable the entry.
-            bool disabled = availablePoolLayouts.Any() == false || profileRules.SuggestedPoolLayout?.AvailableDisks.Any() != true;
+            bool disabled = availablePoolLayouts.Any() == false || profileRules?.SuggestedPoolLayout?.AvailableDisks.Any() != true;
 
             bool suggested = profileRules?.IsRecommended ?? false;
 
