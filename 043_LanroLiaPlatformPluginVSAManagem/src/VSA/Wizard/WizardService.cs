@@ -83,6 +83,12 @@ namespace LanroLia.Platform.Plugin.VSAManagement.VSA.Wizard
         public virtual async Task RunZeroDayWizardAsync(DtoZeroDayWizardParams wizardParams, ICommandExecutionContext context)
         {
             _logger.Info("Run Zero Day Wizard.");
+
+            if (!GetZeroDayWizardStatus())
+            {
+                _logger.Warn("Not run if appliance configured");
+                throw new OperationStatusException("Not run if appliance configured", 1);
+            }
             //Checking input data.
 
             ValidateDtoAdministrationLoginParams(wizardParams.AdministrationLoginParams);
