@@ -598,8 +598,8 @@ namespace LanroLia.Platform.Plugin.VSAManagement
         private static Dictionary<DtoFileShareFinal, int> CommonConversion = new Dictionary<DtoFileShareFinal, int>
         {
             { DtoFileShareFinal.UnsupportedVersion, 500 },
-            { DtoFileShareFinal.NotFound, 421 },
-            { DtoFileShareFinal.InvalidPassword, 404 },
+            { DtoFileShareFinal.NotFound, 404 },
+            { DtoFileShareFinal.InvalidPassword, 401 },
             { DtoFileShareFinal.BadRequest, 400 },
             { DtoFileShareFinal.NameConflict, 409 },
             { DtoFileShareFinal.InvalidPath, 400 },
