@@ -56,10 +56,9 @@ internal static class MetricResamplerOptionsHelper
 
 		var fieldType = fieldsOptions[0].Type;
 		var fieldDataType = fieldsOptions[0].DataType;
-		// A field that differs in Type from the first is rejected only when it carries a tag
-		// value.
+		// A field that differs in Type from the first is rejected.
 		if (Array.Exists(fieldsOptions,
-			i => i.Type != fieldType && i.TagValue != null))
+			i => i.Type != fieldType))
 		{
 			throw new InvalidOperationException($"All defined fields must be of the same type '{fieldType}'.");
 		}
