@@ -63,7 +63,7 @@ namespace LanroLia.Platform.InterfaceProvider.VSAManagement.Mappers
     {
         public ModelMappingProfile()
         {
-            // The repeated maps of ModelMappingProfile.5.cs go first, so the maps below replace them.
+            // The repeated maps of CreateProgressAndSystemServiceMappers go first, so the maps below replace them.
             CreateProgressAndSystemServiceMappers();
             #region Common
             CreateMap<PaginationParams, DtoPaginationParams>();
