@@ -27,9 +27,7 @@ namespace LanroLia.Platform.Plugin.VSAManagement
                 () => _networkManager.HostName,
                 GetAvailableActions);
 
-            // The first letter of this method name is not a Latin C; searching for "Create" will
-            // not find it.
-            var networkAdapterRoleProvider = СreateNetworkAdapterRoleProvider(_networkManager);
+            var networkAdapterRoleProvider = CreateNetworkAdapterRoleProvider(_networkManager);
 
             return new NetworkAdapterProvider(
                 networkAdapterManagerHandler,
@@ -37,7 +35,7 @@ namespace LanroLia.Platform.Plugin.VSAManagement
                 networkAdapterRoleProvider);
         }
 
-        private INetworkAdapterRoleProvider СreateNetworkAdapterRoleProvider(INetworkManager networkManager)
+        private INetworkAdapterRoleProvider CreateNetworkAdapterRoleProvider(INetworkManager networkManager)
         {
             // Linux gets the plain role provider; every other platform, not only Windows, falls
             // through to the Windows one.

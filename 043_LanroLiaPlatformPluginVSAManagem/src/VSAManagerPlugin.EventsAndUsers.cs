@@ -485,11 +485,9 @@ namespace LanroLia.Platform.Plugin.VSAManagement
 
             try
             {
-                // The variable is named roles but holds the result of GetPermissions. It is mapped
-                // to DtoPermissions.
-                var roles = _frontController.GetPermissions();
+                var permissions = _frontController.GetPermissions();
 
-                return DtoOperationResult.Completed(new DtoContainerList<DtoPermissions>(_componentsModelMapper.MapItems<DtoPermissions>(roles)), GetReturnReferenceValue(context.Metadata));
+                return DtoOperationResult.Completed(new DtoContainerList<DtoPermissions>(_componentsModelMapper.MapItems<DtoPermissions>(permissions)), GetReturnReferenceValue(context.Metadata));
             }
             catch (Exception ex)
             {

@@ -68,7 +68,7 @@ namespace LanroLia.Platform.InterfaceProvider.VSAManagement.Mappers
 
             ConfigureDashboadWidgetsMappings();
             
-            ConfigureStorageNodeModelMapping();
+            ConfigurePhysicalDiskMapping();
             ConfigureStorageNodeMapping();
 
             ConfigureNetworkAdapterMapping();
@@ -168,7 +168,7 @@ namespace LanroLia.Platform.InterfaceProvider.VSAManagement.Mappers
         /// <summary>
         ///     Configures the physical disk mapping.
         /// </summary>
-        private void ConfigureStorageNodeModelMapping()
+        private void ConfigurePhysicalDiskMapping()
         {
             CreateMap<DtoPhysicalDisk, PhysicalDisk>()
                 .ForMember(o => o.Id, o => o.MapFrom(s => s.Id))
@@ -332,7 +332,7 @@ namespace LanroLia.Platform.InterfaceProvider.VSAManagement.Mappers
                 .ForMember(o => o.ProvisionedOn, opt => opt.Ignore())
                 .ForMember(s => s.StorageEfficiency, _ => _.MapFrom(source => source.StorageEfficiency.Ratio))
                 .ForMember(s => s.Status, _ => _.MapFrom(source => source.Status.GetStatus()))
-                .ForMember(source => source.KvasPoolId, _ => _.MapFrom(virtDisk => virtDisk.KvasPoolId.Id))
+                .ForMember(source => source.PoolId, _ => _.MapFrom(virtDisk => virtDisk.PoolId.Id))
                 .ForMember(o => o.PoolType, opt => opt.MapFrom((source, _, _, _)
                     => source.PoolType == Common.Storage.Pool.EPoolType.Auxiliary ? PoolType.Nas : PoolType.San));
 
@@ -389,7 +389,7 @@ namespace LanroLia.Platform.InterfaceProvider.VSAManagement.Mappers
         /// <summary>
         ///     Configures the zero day wizard and power action mappings.
         /// </summary>
-        private void ConfigureHotelToWaterBuffalo()
+        private void ConfigureZeroDayWizardAndPowerActionMapping()
         {
             CreateMap<ZeroDayWizardParams, DtoZeroDayWizardParams>();
             

@@ -530,10 +530,10 @@ namespace LanroLia.Storage.Management.Storage
         {
             string message = Info.MSG_SUCCESS_OPERATION;
 
-            var sex = ex as ObjectAlreadyInProgressException;
-            if (sex != null)
+            var inProgressException = ex as ObjectAlreadyInProgressException;
+            if (inProgressException != null)
             {
-                message = string.Format(Error.ERR_MSG_ANOTHER_OPERATION_ON_OBJECT_IN_PROGRESS, GetFriendlyNameByPoolName(sex.ObjectName));
+                message = string.Format(Error.ERR_MSG_ANOTHER_OPERATION_ON_OBJECT_IN_PROGRESS, GetFriendlyNameByPoolName(inProgressException.ObjectName));
             }
             else
             {

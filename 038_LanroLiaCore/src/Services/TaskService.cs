@@ -26,17 +26,17 @@ namespace LanroLia.Core.Services
         /// </summary>
         public static TaskService CreateInstance(IPlatformConfiguration config)
         {
-            ITaskManager tmger = config.GetServiceInstance<ITaskManager>();
+            ITaskManager taskManager = config.GetServiceInstance<ITaskManager>();
             // The built-in manager is always initialized, even when a configured manager will
             // replace it; storage is null when no persist service is registered.
             Singleton<Tasks.TaskManager>.Instance.Initialize(Singleton<PlatformService>.Instance.Services.GetService<IPersistService>()?.Storage);
             
-            if (tmger == null)
+            if (taskManager == null)
             {
-                tmger = Singleton<Tasks.TaskManager>.Instance;
+                taskManager = Singleton<Tasks.TaskManager>.Instance;
             }
             
-            return new TaskService(tmger);
+            return new TaskService(taskManager);
         }
         
         public IAsyncTask GetTask(string taskId)

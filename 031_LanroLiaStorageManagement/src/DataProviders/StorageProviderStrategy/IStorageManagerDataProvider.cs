@@ -20,10 +20,7 @@ namespace LanroLia.Storage.Management.DataProviders.StorageProviderStrategy
         List<SwStorageNode> GetStorageData(byte[] dataRaw);
 
         List<DtoPersistStoragePool> TryLoadStoragePoolsDataFromPersistStorage();
-        /// <summary>
-        /// Takes storage pools despite the parameter name.
-        /// </summary>
-        void TrySaveStoragePollsDataToPersistStorage(List<DtoPersistStoragePool> storageNodes);
+        void TrySaveStoragePoolsDataToPersistStorage(List<DtoPersistStoragePool> storagePools);
 
         List<DtoPersistPhysicalDisk> TryLoadPhysicalDisksDataFromPersistStorage();
         /// <summary>

@@ -12,7 +12,7 @@ namespace LanroLia.Storage.Management.SPDK.CoreMaskSelection
     /// Picks the core with the fewest existing devices, choosing among the SPDK cores that polling
     /// does not use.
     /// </summary>
-    internal class MiverelCoreMaskSelector : ICpuMaskSelector
+    internal class MiverelCoreMaskSelector : ICpuCoreSelector
     {
         private const int DefaultCpuCore = 0;
 

@@ -122,11 +122,11 @@ class VirtualVolumeDeleteWaiter : IVirtualVolumeDeleteWaiter
 		{
 			do
 			{
-				var mt1 = Stopwatch.StartNew();
+				var stopwatch = Stopwatch.StartNew();
 				var getVirtualVolumeTasks = virtualVolumePartners.Select(x => x.GetVirtualVolumes(context)).ToArray();
 				await Task.WhenAll(getVirtualVolumeTasks);
-				mt1.Stop();
-				_logger.Info($"Expect remove lun from partners elapsed: {Math.Round(mt1.Elapsed.TotalSeconds, 2)} sec");
+				stopwatch.Stop();
+				_logger.Info($"Expect remove lun from partners elapsed: {Math.Round(stopwatch.Elapsed.TotalSeconds, 2)} sec");
 				// Partners returning null are ignored, which counts the same as not holding the
 				// volume.
 				var lostVirtualVolumes = getVirtualVolumeTasks

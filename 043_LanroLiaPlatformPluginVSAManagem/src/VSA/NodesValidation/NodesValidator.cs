@@ -139,14 +139,14 @@ namespace LanroLia.Platform.Plugin.VSAManagement.VSA.NodesValidation
 			// 16 and match.
 			if (defaultNode != null && !nodes.All(node =>
 					node?.Hardware?.CPU == defaultNode?.Hardware?.CPU &&
-					MbToGb(node?.Hardware?.MemorySizeBytes ?? 0) == MbToGb(defaultNode?.Hardware?.MemorySizeBytes ?? 0)))
+					BytesToGb(node?.Hardware?.MemorySizeBytes ?? 0) == BytesToGb(defaultNode?.Hardware?.MemorySizeBytes ?? 0)))
 			{
 				var description = new System.Text.StringBuilder();
 				// Lists every node, not only the differing ones, so the user can see the full set.
 				foreach (var node in nodes)
 				{
 					description.AppendLine(string.Format(Error.ERR_MSG_HARDWARE_NODES_MISTMATCH, node?.NodeName,
-						node?.Hardware?.CPU, MbToGb(node?.Hardware?.MemorySizeBytes ?? 0)));
+						node?.Hardware?.CPU, BytesToGb(node?.Hardware?.MemorySizeBytes ?? 0)));
 					description.AppendLine("");
 				}
 
@@ -320,10 +320,10 @@ namespace LanroLia.Platform.Plugin.VSAManagement.VSA.NodesValidation
 		}
 
 		/// <summary>
-		/// Takes bytes despite the name and returns whole GiB, truncating, e.g. 17179869184 gives
+		/// Takes bytes and returns whole GiB, truncating, e.g. 17179869184 gives
 		/// 16.
 		/// </summary>
-		internal static int MbToGb(long sizeInBytes)
+		internal static int BytesToGb(long sizeInBytes)
 		{
 			return (int)(sizeInBytes / 1024 / 1024 / 1024);
 		}

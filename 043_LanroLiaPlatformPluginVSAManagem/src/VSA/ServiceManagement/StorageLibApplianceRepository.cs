@@ -34,12 +34,12 @@ namespace LanroLia.Platform.Plugin.VSAManagement.VSA.ServiceManagement
         /// </summary>
         public DtoAppliance GetApplianceById(string Id)
         {
-            var plARatformAppliance =
+            var platformAppliance =
                 _storage.LoadObjects<PlatformDtoAppliance>(x => x.Uid.Equals(Id)).FirstOrDefault();
-            if (plARatformAppliance == null)
+            if (platformAppliance == null)
                 return null;
 
-            return _mapper.Map<DtoAppliance>(plARatformAppliance);
+            return _mapper.Map<DtoAppliance>(platformAppliance);
         }
 
         /// <summary>
@@ -48,16 +48,16 @@ namespace LanroLia.Platform.Plugin.VSAManagement.VSA.ServiceManagement
         /// </summary>
         public void Add(DtoAppliance appliance)
         {
-            var plARatformAppliance = _mapper.Map<PlatformDtoAppliance>(appliance);
+            var platformAppliance = _mapper.Map<PlatformDtoAppliance>(appliance);
 
-            _storage.SaveObject(plARatformAppliance);
+            _storage.SaveObject(platformAppliance);
         }
 
         public void Update(DtoAppliance appliance)
         {
-            var plARatformAppliance = _mapper.Map<PlatformDtoAppliance>(appliance);
+            var platformAppliance = _mapper.Map<PlatformDtoAppliance>(appliance);
 
-            _storage.UpdateObject(plARatformAppliance);
+            _storage.UpdateObject(platformAppliance);
         }
 
         /// <summary>

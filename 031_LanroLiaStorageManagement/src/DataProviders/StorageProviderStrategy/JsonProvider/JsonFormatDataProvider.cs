@@ -137,17 +137,17 @@ namespace LanroLia.Storage.Management.DataProviders.StorageProviderStrategy.Json
         /// <summary>
         /// Replaces the stored pool list; failures are logged, not thrown.
         /// </summary>
-        public void TrySaveStoragePollsDataToPersistStorage(List<DtoPersistStoragePool> storagePools)
+        public void TrySaveStoragePoolsDataToPersistStorage(List<DtoPersistStoragePool> storagePools)
         {
             try
             {
-                _logger.Info($"TrySaveStoragePollsDataToPersistStorage. Saving storage pools data to storage ...");
+                _logger.Info($"TrySaveStoragePoolsDataToPersistStorage. Saving storage pools data to storage ...");
                 _storagePoolsProvider.SetObject(storagePools);
             }
             catch (Exception ex)
             {
-                _logger.Error($"TrySaveStoragePollsDataToPersistStorage. Saving storage poolss data to storage failed: {ex.Message}");
-                _logger.Trace($"TrySaveStoragePollsDataToPersistStorage. Stack Trace: {ex.StackTrace}");
+                _logger.Error($"TrySaveStoragePoolsDataToPersistStorage. Saving storage poolss data to storage failed: {ex.Message}");
+                _logger.Trace($"TrySaveStoragePoolsDataToPersistStorage. Stack Trace: {ex.StackTrace}");
             }
         }
 

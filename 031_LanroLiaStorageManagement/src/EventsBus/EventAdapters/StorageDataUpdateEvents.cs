@@ -56,7 +56,7 @@ namespace LanroLia.Storage.Management.EventsBus.EventAdapters
 	/// Plain .NET events with async delegates; raising them awaits only what the caller chooses to
 	/// await from the delegates.
 	/// </summary>
-	internal interface IStorageDataUpdateFrivolousNotifier
+	internal interface IStorageDataUpdateEvents
 	{
 		public event Func<Task> DataUpdateStarted;
 

@@ -3,9 +3,9 @@ using System.Threading.Tasks;
 namespace LanroLia.Storage.Management.SPDK.CoreMaskSelection
 {
     /// <summary>
-    /// Returns a single core number despite the interface name.
+    /// Returns a single core number.
     /// </summary>
-    internal interface ICpuMaskSelector
+    internal interface ICpuCoreSelector
     {
         /// <summary>
         /// Вернуть оптимальный Cpu.
