@@ -36,7 +36,7 @@ namespace LanroLia.Common.StorageAerospike
         private QueryPolicy QueryPolicy { get; }
         private readonly object _syncObject = new();
 
-        public PersistStorageAerospike(string hostname, string nameSpace, int port = 3000)
+        public PersistStorageAerospike(string hostname, string nameSpace, int port = AerospikePortDefault)
         {
             HostName = string.IsNullOrEmpty(hostname) ? AerospikeIpAddressDefault : hostname;
             NameSpace = string.IsNullOrEmpty(nameSpace) ? DefaultNameSpace : nameSpace;

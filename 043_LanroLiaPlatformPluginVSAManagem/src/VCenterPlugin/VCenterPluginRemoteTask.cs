@@ -97,7 +97,7 @@ namespace LanroLia.Platform.Plugin.VSAManagement.VCenterPlugin
                     // percentages.
                     if (taskStatus.Progress?.PercentComplete >= 10 && progressWatcher != null)
                     {
-                        progressWatcher.Report(taskStatus.Progress?.CurrentOperation ?? "", (int)percentComplete);
+                        progressWatcher.Report(taskStatus.Progress?.CurrentOperation ?? "", percentComplete);
                     }
 
                     // Wait for the next polling and then request the task status again...

@@ -58,10 +58,6 @@ namespace LanroLia.Platform.InterfaceProvider.VSAManagement.Adapters.Platform.Ty
             ?.GetResult<DtoOperationResult>();
 
             TaskResult taskResult = VSAManagmentRestProvider._componentsModelMapper.Map<TaskResult>(dtoResult);
-            if (taskResult == null)
-            {
-                taskResult = null;
-            }
 
             if (taskResult == null && result != null)
             {
