@@ -71,35 +71,17 @@ public class ScriptResultHandler
                     Result = new JArray(JToken.FromObject(jsonResult))
                 };
             }
-            else if (commandResult.StdOut.Contains("Error"))
+            else
             {
-                string scriptMessage = commandResult.StdOut.Substring(
-                    "Error:",
-                    StringComparison.Ordinal);
+                // The text from "Error:" on when the output names an error, otherwise the whole output.
+                string scriptMessage = commandResult.StdOut.Contains("Error")
+                    ? commandResult.StdOut.Substring("Error:", StringComparison.Ordinal)
+                    : commandResult.StdOut;
 
                 var jsonResult = new ScriptErrorResult
                 {
                     Code = commandResult.ExitCode,
                     OtherMessage = scriptMessage,
-                    Message = JObject.Parse(new ResponseResult
-                    {
-                        Code = commandResult.ExitCode,
-                        Message = commandResult.StdError
-                    }.ToJson())
-                };
-
-                result = new ScriptOutput
-                {
-                    Status = ExecutionStatus.Failed,
-                    Result = new JArray(JToken.FromObject(jsonResult))
-                };
-            }
-            else
-            {
-                var jsonResult = new ScriptErrorResult
-                {
-                    Code = commandResult.ExitCode,
-                    OtherMessage = commandResult.StdOut,
                     Message = JObject.Parse(new ResponseResult
                     {
                         Code = commandResult.ExitCode,

@@ -252,16 +252,7 @@ namespace LanroLia.Platform.Plugin.VSAManagement.VSA.Database
 
                     originalEntry.CurrentValues.SetValues(dtoObject);
 
-                    try
-                    {
-                        _context.SaveChanges();
-                    }
-                    catch
-                    {
-                        // A failed save leaves no changes tracked for the next one.
-                        _context.ChangeTracker.Clear();
-                        throw;
-                    }
+                    SaveChangesOrClear();
 
                     Log.Debug($"End lock in update objectId = {dtoObject.Uid}");
                 }
@@ -269,6 +260,22 @@ namespace LanroLia.Platform.Plugin.VSAManagement.VSA.Database
                 {
                     throw new System.Collections.Generic.KeyNotFoundException($"Object not found!");
                 }
+            }
+        }
+
+        /// <summary>
+        /// A failed save leaves no changes tracked for the next one.
+        /// </summary>
+        private void SaveChangesOrClear()
+        {
+            try
+            {
+                _context.SaveChanges();
+            }
+            catch
+            {
+                _context.ChangeTracker.Clear();
+                throw;
             }
         }
 
@@ -284,16 +291,7 @@ namespace LanroLia.Platform.Plugin.VSAManagement.VSA.Database
                 if (dtoObject != null)
                 {
                     _context.Remove(dtoObject);
-                    try
-                    {
-                        _context.SaveChanges();
-                    }
-                    catch
-                    {
-                        // A failed save leaves no changes tracked for the next one.
-                        _context.ChangeTracker.Clear();
-                        throw;
-                    }
+                    SaveChangesOrClear();
                 }
                 else
                 {
