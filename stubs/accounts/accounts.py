@@ -130,7 +130,7 @@ def lslogins(args):
 
 def pam_auth(args):
     users = load()
-    name, password = (base64.b64decode(a).decode() for a in args[:2])
+    name, password = (base64.b64decode(a).decode() for a in sys.stdin.read().split()[:2])
     stored = users.get(name, {}).get("hash", "!")
     ok = stored.startswith("$6$") and crypt(password, stored.split("$")[2]) == stored
     print("True" if ok else "False")

@@ -21,13 +21,13 @@ namespace LanroLia.Utils.Linux.Pam.PythonImplementation
         {
             string scriptPath = string.IsNullOrEmpty(_scriptsPath) ? string.Empty : $"{_scriptsPath}{Path.DirectorySeparatorChar}";
 
-            var result = BashToShellAdapter.ExecuteCommandErrorCheck(
-                $"{Path.Combine(scriptPath, "PAM", "PythonImplementation", "Scripts", _executeScriptName)}",
-                out var exitCode,
-                out errorMessage,
-                Base64Helpers.Base64Encode(user),
-                Base64Helpers.Base64Encode(password)
-            );
+            // The user and the password go to the script on its standard input, so they are in no process's arguments.
+            var shell = new ShellCommand(Path.Combine(scriptPath, "PAM", "PythonImplementation", "Scripts", _executeScriptName), null);
+            shell.AddInput($"{Base64Helpers.Base64Encode(user)}\n{Base64Helpers.Base64Encode(password)}\n");
+            shell.Execute();
+            var result = shell.Output.TrimEnd('\n');
+            var exitCode = shell.ExitCode;
+            errorMessage = shell.Error;
 
             if (exitCode == _successfullyCode)
             {

@@ -1,6 +1,6 @@
 #!/usr/bin/env python3
 # Checks a user's password through Linux-PAM (service "passwd", as PamProvider does).
-# Arguments: the user name and the password, each base64-encoded. Prints True or False.
+# Standard input: the user name and the password, each base64-encoded, one a line. Prints True or False.
 import base64, ctypes, ctypes.util, sys
 
 
@@ -51,5 +51,5 @@ def authenticate(user, password):
 
 
 if __name__ == "__main__":
-    name, secret = (base64.b64decode(a).decode() for a in sys.argv[1:3])
+    name, secret = (base64.b64decode(a).decode() for a in sys.stdin.read().split()[:2])
     print(authenticate(name, secret))
