@@ -147,13 +147,12 @@ namespace LanroLia.Common.InterfaceProvider.Rest
                 loggerFactory.AddProvider(new NLogLoggerProvider());
                 if (_settings.ConfigureCors)
                 {
-                    // Set Cors headers
+                    // Set Cors headers; credentials (cookies) are not allowed to other origins, which call with a token
                     app.UseCors(
                         builder =>
                             builder.SetIsOriginAllowed(origin => true)
                                 .AllowAnyMethod()
-                                .AllowAnyHeader()
-                                .AllowCredentials());
+                                .AllowAnyHeader());
                 }
                 if (env.IsDevelopment())
                 {

@@ -21,6 +21,10 @@ public class RestTests
     {
         using var client = new HttpClient { BaseAddress = _service.Client.BaseAddress };
         var login = JObject.Parse(client.PostAsync("api/v2/account/login", VsaServiceFixture.Json(new { username = VsaServiceFixture.AdminName, password = VsaServiceFixture.AdminPassword })).Result.Content.ReadAsStringAsync().Result);
+        // Another origin may call with a token, but gets no answer to a call made with the user's cookies.
+        var preflight = new HttpRequestMessage(HttpMethod.Options, "api/v2/account/login") { Headers = { { "Origin", "http://other.example" }, { "Access-Control-Request-Method", "POST" } } };
+        var cors = client.SendAsync(preflight).Result.Headers;
+        Assert.Equal(("http://other.example", false), (string.Join(",", cors.GetValues("Access-Control-Allow-Origin")), cors.Contains("Access-Control-Allow-Credentials")));
 
         var renewed = client.PostAsync("api/v2/account/renewToken", VsaServiceFixture.Json(new { refreshToken = (string)login["refreshToken"] })).Result;
         Assert.Equal(201, (int)renewed.StatusCode);
