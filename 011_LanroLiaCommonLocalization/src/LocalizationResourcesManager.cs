@@ -127,7 +127,7 @@ namespace LanroLia.Common.Localization
             /// <summary>
             /// The default language to use.
             /// </summary>
-            public LanguageUID DefaultLanguage { get; set; }
+            public LanguageUID DefaultLanguage { get; set; } = LanguageUID.EN;
 
             /// <summary>
             /// Set to <c>true</c> if dump localization resourses should be done on startup.
