@@ -91,9 +91,10 @@ public class ClusterTests
             Assert.Equal("RanToCompletion", (string)Join(VsaServiceFixture.AdminPassword)["status"]);
         }
 
-        // A partner that no longer answers is listed with its error; a forced removal leaves it out all the same.
+        // A partner that no longer answers is listed with its error; a forced removal of the node the route names leaves it out all the same.
+        Assert.Equal("Faulted", (string)_service.Finished(_service.Call(HttpMethod.Delete, "api/v1/storage/nodes/nosuchnode/remove", new { forceRemove = true }).Body)["status"]);
         Assert.NotEqual(JTokenType.Null, Nodes(_service.Client).Single(n => (string)n["id"] == partnerId)["availability_status"].Type);
-        var forced = _service.Finished(_service.Call(HttpMethod.Delete, "api/v1/managedappliances", new { applianceId = partnerId, mutualRemove = true, forceRemove = true }).Body);
+        var forced = _service.Finished(_service.Call(HttpMethod.Delete, $"api/v1/storage/nodes/{partnerId}/remove", new { mutualRemove = true, forceRemove = true }).Body);
         Assert.Equal("RanToCompletion", (string)forced["status"]);
         Assert.Single(Nodes(_service.Client));
     }

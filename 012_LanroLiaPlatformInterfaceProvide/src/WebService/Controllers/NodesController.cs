@@ -108,7 +108,8 @@ namespace LanroLia.Platform.InterfaceProvider.VSAManagement.WebService.Controlle
                 return BadRequest(ModelState.Values.SelectMany(x => x.Errors.Select(a => a.ErrorMessage)));
             }
 
-            // Only the body is passed to the service; the route node id is not forwarded.
+            // The route names the node to remove.
+            deleteAppliance.ApplianceId = nodeId;
             var result = _applianceService.DeleteStorageAppliance(deleteAppliance);
 
             // Removal is asynchronous, and the response points at the task resource.
