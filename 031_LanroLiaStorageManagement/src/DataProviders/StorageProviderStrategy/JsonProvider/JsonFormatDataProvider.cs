@@ -168,9 +168,9 @@ namespace LanroLia.Storage.Management.DataProviders.StorageProviderStrategy.Json
         }
 
         /// <summary>
-        /// Merges with the saved disks rather than replacing them. Saved entries come first, so on
-        /// a duplicate Name and PartitionUuid the saved entry wins over the new one. Example: saved
-        /// {sda,u1} and new {sda,u1},{sdb,u2} gives {sda,u1 saved},{sdb,u2}.
+        /// Merges with the saved disks rather than replacing them. New entries come first, so on
+        /// a duplicate Name and PartitionUuid the new entry replaces the saved one. Example: saved
+        /// {sda,u1} and new {sda,u1},{sdb,u2} gives {sda,u1 new},{sdb,u2}.
         /// </summary>
         public void TrySavePhysicalDisksDataToPersistStorage(List<DtoPersistPhysicalDisk> physicalDisks)
         {
@@ -179,8 +179,8 @@ namespace LanroLia.Storage.Management.DataProviders.StorageProviderStrategy.Json
                 _logger.Debug($"{nameof(JsonFormatDataProvider)}::{nameof(IStorageManagerDataProvider.TrySavePhysicalDisksDataToPersistStorage)}. Saving data to persist storage ...");
                 // A null load result throws inside Union and is caught below, so nothing is saved
                 // in that case.
-                var physicalDisksNew = TryLoadPhysicalDisksDataFromPersistStorage()
-                    .Union(physicalDisks)
+                var physicalDisksNew = physicalDisks
+                    .Union(TryLoadPhysicalDisksDataFromPersistStorage())
                     .GroupBy(item => new { item.Name, item.PartitionUuid })
                     .Select(group => group.First()) //select first item of each group
                     .ToList();
