@@ -165,16 +165,15 @@ namespace LanroLia.Core.Appliance.Network
             {
                 _logger.Info("Start rewrite file /etc/network/interfaces");
 
-                // Invalid static values return before the file is opened, so the existing file is
+                // Invalid static values throw before the file is opened, so the existing file is
                 // kept rather than truncated.
                 if (!networkSettings.EnableDHCP && !HasValidStaticAddresses(networkSettings))
                 {
-                    _logger.Error($"Rewrite file {interfacesFilePath} was failed. Error: network settings contain invalid address values");
-                    return;
+                    throw new ArgumentException("network settings contain invalid address values");
                 }
 
                 // Truncates the file at once; a failure after this point may leave it partly
-                // written, and the error is only logged.
+                // written, and the error is logged and passed on, so networking is not restarted.
                 StreamWriter sw = File.CreateText(interfacesFilePath);
 
                 if (networkSettings.EnableDHCP)
@@ -218,6 +217,7 @@ namespace LanroLia.Core.Appliance.Network
             catch (Exception ex)
             {
                 _logger.Error($"Rewrite file {interfacesFilePath} was failed. Error: {ex.Message}");
+                throw;
             }
         }
 
@@ -300,8 +300,12 @@ namespace LanroLia.Core.Appliance.Network
             try
             {
                 _logger.Info("Start rewriting file /etc/hostname");
-                // This file is written before the name is checked, so it may receive a name that
-                // is then refused for the hosts file and the live host name.
+                // A refused name is written to neither this file nor the hosts file.
+                if (!IsSafeHostName(hostName))
+                {
+                    _logger.Error($"Rewrite file {hostNameFilePath} was failed. Error: host name contains invalid characters");
+                    return;
+                }
                 StreamWriter sw = File.CreateText(hostNameFilePath);
                 sw.Write(hostName);
                 sw.Close();
