@@ -313,8 +313,8 @@ namespace LanroLia.Performance.Client
         }
 
         /// <summary>
-        /// Only these metric types can be read back; a type listed in s_supportedMetricTypes
-        /// without a map here passes validation but has no record mapping.
+        /// Only these metric types can be read back; each type in s_supportedMetricTypes has its
+        /// record mapping here.
         /// </summary>
         private void CreateComplexMappers()
         {
@@ -324,6 +324,7 @@ namespace LanroLia.Performance.Client
             CreateComplexMap<DtoMemoryMetric, DtoMetricTags, DtoMemoryFields>();
             CreateComplexMap<DtoNetworkMetric, DtoNetworkTags, DtoNetworkFields>();
             CreateComplexMap<DtoProcstatMetric, DtoProcstatTags, DtoProcstatFields>();
+            CreateComplexMap<DtoSmartMetric, DtoSmartTags, DtoSmartFields>();
         }
 
         #endregion
