@@ -95,8 +95,6 @@ namespace LanroLia.Platform.Plugin.VSAManagement.VSA.NetworkManagement.HA
 
                 var results = CheckConnectionFromLocalToRemoteNetworks(networkConfig, remoteNodeNetworks);
 
-                // Note the listed states include Successful, so a result list containing any
-                // success is accumulated rather than returned early.
                 if (!HasCriticalErrors(results))
                 {
                     return results;
@@ -116,7 +114,6 @@ namespace LanroLia.Platform.Plugin.VSAManagement.VSA.NetworkManagement.HA
         {
             return validationResults.Any(p =>
                 p.Result == DtoNetworkValidationState.FailedUnknown //Failed to get remote node configuration
-                || p.Result == DtoNetworkValidationState.Successful
                 || p.Result == DtoNetworkValidationState.NoNetworkInterfaces
                 || p.Result == DtoNetworkValidationState.MtuMismatchWithinSameNetwork
                 || p.Result == DtoNetworkValidationState.Unknown);
