@@ -54,15 +54,15 @@ public class ResamplingRulesTests
     public void Gauge_IsAveragedPerWindow_WindowEndClosesIt_LaterSampleOpensNext()
     {
         // 0..60 is one window (60 included and reopening the next); 150 is past the next
-        // boundary, so the window 60.. closes with 60 alone and 150 is dropped.
+        // boundary, so the window 60.. closes with 60 alone and 150 opens the next, which 215 closes.
         var store = Resample("cpu", "usage_idle", FieldType.Gauge, new[]
         {
             Metric("cpu", 30, "usage_idle", 20.0), Metric("cpu", 0, "usage_idle", 10.0),
             Metric("cpu", 60, "usage_idle", 30.0), Metric("cpu", 150, "usage_idle", 40.0),
-            Metric("cpu", 200, "usage_idle", 50.0), Metric("mem", 0, "usage_idle", 1.0)
+            Metric("cpu", 200, "usage_idle", 50.0), Metric("cpu", 215, "usage_idle", 60.0), Metric("mem", 0, "usage_idle", 1.0)
         });
 
-        Assert.Equal(new[] { (0L, 20.0), (60L, 30.0) },
+        Assert.Equal(new[] { (0L, 20.0), (60L, 30.0), (150L, 45.0) },
             store.Saved.Select(s => (s.Metric.Timestamp, (double)s.Metric.Fields["usage_idle"])));
         Assert.All(store.Saved, s => Assert.Equal("minute", s.Table));
         Assert.All(store.Saved, s => Assert.Equal(TelegrafMetricType.PerfMetric, s.Metric.Type));

@@ -77,8 +77,8 @@ namespace LanroLia.Telegraf.MetricsStore.InterfaceProvider.Services.Resampling
             // Example with interval 60: samples at 0, 30, 60 give diffs 0, 30, 60. The one at 60
             // closes the window, is averaged into it, then also starts the next window.
             var diff = metric.Timestamp - _timestampFrom.Value;
-            // A sample past the boundary (diff > interval) is not added anywhere: the window is
-            // flushed and the next sample opens a new window.
+            // A sample past the boundary (diff > interval) is not added to the flushed window; it
+            // opens the next one.
             if (diff >= _flushInterval )
             {
                 var finalSample = diff == _flushInterval;
@@ -91,11 +91,8 @@ namespace LanroLia.Telegraf.MetricsStore.InterfaceProvider.Services.Resampling
                 _sampleStore.SaveSample(this, flushedMetric);
                 ++_flushedCount;
                 Reset();
-                if (finalSample)
-                {
-                    _timestampFrom = metric.Timestamp;
-                    AddSampleInternal(metric);
-                }
+                _timestampFrom = metric.Timestamp;
+                AddSampleInternal(metric);
             }
             else
                 AddSampleInternal(metric);
