@@ -154,7 +154,8 @@ namespace LanroLia.Platform.InterfaceProvider.VSAManagement.Services.Implementat
             // Stored integers are cast directly to the enums, so an unknown stored value passes
             // through as an undefined enum value.
             UIMainSettingsModel uiSettings = new UIMainSettingsModel(dtoUiMainSettings.Id, (LanguageType)dtoUiMainSettings.Language, (ThemeType)dtoUiMainSettings.Theme,
-                        dtoUiMainSettings.DemoMode, dtoZeroDayWizardSettings.RunZeroDayWizard, dtoZeroDayWizardSettings.ShowEULA);
+                        dtoUiMainSettings.DemoMode, dtoZeroDayWizardSettings.RunZeroDayWizard, dtoZeroDayWizardSettings.ShowEULA)
+                        { Sidebar = dtoUiMainSettings.Sidebar };
 
             return uiSettings;
         }
