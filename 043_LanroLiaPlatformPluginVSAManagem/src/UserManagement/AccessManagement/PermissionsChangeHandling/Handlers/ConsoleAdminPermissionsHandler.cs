@@ -8,6 +8,7 @@ using LanroLia.Common.Command;
 using LanroLia.Common.DTO;
 using LanroLia.Common.Log;
 using LanroLia.Platform.Plugin.VSAManagement.LocalizationResources;
+using LanroLia.PlatformPlugins.VSAManagement.BaseEntities.Exceptions;
 using LanroLia.Utils.Linux;
 using UserManagement.DTO;
 
@@ -53,7 +54,11 @@ namespace LanroLia.Platform.Plugin.VSAManagement.UserManagement.AccessManagement
             if (permissions.Any(p => p.AccessModes.Contains(AccessType.Full) && p.ResourceName == AdminIndicationPermissionName))
             {
                 _logger.Info("Handling added admin permissions. [User: " + user.Name + "]");
-                AddUserToAdminGroup(user.Name, commandContext);
+                var result = AddUserToAdminGroup(user.Name, commandContext);
+                if (!result.Successfully)
+                {
+                    throw new OperationException(result.Message);
+                }
                 _logger.Info("Handling added admin permissions completed. [User: " + user.Name + "]");
             }
         }
@@ -63,14 +68,18 @@ namespace LanroLia.Platform.Plugin.VSAManagement.UserManagement.AccessManagement
             if (permissions.Any(p => p.AccessModes.Contains(AccessType.Full) && p.ResourceName == AdminIndicationPermissionName))
             {
                 _logger.Info("Handling removed admin permissions. [User: " + user.Name + "]");
-                RemoveUserFromAdminGroup(user.Name, commandContext);
+                var result = RemoveUserFromAdminGroup(user.Name, commandContext);
+                if (!result.Successfully)
+                {
+                    throw new OperationException(result.Message);
+                }
                 _logger.Info("Handling removed admin permissions completed. [User: " + user.Name + "]");
             }
         }
         
         /// <summary>
-        /// OS failures are caught and logged and returned as a failed result instead of thrown, so
-        /// they never stop the handler chain.
+        /// OS failures are caught and logged and returned as a failed result, which the caller
+        /// passes on as an <see cref="OperationException"/>.
         /// </summary>
         private DtoOperationResult AddUserToAdminGroup(string username, ICommandContext commandContext)
         {
