@@ -321,12 +321,6 @@ namespace LanroLia.Core.Appliance.Network
             {
                 _logger.Info("Start rewriting file /etc/hosts");
 
-                if (!IsSafeHostName(hostName))
-                {
-                    _logger.Error($"Rewrite file {hostsFilePath} was failed. Error: host name contains invalid characters");
-                    return;
-                }
-
                 BashHelper.ExecuteBashCommand($"sudo sed -i 's/^127.0.1.1.*/127.0.1.1       {hostName}/' /etc/hosts");
 
                 _logger.Info("Rewrite file /etc/hosts was successful");
